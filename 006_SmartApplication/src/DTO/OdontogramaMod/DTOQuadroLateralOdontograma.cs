@@ -1,0 +1,36 @@
+using System.Collections.Generic;
+
+namespace Smart.Application.DTO.OdontogramaMod
+{
+    /// <summary>
+    /// Groups side-panel items under one icon. The procedimentos list is null until assigned.
+    /// </summary>
+    public class DTOQuadroLateralIcone
+    {
+        public string Icone { get; set; }
+        public List<DTOQuadroLateralItem> procedimentos { get; set; }
+    }
+
+    public class DTOQuadroLateralItem
+    {
+        public string NomeDente { get; set; }
+        public string NomeProcedimento { get; set; }
+        public string NomeGrupo { get; set; }
+        public string ObservacaoPlano { get; set; }
+        public string StatusProcedimento {  get; set; }
+        
+    }
+
+    /// <summary>
+    /// Three side-panel columns, each a list of icon groups. Every list starts null.
+    /// </summary>
+    public class DTOQuadroLateralOdontograma
+    {
+
+        public List<DTOQuadroLateralIcone> C1 { get; set; }
+        public List<DTOQuadroLateralIcone> C2 { get; set; }
+        public List<DTOQuadroLateralIcone> C3 { get; set; }
+    }
+
+
+}

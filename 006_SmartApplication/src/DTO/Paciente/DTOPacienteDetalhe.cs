@@ -1,0 +1,17 @@
+namespace Smart.Application.DTO.Paciente
+{
+    /// <summary>
+    /// Groups domain entities for one patient. Every member is nullable because a related record
+    /// may be missing.
+    /// </summary>
+    public class DTOPacienteDetalhe
+    {
+        public Domain.Entities.Pac? pac { get; set; }
+        public Domain.Entities.ClsPac? cls { get; set; }
+        public Domain.Entities.TipoSsGen? categoria { get; set; }
+        public Domain.Entities.TipoSsGen? classificacao { get; set; }
+        public Domain.Entities.TipoSsGen? tipo { get; set; }
+
+
+    }
+}

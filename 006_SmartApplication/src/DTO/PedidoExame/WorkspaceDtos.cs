@@ -1,0 +1,3 @@
+namespace Smart.Application.DTO.PedidoExame
+{
+}

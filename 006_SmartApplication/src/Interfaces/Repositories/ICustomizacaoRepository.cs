@@ -1,0 +1,22 @@
+using Smart.Domain.Entities;
+
+namespace Smart.Application.Interfaces.Repositories;
+
+public interface ICustomizacaoRepository
+{
+	/// <summary>
+	/// Active sectors matching str.
+	/// </summary>
+	Task<List<Str>> BuscarStrsAtivosAsync(string str);
+	Task<Lcs?> BuscarLcsPorStrEAtivoAsync(string str);
+	/// <summary>
+	/// Variant of the lookup above that materialises the result as a list before picking the item.
+	/// </summary>
+	Task<Lcs?> BuscarLcsPorStrEAtivoComToListAsync(string str);
+	/// <summary>
+	/// Tracked, for use with AtualizarLcsAsync.
+	/// </summary>
+	Task<Lcs?> BuscarLcsPorStrEAtivoComTrackingAsync(string str);
+	Task AdicionarLcsAsync(Lcs lcs);
+	Task AtualizarLcsAsync(Lcs lcs);
+}

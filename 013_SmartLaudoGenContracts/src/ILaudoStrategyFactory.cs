@@ -1,0 +1,9 @@
+namespace Smart.LaudoGen.Contracts;
+
+public interface ILaudoStrategyFactory
+{
+    /// <summary>
+    /// Resolves the strategy whose TipoLaudo matches tipoLaudo.
+    /// </summary>
+    ILaudoGenerationStrategy ObterStrategy(string tipoLaudo);
+}

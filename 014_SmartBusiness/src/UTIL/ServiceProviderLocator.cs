@@ -1,0 +1,13 @@
+namespace Smart.Business.UTIL;
+
+using System;
+
+public static class ServiceProviderLocator
+{
+    public static IServiceProvider Provider { get; private set; }
+
+    public static void Initialize(IServiceProvider serviceProvider)
+    {
+        Provider = serviceProvider;
+    }
+}

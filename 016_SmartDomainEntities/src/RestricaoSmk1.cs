@@ -1,0 +1,13 @@
+namespace Smart.Domain.Entities;
+
+/// <summary>
+/// Links a procedure code to a restriction set by RtcConjuId.
+/// </summary>
+public class RestricaoSmk1
+{
+    public int RtcConjuSmkId { get; set; }
+
+    public int RtcConjuId { get; set; }
+
+    public string RtcConjuSmk { get; set; } = null!;
+}
