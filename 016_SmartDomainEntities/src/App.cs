@@ -60,5 +60,14 @@ namespace Smart.Domain.Entities
         /// loaded.
         /// </summary>
         public virtual Tap? AppTapCodNavigation { get; set; }
+        public string AppTipoReg { get; set; }
+        public int? AppChvInt { get; set; }
+        public string AppChv { get; set; }
+        public string AppInativo { get; set; }
+        public string AppDesc { get; set; }
+        public string Pat { get; set; }
+        public int? CidCod { get; set; }
+        public int? Cid { get; set; }
+        public int? MedCod { get; set; }
     }
 }

@@ -80,5 +80,6 @@ namespace Smart.Domain.Entities
         public short? AtrNumObrigatorio { get; set; }
         public string? AtrApiIntegr { get; set; }
         public string? AtrApiDePara { get; set; }
+        public string AtrCod { get; set; }
     }
 }

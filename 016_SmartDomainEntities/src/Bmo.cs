@@ -10,5 +10,6 @@ namespace Smart.Domain.Entities
         public string BmoAbrev { get; set; }
         public decimal BmoOrdem { get; set; }
         public string BmoStatus { get; set; }
+        public string BmoNomeAssin { get; set; }
     }
 }

@@ -94,5 +94,6 @@ namespace Smart.Domain.Entities
         /// </summary>
         public virtual ICollection<Bul> InverseBulBulMedDilNavigation { get; set; } = new List<Bul>();
         public virtual ICollection<Psc> Pscs { get; set; } = new List<Psc>();
+        public string BulCod { get; set; }
     }
 }

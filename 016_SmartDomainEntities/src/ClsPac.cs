@@ -14,4 +14,6 @@ public partial class ClsPac
     public string ClsPTpGrupo { get; set; } = null!;
 
     public string ClsPTpCod { get; set; } = null!;
+    public string ClspNumRg { get; set; }
+    public string ClspNumCpf { get; set; }
 }

@@ -49,5 +49,7 @@ namespace Smart.Domain.Entities
         public int  DenteFaceLow { get; set; }
         public int  DenteFaceCenter { get; set; }
         public int  DenteFaceFundo { get; set; }
+        public int? DenteTipo { get; set; }
+        public string DenteGenerico { get; set; }
     }
 }

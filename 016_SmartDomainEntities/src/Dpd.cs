@@ -38,5 +38,6 @@ namespace Smart.Domain.Entities
         /// </summary>
         public string  DpdCondutaStatus { get; set; }
         public int?  DpdCondutaPri { get; set; }
+        public DateTime? DpdDth { get; set; }
     }
 }

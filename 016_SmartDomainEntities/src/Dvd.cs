@@ -26,5 +26,6 @@ namespace Smart.Domain.Entities
         public string  DvdFormulaDose { get; set; }
         public string  DvdIndDil { get; set; }
         public string  DvdObs { get; set; }
+        public string DvdSitCod { get; set; }
     }
 }

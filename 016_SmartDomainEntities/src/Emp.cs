@@ -578,4 +578,5 @@ public partial class Emp
     /// stop on null.
     /// </summary>
     public virtual Emp? EmpEmpregadorNavigation { get; set; }
+    public int? EmpOrdem { get; set; }
 }

@@ -16,4 +16,6 @@ public partial class Etd
     public string? EtdDescr { get; set; }
 
     public string? EtdCalc { get; set; }
+    public string EtdLet { get; set; }
+    public int? EtdNum { get; set; }
 }

@@ -99,4 +99,14 @@ public partial class Exm
     public string? ExmIdadeAcao { get; set; }
 
     public string? ExmOrdemProcedSus { get; set; }
+    public int? ExmPpcCod { get; set; }
+    public int? FilExmCod { get; set; }
+    public int? ExmCnvCod { get; set; }
+    public int? ExmAgrupCod { get; set; }
+    public string ExmNumAtd { get; set; }
+    public string ExmSitEspCond { get; set; }
+    public string ExmSitEspAmb { get; set; }
+    public string ExmSitEspUti { get; set; }
+    public string ExmSitEspInt { get; set; }
+    public string ExmSitEspDoa { get; set; }
 }

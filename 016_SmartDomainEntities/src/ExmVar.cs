@@ -14,4 +14,5 @@ public partial class ExmVar
     public string? ExmVSmkCod { get; set; }
 
     public string? ExmVIndCompl { get; set; }
+    public string ExmPadrao { get; set; }
 }

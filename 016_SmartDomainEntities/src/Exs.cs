@@ -61,5 +61,6 @@ namespace Smart.Domain.Entities
         public string? ExsDelMotivo { get; set; }
         public System.DateTime? ExsDelDthr { get; set; }
         public string? ExsOrdemProcedSus { get; set; }
+        public string ExsCleRef { get; set; }
     }
 }

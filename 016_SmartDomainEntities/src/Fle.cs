@@ -111,5 +111,6 @@ namespace Smart.Domain.Entities
         public virtual Psv FlePsvCodNavigation { get; set; } = null!;
         public virtual Str FleStrCodNavigation { get; set; } = null!;
         public virtual Usr FleUsrLoginNavigation { get; set; } = null!;
+        public int? FleCod { get; set; }
     }
 }

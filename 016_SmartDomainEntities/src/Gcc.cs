@@ -37,5 +37,7 @@ namespace Smart.Domain.Entities
         public string? GccIndBoaConsultaWl { get; set; }
         public string? GccBoaconsultaIndAtivo { get; set; }
         public string? GccApiAgenda { get; set; }        
+        public string GCpCnv { get; set; }
+        public int? GccPac { get; set; }
     }
 }

@@ -34,5 +34,7 @@ namespace Smart.Domain.Entities
         public string GrSesBrowser { get; set; }
         public int? GrSesUtc { get; set; }
 
+        public DateTime? GrSesCheckIn { get; set; }
+        public DateTime? GrSesCheckInHour { get; set; }
     }
 }

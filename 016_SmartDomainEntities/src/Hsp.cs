@@ -361,6 +361,9 @@ namespace Smart.Domain.Entities
         public string? HspGerintStatusAlta { get; set; }
 
         public string? HspGerintEncPosAlta { get; set; }
+        public string HspSerieAgenda { get; set; }
+        public string HspNome { get; set; }
+        public string HspIni { get; set; }
     }
 
 }

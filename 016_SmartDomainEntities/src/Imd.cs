@@ -16,4 +16,5 @@ public class Imd
     public string ImdGrauRisco { get; set; }
 
     public string ImdAcaoRisco { get; set; }
+    public string ImdMed { get; set; }
 }

@@ -116,4 +116,23 @@ public class Iop
     public virtual ICollection<Ioc> Iocs { get; set; } = new List<Ioc>();
 
     public virtual Orp IopOrpNumNavigation { get; set; }
+    public int? IopPctFatCod { get; set; }
+    public string IopProcCod { get; set; }
+    public string IopSigla { get; set; }
+    public string IopEspCod { get; set; }
+    public string IopEspNome { get; set; }
+    public string IopLocal { get; set; }
+    public DateTime? IopDthr { get; set; }
+    public string IopQtdeSolic { get; set; }
+    public string IopQtdeAprov { get; set; }
+    public string IopQtdeProgr { get; set; }
+    public string IopSituacao { get; set; }
+    public int? IopPctMCod { get; set; }
+    public string IopPctMNome { get; set; }
+    public int? IopOrpItnCod { get; set; }
+    public int? IopPacAtnCod { get; set; }
+    public int? FdpPctCod { get; set; }
+    public string IopPctCod { get; set; }
+    public string IopOrpSerieIdentOsm { get; set; }
+    public string IopOrpIdentOsm { get; set; }
 }

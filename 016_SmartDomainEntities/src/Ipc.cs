@@ -39,4 +39,7 @@ public class Ipc
     /// until it is loaded or assigned, so code touching it before then throws.
     /// </summary>
     public virtual Fpc Fpc { get; set; } = null!;
+    public int? IpcPacReg { get; set; }
+    public short? IpcHspNum { get; set; }
+    public int? IpcExaCod { get; set; }
 }

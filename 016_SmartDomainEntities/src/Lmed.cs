@@ -72,4 +72,6 @@ public class Lmed
     public int LmedDoseMax { get; set; }
 
     public string? LmedTp { get; set; }
+    public string LmedMat { get; set; }
+    public string LmedAprq { get; set; }
 }

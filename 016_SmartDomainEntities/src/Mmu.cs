@@ -12,4 +12,5 @@ public class Mmu
     public string MmuCod { get; set; } = null!;
 
     public int? MmuOrdem { get; set; }
+    public string MmuTot { get; set; }
 }

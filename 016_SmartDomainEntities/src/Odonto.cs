@@ -46,4 +46,8 @@ public partial class Odonto
     public virtual ICollection<OdontoRaiz> OdontoRaizs { get; set; } = new List<OdontoRaiz>();
 
     public virtual ICollection<OdontoSextante> OdontoSextantes { get; set; } = new List<OdontoSextante>();
+    public string OdontoPrincipal { get; set; }
+    public DateTime? DtaAvaliacao { get; set; }
+    public int? ConvOdCod { get; set; }
+    public string ConvOdSubCod { get; set; }
 }

@@ -15,4 +15,14 @@ public partial class OdontoDente
     public string? Obs { get; set; }
 
     public bool? Ausente { get; set; }
+    public int? DenteTotalCoronLesac { get; set; }
+    public int? DenteTotalFrat { get; set; }
+    public int? DenteTotalCaries { get; set; }
+    public int? DenteTotalDiast { get; set; }
+    public int? DenteTotalFaltTrat { get; set; }
+    public int? DenteTotalAusenc { get; set; }
+    public string DenteCorHexa { get; set; }
+    public string DenteCorNome { get; set; }
+    public string DenteExt { get; set; }
+    public int? DenteRelativo { get; set; }
 }

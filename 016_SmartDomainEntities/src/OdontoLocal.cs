@@ -7,4 +7,6 @@ public partial class OdontoLocal
     public string OdontoLocalDescr { get; set; } = null!;
 
     public string OdontoLocalStatus { get; set; } = null!;
+    public int? OdontoHemiarcoCod { get; set; }
+    public int? OdontoCod { get; set; }
 }

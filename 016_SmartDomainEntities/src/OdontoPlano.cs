@@ -98,4 +98,11 @@ public partial class OdontoPlano
     /// Face selections of this plan, stored as separate rows.
     /// </summary>
     public virtual ICollection<OdontoPlanoDenteFace> OdontoPlanoDenteFaces { get; set; } = new List<OdontoPlanoDenteFace>();
+    public decimal? Qtde { get; set; }
+    public string PlanoValOrcGlosa { get; set; }
+    public string OdontoDente { get; set; }
+    public string OdontoRaiz { get; set; }
+    public int? Psv { get; set; }
+    public int? PlanoOdontogramaCod { get; set; }
+    public int? PlanoRclCod { get; set; }
 }

@@ -15,4 +15,7 @@ public partial class OdontoPlanoRcl
     public string RclTpcod { get; set; } = null!;
 
     public string RclCod { get; set; } = null!;
+    public int? OsmSerie { get; set; }
+    public int? OsmNum { get; set; }
+    public int? SmmNum { get; set; }
 }

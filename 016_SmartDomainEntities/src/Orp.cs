@@ -158,4 +158,11 @@ public partial class Orp
     /// Starts as an empty list, so adding items does not need a null check.
     /// </summary>
     public virtual ICollection<Iop> Iops { get; set; } = new List<Iop>();
+    public string OrpQtdMedAprov { get; set; }
+    public string OrpQtdMedProgr { get; set; }
+    public DateTime? OrpPropDthr { get; set; }
+    public string OrpCsCod { get; set; }
+    public string OrpRestEsperaCod { get; set; }
+    public int? OrpPlanoCod { get; set; }
+    public string OrpPlano { get; set; }
 }

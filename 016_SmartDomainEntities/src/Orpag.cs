@@ -13,4 +13,6 @@ public partial class Orpag
     public int? OrpagEmpCod { get; set; }
 
     public string? OrpagStrSolicIndAll { get; set; }
+    public int? OrpagPac { get; set; }
+    public string OrpagEmp { get; set; }
 }

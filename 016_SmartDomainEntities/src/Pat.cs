@@ -63,4 +63,5 @@ public partial class Pat
     /// Starts empty so adds need no null check.
     /// </summary>
     public virtual ICollection<Dpd> Dpds { get; set; } = new List<Dpd>();
+    public string PatDescri { get; set; }
 }

@@ -147,4 +147,26 @@ public class Pdg
     public string PdgIndicacao { get; set; }
 
     public string PdgJustificativa { get; set; }
+    public string PdgDta { get; set; }
+    public string PdgHra { get; set; }
+    public int? PdgOrdNum { get; set; }
+    public string PdgOrdInst { get; set; }
+    public string PdgPeriodicidade { get; set; }
+    public string PdgDiasDuracao { get; set; }
+    public string PdgUnico { get; set; }
+    public int? PdgCidCod { get; set; }
+    public int? PdgObsCid { get; set; }
+    public int? PdgSetorCid { get; set; }
+    public int? MotAltaCid { get; set; }
+    public string MotAltaCidExt { get; set; }
+    public string PdgIndicador { get; set; }
+    public DateTime? PdgDthrInterrompido { get; set; }
+    public string PdgUsrInterrompido { get; set; }
+    public string PdgMotInterrompido { get; set; }
+    public string PdgObsInterrompido { get; set; }
+    public string PdgHrInc { get; set; }
+    public string PdgHrAlt { get; set; }
+    public string PdgOrig { get; set; }
+    public string PdgAutorTp { get; set; }
+    public ICollection<Dpd> Dpds { get; set; }
 }

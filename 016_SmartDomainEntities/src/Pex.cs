@@ -222,4 +222,11 @@ public class Pex
     public string PexHipoteseNeo { get; set; }
 
     public string PexPedMarc { get; set; }
+    public string PexCnvCod { get; set; }
+    public int? PexPathPsv { get; set; }
+    public string PexSolic { get; set; }
+    public string PexTpatd { get; set; }
+    public string PexPrior { get; set; }
+    public string PexLocInternacao { get; set; }
+    public string PexSetorSol { get; set; }
 }

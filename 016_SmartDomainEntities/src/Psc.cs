@@ -260,4 +260,12 @@ public partial class Psc
     public virtual Bus? PscUsoNavigation { get; set; }
 
     public virtual Bvi? PscViaNavigation { get; set; }
+    public string PscMatPadronizado { get; set; }
+    public string PscSoliNom { get; set; }
+    public bool? IsPrescrFeitaFarmacia { get; set; }
+    public DateTime? PscDataInt { get; set; }
+    public string Composicoes { get; set; }
+    public DateTime? PscDth { get; set; }
+    public string PscNumRef { get; set; }
+    public string PscUsoVia { get; set; }
 }

@@ -427,4 +427,8 @@ public partial class Psv
     public virtual Str? PsvStrCodNavigation { get; set; }
 
     public virtual ICollection<Usr> Usrs { get; set; } = new List<Usr>();
+    public string PsvCobraHonor { get; set; }
+    public string PsvORegion { get; set; }
+    public int? PsvTpcod { get; set; }
+    public string PsvUsr { get; set; }
 }

@@ -345,4 +345,8 @@ public class Rcl
     /// Starts as an empty list, never null.
     /// </summary>
     public virtual ICollection<ImgRcl> ImgRcls { get; set; } = new List<ImgRcl>();
+    public string RclDelLogica { get; set; }
+    public string RclEsts { get; set; }
+    public string RclReq { get; set; }
+    public string RclDestino { get; set; }
 }

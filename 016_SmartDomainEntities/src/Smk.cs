@@ -594,4 +594,22 @@ public class Smk
     public virtual Psv? SmkPsvExeDefaultNavigation { get; set; }
 
     public virtual Str? SmkStrNavigation { get; set; }
+    public int? SmkOsmNum { get; set; }
+    public string SmkOsmSerie { get; set; }
+    public int? SmkCnvCod { get; set; }
+    public int? SmkExsCod { get; set; }
+    public int? SmkExsPpcCod { get; set; }
+    public string SmkCodAmb { get; set; }
+    public string SmkCodAmb2 { get; set; }
+    public string SmkCodAmb3 { get; set; }
+    public string SmkCodSiaSus { get; set; }
+    public string SmkCodSiaSus2 { get; set; }
+    public string SmkCodSiaSus3 { get; set; }
+    public string SmkCodSihSus { get; set; }
+    public string SmkCodSihSus2 { get; set; }
+    public string SmkCodSihSus3 { get; set; }
+    public string SmkCodPro { get; set; }
+    public string SmkCodFabr { get; set; }
+    public string SmkSmk { get; set; }
+    public string SmkSmkTipo { get; set; }
 }

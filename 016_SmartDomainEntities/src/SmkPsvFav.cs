@@ -10,4 +10,5 @@ public class SmkPsvFav
     public string SmkCod { get; set; } = null!;
 
     public string SmkTipo { get; set; } = null!;
+    public int? SmkPosicao { get; set; }
 }

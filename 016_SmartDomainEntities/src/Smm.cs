@@ -456,4 +456,6 @@ public class Smm
     public virtual Usr? SmmUsrLoginLancNavigation { get; set; }
 
     public virtual Usr? SmmVacUsrLancNavigation { get; set; }
+    public DateTime? SmmDthrPvrs { get; set; }
+    public string SmmCodDoc { get; set; }
 }

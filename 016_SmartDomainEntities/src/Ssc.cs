@@ -12,4 +12,8 @@ public class Ssc
     public string SscTab { get; set; } = null!;
 
     public int? SscNumDiasVctVincTransp { get; set; }
+    public int? PacReg { get; set; }
+    public DateTime? SscDtReg { get; set; }
+    public string SscTipo { get; set; }
+    public string SscDelLogica { get; set; }
 }

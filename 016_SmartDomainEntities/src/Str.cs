@@ -321,5 +321,9 @@ namespace Smart.Domain.Entities
         public virtual Str? StrTrakStrLocAtdNavigation { get; set; }
 
         public virtual ICollection<Usr> Usrs { get; set; } = new List<Usr>();
+        public string ToDto { get; set; }
+        public string StrIndMstr { get; set; }
+        public int? StrCdeCod { get; set; }
+        public int? StrCmpCod { get; set; }
     }
 }

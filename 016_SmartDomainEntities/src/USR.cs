@@ -233,4 +233,7 @@ public partial class Usr
     public virtual Psv? UsrPsvNavigation { get; set; }
 
     public virtual Str? UsrStrCodNavigation { get; set; }
+    public string UsrReg { get; set; }
+    public string UsrAtivoSn { get; set; }
+    public int? UsrNum { get; set; }
 }

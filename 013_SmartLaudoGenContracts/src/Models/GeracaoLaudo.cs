@@ -53,6 +53,20 @@ public class LaudoProcessadoResult
     public string TipoRegistro { get; set; } = "RCL";
     public List<string> Erros { get; set; } = new();
 
+    /// <summary>
+    /// A single error message; it is kept in Erros, so readers of Erros see it too.
+    /// </summary>
+    public string? Erro
+    {
+        get => Erros.FirstOrDefault();
+        set => Erros = value == null ? new() : new List<string> { value };
+    }
+
+    /// <summary>
+    /// The record has no doctor linked, so the report cannot be generated as delivered by the doctor.
+    /// </summary>
+    public bool NaoPodeGerarEntreguePeloMedico { get; set; }
+
     public string? RtfCabecalho { get; set; }
     public string? RtfRodape { get; set; }
     public string? RtfCorpo { get; set; }

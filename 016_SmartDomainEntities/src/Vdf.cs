@@ -1,4 +1,4 @@
-namespace Smart.Database.Models;
+namespace Smart.Domain.Entities;
 
 /// <summary>
 /// Two-field entity. The key mapping for VdfPacReg is not declared here.
