@@ -1,5 +1,4 @@
 using System;
-using System.Formats.Tar;
 
 
 
@@ -8,7 +7,6 @@ using System.IO;
 using System.IO.Compression;
 using System.Net.Http;
 using System.Net.Http.Headers;
-using System.Text.Json;
 using System.IO.Compression;
 
 
