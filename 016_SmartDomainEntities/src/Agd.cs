@@ -92,4 +92,5 @@ public partial class Agd
     public virtual Str? AgdStrCodNavigation { get; set; }
 
     public virtual Usr? AgdUsrGeraNavigation { get; set; }
+    public string AgdAgeNumero { get; set; }
 }

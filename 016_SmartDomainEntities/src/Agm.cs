@@ -305,4 +305,5 @@ public partial class Agm
     public int? Agm_cod { get; set; }
     public DateTime? AgmDthr { get; set; }
     public string AgmAgeNumero { get; set; }
+    public string AgmUsrIns { get; set; }
 }

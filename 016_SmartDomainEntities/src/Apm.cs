@@ -95,4 +95,8 @@ public partial class Apm
     public string ApmTipoIntervencao { get; set; }
     public int? ApmPsv { get; set; }
     public string ApmPcr { get; set; }
+    public int? ApmCod { get; set; }
+    public string ApmBmo { get; set; }
+    public string ApmCnv { get; set; }
+    public string ApmUsu { get; set; }
 }

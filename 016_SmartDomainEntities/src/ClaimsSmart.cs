@@ -12,6 +12,7 @@ public class ClaimsSmart
     public string Setor { get; set; }
     public string GrSesId { get; set; }
     public string Host { get; set; }
+    public short Serie { get; set; }
 }
 
 /// <summary>

@@ -87,6 +87,13 @@ public class ConexaoBanco
     /// </summary>
     public void MontarConnectionString()
     {
+        // SQLite's database is a file, named in Banco.
+        if (this.Tipobanco == "SQLITE")
+        {
+            this.ConnectioString = $"Data Source={this.Banco}";
+        }
+
+
         if (this.Tipobanco == "SQLSERVER")
         {
             this.ConnectioString = $"Server={this.Servidor};Database={this.Banco};User ID={this.Usuario};Password={this.PwdPlain};TrustServerCertificate=True;Application Name=Odontograma";
@@ -104,6 +111,12 @@ public class ConexaoBanco
     /// </summary>
     public void MontarConnectionString(CaxMap cax)
     {
+        if (this.Tipobanco == "SQLITE")
+        {
+            this.ConnectioString = $"Data Source={cax.cax_bd_name}";
+        }
+
+
         if (this.Tipobanco == "SQLSERVER")
         {
             this.ConnectioString = $"Server={cax.cax_servername};Database={cax.cax_bd_name};User ID={cax.cax_bd_usr};Password={cax.cax_bd_pwd};TrustServerCertificate=True;";

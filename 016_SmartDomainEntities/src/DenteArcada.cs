@@ -11,5 +11,8 @@ namespace Smart.Domain.Entities
         
         public int  ArcadaCod { get; set; }
         public string  ArcadaNome { get; set; }
+        public int? TipoDenteCod { get; set; }
+        public string PosicaoSup { get; set; }
+        public string PosicaoInf { get; set; }
     }
 }

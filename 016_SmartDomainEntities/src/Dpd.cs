@@ -39,5 +39,10 @@ namespace Smart.Domain.Entities
         public string  DpdCondutaStatus { get; set; }
         public int?  DpdCondutaPri { get; set; }
         public DateTime? DpdDth { get; set; }
+        public string DpdLet { get; set; }
+        public string DpdCod { get; set; }
+        public string DpdUsoCod { get; set; }
+        public string DpdDelLogica { get; set; }
+        public string DpdParam { get; set; }
     }
 }

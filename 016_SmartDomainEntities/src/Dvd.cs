@@ -27,5 +27,9 @@ namespace Smart.Domain.Entities
         public string  DvdIndDil { get; set; }
         public string  DvdObs { get; set; }
         public string DvdSitCod { get; set; }
+        public string DvdPscApres { get; set; }
+        public string DvdViaL { get; set; }
+        public string DvdViaEnt { get; set; }
+        public string DvdDosLib { get; set; }
     }
 }

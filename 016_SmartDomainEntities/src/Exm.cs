@@ -109,4 +109,5 @@ public partial class Exm
     public string ExmSitEspUti { get; set; }
     public string ExmSitEspInt { get; set; }
     public string ExmSitEspDoa { get; set; }
+    public string ExmStr { get; set; }
 }

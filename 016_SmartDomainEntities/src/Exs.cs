@@ -62,5 +62,6 @@ namespace Smart.Domain.Entities
         public System.DateTime? ExsDelDthr { get; set; }
         public string? ExsOrdemProcedSus { get; set; }
         public string ExsCleRef { get; set; }
+        public string ExsStt { get; set; }
     }
 }

@@ -39,5 +39,6 @@ namespace Smart.Domain.Entities
         public string? GccApiAgenda { get; set; }        
         public string GCpCnv { get; set; }
         public int? GccPac { get; set; }
+        public string GccAgeHml { get; set; }
     }
 }

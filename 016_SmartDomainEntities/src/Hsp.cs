@@ -364,6 +364,8 @@ namespace Smart.Domain.Entities
         public string HspSerieAgenda { get; set; }
         public string HspNome { get; set; }
         public string HspIni { get; set; }
+        public string HspSerieLanc { get; set; }
+        public short? HspDecidiuFicarLeito { get; set; }
     }
 
 }

@@ -17,4 +17,7 @@ public class Imd
 
     public string ImdAcaoRisco { get; set; }
     public string ImdMed { get; set; }
+    public string ImdEqp { get; set; }
+    public string ImdCriterioExameFeito { get; set; }
+    public string ImdIndAtivo { get; set; }
 }

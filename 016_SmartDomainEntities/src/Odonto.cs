@@ -50,4 +50,5 @@ public partial class Odonto
     public DateTime? DtaAvaliacao { get; set; }
     public int? ConvOdCod { get; set; }
     public string ConvOdSubCod { get; set; }
+    public DateTime? OdontoDthrLan { get; set; }
 }

@@ -105,4 +105,5 @@ public partial class OdontoPlano
     public int? Psv { get; set; }
     public int? PlanoOdontogramaCod { get; set; }
     public int? PlanoRclCod { get; set; }
+    public string PlanoDescr { get; set; }
 }

@@ -27,4 +27,7 @@ public partial class OdontoRaiz
     public virtual OdontoSituacao SituacaoCodNavigation { get; set; } = null!;
 
     public virtual ICollection<OdontoPlano> OdontoPlanos { get; set; } = new List<OdontoPlano>();
+    public int? OdontoRaizCodSu { get; set; }
+    public int? OdontoRaizCodSuDir { get; set; }
+    public int? OdontoRaizCodSuEsq { get; set; }
 }

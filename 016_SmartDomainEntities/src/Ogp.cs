@@ -15,4 +15,13 @@ public partial class Ogp
     public string? OgpLocalImg { get; set; }
 
     public virtual ICollection<OdontoPlano> OdontoPlanos { get; set; } = new List<OdontoPlano>();
+    public int? OdontoGrupoProcedimentoCod { get; set; }
+    public int? ConvenioCod { get; set; }
+    public string NomeConvenio { get; set; }
+    public string OdontoGrupoProcedimentoDescricao { get; set; }
+    public string OdontoGrupoProcedimentoStatus { get; set; }
+    public DateTime? OdontoGrupoProcedimentoDthrLan { get; set; }
+    public DateTime? OdontoGrupoProcedimentoDthrAlt { get; set; }
+    public string OdontoGrupoProcedimentoOperadorLan { get; set; }
+    public string OdontoGrupoProcedimentoOperadorAlt { get; set; }
 }

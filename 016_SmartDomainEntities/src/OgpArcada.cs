@@ -7,4 +7,5 @@ public partial class OgpArcada
     public int OgpArcadaCod { get; set; }
 
     public virtual DenteArcada OgpArcadaCodNavigation { get; set; } = null!;
+    public int? ArcadaCod { get; set; }
 }

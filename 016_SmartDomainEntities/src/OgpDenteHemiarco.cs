@@ -7,4 +7,5 @@ public partial class OgpDenteHemiarco
     public int OgpHemiarcoCod { get; set; }
 
     public virtual DenteHemiarco OgpHemiarcoCodNavigation { get; set; } = null!;
+    public int? HemiarcoCod { get; set; }
 }

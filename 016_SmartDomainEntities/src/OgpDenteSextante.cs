@@ -7,4 +7,5 @@ public partial class OgpDenteSextante
     public int OgpDenteSextanteCod { get; set; }
 
     public virtual DenteSextante OgpDenteSextanteCodNavigation { get; set; } = null!;
+    public int? SextanteCod { get; set; }
 }

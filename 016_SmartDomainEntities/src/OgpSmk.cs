@@ -9,4 +9,6 @@ public partial class OgpSmk
     public string OgpSmkCod { get; set; } = null!;
 
     public string OgpSmkStatus { get; set; } = null!;
+    public int? OdontoProcedimentoCod { get; set; }
+    public int? OdontoGrupoProcedimentoCod { get; set; }
 }

@@ -428,4 +428,7 @@ public partial class Pac
     public string PacApel { get; set; }
     public string Classificacao { get; set; }
     public int? PacRioId { get; set; }
+    public int? PacProfCod { get; set; }
+    public int? PacConvCod { get; set; }
+    public string PacGrupoProc { get; set; }
 }

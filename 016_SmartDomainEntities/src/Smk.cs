@@ -612,4 +612,18 @@ public class Smk
     public string SmkCodFabr { get; set; }
     public string SmkSmk { get; set; }
     public string SmkSmkTipo { get; set; }
+    public string SmkOsmOri { get; set; }
+    public int? DenteSu { get; set; }
+    public int? ArcadaCod { get; set; }
+    public int? HemiarcoHa { get; set; }
+    public int? SextanteSt { get; set; }
+    public string SmkExibLs { get; set; }
+    public string QuadranteSq { get; set; }
+    public string FaceSf { get; set; }
+    public string RaizMesial { get; set; }
+    public string RaizPalatinaLingual { get; set; }
+    public string RaizDistal { get; set; }
+    public string QuantArcadaAr { get; set; }
+    public string QuantDenteDe { get; set; }
+    public string QuantRaizRa { get; set; }
 }

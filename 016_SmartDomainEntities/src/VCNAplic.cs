@@ -32,4 +32,24 @@ public partial class VcnAplic
     public int VcnAPacReg { get; set; }
 
     public string VcnASituacaoVac { get; set; } = null!;
+    public DateTime? VcnAData { get; set; }
+    public int? VcnALoteNum { get; set; }
+    public int? VcnADosagemQtd { get; set; }
+    public int? VcnAAplAgenNum { get; set; }
+    public int? VcnASeq { get; set; }
+    public string VcnASeqDosagem { get; set; }
+    public int? VcnAVcnBulaSeq { get; set; }
+    public string VcnANomeCom { get; set; }
+    public string VcnAPAtiTextoLivreAplic { get; set; }
+    public string VcnAPAtiTextoLivre { get; set; }
+    public string VcnAVcnPesInicio { get; set; }
+    public string VcnAVcnPesFim { get; set; }
+    public int? VcnrefInicialNum { get; set; }
+    public int? VcnrefFinalNum { get; set; }
+    public int? VcnrefPesqNum { get; set; }
+    public int? VcnaPesNum { get; set; }
+    public string VcnrefUnidMedida { get; set; }
+    public string VcnInSys { get; set; }
+    public string VcnNxt { get; set; }
+    public string VcnAGrupo { get; set; }
 }

@@ -16,7 +16,7 @@ namespace Smart.Application.ServiceUtil
         /// <summary>
         /// The empty strings make the repository fall back to its default connection.
         /// </summary>
-        public async Task<int> ObterContador(string tipoContador, int serie)
+        public async Task<int> ObterContador(string tipoContador, int serie = 0)
         {
             return await ObterContadorTabela(tipoContador, serie, "", "", "");
         }
@@ -33,7 +33,7 @@ namespace Smart.Application.ServiceUtil
         /// Null or empty connection details are passed through unchanged, and the repository
         /// decides what they mean.
         /// </summary>
-        public async Task<int> ObterContadorTabela(string tipo, int serie, string? connectionString = null, string? tipoBanco = null, string? versaoOracle = null)
+        public async Task<int> ObterContadorTabela(string tipo, int serie = 0, string? connectionString = null, string? tipoBanco = null, string? versaoOracle = null)
         {
             return await _contadorTabelaRepository.ObterContadorTabela(tipo, serie, connectionString, tipoBanco, versaoOracle);
         }

@@ -16,6 +16,12 @@ namespace Smart.Application.ServiceUtil
         private readonly IMemoryCache _memoryCache;
         private readonly IFusoHorarioRepository _fusoHorarioRepository;
 
+        public FusoHorario(IMemoryCache memoryCache, IFusoHorarioRepository fusoHorarioRepository)
+        {
+            _memoryCache = memoryCache;
+            _fusoHorarioRepository = fusoHorarioRepository;
+        }
+
         public async Task SetUtc(string strCod)
         {
             // Used when the sector is unknown or has no offset of its own.

@@ -118,5 +118,14 @@ namespace Smart.Application.ServiceUtil
         {
             return _requestContext?.ClaimSmart?.Host;
         }
+        public string IniIngCod { get; set; }
+        public string IniCod { get; set; }
+        public string? IniValor { get; set; }
+        public string? IniDescr { get; set; }
+        public string? IniObs { get; set; }
+        public string? IniPadrao { get; set; }
+        public string? IniValid { get; set; }
+        public string? IniValidTipo { get; set; }
+        public string? IniValorSimples { get; set; }
     }
 }

@@ -18,7 +18,7 @@ public static class DaaiFormularioHelper
     /// concatenando os títulos pelo caminho até a raiz (ex.: "Queixas Clínicas/Histórico da Doença/Descrição").
     /// </summary>
     /// <param name="json">JSON nativo do editor de formulários.</param>
-    public static List<(string Descricao, string Valor)> AchatarJson(string json)
+    public static List<(string path, string valueStr)> AchatarJson(string json)
     {
         var pares = new List<(string, string)>();
 

@@ -88,5 +88,17 @@ namespace Smart.Application.DTO.Agenda
         /// Campo AGM_EXT - Extensão do código da classificação
         /// </summary>
         public string AgmExt { get; set; }
+        public DateTime DataAgendamento { get; set; }
+        public int PrestadorCodigo { get; set; }
+        public string ClasseProcedimento { get; set; }
+        public string Procedimento { get; set; }
+        public string Local { get; set; }
+        public DateTime Horario { get; set; }
+        public string InformacoesAdicionais { get; set; }
+        public string Restricoes { get; set; }
+        public string Anesteco { get; set; }
+        public string Localidade { get; set; }
+        public int AgmPcm { get; set; }
+        public string AgmTipoHorario { get; set; }
     }
 }

@@ -14,5 +14,12 @@ namespace Smart.Application.DTO.Agenda
         public Smk smk { get; set; }
         public Ctf ctf { get; set; }
         public Psv psv { get; set; }
+        public DateTime? AGM_DTHR_FIM { get; set; }
+        public DateTime? AGM_DTHR_CONFIRMADA { get; set; }
+        public DateTime? AGM_DTHR_CHEGADA { get; set; }
+        public DateTime? AGM_DTHR_ATEND { get; set; }
+        public string PLANO_NOME { get; set; }
+        public string CNV_NOME { get; set; }
+        public int CNV_CRT_CODIGO { get; set; }
     }
 }

@@ -18,5 +18,9 @@ namespace Smart.Application.DTO.Agenda
         public string CodigoServico { get; set; } = string.Empty;
         public DateTime? DataInicio { get; set; }
         public DateTime? DataFinal { get; set; }
+        public string DatInicio { get; set; }
+        public string DatFim { get; set; }
+        public string? Prestador { get; set; }
+        public string Filial { get; set; }
     }
 }

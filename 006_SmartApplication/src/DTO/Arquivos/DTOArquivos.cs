@@ -27,6 +27,18 @@ namespace Smart.Application.DTO.Arquivos
         public string ImgIndPessoal { get; set; }
         public string ImgUsrLoginReg { get; set; }
         public string ImgRclImpressao { get; set; }
+        public int id { get; set; }
+        public string Nome { get; set; }
+        public string Local { get; set; }
+        public string Apelido { get; set; }
+        public string Caminho { get; set; }
+        public string nomeOriginal { get; set; }
+        public string imgTipo { get; set; }
+        public int caxId { get; set; }
+        public DateTime? DataModificacao { get; set; }
+        public string UsuarioModificacao { get; set; }
+        public string? ImgDelLogica { get; set; }
+        public short? Prioridade { get; set; }
     }
 
     public class DTOPasta

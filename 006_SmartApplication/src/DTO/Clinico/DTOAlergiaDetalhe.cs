@@ -28,5 +28,26 @@ namespace Smart.Application.DTO.Clinico
         public int? DataAlergiaMes { get; set; }
         public int? DataAlergiaAno { get; set; }
         public string Origem { get; set; }
+        public string PacRegistro { get; set; }
+        public string PacNome { get; set; }
+        public string? PacSexo { get; set; }
+        public DateTime? PacDataNascimento { get; set; }
+        public int PacIdade { get; set; }
+        public string AlergiaDescricao { get; set; }
+        public DateTime? AlergiaData { get; set; }
+        public int? Cid { get; set; }
+        public string RegistroMedico { get; set; }
+        public string MedClassificacao { get; set; }
+        public string CodigoTipo { get; set; }
+        public string TipoDescricao { get; set; }
+        public string Detalhe { get; set; }
+        public string NivelApp { get; set; }
+        public string CodigoSubstancia { get; set; }
+        public string SubstanciaDescricao { get; set; }
+        public int? CodigoCid { get; set; }
+        public string CidDescricao { get; set; }
+        public bool Inativo { get; set; }
+        public int? HsdNum { get; set; }
+        public int? MedCod { get; set; }
     }
 }

@@ -25,5 +25,6 @@ namespace Smart.Application.DTO.Clinico
         /// Initialised to an empty list, so callers can add rows without a null check.
         /// </summary>
         public List<DTODpdDetalhe> Detalhes { get; set; } = new List<DTODpdDetalhe>();
+        public int PacReg { get; set; }
     }
 }

@@ -10,5 +10,6 @@ namespace Smart.Application.DTO.Clinico
         public string CidNome { get; set; }
         public string PatNome { get; set; }
         public string Descricao { get; set; }
+        public int DpdPdgNum { get; set; }
     }
 }

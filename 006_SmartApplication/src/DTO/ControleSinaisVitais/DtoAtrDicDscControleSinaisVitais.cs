@@ -39,5 +39,11 @@ namespace Smart.Application.DTO.ControleSinaisVitais
         public string AtrValidTipoRes { get; set; }
         public string AtrFormtab { get; set; }
         public string AtrComb { get; set; }
+        public string CodDsc { get; set; }
+        public string Nome { get; set; }
+        public int CodAtr { get; set; }
+        public string Descricao { get; set; }
+        public string TipoFormato { get; set; }
+        public string DescFormato { get; set; }
     }
 }

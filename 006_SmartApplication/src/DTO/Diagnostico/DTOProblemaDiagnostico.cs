@@ -54,5 +54,35 @@ namespace Smart.Application.DTO.Diagnostico
         public DateTime? HspDthra { get; set; }
         public string HspTratInt { get; set; }
         public int? CfPri { get; set; }
+        public string PdgDescricao { get; set; }
+        public string PdgDta { get; set; }
+        public string PdgHra { get; set; }
+        public string PdgTp { get; set; }
+        public int? PdgOrdNum { get; set; }
+        public string PdgOrdInst { get; set; }
+        public string PdgPeriodicidade { get; set; }
+        public string PdgDiasDuracao { get; set; }
+        public string PdgUnico { get; set; }
+        public int? PdgCidCod { get; set; }
+        public int? PdgObsCid { get; set; }
+        public int? PdgSetorCid { get; set; }
+        public string PdgDtInicio { get; set; }
+        public int? MotAltaCid { get; set; }
+        public string MotAltaCidExt { get; set; }
+        public string PdgIndicador { get; set; }
+        public string PdgStatus { get; set; }
+        public DateTime? PdgDthrInterrompido { get; set; }
+        public string PdgUsrInterrompido { get; set; }
+        public string PdgMotInterrompido { get; set; }
+        public string PdgObsInterrompido { get; set; }
+        public string PdgUsuInc { get; set; }
+        public string PdgDtInc { get; set; }
+        public string PdgHrInc { get; set; }
+        public string PdgUsuAlt { get; set; }
+        public string PdgDtAlt { get; set; }
+        public string PdgHrAlt { get; set; }
+        public string PdgOrig { get; set; }
+        public string PdgAutorTp { get; set; }
+        public string CodProfissional { get; set; }
     }
 }

@@ -17,5 +17,18 @@ namespace Smart.Application.DTO.Diagnostico
         /// Nullable reference to another problem entry by its number.
         /// </summary>
         public int? PdePdeNum { get; set; }
+        public int Pac { get; set; }
+        public int Hsp { get; set; }
+        public int? Num { get; set; }
+        public string Tipo { get; set; }
+        public string? Responsavel { get; set; }
+        public string Status { get; set; }
+        public string TipoResolvido { get; set; }
+        public string Resolvido { get; set; }
+        public DateTime? DtHoraInterrupcao { get; set; }
+        public string UsuInterrupcao { get; set; }
+        public string MotivoInterrupcao { get; set; }
+        public string JustificativaInterrupcao { get; set; }
+        public string DelLogica { get; set; }
     }
 }

@@ -32,5 +32,8 @@ namespace Smart.Application.DTO.Diagnostico
         /// Plain text as loaded; no values are fixed by this class.
         /// </summary>
         public string SituacaoVacina { get; set; }
+        public int Id { get; set; }
+        public DateTime? DT_SISTEMA { get; set; }
+        public string LOCAL_APLICACAO { get; set; }
     }
 }

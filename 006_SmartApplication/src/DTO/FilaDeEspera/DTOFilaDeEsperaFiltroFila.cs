@@ -18,5 +18,12 @@ namespace Smart.Application.DTO.FilaDeEspera
         //Filtro por Grupo/Convênio
         public bool ckIndividual { get; set; }
         public bool ckEmGrupo { get; set; }
+        public int Codigo { get; set; }
+        public DateTime DtInicio { get; set; }
+        public DateTime DtFim { get; set; }
+        public string Opcao { get; set; }
+        public string? Setor { get; set; }
+        public int Pagina { get; set; }
+        public string TamanhoPagina { get; set; }
     }
 }

@@ -1,3 +1,4 @@
+using Smart.Application.DTO.Convenio;
 using Smart.Application.DTO.Impressao;
 using Smart.LaudoGen.Contracts;
 using System.Collections.Generic;

@@ -24,5 +24,17 @@ namespace Smart.Application.DTO.OdontogramaMod
         public List<DTOOdontoPlano> Planos { get; set; }
 
 
+        public DateTime? DataInclusao { get; set; }
+        public string UsuarioNome { get; set; }
+        public string OdontogramaNome { get; set; }
+        public int? OdontoCod { get; set; }
+        public string TipoOdontograma { get; set; }
+        public int Paciente { get; set; }
+        public DateTime? DataHora { get; set; }
+        public string Status { get; set; }
+        public int TotalPlanos { get; set; }
+        public int TotalRcls { get; set; }
+        public int TotalSmks { get; set; }
+        public string CoresDentes { get; set; }
     }
 }

@@ -36,5 +36,31 @@ namespace Smart.Application.DTO.OdontogramaMod
         public int qtProcedimentos { get; set; }
         public List<DTOOdontoPlano>? procedimentos { get; set; }
         public bool? dentePermanente { get; set; }
+        public string DenteInci { get; set; }
+        public int OdontogramaCod { get; set; }
+        public string DenteNome { get; set; }
+        public string DenteExcluido { get; set; }
+        public string DenteLimite { get; set; }
+        public string OdontoDenteCol { get; set; }
+        public string OdontoDenteCir { get; set; }
+        public string DenteArcad { get; set; }
+        public string DenteNumero { get; set; }
+        public string DenteSequencia { get; set; }
+        public string DenteNumeroSuperinumerario { get; set; }
+        public string Mesio { get; set; }
+        public string MesioName { get; set; }
+        public string MesioSituacaoCod { get; set; }
+        public string Oclusal { get; set; }
+        public string OclusalName { get; set; }
+        public string OclusalSituacaoCod { get; set; }
+        public string Vestibular { get; set; }
+        public string VestibularName { get; set; }
+        public string VestibularSituacaoCod { get; set; }
+        public string Lingual { get; set; }
+        public string LingualName { get; set; }
+        public string LinguaSituacaoCod { get; set; }
+        public string Distal { get; set; }
+        public string DistalName { get; set; }
+        public string DistalSituacaoCod { get; set; }
     }
 }

@@ -17,5 +17,10 @@ namespace Smart.Application.DTO.OdontogramaMod
         public List<DTOOdontoPlano>? procedimentos { get; set; }
 
 
+        public int? ArcadaCod { get; set; }
+        public string NomeTapinha { get; set; }
+        public int DenteArcadaPosicao { get; set; }
+        public int? TipoDenteCod { get; set; }
+        public int? OdontoArcadaCod { get; set; }
     }
 }

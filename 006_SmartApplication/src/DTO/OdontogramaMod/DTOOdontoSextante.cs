@@ -13,5 +13,12 @@ namespace Smart.Application.DTO.OdontogramaMod
         public string sextanteNome { get; set; }
         //código da situação do sextante
         public string odontoSextanteSituacao { get; set; }
+        public int? DenteCod { get; set; }
+        public int? ArcadaCod { get; set; }
+        public int? HemiarcoCod { get; set; }
+        public string NomeTapinha { get; set; }
+        public int DenteArcadaPosicao { get; set; }
+        public int? TipoDenteCod { get; set; }
+        public int? OdontoArcadaCod { get; set; }
     }
 }

@@ -19,6 +19,8 @@ namespace Smart.Application.DTO.OdontogramaMod
         public string ObservacaoPlano { get; set; }
         public string StatusProcedimento {  get; set; }
         
+        public string pexGrupos { get; set; }
+        public string pexProcedimentos { get; set; }
     }
 
     /// <summary>
@@ -30,6 +32,8 @@ namespace Smart.Application.DTO.OdontogramaMod
         public List<DTOQuadroLateralIcone> C1 { get; set; }
         public List<DTOQuadroLateralIcone> C2 { get; set; }
         public List<DTOQuadroLateralIcone> C3 { get; set; }
+        public int Total { get; set; }
+        public DateTime Data { get; set; }
     }
 
 

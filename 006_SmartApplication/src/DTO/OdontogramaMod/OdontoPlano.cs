@@ -72,6 +72,50 @@ namespace Smart.Application.DTO.OdontogramaMod
         /// Null unless the caller fills it, so check it before iterating.
         /// </summary>
         public List<DTORegistroClinico> registrosClinicos { get; set; }
+        public string PlanoDescr { get; set; }
+        public string OdontoStatus { get; set; }
+        public int? ProcCod { get; set; }
+        public int? RaizCod { get; set; }
+        public string Outros { get; set; }
+        public string OutrosTexto { get; set; }
+        public string OrcamentoPlano { get; set; }
+        public int? ProcDocCod { get; set; }
+        public string ProcDocDescr { get; set; }
+        public string ProcDescricao { get; set; }
+        public string ProcTipoDescr { get; set; }
+        public string ProcValor { get; set; }
+        public string Atividade { get; set; }
+        public int? EspecialidadeCod { get; set; }
+        public int? AreaId { get; set; }
+        public string TUSS { get; set; }
+        public int? EspecialidadeId { get; set; }
+        public string DentesFace { get; set; }
+        public int OdontoDenteCod { get; set; }
+        public int? PlanoOdontogramaCod { get; set; }
+        public int? PlanoPac { get; set; }
+        public int? PlanoDenteSuCod { get; set; }
+        public int? PlanoDenteSiCod { get; set; }
+        public DTOOdontoProcedimento Procedimento { get; set; }
+        public string Odonto { get; set; }
+        public DateTime? PlanoDataAbertura { get; set; }
+        public int? PlanoArcadaCod { get; set; }
+        public int? PlanoHemiarcoCod { get; set; }
+        public int? PlanoSextanteCod { get; set; }
+        public DateTime? PlanoDataEvolucao { get; set; }
+        public string PlanoQuantidade { get; set; }
+        public string PlanoOutro { get; set; }
+        public string PlanoDescricao { get; set; }
+        public string PlanoProcedimentoExterno { get; set; }
+        public DateTime? PlanoDataConversao { get; set; }
+        public string PlanoConvertido { get; set; }
+        public string PlanoOrtodontico { get; set; }
+        public string PlanoCustoProcedimento { get; set; }
+        public string PlanoOperadorLan { get; set; }
+        public string PlanoOperadorAlt { get; set; }
+        public DateTime? PlanoDthrLan { get; set; }
+        public DateTime? PlanoDthrAlt { get; set; }
+        public string Usuario { get; set; }
+        public int? PlanoProcedimentoCod { get; set; }
     }
 
     /// <summary>

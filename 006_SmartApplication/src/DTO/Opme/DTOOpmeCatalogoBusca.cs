@@ -17,4 +17,12 @@ public class DTOOpmeCatalogoBusca
     public string? CodSiaSus { get; set; }
     public string? CodSihSus { get; set; }
     public string? Setor { get; set; }
+    public string SmkCod { get; set; }
+    public string SmkTipo { get; set; }
+    public string SmkCodAmb { get; set; }
+    public string SmkCodSiaSus { get; set; }
+    public string SmkCodSihSus { get; set; }
+    public string SmkCodPro { get; set; }
+    public string SmkCodFabr { get; set; }
+    public string SmkDescr { get; set; }
 }

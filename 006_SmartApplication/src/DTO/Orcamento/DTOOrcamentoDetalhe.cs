@@ -10,5 +10,21 @@ namespace Smart.Application.DTO.Orcamento
         public Domain.Entities.Usr? usuario { get; set; }
         public Domain.Entities.Psv? prestador { get; set; }
         public Domain.Entities.Str? unidade { get; set; }
+        public int OrpNum { get; set; }
+        public DateTime OrpDthr { get; set; }
+        public int? PacCod { get; set; }
+        public string PacNome { get; set; }
+        public decimal OrpValOrig { get; set; }
+        public decimal OrpValDesc { get; set; }
+        public decimal OrpValTotal { get; set; }
+        public string OrpStatus { get; set; }
+        public string OrpQtdMedAprov { get; set; }
+        public string OrpQtdMedProgr { get; set; }
+        public DateTime? OrpPropDthr { get; set; }
+        public int OrpFaturarPlano { get; set; }
+        public string OrpFilaEspera { get; set; }
+        public string Grades { get; set; }
+        public string Propostas { get; set; }
+        public string Subtitulo { get; set; }
     }
 }

@@ -27,5 +27,24 @@ namespace Smart.Application.DTO.Orcamento
         public string? SmkRot { get; set; }
         public string? local { get; set; }
         public int? DenteCod { get; set; }
+        public int? SrvPctFatCod { get; set; }
+        public string SigtapCodigo { get; set; }
+        public string Sigla { get; set; }
+        public string CodigoEspTratamento { get; set; }
+        public string SmkCod { get; set; }
+        public string SmkTipo { get; set; }
+        public string EspTratDesc { get; set; }
+        public string LocalDescricao { get; set; }
+        public DateTime? IopDthr { get; set; }
+        public string QtdSolic { get; set; }
+        public string QtdAprov { get; set; }
+        public string QtdProgr { get; set; }
+        public decimal Total { get; set; }
+        public string IopSituacao { get; set; }
+        public int? PctMcnCod { get; set; }
+        public string PctMcnDesc { get; set; }
+        public int? ItemCabId { get; set; }
+        public int? PacAtnCod { get; set; }
+        public int? FdpPctCod { get; set; }
     }
 }

@@ -69,4 +69,13 @@ public class DTOPaciente
     public List<DTOCid>? DiagnosticosAtivosLista { get; set; }
 
 
+    public int pacienteCodigo { get; set; }
+    public string? pacienteNome { get; set; }
+    public string cpf { get; set; }
+    public string rg { get; set; }
+    public string passaporte { get; set; }
+    public string dataNascimento { get; set; }
+    public string? nomeMae { get; set; }
+    public string celular { get; set; }
+    public string cns { get; set; }
 }

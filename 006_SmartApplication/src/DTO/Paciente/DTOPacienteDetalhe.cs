@@ -13,5 +13,8 @@ namespace Smart.Application.DTO.Paciente
         public Domain.Entities.TipoSsGen? tipo { get; set; }
 
 
+        public string clspNumPassaport { get; set; }
+        public string clspNumRg { get; set; }
+        public string clspNumCpf { get; set; }
     }
 }

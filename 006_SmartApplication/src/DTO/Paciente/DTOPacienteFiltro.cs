@@ -23,5 +23,8 @@ namespace Smart.Application.DTO.Paciente
         /// Single free-text term, kept apart from the per-field filters above.
         /// </summary>
         public string? buscaGeral { get; set; }
+        public string Cpf { get; set; }
+        public int Paciente { get; set; }
+        public string Reg { get; set; }
     }
 }

@@ -14,4 +14,10 @@ public class DTOExames
     public string? ExmPedInterno { get; set; }
     public string? ExmCodConv { get; set; }
     public int? FdlId { get; set; }
+    public string ExmNumAtd { get; set; }
+    public string ExmSitEspCond { get; set; }
+    public string ExmSitEspAmb { get; set; }
+    public string ExmSitEspUti { get; set; }
+    public string ExmSitEspInt { get; set; }
+    public string ExmSitEspDoa { get; set; }
 }

@@ -26,6 +26,13 @@ public class DTOHistoricoPedidoExame
     public int? PexOsmNum { get; set; }
     public string? PexJustifRetroativa { get; set; }
     public bool TemExterno { get; set; }
+    public int? Pac_Cod { get; set; }
+    public DateTime? Pac_Dthr { get; set; }
+    public string Pac_Usr { get; set; }
+    public string Primeiro_Exame { get; set; }
+    public int Qtd_Exames { get; set; }
+    public int Qtd_Resultados { get; set; }
+    public string Total_Itens { get; set; }
 }
 
 public class DTOHistoricoPedidoExamePaginado
@@ -39,4 +46,7 @@ public class DTOHistoricoPedidoExamePaginado
     public int PageSize { get; set; }
 
     public int TotalPages { get; set; }
+    public int TotalItens { get; set; }
+    public int Pagina { get; set; }
+    public int TamanhoPagina { get; set; }
 }

@@ -42,4 +42,9 @@ public class DTOItemExame
     public int? ExsItemPai { get; set; }
     public bool? ExsRclVinculo { get; set; }
     public string? ExsCodConv { get; set; }
+    public string Pex { get; set; }
+    public string Exs { get; set; }
+    public short OsmSerie { get; set; }
+    public int? OsmNum { get; set; }
+    public string Item { get; set; }
 }

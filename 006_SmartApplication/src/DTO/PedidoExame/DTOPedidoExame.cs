@@ -40,4 +40,10 @@ public class DTOPedidoExame
      */
     public DateTime? datainicio { get; set; }
     public DateTime? datafim { get; set; }
+    public string PexSolic { get; set; }
+    public string PexTpatd { get; set; }
+    public int? PexPsv { get; set; }
+    public string PexPrior { get; set; }
+    public string PexLocInternacao { get; set; }
+    public string PexSetorSol { get; set; }
 }

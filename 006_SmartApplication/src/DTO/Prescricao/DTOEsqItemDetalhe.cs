@@ -31,4 +31,8 @@ public class DTOEsqItemDetalhe
     /// Incluir defaults to true, so items are kept unless explicitly deselected.
     /// </summary>
     public bool Incluir { get; set; } = true;
+    public string EsqGrupo { get; set; }
+    public string AdpTipo { get; set; }
+    public string AdpCod { get; set; }
+    public string LmedItens { get; set; }
 }

@@ -18,4 +18,8 @@ public class DTOGrupoEsquema
     /// </summary>
     public int? IdxPscPrtCopias { get; set; }
     public string? IdxDelLogica { get; set; }
+    public int EsqAsc { get; set; }
+    public string EsqTipo { get; set; }
+    public string EsqCod { get; set; }
+    public string? EsqDescr { get; set; }
 }

@@ -18,6 +18,35 @@ public class DTOHistoricoPrescricao
     public string? Assinante { get; set; }
     public DateTime? CdgDthr { get; set; }
     public int? QuantidadeItens { get; set; }
+    public int? PscCpoeNum { get; set; }
+    public string ItensCancelados { get; set; }
+    public int? fptCod { get; set; }
+    public string funPre { get; set; }
+    public int? atdNum { get; set; }
+    public string pacRegPrescricao { get; set; }
+    public string pmepPrescricao { get; set; }
+    public DateTime? pmepData { get; set; }
+    public string sitPrescricao { get; set; }
+    public string sitPrescricaoMotAnulacao { get; set; }
+    public DateTime? pmepDataFeito { get; set; }
+    public string? tipoAtendimento { get; set; }
+    public string funcionarioPrescrito { get; set; }
+    public string funcionarioCancelado { get; set; }
+    public int PscPac { get; set; }
+    public short PscHsp { get; set; }
+    public short? PscApm { get; set; }
+    public string PscCod { get; set; }
+    public short PscNum { get; set; }
+    public string PscNumRef { get; set; }
+    public short? PscAsc { get; set; }
+    public string PscTip { get; set; }
+    public int? ApmPsv { get; set; }
+    public string ApmPcr { get; set; }
+    public string Nome { get; set; }
+    public string TipoPrescNome { get; set; }
+    public DateTime? DtPsc { get; set; }
+    public string ItHist { get; set; }
+    public int RecordCount { get; set; }
 }
 
 public class DTOHistoricoPrescricaoPaginado
@@ -27,4 +56,9 @@ public class DTOHistoricoPrescricaoPaginado
     public int Page { get; set; }
     public int PageSize { get; set; }
     public int TotalPages { get; set; }
+    public List<DTOHistoricoPrescricao> Itens { get; set; }
+    public int Pagina { get; set; }
+    public int TamanhoPagina { get; set; }
+    public string Results { get; set; }
+    public int? TotalCount { get; set; }
 }

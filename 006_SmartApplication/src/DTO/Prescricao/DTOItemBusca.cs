@@ -30,4 +30,18 @@ public class DTOItemBusca
     public string? AdpNomeExtendido { get; set; }
     public string? AdpBusCod { get; set; }
     public short? AdpIdxN1 { get; set; }
+    public int? AdpPsv { get; set; }
+    public string AdpMod { get; set; }
+    public string AdpTempoInfusao { get; set; }
+    public string AdpFreq { get; set; }
+    public string AdpDur { get; set; }
+    public string AdpTempo { get; set; }
+    public string AdpRemarc { get; set; }
+    public string AdpDrg { get; set; }
+    public string AdpDil { get; set; }
+    public string AdpGts { get; set; }
+    public string AdpTip { get; set; }
+    public string AdpUrg { get; set; }
+    public string AdpRef { get; set; }
+    public string AdpRat { get; set; }
 }

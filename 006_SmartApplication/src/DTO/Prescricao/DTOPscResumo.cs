@@ -424,4 +424,41 @@ public class DTOPscResumo
     /// Armazena a unidade para inserir no MEVO
     /// </summary>
     public string? PscMevoUnidade { get; set; }
+    public string Codigo { get; set; }
+    public string Nome { get; set; }
+    public string Conc { get; set; }
+    public string Unconc { get; set; }
+    public string Dose { get; set; }
+    public string PoolDiluente { get; set; }
+    public string Via { get; set; }
+    public string Intervalo { get; set; }
+    public string IntervaloGts { get; set; }
+    public string TempoInfusao { get; set; }
+    public string Unidade { get; set; }
+    public string Via2 { get; set; }
+    public string Modo { get; set; }
+    public string DoseInfusao { get; set; }
+    public string VolumeDiluente { get; set; }
+    public string Psn { get; set; }
+    public string FlagAditivo { get; set; }
+    public string FlagBomba { get; set; }
+    public int Pac { get; set; }
+    public int Hsp { get; set; }
+    public string NumPsc { get; set; }
+    public string NumPscAsc { get; set; }
+    public int? AgrCod { get; set; }
+    public string AgrNome { get; set; }
+    public int? AgrMed { get; set; }
+    public string AgrCrtl { get; set; }
+    public string AgrDose { get; set; }
+    public string AgrVia { get; set; }
+    public string AgrFreq { get; set; }
+    public string AgrDur { get; set; }
+    public string AgrTesq { get; set; }
+    public string AgrRat { get; set; }
+    public string AgrForma { get; set; }
+    public string AgrVelin { get; set; }
+    public string AgrDiluente { get; set; }
+    public string AgrVolume { get; set; }
+    public bool? AgrFreqSN { get; set; }
 }

@@ -29,4 +29,22 @@ public class DTORestricaoPat
     
     // IMEDICAM
     public string CidNome { get; set; }
+    public string PatDescri { get; set; }
+    public string Medicamento { get; set; }
+    public string EntidadePrincipal { get; set; }
+    public string DoseMaximaAlerta { get; set; }
+    public string NumeroUsos { get; set; }
+    public string SilNumero { get; set; }
+    public string PrincipioAtivo { get; set; }
+    public string RestIndicAdulto { get; set; }
+    public string RestIndicPct { get; set; }
+    public string RestIndicMed { get; set; }
+    public string Alerta { get; set; }
+    public string MsgParaSistemaDiagnostico { get; set; }
+    public string AmbCod { get; set; }
+    public string Mensagem { get; set; }
+    public string? PscTip { get; set; }
+    public short PscNum { get; set; }
+    public short? PscAsc { get; set; }
+    public string? PscCod { get; set; }
 }

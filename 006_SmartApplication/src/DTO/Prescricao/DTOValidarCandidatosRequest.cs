@@ -66,6 +66,15 @@ public class DTOInteracaoImd
     public string Obs { get; set; } = string.Empty;
     public string GrauRisco { get; set; } = string.Empty; // C / B / A
     public string AcaoRisco { get; set; } = string.Empty; // E (exibir) | B (bloqueia)
+    public string Severidade { get; set; }
+    public string BulMedPrev { get; set; }
+    public string BulMedUso { get; set; }
+    public string Interacoes { get; set; }
+    public int? Codigo { get; set; }
+    public string TextoPrioritario { get; set; }
+    public string TextoParaCoParticip { get; set; }
+    public string CorVermelha { get; set; }
+    public string Observacao { get; set; }
 }
 
 public class DTONovaReceitaMevo

@@ -32,4 +32,6 @@ public class DtoRtfUsuarioLibera
     public string?      PsvNome         { get; set; }
     public string?      PsvConselho     { get; set; }
     public int?         PsvCrm          { get; set; }
+    public string? UsrNome { get; set; }
+    public string UsrReg { get; set; }
 }

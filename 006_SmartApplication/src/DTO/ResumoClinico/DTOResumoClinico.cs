@@ -19,6 +19,7 @@ public class DTOResumoClinicoItem
     public string? RclTxt { get; set; }
     public int DscCod { get; set; }
     public int AtrNum { get; set; }
+    public string CidNome { get; set; }
 }
 
 public class DTOResumoClinicoLabLink
@@ -35,6 +36,7 @@ public class DTOResumoClinicoLabLink
     public int Ordem { get; set; }
     public string? LinkWeblaudos { get; set; }
     public string? B2bPadrao { get; set; }
+    public string Url { get; set; }
 }
 
 public class DTOResumoClinicoResponse

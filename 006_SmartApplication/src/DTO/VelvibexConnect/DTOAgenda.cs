@@ -87,4 +87,17 @@ namespace Smart.Application.DTO.VelvibexConnect
         public string? prestadorFinal { get; set; }
         public string? prestadorTempoTotal { get; set; }
     }
+
+    /// <summary>
+    /// The action taken on the booking and the user who took it; the date is text, not a DateTime.
+    /// </summary>
+    public class acao
+    {
+        public string? tipo { get; set; }
+        public string? data { get; set; }
+        public string? nome { get; set; }
+        public string? cpf { get; set; }
+        public string? user { get; set; }
+        public string? email { get; set; }
+    }
 }

@@ -5,7 +5,7 @@ namespace Smart.Application.Interfaces.Repositories
 {
     public interface IAlergiaRepository
     {
-        Task<List<(string Qualitativo, string Quantitativo)>> BuscarAlergiasPacienteDetalhadoAsync(int pacReg);
+        Task<List<(string PatCod, string PatNome)>> BuscarAlergiasPacienteDetalhadoAsync(int pacReg);
         /// <summary>
         /// hspNum defaults to 0, so leaving it out passes 0, not null.
         /// </summary>

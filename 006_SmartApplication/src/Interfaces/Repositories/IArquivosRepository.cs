@@ -62,7 +62,7 @@ public interface IArquivosRepository
 	/// AdicionarImgRclAsync) e devolve os metadados <b>e o binário</b>
 	/// pra conversão em base64 na camada de serviço.
 	/// </summary>
-	Task<(decimal ImgCod, string ImgNome, string ImgExtensao, int? ImgBin, string ImgTipo, byte[]? ImgImagem)?> BuscarImgParaBase64Async(decimal imgCod);
+	Task<(decimal ImgCod, string ImgNome, string ImgExtensao, int? ImgCaxId, string ImgTipoDoc, byte[]? ImgImagem)?> BuscarImgParaBase64Async(decimal imgCod);
 
 	/// <summary>
 	/// Lê o conteúdo (IMG_IMAGEM) de uma imagem que vive em VBWALL/CAX.
@@ -75,10 +75,10 @@ public interface IArquivosRepository
 	/// Variante de <c>BuscarImgParaBase64Async</c> para a tabela
 	/// <c>IMG_RCL</c> (identidade inteira). Retorna metadados + binário.
 	/// </summary>
-	Task<(int ImgId, string ImgNome, string ImgExtensao, byte[]? ImgImagem, int? ImgBin)?> BuscarImgRclParaBase64Async(int imgCod);
+	Task<(int ImgRclInd, string ImgRclObs1, string ImgRclExtensao, byte[]? ImgRclImg, int? ImgRclCaxId)?> BuscarImgRclParaBase64Async(int imgCod);
 
 	/// <inheritdoc cref="BuscarImgImagemEmCaxAsync"/>
-	Task<(int ImgId, string ImgNome, string ImgExtensao, byte[]? ImgImagem)?> BuscarImgRclEmCaxParaBase64Async(int imgCod, int caxId);
+	Task<(int ImgRclInd, string ImgRclObs1, string ImgRclExtensao, byte[]? ImgRclImg)?> BuscarImgRclEmCaxParaBase64Async(int imgCod, int caxId);
 	/// <summary>
 	/// Null when the RCL has no imported-report indicator.
 	/// </summary>

@@ -25,7 +25,7 @@ public interface IControleDeAcessoRepository
 	/// <summary>
 	/// Create, view and alter flags for a function and group pair; null when no row exists.
 	/// </summary>
-	Task<(string AcsIndCriar, string AcsIndVer, string AcsIndAlt)?> BuscarAcsPorFncCodEGrpAsync(
+	Task<(string AcsFncCod, string AcsGrpCod, string AcsNivel)?> BuscarAcsPorFncCodEGrpAsync(
 		string fncCod, string grpCod);
 	Task<List<Uaf>> BuscarUafPorFncCodELoginAsync(string fncCod, string login, string indAcesso);
 }

@@ -25,11 +25,11 @@ public interface IDescritorRepository
 	/// Same count without filtering by name.
 	/// </summary>
 	Task<int> ContarCabsPorTipoESetoresSemNomeAsync(string tipo, string[] setores, string banda);
-	Task<(string? SmkStr, string? SmkDthr, int? SmkNum)?> BuscarSmkComCabPorCodETipoAsync(
+	Task<(string cabTipo, string cabNome, int? pplId)?> BuscarSmkComCabPorCodETipoAsync(
 		string? smkCod, string? cabTipo, string? cabBanda);
 	Task<string?> BuscarSmmStrPorOsmAsync(short? osmSerie, int? osmNum, int? smmNum);
 	Task<string?> BuscarSmkStrPorCodETipoAsync(string? smkCod, string? smkTipo);
-	Task<(string? CabStrCod, DateTime? CabDthr, int? CabNum)?> BuscarCabPorTipoBandaNomeSetorAsync(
+	Task<(string cabStrCod, DateTime? cabDthrUltAlter, int? cabPplId)?> BuscarCabPorTipoBandaNomeSetorAsync(
 		string? cabTipo, string? cabBanda, string? cabNome, string? cabStrCod);
 	/// <summary>
 	/// Unlike the tuple variant above, returns the whole CAB entity.
@@ -46,8 +46,8 @@ public interface IDescritorRepository
 	/// <summary>
 	/// The key of the first CAB that matches; null when nothing matches.
 	/// </summary>
-	Task<(string CabStrCod, DateTime? CabDthr, int? CabNum)?> BuscarCabPorTipoBandaNomeAsync(string? cabTipo, string? cabBanda, string? cabNome);
-	Task<(string CabStrCod, DateTime? CabDthr, int? CabNum)?> BuscarCabPorTipoBandaSetorAsync(string? cabTipo, string? cabBanda, string? cabStrCod);
+	Task<(string cabNome, DateTime? cabDthrUltAlter, int? cabPplId)?> BuscarCabPorTipoBandaNomeAsync(string? cabTipo, string? cabBanda, string? cabNome);
+	Task<(string cabNome, DateTime? cabDthrUltAlter, int? cabPplId)?> BuscarCabPorTipoBandaSetorAsync(string? cabTipo, string? cabBanda, string? cabStrCod);
 	/// <summary>
 	/// Highest RET number for the given report date-time.
 	/// </summary>
@@ -56,16 +56,16 @@ public interface IDescritorRepository
 	/// <summary>
 	/// Joins RCL to its SMK, so the result carries the SMK keys of the report.
 	/// </summary>
-	Task<(int? SmkPac, int? SmkNum, string SmkCod, string SmkTipo)?> BuscarRclComSmkPorChaveAsync(
+	Task<(int? RclOsm, int? RclHsp, string SmkCabNome, string SmkStr)?> BuscarRclComSmkPorChaveAsync(
 		int? rclPac, string? rclTpcod, string? rclCod, DateTime? rclDthr);
-	Task<(string Cnv, string Nasc)?> BuscarHspPorPacENumAsync(int? hspPac, int? hspNum);
+	Task<(string HspStrCod, string HspLoc)?> BuscarHspPorPacENumAsync(int? hspPac, int? hspNum);
 	Task<string?> BuscarLocStrPorPacECodAsync(int? locPac, string? locCod);
 	Task<String?> BuscarCabTextoPorTipoStrCodBandaNomeAsync(string? cabTipo, string? cabStrCod, string? cabBanda, string? cabNome);
 	Task<String?> BuscarCabTipoPorNomeSetorBandaAsync(string? cabNome, string? cabStrCod, string? cabBanda);
 	/// <summary>
 	/// Attribute rows of an SMK; the AtrOpc column may be null.
 	/// </summary>
-	Task<List<(int AtrNum, short AtrSeq, string AtrRec, string AtrTip, string AtrMvc, string? AtrOpc)>>
+	Task<List<(int dscCod, short atrNum, string atrTipo, string atrForm, string atrRot, string atrFormtab)>>
 		BuscarAtributosPorSmkCodETipoAsync(string smkCod, string smkTipo);
 	/// <summary>
 	/// When dtAlter is given it picks the descriptor text by date; when null it takes the default.

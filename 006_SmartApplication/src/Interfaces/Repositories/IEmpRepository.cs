@@ -1,4 +1,3 @@
-using Smart.Application.DTO.Emp;
 using Smart.Domain.Entities;
 using System;
 using System.Collections.Generic;
@@ -11,11 +10,11 @@ namespace Smart.Application.Interfaces.Repositories
     /// </summary>
     public interface IEmpRepository
     {
-        Task<List<(int EmpCod, string EmpNomeAbrev, string EmpCGC)>> BuscarEmpresasTercerizadasAsync(string busca);
+        Task<List<(int EmpCod, string EmpNome, string EmpRazSocExtendidaEmp)>> BuscarEmpresasTercerizadasAsync(string busca);
         /// <summary>
         /// horaAtual selects the contract in force at that moment; null means none applies for the
         /// company, unit and requesting sector.
         /// </summary>
-        Task<(CtrSs Ctr, CtrSsStr Str)?> BuscarContratoVigenteAsync(int empCod, string unidadeStrCod, string setorSolic, DateTime horaAtual);
+        Task<(CtrSs ctr_ss, CtrSsStr ctr_ss_str)?> BuscarContratoVigenteAsync(int empCod, string unidadeStrCod, string setorSolic, DateTime horaAtual);
     }
 }

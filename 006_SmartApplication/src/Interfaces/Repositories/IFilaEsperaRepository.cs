@@ -62,7 +62,7 @@ namespace Smart.Application.Interfaces.Repositories
         /// The current patient and arrival time are passed so the entry being served is not
         /// returned as the next one.
         /// </summary>
-        Task<(int FleOrdem, DateTime FleDthrChegada)> ObterProximoAsync(string strCod, int psvCod, DateTime dthrIni, DateTime dthrFim, DateTime dthrChegadaAtual, int pacRegAtual);
+        Task<(int pacReg, DateTime dthrChegada)> ObterProximoAsync(string strCod, int psvCod, DateTime dthrIni, DateTime dthrFim, DateTime dthrChegadaAtual, int pacRegAtual);
         Task<ResultadoPrefixo?> ObterProximoPrefixoAsync(int psvCod, DateTime dthrIni, DateTime dthrFim);
         Task<ResultadoFila?> ObterProximoPorPrefixoAsync(string strCod, int psvCod, DateTime dthrIni, DateTime dthrFim);
         /// <summary>

@@ -47,7 +47,7 @@ namespace Smart.Application.Interfaces.Repositories
         /// <summary>
         /// Null when no licence data exists for the login and session.
         /// </summary>
-        Task<(string origem, int sessoesAtivas, int licencasConsumidas)?> BuscarValidaLicencaUnidadeAsync(string login, int sessionid);
+        Task<(string SonLogin, int CpssonLicFlutuante, int CpssonLicHospitais)?> BuscarValidaLicencaUnidadeAsync(string login, int sessionid);
         Task<string?> BuscarSessionBdIdAsync();
     }
 }

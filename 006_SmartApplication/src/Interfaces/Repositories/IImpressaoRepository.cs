@@ -52,12 +52,11 @@ namespace Smart.Application.Interfaces.Repositories
         /// <summary>
         /// strCod optionally narrows the lookup by sector; null when the request is not found.
         /// </summary>
-        Task<(Pex Pex, Pac Pac, Cnv Cnv, Psv Psv, Emp EmpCnv, Emp EmpHsp,
-            Osm Osm, Cfg Cfg, List<(Exm Exm, Exs Exs, string ItemNome, string CnvSusCod)> ExmExsData,
-            string MedCRM, Emp? MedEmp, string MedCnvCod, Emp? InstEmp, Cnv? InstCnv)?>
+        Task<(Pex? Pex, Pac? Pac, Cnv? Cnv, Psv? Psv, Emp? Emp, Emp? EmpCaixa, Osm? Osm,
+            (Cfg? Cfg, List<(Exm Exm, Exs Exs, string? SmkCodTuss, string? SmkUnTpTabela)> Exames, string? NomePlan, Emp? EmpSol, string? CodPlanTiss, Emp? EmpExec, Cnv? CnvPlan)? Tiss)?>
             BuscarDadosTissAsync(int pexPac, DateTime pexDthr, string? strCod = null);
 
-        Task<List<(string MedPlsNum, string MedSgu)>> BuscarEspecialidadesMedicoAsync(int medCod);
+        Task<List<(string CboS, string Nome)>> BuscarEspecialidadesMedicoAsync(int medCod);
         /// <summary>
         /// Stores the chosen print options on the service order.
         /// </summary>
@@ -66,8 +65,8 @@ namespace Smart.Application.Interfaces.Repositories
         /// <summary>
         /// Returns the logo bytes and file extension, or null when the health plan has none.
         /// </summary>
-        Task<(byte[] ArqImagem, string ExtArq)?> BuscarLogoConvenioAsync(string cnvCod);
-        Task<List<(string ItsCod, string ItsNome, string ItsTipo, decimal PxoQtd)>> BuscarItensPedidoAsync(int pexPac, DateTime pexDthr);
+        Task<(byte[] ImgImagem, string ImgExtensao)?> BuscarLogoConvenioAsync(string cnvCod);
+        Task<List<(string? Cod, string Tipo, string Nome, decimal Qtde)>> BuscarItensPedidoAsync(int pexPac, DateTime pexDthr);
         Task<string> BuscarPlanoPacienteAsync(string pacPlnCod, string pacCnv);
         Task<string?> BuscarNomeCidAsync(string cidCod);
     }

@@ -16,7 +16,7 @@ namespace Smart.Application.Interfaces.Repositories
         /// </summary>
         Task<string?> GetIni(string iniIngCod, string iniCod, string valorDefault);
         Task<string?> GetIni(string iniIngCod, string iniCod);
-        Task<string?> GetIniPorHost(string iniIngCod, string iniCod, string host, string valorDefault);
+        Task<string?> GetIniPorHost(string iniIngCod, string iniCod, string host, string valorDefault = null);
         /// <summary>
         /// Persists pending changes made via Update and AddAsync.
         /// </summary>
@@ -26,7 +26,7 @@ namespace Smart.Application.Interfaces.Repositories
         Task<Ini?> BuscarIniPorChaveAsync(string iniCod, string iniIngCod);
         Task AdicionarIniAsync(Ini ini);
         Task AtualizarIniAsync(Ini ini);
-        Task<List<(Str Str, StrVal StrVal)>> BuscarStrsComStrValAsync(string? strCod);
+        Task<List<(Str str, StrVal strVal)>> BuscarStrsComStrValAsync(string? strCod);
         Task<StrVal?> BuscarStrValPorCodAsync(string strCod);
         Task AdicionarStrValAsync(StrVal strVal);
         Task AtualizarStrValAsync(StrVal strVal);

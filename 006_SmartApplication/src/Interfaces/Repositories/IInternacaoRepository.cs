@@ -15,7 +15,7 @@ namespace Smart.Application.Interfaces.Repositories
         /// <summary>
         /// hspNum null covers all admissions of the patient; condAtiva restricts to active ones.
         /// </summary>
-        Task<List<(Hsp Hsp, Psv Psv)>> BuscarHspComPsvAsync(int pacReg, int? hspNum, bool condAtiva);
+        Task<List<(Hsp hsp, Psv psv)>> BuscarHspComPsvAsync(int pacReg, int? hspNum, bool condAtiva);
         Task<Hsp?> BuscarHspPorChaveAsync(int hspNum, int hspPac);
         /// <summary>
         /// Finds the queue entry to close after an admission, using the day before and the

@@ -65,6 +65,6 @@ public interface ILabApoioRepository
     /// <summary>
     /// Both parts of the tuple are nullable and can be absent independently.
     /// </summary>
-    Task<(string? osImport, string? osEtiqueta)> BuscarImportacaoEtiquetaOsAsync(short osmSerie, int osmNum);
+    Task<(string? Serie, string? Indicador)> BuscarImportacaoEtiquetaOsAsync(short osmSerie, int osmNum);
     Task<string?> BuscarCodigoClienteMw20Async();
 }

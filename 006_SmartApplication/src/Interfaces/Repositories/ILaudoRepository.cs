@@ -28,5 +28,5 @@ public interface ILaudoRepository
     /// <summary>
     /// Each item pairs a Dic with its Dsc for the given code.
     /// </summary>
-    Task<List<(Dic Dic, Dsc Dsc)>> BuscarDescritoresPorSmkAsync(string rclCod);
+    Task<List<(Dic dic, Dsc dsc)>> BuscarDescritoresPorSmkAsync(string rclCod);
 }

@@ -384,7 +384,7 @@ public interface IOdontogramaRepository
     /// <summary>
     /// Busca RCL com SMK por chave
     /// </summary>
-    Task<(Rcl Rcl, Smk? Smk)?> BuscarRclComSmkPorChaveAsync(int rclPac, string rclTpcod, string rclCod, DateTime rclDthr);
+    Task<(Rcl Rcl, Smk Smk)?> BuscarRclComSmkPorChaveAsync(int rclPac, string rclTpcod, string rclCod, DateTime rclDthr);
 
     /// <summary>
     /// Busca OdontoPlano por código (com tracking)
@@ -609,15 +609,15 @@ public interface IOdontogramaRepository
     /// <summary>
     /// Busca um OdontoDente relativo baseado em um denteCod série específica
     /// </summary>
-    Task<(OdontoDente OdontoDente, Dente Dente)?> BuscarOdontoDentePermanenteRelativoAsync(int odontoCod, int denteCod);
+    Task<(OdontoDente odontoDente, Dente dente)?> BuscarOdontoDentePermanenteRelativoAsync(int odontoCod, int denteCod);
 
     /// <summary>
     /// Busca os OdontoDentes com faces
     /// </summary>
-    Task<List<(OdontoDente OdontoDente, Dente Dente, OdontoDenteFace? OdfMesial, OdontoDenteFace? OdfDistal, OdontoDenteFace? OdfOclusal, OdontoDenteFace? OdfVestibular, OdontoDenteFace? OdfLingual, OdontoDenteFace? OdfesMesial)>> BuscarOdontoDentesComFacesParaHistoricoAsync(List<OdontoDente> odontoDentesFiltrados);
+    Task<List<(OdontoDente OdontoDente, Dente Dente, OdontoDenteFace? FaceLeft, OdontoDenteFace? FaceRight, OdontoDenteFace? FaceTop, OdontoDenteFace? FaceLow, OdontoDenteFace? FaceCenter, OdontoDenteFace? FaceFundo)>> BuscarOdontoDentesComFacesParaHistoricoAsync(List<OdontoDente> odontoDentesFiltrados);
 
     /// <summary>
     /// Busca odontoDentes com dentes para obter deciduos e fdi
     /// </summary>
-    Task<List<(int OdontoCod, int DenteSu, string Fdi)>> BuscarOdontoDentesComDentesPorOdontogramaAsync(int odontoCod);
+    Task<List<(int DentePalmer, int OdontogramaCod, string Deciduo)>> BuscarOdontoDentesComDentesPorOdontogramaAsync(int odontoCod);
 }

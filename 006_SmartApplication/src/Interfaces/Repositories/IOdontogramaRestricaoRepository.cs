@@ -28,21 +28,21 @@ namespace Smart.Application.Interfaces.Repositories
         /// reads them by the tuple names ConjSmk1 and ConjSmk2, so renaming those elements breaks
         /// callers.
         /// </summary>
-        Task<(List<RtcConjuSmk> ConjSmk1, List<RtcConju> ConjSmk2)> BuscarDenteConjuntoAsync(DTOOdontoPlano plano);
-        Task<(List<RtcConjuSmk> ConjSmk1, List<RtcConju> ConjSmk2)> BuscarArcadaConjuntoAsync(DTOOdontoPlano plano);
-        Task<(List<RtcConjuSmk> ConjSmk1, List<RtcConju> ConjSmk2)> BuscarHemiarcoConjuntoAsync(DTOOdontoPlano plano);
-        Task<(List<RtcConjuSmk> ConjSmk1, List<RtcConju> ConjSmk2)> BuscarSextanteConjuntoAsync(DTOOdontoPlano plano);
-        Task<(List<RtcConjuSmk> ConjSmk1, List<RtcConju> ConjSmk2)> BuscarLocalConjuntoAsync(DTOOdontoPlano plano);
+        Task<(List<RtcConjuSmk> Restricoes, List<RtcConju> Conjuntos)> BuscarDenteConjuntoAsync(DTOOdontoPlano plano);
+        Task<(List<RtcConjuSmk> Restricoes, List<RtcConju> Conjuntos)> BuscarArcadaConjuntoAsync(DTOOdontoPlano plano);
+        Task<(List<RtcConjuSmk> Restricoes, List<RtcConju> Conjuntos)> BuscarHemiarcoConjuntoAsync(DTOOdontoPlano plano);
+        Task<(List<RtcConjuSmk> Restricoes, List<RtcConju> Conjuntos)> BuscarSextanteConjuntoAsync(DTOOdontoPlano plano);
+        Task<(List<RtcConjuSmk> Restricoes, List<RtcConju> Conjuntos)> BuscarLocalConjuntoAsync(DTOOdontoPlano plano);
 
         /// <summary>
         /// The two-procedure lookups return RestricaoSmk1 and RestricaoSmk2 rows under the same
         /// tuple names as the conjunto lookups, although the element types differ.
         /// </summary>
-        Task<(List<RestricaoSmk1> ConjSmk1, List<RestricaoSmk2> ConjSmk2)> BuscarDCDoisProcedimentosAsync(DTOOdontoPlano plano);
-        Task<(List<RestricaoSmk1> ConjSmk1, List<RestricaoSmk2> ConjSmk2)> BuscarACDoisProcedimentosAsync(DTOOdontoPlano plano);
-        Task<(List<RestricaoSmk1> ConjSmk1, List<RestricaoSmk2> ConjSmk2)> BuscarHCDoisProcedimentosAsync(DTOOdontoPlano plano);
-        Task<(List<RestricaoSmk1> ConjSmk1, List<RestricaoSmk2> ConjSmk2)> BuscarSCDoisProcedimentosAsync(DTOOdontoPlano plano);
-        Task<(List<RestricaoSmk1> ConjSmk1, List<RestricaoSmk2> ConjSmk2)> BuscarLCDoisProcedimentosAsync(DTOOdontoPlano plano);
+        Task<(List<RestricaoSmk1> Restricoes, List<RestricaoSmk2> Restricoes2)> BuscarDCDoisProcedimentosAsync(DTOOdontoPlano plano);
+        Task<(List<RestricaoSmk1> Restricoes, List<RestricaoSmk2> Restricoes2)> BuscarACDoisProcedimentosAsync(DTOOdontoPlano plano);
+        Task<(List<RestricaoSmk1> Restricoes, List<RestricaoSmk2> Restricoes2)> BuscarHCDoisProcedimentosAsync(DTOOdontoPlano plano);
+        Task<(List<RestricaoSmk1> Restricoes, List<RestricaoSmk2> Restricoes2)> BuscarSCDoisProcedimentosAsync(DTOOdontoPlano plano);
+        Task<(List<RestricaoSmk1> Restricoes, List<RestricaoSmk2> Restricoes2)> BuscarLCDoisProcedimentosAsync(DTOOdontoPlano plano);
 
         /// <summary>
         /// Returns a string, not an entity, for the given rtcConjuId.
@@ -229,12 +229,12 @@ namespace Smart.Application.Interfaces.Repositories
                                 int? sextanteCod,
                                 string smkCod,
                                 int? psvCod,
-                                DateTime? dataInicioInicioExecucao,
-                                DateTime? dataFimInicioExecucao,
-                                DateTime? dataInicioExecucao,
-                                DateTime? dataFimExecucao,
-                                bool apenasInicioNaoNulo = false,
-                                bool apenasExecucaoNaoNulo = false);
+                                DateTime? absIni,
+                                DateTime? absFim,
+                                DateTime? cfgIni,
+                                DateTime? cfgFim,
+                                bool geral = false,
+                                bool ambasArcadas = false);
 
         Task<OdontoPlano?> BuscarPrimeiroPlanoLocalPorSmkAsync(int? odontoLocalCod, string smkCod);
         Task<int> ContarPlanosLocalRestricaoAsync(
@@ -246,7 +246,7 @@ namespace Smart.Application.Interfaces.Repositories
                                 DateTime? dataFimInicioExecucao,
                                 DateTime? dataInicioExecucao,
                                 DateTime? dataFimExecucao,
-                                bool      apenasInicioNaoNulo  = false,
-                                bool      apenasExecucaoNaoNulo = false);
+                                bool      isExecucao  = false,
+                                bool      isSimultaneo = false);
     }
 }

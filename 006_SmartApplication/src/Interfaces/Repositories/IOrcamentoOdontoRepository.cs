@@ -1,4 +1,3 @@
-using Smart.Application.DTO.OrcamentoOdonto;
 using Smart.Domain.Entities;
 using System.Collections.Generic;
 using System.Threading.Tasks;

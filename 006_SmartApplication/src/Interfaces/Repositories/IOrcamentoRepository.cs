@@ -17,7 +17,7 @@ namespace Smart.Application.Interfaces.Repositories
         /// </summary>
         Task<Orp?> BuscarOrpPorNumTrackingAsync(int orpNum);
         /// <summary>Busca ORPs com STR. Tupla: (Orp, StrNome).</summary>
-        Task<List<(Orp Orp, string? StrNome)>> BuscarOrpsComStrAsync(DTOOrcamento filtro);
+        Task<List<(Orp orp, string strNome)>> BuscarOrpsComStrAsync(DTOOrcamento filtro);
 
         // ---------- ITENS IOP ----------
         Task<Iop?> BuscarIopAsync(int orpNum, int iopNum, string smkCod);
@@ -31,7 +31,7 @@ namespace Smart.Application.Interfaces.Repositories
         Task<Iop?> BuscarIopPorNumTrackingAsync(int orpNum, int iopNum);
         Task<List<Iop>> BuscarIopsPorOrpAsync(int orpNum);
         /// <summary>Lista IOPs com dados da SMK para montar a grid do orçamento.</summary>
-        Task<List<(Iop Iop, Smk? Smk)>> BuscarIopsComSmkAsync(int orpNum);
+        Task<List<(Iop iop, Smk smk)>> BuscarIopsComSmkAsync(int orpNum);
         /// <summary>
         /// Returns a decimal total; how inactive items are treated is not stated by the contract.
         /// </summary>
@@ -44,13 +44,13 @@ namespace Smart.Application.Interfaces.Repositories
         Task<Osm?> BuscarOsmPorPacHspAsync(int pacReg, short hspNum);
 
         /// <summary>Tipos de atendimento. Tupla: (Codigo, Descricao).</summary>
-        Task<List<(string Codigo, string Descricao)>> BuscarStrsAtendimentoAsync();
+        Task<List<(string StrCod, string StrNome)>> BuscarStrsAtendimentoAsync();
         Task<StrVal?> BuscarStrValAsync(string strCod);
         /// <summary>Convênios ativos vigentes agora. Tupla: (Codigo, Descricao).</summary>
-        Task<List<(string Codigo, string Descricao)>> BuscarCnvsAtivosAsync(System.DateTime horaUnidade);
+        Task<List<(string CnvCod, string CnvNome)>> BuscarCnvsAtivosAsync(System.DateTime horaUnidade);
         Task<List<Pln>> BuscarPlnsAsync();
         /// <summary>Legs ativos. Tupla: (Codigo, Descricao).</summary>
-        Task<List<(string Codigo, string Descricao)>> BuscarLegsAtivosAsync();
+        Task<List<(string LegCod, string LegDescr)>> BuscarLegsAtivosAsync();
         Task<List<Tdc>> BuscarTdcsAsync(string? busca, string? tdcCod);
         Task<List<TdcMtv>> BuscarTdcMtvsAsync(string tdcCod);
         /// <summary>

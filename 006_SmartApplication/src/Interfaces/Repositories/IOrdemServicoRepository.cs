@@ -14,7 +14,7 @@ namespace Smart.Application.Interfaces.Repositories
         // -------- Consultas (retornam tuplas Domain+apoio para a Application montar o response) --------
 
         /// <summary>OS pesquisadas pelo nº. da OS. Tupla: (Osm, PacNome).</summary>
-        Task<List<(Osm Osm, string? PacNome)>> BuscarOsmComPacAsync(DTONovaOs filtro);
+        Task<List<(Osm osm, string pacNome)>> BuscarOsmComPacAsync(DTONovaOs filtro);
 
         /// <summary>Histórico de OS do paciente paginado.</summary>
         Task<DTOHistoricoOsPaginado> ObterHistoricoPacientePaginadoAsync(int pacReg, int page, int pageSize,
@@ -24,11 +24,11 @@ namespace Smart.Application.Interfaces.Repositories
         /// Tuple elements are unnamed, so callers depend on positional order; inserting or
         /// reordering a field silently shifts meaning for every caller.
         /// </summary>
-        Task<System.Nullable<System.ValueTuple<string, string, short?, string, string, int>>> BuscarOsmInfoPagamentoAsync(short osmSerie, int osmNum);
+        Task<(string? OsmCnv, string? OsmLibPag, short? OsmHspNum, string? OsmStatus, string? OsmProc, int OsmPac)?> BuscarOsmInfoPagamentoAsync(short osmSerie, int osmNum);
         /// <summary>
         /// Same positional tuple risk: the DateTime is the fourth element.
         /// </summary>
-        Task<System.Nullable<System.ValueTuple<string, string, string, System.DateTime, string, string>>> BuscarOsmDadosValidadorSusAsync(short osmSerie, int osmNum);
+        Task<(string? OsmAtend, string? OsmCidCod, string? OsmCtleCnv, DateTime OsmDthr, string? OsmSusGrupoAtende, string? OsmSusTipoAtende)?> BuscarOsmDadosValidadorSusAsync(short osmSerie, int osmNum);
 
         /// <summary>OSM por chave composta.</summary>
         Task<Osm?> BuscarOsmAsync(short osmSerie, int osmNum);
@@ -37,10 +37,10 @@ namespace Smart.Application.Interfaces.Repositories
         Task<Cth?> BuscarCthAsync(int pacReg, int? cthNum, short? hspNum);
 
         /// <summary>SMM da OS com nome do prestador. Tupla: (Smm, PrestadorNome).</summary>
-        Task<List<(Smm Smm, string? PrestadorNome)>> BuscarSmmComSmkRotAsync(short? osmSerie, int? osmNum);
+        Task<List<(Smm smm, string smkRot)>> BuscarSmmComSmkRotAsync(short? osmSerie, int? osmNum);
 
         /// <summary>SMM por chave composta. Tupla: (Smm, Osm).</summary>
-        Task<(Smm Smm, Osm Osm)?> BuscarSmmAsync(short osmSerie, int osmNum, int smmNum);
+        Task<(Smm smm, Osm osm)?> BuscarSmmAsync(short osmSerie, int osmNum, int smmNum);
 
         /// <summary>Lista completa das SMM da OS.</summary>
         Task<List<Smm>> BuscarSmmPorOsAsync(short osmSerie, int osmNum);
@@ -101,14 +101,14 @@ namespace Smart.Application.Interfaces.Repositories
         /// <summary>
         /// Null when the OS has no billing protocol.
         /// </summary>
-        Task<(int CthNum, int OsmNum)?> BuscarProtocoloFaturamentoAsync(short osmSerie, int osmNum);
+        Task<(int HspSerie, int HspNum)?> BuscarProtocoloFaturamentoAsync(short osmSerie, int osmNum);
         /// <summary>
         /// osmSerie is int here, unlike the short used by the other OS lookups.
         /// </summary>
-        Task<(int OsmSerie, int OsmNum, System.DateTime EncDtSai)?> BuscarFpcPorOsmAsync(int osmSerie, int osmNum);
+        Task<(int FpcSerie, int FpcNum, DateTime FpcDthr)?> BuscarFpcPorOsmAsync(int osmSerie, int osmNum);
 
         /// <summary>Profissional do RCL (PSV + PAC). Tupla: (Rcl, Psv, Pac).</summary>
-        Task<(Rcl Rcl, Psv? Psv, Pac? Pac)?> BuscarRclComPsvPacAsync(int rclPac, string rclCod, System.DateTime rclDthr, string rclTpcod);
+        Task<(Rcl rcl, Psv lab, Pac pac)?> BuscarRclComPsvPacAsync(int rclPac, string rclCod, System.DateTime rclDthr, string rclTpcod);
 
         /// <summary>RCL da SMM atual.</summary>
         Task<Rcl?> BuscarRclComSmmAsync(short osmSerie, int osmNum, int smmNum, string smkCod, string smkTipo);

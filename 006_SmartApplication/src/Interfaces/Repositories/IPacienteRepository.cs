@@ -13,12 +13,12 @@ namespace Smart.Application.Interfaces.Repositories;
 public interface IPacienteRepository
 {
     /// <summary>Busca de pacientes. Tupla: Pac, ClsPac, RegConselho e RgDecript.</summary>
-    Task<List<(Pac Pac, ClsPac? ClsPac, string? RegConselho, string? RgDecript)>> BuscaAsync(DTOPacienteFiltro paciente);
+    Task<List<(Pac Paciente, ClsPac Classificacao, string? ProfissaoNome, string? ConvenioNome)>> BuscaAsync(DTOPacienteFiltro paciente);
 
     /// <summary>
     /// Null when the record has no image; otherwise the image comes paired with its patient.
     /// </summary>
-    Task<(Img Img, Pac Pac)?> BuscaImagemAsync(int registro);
+    Task<(Img Imagem, Pac Paciente)?> BuscaImagemAsync(int registro);
 
     /// <summary>
     /// Named without the Async suffix, although it is still awaitable.
@@ -28,7 +28,7 @@ public interface IPacienteRepository
     Task<string?> BuscaSetorAtualAsync(int registro);
 
     /// <summary>Localização atual do paciente. Retorna Loc + Str.</summary>
-    Task<(Loc Loc, Str? Str)?> GetLocacaoPaciente(int pacReg, short hspNum);
+    Task<(Loc Local, Str Setor)?> GetLocacaoPaciente(int pacReg, short hspNum);
 
     /// <summary>
     /// Returns a plain int, so an absent record cannot be told apart from a returned value by the

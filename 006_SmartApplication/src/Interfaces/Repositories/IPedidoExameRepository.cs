@@ -109,7 +109,7 @@ public interface IPedidoExameRepository
     /// Returns distinct protocol groupings per order; the nullable fields reflect items with no
     /// exam group, cost or duration set.
     /// </summary>
-    Task<List<(short? Exg, string Tap, short? Cust, int? Dur)>> BuscarExsTapCodDistintosAsync(int pexPac, DateTime pexDthr);
+    Task<List<(short? ExsPexHsp, string ExsTapCod, short? ExsPexOsmSerie, int? ExsPexOsmNum)>> BuscarExsTapCodDistintosAsync(int pexPac, DateTime pexDthr);
     /// <summary>
     /// The admission number is nullable so that protocols can be checked for outpatients without an
     /// admission.
@@ -132,6 +132,21 @@ public interface IPedidoExameRepository
     /// <summary>
     /// Tuples carry joined provider and sector names so callers avoid one lookup per order.
     /// </summary>
-    Task<List<(Pex Pex, string PsvNome, string PsvPsn, int SmkCod, string SmkNome)>> BuscarPexsComPsvAsync(int pacReg, DateTime? dthrInicio, DateTime? dthrFim);
-    Task<List<(Exs Exs, string ExmNome, string ExmTip, string ExmPatologia)>> BuscarExsComExmPorPexAsync(int pexPac, DateTime pexDthr);
+    Task<List<(Pex Pex, int PsvCod, string? PsvCodCpe, string? PsvTitulacao, string? PsvNome)>> BuscarPexsComPsvAsync(int pacReg, DateTime? dthrInicio, DateTime? dthrFim);
+    Task<List<(Exs Exs, string? Nome, string? SmkRot, string? SmkCod)>> BuscarExsComExmPorPexAsync(int pexPac, DateTime pexDthr);
+
+    /// <summary>
+    /// Filtered, non-deleted requests; see the implementation for which filter values mean
+    /// "ignore".
+    /// </summary>
+    Task<List<Pex>> GetPedidoExameAsync(DTOPedidoExame filtro);
+    /// <summary>
+    /// Requests for one patient with doctor details; both date bounds optional and inclusive.
+    /// </summary>
+    Task<List<(Pex Pex, string PsvNome, string PsvTrat, int PsvCod, string PsvTipo)>> GetPedidosByPacAsync(int pacReg, DateTime? dthrInicio, DateTime? dthrFim);
+    Task<List<DTOItemExame>> GetItensByPedidoExameAsync(Pex pedido);
+    /// <summary>
+    /// Null when no rule exists for that code and quantity.
+    /// </summary>
+    Task<ExmInc?> GetExmIncByExmCodQtAsync(decimal exmCod, int qt);
 }

@@ -42,7 +42,7 @@ public interface IPrescricaoRepository
     /// Returns the parent item's use and route, letting a child item inherit them; both can be null
     /// when the parent lacks them.
     /// </summary>
-    Task<(string? PscUso, string? PscVia)> BuscarPscPaiUsoViaAsync(int pacReg, int hspNum, short numPai);
+    Task<(string? Nome, string? Abrev)> BuscarPscPaiUsoViaAsync(int pacReg, int hspNum, short numPai);
     Task<(string? Nome, string? Abrev)> BuscarBmoNomeAbrevAsync(string bmoCod);
     Task<(string? Nome, string? Abrev)> BuscarBunNomeAbrevAsync(string bunCod);
     Task<(string? Nome, string? Abrev)> BuscarBviNomeAbrevAsync(string bviCod);
@@ -101,13 +101,13 @@ public interface IPrescricaoRepository
     Task<Adp?> ObterAdpAsync(string tipoPrescricao, string codigoItem);
 
     /// <summary>Busca os limites de dose por dia (BulDvd) configurados para os medicamentos da prescrição.</summary>
-    Task<IEnumerable<(string BulMed, string DosUnitCod, decimal DvdMax, decimal DvdMaxKg, decimal DvdMaxMt2)>> BuscarLimitesDvdAsync(string pscCod);
+    Task<IEnumerable<(string Via, string Unidade, decimal DoseMin, decimal DoseMax, decimal Fator)>> BuscarLimitesDvdAsync(string pscCod);
 
     /// <summary>Busca restrições de PAT/CID cruzadas com os diagnósticos ativos do paciente.</summary>
-    Task<IEnumerable<(string BulMed, string PatCod, string PscCodPrb, string PatGmedNome, string CidCodigo, string CidNome)>> BuscarPatCidRestricaoAsync(string bulMed);
+    Task<IEnumerable<(string PatCidPatNome, string PatCidCod, string PatCidTip, string RestEspecie, string PatCidAcao, string PatCidDescricao)>> BuscarPatCidRestricaoAsync(string bulMed);
 
     /// <summary>Verifica se o paciente possui alergia ao medicamento informado.</summary>
-    Task<(bool Encontrou, int PacReg, string PatCod, string CidCodigo, string CidNome)> VerificarAlergiasPacienteAsync(int pacReg, string bulMed);
+    Task<(bool Alergico, int Pat, string PatDes, string PatCid, string RestPct)> VerificarAlergiasPacienteAsync(int pacReg, string bulMed);
 
     /// <summary>Busca a base de conhecimento (UF + IBGE) da empresa matriz.</summary>
     Task<Emp?> ObterEmpresaBaseConhecimentoAsync();
@@ -172,7 +172,7 @@ public interface IPrescricaoRepository
     /// Busca APMs (cabeçalhos de prescrição) de um paciente com nome e PSN do prestador.
     /// Retorna tupla: (Apm, PsvNome, PsvPsn).
     /// </summary>
-    Task<List<(Apm Apm, string PsvNome, string PsvPsn, int SetCod, string StrNome)>> BuscarApmsComPsvAsync(
+    Task<List<(Apm Apm, string? Nome, string? BmoCod, int Qtd, string? Usuario)>> BuscarApmsComPsvAsync(
         int pacReg, DateTime? dthrInicio, DateTime? dthrFim);
 
     /// <summary>
@@ -190,7 +190,7 @@ public interface IPrescricaoRepository
     /// <summary>
     /// Busca uma APM específica com nome e PSN do prestador pelo Id combinado.
     /// </summary>
-    Task<(Apm? Apm, string PsvNome, string PsvPsn, string SetCod, DateTime? ApmStr)> BuscarApmComPsvPorIdAsync(
+    Task<(Apm? Apm, string UsuNom, string PsvNom, string ApmAssinante, DateTime? ApmCdgDthr)> BuscarApmComPsvPorIdAsync(
         short? apmNum, int? apmPac, short? apmHsp);
 
     // ===== Batch helpers para enriquecimento em memória (zero N+1) =====
@@ -202,7 +202,7 @@ public interface IPrescricaoRepository
     Task<HashSet<string>> BuscarCodigosMedicamentosMavAsync(IEnumerable<string> cods);
 
     /// <summary>Resolve AdpNome por AdpTipo+AdpCod em batch. Retorna Dictionary("AdpTipo|AdpCod" → AdpNome).</summary>
-    Task<Dictionary<string, string>> BuscarAdpNomesAsync(IEnumerable<(string AdpTipo, string AdpCod)> chaves);
+    Task<Dictionary<string, string>> BuscarAdpNomesAsync(IEnumerable<(string Tipo, string Cod)> chaves);
 
     // ===== Pit (itens pendentes para prescrição continuada) =====
     Task<bool> ExistePitAtivoAsync(int pacReg, short hspNum, string adpTipo, string adpCod);

@@ -6,6 +6,7 @@ using Smart.Application.DTO.ResumoClinico;
 using Smart.Application.DTO.FilaDeEspera;
 using Smart.Application.DTO.ServicoMaterialKit;
 using Smart.Application.DTO.OdontogramaMod;
+using Smart.Application.DTO.PedidoExame;
 
 namespace Smart.Application.Interfaces.Repositories;
 
@@ -48,7 +49,7 @@ public interface IRegistroClinicoRepository
     /// <summary>
     /// Returns the record together with its Smk and patient in one tuple.
     /// </summary>
-    Task<(Rcl rcl, Smk smk, Pac pac)> BuscarRegistroExistenteAsync(DTORegistroClinico dto);
+    Task<(Rcl Rcl, Smk Smk, Pac Pac)> BuscarRegistroExistenteAsync(DTORegistroClinico dto);
     Task<Osm?> BuscarOsmPorPacienteHospitalAsync(int pacReg, short? hspNum);
     Task<Smk?> BuscarSmkPorRegistroClinicoAsync(DTORegistroClinico dto);
     Task<Psv?> BuscarPrestadorAtualAsync(string usrLogin);
@@ -61,10 +62,10 @@ public interface IRegistroClinicoRepository
     Task<List<Rcd>> BuscarRcdsPorRegistroAsync(int rclPac, string rclTpCod, string rclCod, DateTime rclDthr);
     Task<string?> BuscarResultadoAtributoAsync(int dscCod, int atrNum, int rclPac, string rclTpcod, string rclCod, DateTime rclDthr);
     /// <summary>
-    /// Keys are (atrNum, dscCod), so the same attribute number under two descriptors gives two
+    /// Keys are (dscCod, atrNum), so the same attribute number under two descriptors gives two
     /// entries.
     /// </summary>
-    Task<Dictionary<(int atrNum, short dscCod), string>> BuscarTiposAtributosAsync(IEnumerable<int> dscCods);
+    Task<Dictionary<(int dscCod, short atrNum), string>> BuscarTiposAtributosAsync(IEnumerable<int> dscCods);
     Task<Osm?> BuscarOsmPorChaveAsync(short osmSerie, int osmNum);
     Task<Pac?> BuscarPacientePorRegistroAsync(int pacReg);
     Task<Smm?> BuscarSmmPorOsmAsync(short osmSerie, int osmNum, int smmNum);
@@ -115,13 +116,13 @@ public interface IRegistroClinicoRepository
     /// Busca os atributos de um formulario que estao configurados em daai (diagnostico
     /// assistido por CIAP). Retorna tupla com (dscCod, atrNum, daaiTab, qlfNom)
     /// </summary>
-    Task<List<(int dscCod, short atrNum, string daaiTab, string? qlfNom)>> BuscarAtrDaaiFormularioAsync(string smkTipo, string smkCod);
+    Task<List<(int dscCod, short atrNum, string dscDes, string? atrTipo)>> BuscarAtrDaaiFormularioAsync(string smkTipo, string smkCod);
 
     /// <summary>
-    /// Dado um conjunto de smks (smkCod, smkTipo), retorna os que possuem ao menos um
-    /// atributo com daai igual a 'CIDC' ou 'CIDECAT'
+    /// Dado um conjunto de smks (smkTipo, smkCod), retorna os que possuem ao menos um
+    /// atributo integrado ao DAAI
     /// </summary>
-    Task<HashSet<(string smkCod, string smkTipo)>> BuscarSmksComAtrDaaiAsync(IEnumerable<(string smkCod, string smkTipo)> smks);
+    Task<HashSet<(string smkTipo, string smkCod)>> BuscarSmksComAtrDaaiAsync(IEnumerable<(string smkTipo, string smkCod)> smks);
     /// <summary>
     /// Re-keys a record from pkRcl to novaPKRcl inside one transaction, so dependent rows never
     /// point at a key that no longer exists.
@@ -147,21 +148,15 @@ public interface IRegistroClinicoRepository
     Task<Rda?> BuscarRdaPorTranscrIdAsync(string rdaTranscrId);
     Task AtualizarRdaAsync(Rda rda);
     /// <summary>
-    /// Each row carries the record, display titles, Smk flags and a nested provider tuple, so
-    /// callers need no further lookups.
+    /// Each row carries the record with its Smk and provider data, so callers need no further
+    /// lookups.
     /// </summary>
-    Task<List<(Rcl Rcl, string RclDscTit, string RclDscTip, string RclDthrFim,
-                string SmkVisualizaMultimidia, string AtrTipoFormExibTit,
-                string? SmkTit,
-                (int PsvCod, string PsvNomPrf, string Csm, string Cbo, string CboDscPrf))>>
+    Task<List<(Rcl Rcl, string SmkRot, string? SmkLd, string? PsvCarreira, string? PrestadorNome, string? NomeRotinaSmkRot, string? Sigilo, int PrestadorTipoCod, string? PrestadorEspecialidade, string? PrestadorClassificacao, string? SmkCod, string? Menu)>>
         BuscarRclsComSmkEPsvAsync(int pacReg, string rclCod, DateTime? dthrInicio, DateTime? dthrFim);
     /// <summary>
     /// Null filter lists leave that filter off.
     /// </summary>
-    Task<List<(Rcl Rcl, string RclDscTit, string RclDscTip, string RclDthrFim,
-                string SmkVisualizaMultimidia, string AtrTipoFormExibTit,
-                string? SmkTit,
-                (int PsvCod, string PsvNomPrf, string Csm, string Cbo, string CboDscPrf))>>
+    Task<List<(Rcl Rcl, string SmkRot, string? SmkLd, string? PsvCarreira, string? PrestadorNome, string? NomeRotinaSmkRot, string? Sigilo, int PrestadorTipoCod, string? PrestadorEspecialidade, string? PrestadorClassificacao, string? SmkCod, string? Menu)>>
         BuscarUltimosRclsComSmkEPsvAsync(int pacReg, string rclCod,
                                             List<int>? tipoPrestador,
                                             List<string>? tipoEspecialidade,
@@ -192,10 +187,10 @@ public interface IRegistroClinicoRepository
     Task<bool> RemoverFavoritoAtestadoAsync(int psvCod, string cabNome);
 
     /// <summary>Busca textos anteriores usados em RCLs de ATESTADO pelo paciente e smkCod.</summary>
-    Task<List<(DateTime RclDthr, string Tit, string Cab)>> BuscarTextosAnterioresAtestadoAsync(int pacReg, string smkCod);
+    Task<List<(DateTime RclDthr, string TemplateNome, string RclStat)>> BuscarTextosAnterioresAtestadoAsync(int pacReg, string smkCod);
 
     /// <summary>Busca o LaudoRtfTexto (conteúdo RTF) de um RCL anterior específico pelo paciente, smkCod e timestamp.</summary>
-    Task<(string Rtf, string RclDscTit)?> BuscarLaudoRtfTextoAnteriorAtestadoAsync(int pacReg, string smkCod, DateTime rclDthr);
+    Task<(string LaudoRtfTexto, string TemplateNome)?> BuscarLaudoRtfTextoAnteriorAtestadoAsync(int pacReg, string smkCod, DateTime rclDthr);
 
     /// <summary>Busca internação ativa com dados de leito (Andar, Cid, Psv).</summary>
     Task<Hsp?> BuscarHspAtivoComDadosAsync(int pacReg);
@@ -225,4 +220,13 @@ public interface IRegistroClinicoRepository
     /// Reference range depends on method, sex, age in years and weight; either bound may be null.
     /// </summary>
     Task<(double? minimo, double? maximo)> BuscarRefParaConclusaoAsync(int dscCod, int atrNum, int metCod, string sexo, int idadeAnos, double peso);
+    /// <summary>
+    /// Practitioner linked to the login, or null.
+    /// </summary>
+    Task<Psv?> GetPsvByUsuarioAsync(string usrLogin);
+    Task<List<DTORegistroClinico>> GetRegistroClinicoAsync(DTOItemExame itemPedido);
+    /// <summary>
+    /// Patient of the request, or null.
+    /// </summary>
+    Task<Pac?> GetPacByPedidoAsync(Pex pedido);
 }

@@ -12,13 +12,13 @@ public interface IResumoClinicoRepository
     /// <summary>
     /// Both parts of the tuple may be null when the attribute has no such setting.
     /// </summary>
-    Task<(string? DelimitadorFormulario, string? AtrDaai)> BuscarAtrTipoFormAsync(int dscCod, int atrNum);
+    Task<(string? AtrTipo, string? AtrForm)> BuscarAtrTipoFormAsync(int dscCod, int atrNum);
 
     /// <summary>
     /// Retorna os itens do DPD (diretivas antecipadas/planejamento de cuidados) do paciente,
     /// com o resultado atual.
     /// </summary>
-    Task<List<(string rclPacCod, string rclTpcod, string rclCod, string rclDthr, string rclDscTit, string? pdgDscTit, string? txtObs)>> BuscarDpdResumoAsync(int pacReg, int pdgNum);
+    Task<List<(string Titulo, string DpdTipo, string CidCod, string CidNome, string EtdTipo, string EtdCod, string Descr)>> BuscarDpdResumoAsync(int pacReg, int pdgNum);
 
     /// <summary>
     /// Retorna os laboratorios apontados pela configuracao LVR do prestador (usr_grp -> vrl ativo ->

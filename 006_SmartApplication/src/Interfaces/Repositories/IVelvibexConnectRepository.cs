@@ -1,5 +1,4 @@
 using Smart.Application.DTO.Agenda;
-using Smart.Application.DTO.Faturamento;
 using Smart.Application.DTO.FilaDeEspera;
 using Smart.Application.DTO.OdontogramaMod;
 using Smart.Application.DTO.Orcamento;

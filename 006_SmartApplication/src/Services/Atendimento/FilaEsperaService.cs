@@ -1,14 +1,13 @@
 using Smart.Application.DTO.Paciente;
 using Smart.Domain.Entities;
-using Smart.Application.Interfaces.Repositories.Base;
 using Smart.Application.DTO.FilaDeEspera;
 using Smart.Application.Mapper.FilaEspera;
 using Smart.Application.Services.Cadastros;
 using Smart.Application.ServiceUtil;
+using Ini = Smart.Application.ServiceUtil.Ini;
 using Smart.Application.Extensao;
 using Smart.Application.Mapper;
 using Smart.Application.Interfaces.Repositories;
-using Smart.Application.DTO.Impressao.Atendimento.FilaDeEspera;
 using Smart.Domain;
 using Smart.Application.Interfaces;
 using Smart.Util;

@@ -1,5 +1,4 @@
 using Smart.Application.Constantes;
-using Smart.Application.DTO.AcessoSistema;
 using Smart.Application.Interfaces;
 using Smart.Application.Interfaces.Repositories;
 using Smart.Application.ServiceUtil;
@@ -198,7 +197,7 @@ public sealed class GrSesService
         byte[] chaveBytes = System.Text.Encoding.Default.GetBytes(s1);
         // Each Crypto call must return 1; any other result aborts with a numbered error so the
         // failing step can be told apart.
-        if (MD5Crypt.Crypto(INT_VALOR_VERIFICA_SIMPLES, nTam, chaveBytes, ref s0, ref s3) != 1)
+        if (MD5Crypt.Crypto(INT_VALOR_VERIFICA_SIMPLES, nTam, chaveBytes, out s0, out s3) != 1)
         {
             erro = "Erro ao recuperar dados estações[1]";
             return (-1, erro);
@@ -207,14 +206,14 @@ public sealed class GrSesService
         chaveBytes = Encoding.Default.GetBytes(aha);
         // The emp-based key is checked twice, once as built and once trimmed, and a match with
         // Cfg3 on either one is enough.
-        if (MD5Crypt.Crypto(INT_VALOR_VERIFICA_SIMPLES, nTam, chaveBytes, ref c1, ref s3) != 1)
+        if (MD5Crypt.Crypto(INT_VALOR_VERIFICA_SIMPLES, nTam, chaveBytes, out c1, out s3) != 1)
         {
             erro = "Erro ao recuperar dados estações[2]";
             return (-1, erro);
         }
 
         chaveBytes = Encoding.Default.GetBytes(aha.Trim());
-        if (MD5Crypt.Crypto(INT_VALOR_VERIFICA_SIMPLES, nTam, chaveBytes, ref s2, ref s3) != 1)
+        if (MD5Crypt.Crypto(INT_VALOR_VERIFICA_SIMPLES, nTam, chaveBytes, out s2, out s3) != 1)
         {
             erro = "Erro ao recuperar dados estações[3]";
             return (-1, erro);

@@ -4,7 +4,6 @@ using Smart.Application.DTO.Paciente;
 using Smart.Application.Extensao;
 using Smart.Application.Interfaces;
 using Smart.Application.Interfaces.Repositories;
-using Smart.Application.Mapper.Clinico;
 using Smart.Application.Mapper.Imagem;
 using Smart.Application.Mapper.Paciente;
 using Smart.Application.Services.Clinico;

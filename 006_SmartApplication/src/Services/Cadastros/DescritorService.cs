@@ -548,8 +548,8 @@ public sealed class DescritorService
                 var hspResult = await _repository.BuscarHspPorPacENumAsync(dtoImpressao.RclPac, rcl.RclHsp);
                 if (hspResult != null)
                 {
-                    sHspStrCod = hspResult.Value.hspStrCod;
-                    sHspLoc = hspResult.Value.hspLoc;
+                    sHspStrCod = hspResult.Value.HspStrCod;
+                    sHspLoc = hspResult.Value.HspLoc;
                 }
 
                 // A known name is looked up as LDS. Without a name, LDO is used and "%" is passed
@@ -577,9 +577,9 @@ public sealed class DescritorService
 
                 // The second attempt uses the sector stored with the record's SMK, unless that
                 // sector was already tried.
-                if (string.IsNullOrEmpty(dtoImpressao.regCab) && sStrCod != rclSmkResult.Value.strCod)
+                if (string.IsNullOrEmpty(dtoImpressao.regCab) && sStrCod != rclSmkResult.Value.SmkStr)
                 {
-                    sStrCod = rclSmkResult.Value.strCod;
+                    sStrCod = rclSmkResult.Value.SmkStr;
                     dtoImpressao.regCab = await GetCabTextAsync(sCabTipo, sStrCod, "C", sCabNome);
                     dtoImpressao.regRod = await GetCabTextAsync(sCabTipo, sStrCod, "R", sCabNome);
                 }

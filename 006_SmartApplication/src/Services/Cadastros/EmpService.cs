@@ -4,7 +4,6 @@ using Smart.Application.Interfaces;
 using Smart.Application.Interfaces.Repositories;
 using Smart.Application.ServiceUtil;
 using Smart.Application.Services.Atendimento;
-using Smart.Util.Exceptions;
 using System.Security.Cryptography;
 
 namespace Smart.Application.Services.Cadastros;

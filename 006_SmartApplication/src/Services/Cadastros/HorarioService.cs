@@ -1,10 +1,9 @@
-using Smart.Application.Contracts.Horarios;
 using Smart.Application.DTO.Agenda;
 using Smart.Application.Extensao;
 using Smart.Application.Interfaces;
 using Smart.Application.Interfaces.Repositories;
-using Smart.Application.Mapper.Agenda;
 using Smart.Application.ServiceUtil;
+using Ini = Smart.Application.ServiceUtil.Ini;
 using Smart.Domain.Domains.Generico;
 using Smart.Domain.Entities;
 using System.Text.Json;

@@ -205,7 +205,7 @@ namespace Smart.Application.Services.Cadastros
             }
 
             var result = await _repository.BuscarAtalhosMenuAsync(grp);
-            return result.Select(item => new DTOAtalhoMenu()
+            return result.Select((dynamic item) => new DTOAtalhoMenu()
             {
                 GrpCod = item.GrpCod,
                 GrpDescr = item.GrpDescr,
@@ -243,7 +243,7 @@ namespace Smart.Application.Services.Cadastros
                 // from every entry.
                 if (item != null)
                 {
-                    AtlGrpSmk atlGrpSmk = item.ToEntity();
+                    AtlGrpSmk atlGrpSmk = AtalhoMenuDTOAtalhoMenu.ToEntity(item);
                     await _repository.AdicionarAtlGrpSmkAsync(atlGrpSmk);
                 }
             }

@@ -32,13 +32,13 @@ namespace Smart.Application.Services.Cadastros
             var result = await _prestadorServicoRepository.BuscarPrestadorAsync(
                filtro.PsvCod <= 0 ? null : filtro.PsvCod, filtro.PsvNome);
 
-            return result.ToDtoList();
+            return PsvDTOPrestador.ToDtoList(result);
         }
 
         public async Task<DTOPrestador> CadastrarPrestadorAsync(DTOPrestador prestador)
         {
 
-            var entity = prestador.ToEntity();
+            var entity = PsvDTOPrestador.ToEntity(prestador);
 
             // Commit runs after the repository call, so the returned entity reflects what was
             // passed to it before saving.
@@ -46,7 +46,7 @@ namespace Smart.Application.Services.Cadastros
 
             await _unitOfWork.CommitAsync();
 
-            return result.ToDto();
+            return PsvDTOPrestador.ToDto(result);
         }
 
         public async Task<List<DTOEspecialidadeMedica>> BuscarEspecialidadeAsync(int prestador)
@@ -58,7 +58,7 @@ namespace Smart.Application.Services.Cadastros
         public async Task<List<DTOExames>> BuscarExamesFavoritosAsync()
         {
             var usrLogin = _requestContext.ClaimSmart.Usuario;
-            return (await _prestadorServicoRepository.BuscarExamesFavoritosAsync(usrLogin)).ToDtoList();
+            return ExmDTOExames.ToDtoList(await _prestadorServicoRepository.BuscarExamesFavoritosAsync(usrLogin));
         }
 
         /// <summary>

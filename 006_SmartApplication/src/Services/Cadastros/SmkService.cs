@@ -12,6 +12,7 @@ using Smart.Application.Interfaces;
 using Smart.Application.Interfaces.Repositories;
 using Smart.Application.Mapper.ServicoMaterialKit;
 using Smart.Application.ServiceUtil;
+using Ini = Smart.Application.ServiceUtil.Ini;
 using Smart.Domain.Entities;
 using Smart.Util;
 

@@ -483,8 +483,8 @@ namespace Smart.Application.Services.Cadastros
             }
             else
             {
-                // Existing entries are updated with preencheDada false, unlike creation.
-                ItemPreDTOMapper.ApplyDto(pre, dto, preencheDada: false);
+                // Existing entries are updated with allowEmptyStringsToClear false, unlike creation.
+                ItemPreDTOMapper.ApplyDto(pre, dto, allowEmptyStringsToClear: false);
             }
 
             pre.PreUltAjuste = DateTime.Now;
@@ -513,7 +513,7 @@ namespace Smart.Application.Services.Cadastros
             }
             else
             {
-                TabDTOMapper.ApplyDto(existing, dto, preencheDada: false);
+                TabDTOMapper.ApplyDto(existing, dto, allowEmptyStringsToClear: false);
                 await _tabelaDePrecoRepository.AtualizarTabAsync(existing);
             }
 

@@ -1,4 +1,5 @@
 using System.Runtime.InteropServices;
+using System.Security.Cryptography;
 using System.Security.Cryptography.X509Certificates;
 using Smart.Application.DTO.AssinaturaDigital;
 using Smart.Application.Extensao;

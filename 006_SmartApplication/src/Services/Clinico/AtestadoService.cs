@@ -8,6 +8,7 @@ using Smart.Application.UTIL.Syncfusion;
 using Smart.Domain.Entities;
 using Smart.LaudoGen.Contracts;
 using Smart.Application.ServiceUtil;
+using Ini = Smart.Application.ServiceUtil.Ini;
 using Smart.Util;
 using Newtonsoft.Json;
 

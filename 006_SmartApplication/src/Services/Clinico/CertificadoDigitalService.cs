@@ -1,9 +1,10 @@
 using Smart.Application.DTO.AssinaturaDigital;
 using Smart.Domain.Entities;
 using Smart.Application.DTO.Impressao;
+using Smart.Domain.Enums;
 using Smart.Application.Mapper.RegistroClinico;
 using Smart.Application.ServiceUtil;
-using Smart.Application.ServiceUtil.Extensions;
+using Ini = Smart.Application.ServiceUtil.Ini;
 using System.Security.Cryptography;
 using System.Text;
 using System.Text.Json;
@@ -34,8 +35,8 @@ namespace Smart.Application.Services.Clinico
         private readonly ICertParmRepository _certParmRepository;
         private readonly ICertPsvRepository _certPsvRepository;
         private readonly AssinarDocService _assinarDocService;
-        private readonly Smart.Application.Services.Assinatura.SafeWebAssinaturaService _safeWebAssinaturaService;
-        private readonly Smart.Application.Services.Assinatura.IntegraIcpAssinaturaService _integraIcpAssinaturaService;
+        private readonly Smart.Application.Services.Clinico.SafeWebAssinaturaService _safeWebAssinaturaService;
+        private readonly Smart.Application.Services.Clinico.IntegraIcpAssinaturaService _integraIcpAssinaturaService;
         private readonly HttpClient _httpClient;
 
         /// <summary>
@@ -74,7 +75,7 @@ namespace Smart.Application.Services.Clinico
         private string _token;
         private string _tipo;
 
-        public CertificadoDigitalService(ICertificadoDigitalRepository repository, IUnitOfWork unitOfWork, Auditoria auditoria, Smart.Application.ServiceUtil.Ini ini, FusoHorario fusoHorario, ContadorTabela contadorTabela, ImpressaoService impressaoService, ICertRepository certRepository, ICertParmRepository certParmRepository, ICertPsvRepository certPsvRepository, AssinarDocService assinarDocService, Smart.Application.Services.Assinatura.SafeWebAssinaturaService safeWebAssinaturaService, Smart.Application.Services.Assinatura.IntegraIcpAssinaturaService integraIcpAssinaturaService, IHttpClientFactory httpClientFactory, TimeProvider timeProvider)
+        public CertificadoDigitalService(ICertificadoDigitalRepository repository, IUnitOfWork unitOfWork, Auditoria auditoria, Smart.Application.ServiceUtil.Ini ini, FusoHorario fusoHorario, ContadorTabela contadorTabela, ImpressaoService impressaoService, ICertRepository certRepository, ICertParmRepository certParmRepository, ICertPsvRepository certPsvRepository, AssinarDocService assinarDocService, Smart.Application.Services.Clinico.SafeWebAssinaturaService safeWebAssinaturaService, Smart.Application.Services.Clinico.IntegraIcpAssinaturaService integraIcpAssinaturaService, IHttpClientFactory httpClientFactory, TimeProvider timeProvider)
         {
             _repository = repository;
             _unitOfWork = unitOfWork;

@@ -1,10 +1,10 @@
 using Smart.Application.ServiceUtil;
+using Ini = Smart.Application.ServiceUtil.Ini;
 using Smart.Application.UTIL.Syncfusion;
 using MapperCtl = Smart.Application.Mapper.ControleSinaisVitais.CtlDTOControleSinaisVitais;
 using MapperPeso = Smart.Application.Mapper.ControlePeso.HpeDTOControlePeso;
 
 
-using Smart.Application.ServiceExternal.Interface;
 
 using System.Text.Json;
 

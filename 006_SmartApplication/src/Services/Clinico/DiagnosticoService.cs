@@ -4,6 +4,7 @@ using Smart.Application.Interfaces;
 using Smart.Application.Interfaces.Repositories;
 using Smart.Application.Services.Cadastros;
 using Smart.Application.ServiceUtil;
+using Ini = Smart.Application.ServiceUtil.Ini;
 using Smart.Domain.Entities;
 using System;
 using System.Collections.Generic;

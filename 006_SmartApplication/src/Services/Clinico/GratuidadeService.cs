@@ -2,6 +2,7 @@ using Smart.Application.DTO.ServicoMaterialKit;
 using Smart.Application.Interfaces;
 using Smart.Application.Interfaces.Repositories;
 using Smart.Application.ServiceUtil;
+using Ini = Smart.Application.ServiceUtil.Ini;
 using Smart.Application.Services.Cadastros;
 using Smart.Domain.Entities;
 using System;

@@ -7,6 +7,7 @@ using System.Text;
 using System.Text.Json;
 using System.Threading.Tasks;
 using Smart.Application.ServiceUtil;
+using Ini = Smart.Application.ServiceUtil.Ini;
 using Smart.Application.Extensao;
 using Smart.Application.DTO.AssinaturaDigital;
 using Smart.Application.Interfaces.Repositories;

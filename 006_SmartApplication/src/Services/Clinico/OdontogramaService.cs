@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Threading.Tasks;
 using Smart.Application.DTO.OdontogramaMod;
+using Smart.Application.DTO.RegistroClinico;
 using Smart.Application.DTO.ServicoMaterialKit;
 using Smart.Application.Interfaces;
 using Smart.Application.Interfaces.Repositories;
@@ -19,6 +20,7 @@ namespace Smart.Application.Services.Clinico
     {
         private readonly OdontogramaConsultaService _consulta;
         private readonly OdontogramaComandoService _comando;
+        private readonly OdontogramaSincronizacaoService _sincronizacao;
 
         public OdontogramaService(
             IOdontogramaRepository repository,
@@ -33,7 +35,9 @@ namespace Smart.Application.Services.Clinico
             OrdemServicoService ordemServicoService,
             PrestadorServicoService prestadorServicoService,
             PacienteService pacienteService,
-            Smart.Application.Interfaces.Repositories.IRegistroClinicoRepository registroClinicoRepository)
+            Smart.Application.Interfaces.Repositories.IRegistroClinicoRepository registroClinicoRepository,
+            IOrcamentoRepository orcamentoRepository,
+            Smart.Application.Services.Operacional.VelvibexConnectService velvibexConnectService)
         {
             // The query service must be built first because the command service receives it as its
             // last argument and reads through the same repository and request context.
@@ -41,6 +45,7 @@ namespace Smart.Application.Services.Clinico
             // Both services share one repository, request context and clinical record repository,
             // so reads made during a command see the same context as the write.
             _comando = new OdontogramaComandoService(repository, unitOfWork, contadorTabela, ini, fusoHorario, auditoria, registroClinicoService, requestContext, regrasOdontogramaService, ordemServicoService, prestadorServicoService, pacienteService, registroClinicoRepository, _consulta);
+            _sincronizacao = new OdontogramaSincronizacaoService(registroClinicoRepository, orcamentoRepository, velvibexConnectService, unitOfWork, ini, fusoHorario);
         }
         public Task<DTOOdontogramaBusca> BuscarAsync(int odontoCod)
             => _consulta.BuscarAsync(odontoCod);
@@ -154,5 +159,11 @@ namespace Smart.Application.Services.Clinico
         /// </summary>
         public Task<bool> VerificaRclOdontoPlanoAsync(int pacReg, string smkCod, string smkTipo, System.DateTime rclDthr)
             => _comando.VerificaRclOdontoPlanoAsync(pacReg, smkCod, smkTipo, rclDthr);
+
+        public Task<DTORclPkRequest> SincronizarPlanoSigopAsync(DTORclPkRequest rclPlano)
+            => _sincronizacao.SincronizarPlanoSigopAsync(rclPlano);
+
+        public Task<bool> VerificaPlanosAsync(DTOOdontoPlano[] planos)
+            => _sincronizacao.VerificaPlanosAsync(planos);
     }
 }

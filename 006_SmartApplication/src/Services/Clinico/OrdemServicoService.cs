@@ -7,6 +7,7 @@ using Smart.Application.Mapper.OrdemDeServico;
 using Smart.Application.Services.Cadastros;
 using Smart.Application.Services.Clinico.RegistroClinico;
 using Smart.Application.ServiceUtil;
+using Ini = Smart.Application.ServiceUtil.Ini;
 using Smart.Application.Services.Sus;
 using Smart.Domain.Entities;
 using Smart.Util;
@@ -74,8 +75,8 @@ public sealed class OrdemServicoService
 
         var lista = osmComPac.Select(item =>
         {
-            var dto = OsmDTONovaOs.ToDto(item.Osm);
-            dto.NomePaciente = item.Nome;
+            var dto = OsmDTONovaOs.ToDto(item.osm);
+            dto.NomePaciente = item.pacNome;
             dto.mostrarItens = osm.mostrarItens;
             return dto;
         }).ToList();
@@ -146,7 +147,7 @@ public sealed class OrdemServicoService
                 var protocoloFaturamento = await _ordemServicoRepository.BuscarProtocoloFaturamentoAsync(novaSmm.SmmOsmSerie, novaSmm.SmmOsm);
                 if (protocoloFaturamento != null)
                 {
-                    throw new SmartWarningException($"Esta OS já foi enviada para o faturamento (Protocolo: {protocoloFaturamento.Value.ConvCod}.{protocoloFaturamento.Value.Numero}).");
+                    throw new SmartWarningException($"Esta OS já foi enviada para o faturamento (Protocolo: {protocoloFaturamento.Value.HspSerie}.{protocoloFaturamento.Value.HspNum}).");
                 }
 
                 throw new SmartWarningException("Esta OS já foi enviada para o faturamento.");
@@ -211,7 +212,7 @@ public sealed class OrdemServicoService
 
             if (ocrCod != null || ccp2Cod != null)
             {
-                await _ordemServicoRepository.AtualizarOsmSusGrupoTipoAsync(novaSmm.SmmOsmSerie, novaSmm.SmmOsm, ocrCod ?? osmDados?.OcrCod, ccp2Cod ?? osmDados?.Ccp2Cod);
+                await _ordemServicoRepository.AtualizarOsmSusGrupoTipoAsync(novaSmm.SmmOsmSerie, novaSmm.SmmOsm, ocrCod ?? osmDados?.OsmSusGrupoAtende, ccp2Cod ?? osmDados?.OsmSusTipoAtende);
             }
         }
 
@@ -285,7 +286,7 @@ public sealed class OrdemServicoService
 
         if (osmHspNum == null && novaSmm.SmmTpcod != "K" && ((ctfInfo?.CtfCateg?.Contains("TD")) ?? false) == true)
         {
-            if (osmInfo.Value.OsmTipo != "O" && (await _ini.GetIni("ATENDE", "CONV_SUS", "")).Contains(";" + osmInfo.Value.OsmCnv + ";") == true)
+            if (osmTipo != "O" && (await _ini.GetIni("ATENDE", "CONV_SUS", "")).Contains(";" + osmInfo.Value.OsmCnv + ";") == true)
             {
                 var existeOutroMedicoNaMesmaOs = await _ordemServicoRepository.ExisteOutroMedicoNaMesmaOsAsync(
                     novaSmm.SmmOsmSerie,
@@ -436,7 +437,7 @@ public sealed class OrdemServicoService
             throw new SmartWarningException("A quantidade do item deve ser diferente de zero.");
         }
 
-        await ValidarAlteracaoMedicoExecutanteAsync(smmPersistido.Value.Smm, smmEditado);
+        await ValidarAlteracaoMedicoExecutanteAsync(smmPersistido.Value.smm, smmEditado);
         await ResolverAmostraItemAsync(smmEditado);
 
         await _auditoria.IniciaQuery();
@@ -519,7 +520,7 @@ public sealed class OrdemServicoService
             {
                 var itemPacote = await _ordemServicoRepository.BuscarSmmAsync(smm.SmmPOsmSerie!.Value, smm.SmmPOsmNum!.Value, smm.SmmPSmmNum!.Value);
 
-                if (itemPacote?.Smm == null || itemPacote.Value.Smm.SmmSfat != "C")
+                if (itemPacote?.smm == null || itemPacote.Value.smm.SmmSfat != "C")
                 {
                     throw new SmartWarningException("Este item compõe um pacote e não pode ser cancelado.");
                 }
@@ -579,8 +580,8 @@ public sealed class OrdemServicoService
                 var fpc = await _ordemServicoRepository.BuscarFpcPorOsmAsync(osmSerie, osmNum);
                 if (fpc != null)
                 {
-                    var dailyFpc = fpc.Value.Dtfim.ToString("dd/MM/yyyy");
-                    throw new SmartWarningException($"Item não pode ser Cancelado pois a OS consta em Fechamento de Protocolo de Convênio Recebido: {fpc.Value.ConvCod}.{fpc.Value.Numero} de {dailyFpc}");
+                    var dailyFpc = fpc.Value.FpcDthr.ToString("dd/MM/yyyy");
+                    throw new SmartWarningException($"Item não pode ser Cancelado pois a OS consta em Fechamento de Protocolo de Convênio Recebido: {fpc.Value.FpcSerie}.{fpc.Value.FpcNum} de {dailyFpc}");
                 }
             }
 
@@ -1006,8 +1007,8 @@ public sealed class OrdemServicoService
 
         foreach (var itemSmm in itensSmm)
         {
-            var dto = SmmDTONovaSmm.ToDto(itemSmm.Smm);
-            dto.SmkRot = itemSmm.Rot;
+            var dto = SmmDTONovaSmm.ToDto(itemSmm.smm);
+            dto.SmkRot = itemSmm.smkRot;
             itensOs.Add(dto);
         }
 

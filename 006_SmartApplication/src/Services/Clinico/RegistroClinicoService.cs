@@ -14,6 +14,7 @@ using Smart.Application.Services.Cadastros;
 using Smart.Application.Services.Clinico.RegistroClinico;
 using Smart.Application.Services.Financeiro;
 using Smart.Application.ServiceUtil;
+using Ini = Smart.Application.ServiceUtil.Ini;
 using Smart.Application.UTIL;
 using Smart.Application.UTIL.Syncfusion;
 using Smart.Domain.Entities;

@@ -6,7 +6,6 @@ using Smart.Application.Extensao;
 using Smart.Application.Interfaces.Repositories;
 using Smart.Application.Interfaces.Services;
 using Smart.Application.ServiceUtil;
-using Smart.Application.Utils;
 using Smart.Util;
 
 namespace Smart.Application.Services.Clinico;

@@ -2,7 +2,6 @@ using System.Xml.Linq;
 using Microsoft.Extensions.Logging;
 using Smart.Application.Interfaces.Repositories;
 using Smart.Application.Interfaces.Services;
-using Smart.Application.Utils;
 using Smart.Domain.Entities;
 
 namespace Smart.Application.Services.Clinico;

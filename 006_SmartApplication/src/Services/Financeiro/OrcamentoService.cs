@@ -5,6 +5,7 @@ using Smart.Application.Interfaces;
 using Smart.Application.Interfaces.Repositories;
 using Smart.Application.Mapper.Orcamento;
 using Smart.Application.ServiceUtil;
+using Ini = Smart.Application.ServiceUtil.Ini;
 using Smart.Application.Services.Atendimento;
 using Smart.Domain.Entities;
 using Smart.Util;

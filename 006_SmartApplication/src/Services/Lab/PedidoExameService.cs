@@ -13,6 +13,7 @@ using Smart.Application.Interfaces.Repositories;
 using Smart.Application.Mapper.PedidoExame;
 using Smart.Application.Mapper.RegistroClinico;
 using Smart.Application.ServiceUtil;
+using Ini = Smart.Application.ServiceUtil.Ini;
 using Smart.Application.Services.Cadastros;
 using Smart.Application.Services.Clinico;
 using Smart.Domain.Entities;

@@ -3,6 +3,7 @@ using Smart.Application.DTO.PedidoExame;
 using Smart.Application.Interfaces.Repositories;
 using Smart.Application.Services.Cadastros;
 using Smart.Application.ServiceUtil;
+using Ini = Smart.Application.ServiceUtil.Ini;
 using Smart.Domain.Entities;
 
 namespace Smart.Application.Services.Lab;

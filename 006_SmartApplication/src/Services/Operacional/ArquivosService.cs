@@ -6,6 +6,7 @@ using Smart.Application.Interfaces.Repositories;
 using Smart.Application.Interfaces;
 using Smart.Application.Mapper.Arquivos;
 using Smart.Application.ServiceUtil;
+using Ini = Smart.Application.ServiceUtil.Ini;
 using Smart.Domain.Entities;
 using System.Linq;
 
@@ -770,8 +771,7 @@ namespace Smart.Application.Services.Operacional
         public async Task<DTOArquivos?> GetBase64(int? imgCod)
         {
             if (!imgCod.HasValue) return null;
-            var row = await _repository.BuscarImgParaBase64Async(imgCod.Value);
-            if (row is null) return null;
+            if (await _repository.BuscarImgParaBase64Async(imgCod.Value) is not { } row) return null;
 
             var img = await _repository.BuscarImgPorCodAsync(imgCod.Value);
             if (img is not null && !VisivelParaUsuario(img.ImgIndPessoal, img.ImgUsrLoginReg)) return null;

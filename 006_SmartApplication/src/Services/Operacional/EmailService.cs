@@ -1,15 +1,12 @@
 using Smart.Application.DTO.Arquivos;
 using Smart.Application.DTO.Email;
 using Smart.Application.DTO.Impressao;
-using Smart.Application.DTO.Seguranca;
 using Smart.Application.Extensao;
-using Smart.Application.Helpers;
 using Smart.Application.Interfaces;
 using Smart.Application.Interfaces.Repositories;
-using Smart.Application.Services.Arquivos;
 using Smart.Application.Services.Clinico;
 using Smart.Application.ServiceUtil;
-using Smart.Application.Utils;
+using Ini = Smart.Application.ServiceUtil.Ini;
 using Smart.Domain.Entities;
 
 namespace Smart.Application.Services.Operacional

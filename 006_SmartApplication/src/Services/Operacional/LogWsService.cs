@@ -1,12 +1,8 @@
-using Smart.Application.DTO.Ponteiro;
 using Smart.Application.DTO.Requisicao;
 using Smart.Application.Extensao;
-using Smart.Application.Helpers;
-using Smart.Application.Integrations;
 using Smart.Application.Interfaces;
 using Smart.Application.Interfaces.Repositories;
 using Smart.Application.ServiceUtil;
-using Smart.Domain.EF;
 using Smart.Domain.Entities;
 using System.Net.Http;
 

@@ -9,6 +9,7 @@ using Smart.Application.Extensao;
 using Smart.Application.Interfaces;
 using Smart.Application.Interfaces.Repositories;
 using Smart.Application.ServiceUtil;
+using Ini = Smart.Application.ServiceUtil.Ini;
 using Smart.Application.Services.Atendimento;
 using Smart.Application.Services.Clinico;
 using Smart.Domain.Entities;

@@ -34,7 +34,7 @@ namespace Smart.Application.Services.Operacional
 
         public async Task<List<DTOTexto>> BuscarTextosAsync(DTOTexto texto, bool trazerRtf = false)
         {
-            var lista = (await _textosRepository.BuscarTextosContendoAsync(texto)).ToDtoList();
+            var lista = CabDTOTexto.ToDtoList(await _textosRepository.BuscarTextosContendoAsync(texto));
             // Without the flag the template body is blanked so list results do not carry the full
             // RTF of every match.
             if (!trazerRtf) 

@@ -15,6 +15,7 @@ using Smart.Application.Extensao;
 using Smart.Application.Interfaces;
 using Smart.Application.Interfaces.Repositories;
 using Smart.Application.ServiceUtil;
+using Ini = Smart.Application.ServiceUtil.Ini;
 using Smart.Application.UTIL.Syncfusion;
 using Smart.Domain.Entities;
 
@@ -221,7 +222,7 @@ namespace Smart.Application.Services.Operacional
                 // Uses the server's local clock, not the unit's time zone, and sends it without an
                 // offset.
                 var dthr = DateTime.Now;
-                var acao = new acao
+                var acao = new DTO.VelvibexConnect.acao
                 {
                     tipo = tipoAcao,
                     data = dthr.ToString("yyyy-MM-ddTHH:mm:ss") ?? "",
@@ -412,7 +413,7 @@ namespace Smart.Application.Services.Operacional
                         itemServicoQtd = (int)item.iop.IopQtde,
                         itemServicoValor = item.iop.IopValor,
                         itemDenteSelecionado = item.dente?.DenteCod.ToString(),
-                        itemFacesOdontologicos = await _velvibexConnectRepository.BuscaSituacaoDente(item.plano),
+                        itemFacesOdontologicos = (List<string>)await _velvibexConnectRepository.BuscaSituacaoDente(item.plano),
                         itemFacesLocal = local,
                     };
 

@@ -13,7 +13,6 @@ using Smart.Application.Services.Atendimento;
 using Smart.Application.Services.Cadastros;
 using Smart.Application.Services.Clinico;
 using Smart.Application.ServiceUtil;
-using Smart.Application.Utils;
 using Smart.Domain.Entities;
 using System.Globalization;
 using System.Text.RegularExpressions;
@@ -539,7 +538,7 @@ namespace Smart.Application.Services.SmartLabApoio
                 PacNome = "%"
             };
 
-            return (await _pacienteService.BuscaAsync(filtro)).FirstOrDefault();
+            return ((List<DTOPaciente>)await _pacienteService.BuscaAsync(filtro)).FirstOrDefault();
         }
         
         /// <summary>
@@ -910,7 +909,7 @@ namespace Smart.Application.Services.SmartLabApoio
         public async Task<DTORecepcao?> BuscarPorCodigoAsync(string? codigo)
         {
             var filtro = new DTORecepcao { StrCod = codigo };
-            var lista = await _recepcaoService.BuscarRecepcaoAsync(filtro);
+            var lista = await _recepcaoService.BuscarRecepcaoAsync(filtro, "");
             return lista.FirstOrDefault();
         }
 

@@ -1051,6 +1051,26 @@ namespace Smart.Application.UTIL.Syncfusion
         }
 
         /// <summary>
+        /// Reduz as imagens do corpo de cada seção que excedem a área útil da página
+        /// (tamanho da folha menos as margens).
+        /// </summary>
+        private static void AjustarImagensAoEspacoUtil(WordDocument wordDocumentControl)
+        {
+            foreach (WSection secao in wordDocumentControl.Sections)
+            {
+                WPageSetup setup = secao.PageSetup;
+                double areaUtilAltura = setup.PageSize.Height - setup.Margins.Top - setup.Margins.Bottom;
+                double areaUtilLargura = setup.PageSize.Width - setup.Margins.Left - setup.Margins.Right;
+                if (areaUtilAltura <= 0 || areaUtilLargura <= 0)
+                {
+                    continue;
+                }
+
+                ReduzirImagens(secao.Body.Paragraphs, areaUtilLargura, areaUtilAltura);
+            }
+        }
+
+        /// <summary>
         /// Reduz proporcionalmente as imagens que excederem a largura ou a altura máxima.
         /// </summary>
         private static void ReduzirImagens(IWParagraphCollection paragraphs, double larguraMaxima, double alturaMaxima)

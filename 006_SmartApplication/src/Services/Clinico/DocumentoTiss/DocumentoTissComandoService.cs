@@ -3,6 +3,7 @@ using Smart.Application.Extensao;
 using Smart.Application.Interfaces;
 using Smart.Application.Interfaces.Repositories;
 using Smart.Application.ServiceUtil;
+using Ini = Smart.Application.ServiceUtil.Ini;
 using Smart.Domain.Domains.DocumentoTiss;
 using Smart.Domain.Entities;
 using Microsoft.Extensions.Logging;

@@ -5,6 +5,7 @@ using Smart.Application.Interfaces;
 using Smart.Application.Interfaces.Repositories;
 using Smart.Application.Services.Cadastros;
 using Smart.Application.ServiceUtil;
+using Ini = Smart.Application.ServiceUtil.Ini;
 using Smart.Domain.Domains.RegistroClinico;
 using Smart.Domain.Entities;
 

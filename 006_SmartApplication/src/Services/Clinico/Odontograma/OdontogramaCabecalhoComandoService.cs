@@ -2,6 +2,7 @@ using Smart.Application.DTO.OdontogramaMod;
 using Smart.Application.Extensao;
 using Smart.Application.Interfaces.Repositories;
 using Smart.Application.ServiceUtil;
+using Ini = Smart.Application.ServiceUtil.Ini;
 using Smart.Domain.Entities;
 using Smart.Util;
 

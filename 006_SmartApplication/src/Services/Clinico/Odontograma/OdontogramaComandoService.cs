@@ -1,17 +1,12 @@
-using Smart.Application.DTO.Conta.Lancamento;
 using Smart.Application.DTO.OdontogramaMod;
 using Smart.Application.DTO.ServicoMaterialKit;
 using Smart.Application.Extensao;
 using Smart.Application.Interfaces;
 using Smart.Application.Interfaces.Repositories;
-using Smart.Application.Mappers;
 using Smart.Application.Services.Atendimento;
 using Smart.Application.Services.Cadastros;
-using Smart.Application.Services.Conta.Lancamento;
-using Smart.Application.Services.Conta.ServicoMaterialKit;
-using Smart.Application.Services.Tiss;
-using Smart.Application.Services.Util;
 using Smart.Application.ServiceUtil;
+using Ini = Smart.Application.ServiceUtil.Ini;
 using Smart.Domain.Entities;
 using Smart.Util;
 

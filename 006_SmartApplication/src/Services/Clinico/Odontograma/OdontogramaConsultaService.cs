@@ -2,7 +2,6 @@ using Smart.Application.DTO.OdontogramaMod;
 using Smart.Application.Extensao;
 using Smart.Application.Interfaces;
 using Smart.Application.Interfaces.Repositories;
-using Smart.Application.Mappers;
 using Smart.Application.Services.Clinico.Odontograma;
 using Smart.Domain.Entities;
 

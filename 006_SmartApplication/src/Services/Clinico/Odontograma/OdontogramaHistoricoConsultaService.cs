@@ -113,19 +113,19 @@ public sealed class OdontogramaHistoricoConsultaService
         // Busca os planos de cada odontograma
         foreach (var item in itens)
         {
-            // All region filters are zero or null, so each chart's plans are fetched unfiltered by
-            // region; this is one query per chart listed.
+            // All other filters are null, so each chart's plans are fetched unfiltered by region;
+            // this is one query per chart listed.
             var planos = await _plano.BuscarPlanoResumidoAsync(
             odontogramaCod: item.odontogramaCod,
-            denteSu: 0,
-            arcadaCod: 0,
-            sextanteCod: 0,
-            hemiarcoCod: 0,
-            arcoCod: 0,
-            setor: 0,
-            local: 0,
-            outroLocal: null,
-            colocacaoReferidoPara: null
+            planoCod: null,
+            odontoDenteCod: null,
+            odontoCod: null,
+            odontoRaizCod: null,
+            odontoArcadaCod: null,
+            odontoHemiarcoCod: null,
+            odontoSextanteCod: null,
+            outros: null,
+            procedimentoExterno: null
             );
 
             item.Planos = planos;

@@ -122,7 +122,7 @@ public sealed class OdontogramaPlanoConsultaService(IOdontogramaRepository repos
                         // and face letters.
                         if (odontoPlanoDenteFaces != null && odontoPlanoDenteFaces.Count > 0)
                         {
-                            var dto = odontoPlanoDenteFaces[0].ToDto();
+                            var dto = OdontoPlanoDenteFaceDTOOdontoPlanoDenteFace.ToDto(odontoPlanoDenteFaces[0]);
                             red.Local = await FormataNomeLocalDenteAsync(dto, denteBuscar);
                             red.facesProcedimento = await BuscaCaracterFacesAsync(dto, denteBuscar);
                         }
@@ -285,7 +285,7 @@ public sealed class OdontogramaPlanoConsultaService(IOdontogramaRepository repos
 
             Psv? psv = await _repository.BuscarPsvPorCodAsync(rcl.RclMed);
 
-            DTORegistroClinico registroClinico = rcl.ToDto();
+            DTORegistroClinico registroClinico = RclDTORegistroClinico.ToDto(rcl);
 
             if (psv != null)
             {

@@ -8,6 +8,7 @@ using Smart.Application.Interfaces.Repositories;
 using Smart.Application.Services.Atendimento;
 using Smart.Application.Services.Cadastros;
 using Smart.Application.ServiceUtil;
+using Ini = Smart.Application.ServiceUtil.Ini;
 using Smart.Application.DTO.Paciente;
 using Smart.Application.DTO.Prestador;
 using Smart.Application.DTO.RCL;
@@ -193,7 +194,7 @@ public sealed class OdontogramaPlanoExecucaoComandoService
             OrdemServico = ordemServico,
             RegistroClinico = (await _registroClinicoService.BuscarAsync(filtroRegistroClinico)).FirstOrDefault(),
             Paciente = await BuscarPacienteAsync(plano),
-            OdontoPlano = (await _consulta.BuscarPlanoAsync(plano.OdontoCod, plano.PlanoCod))[0],
+            OdontoPlano = (await _consulta.BuscarPlanoAsync(plano.OdontoCod, plano.PlanoCod, null, null, null, null, null, null, null))[0],
             PrestadorServico = await BuscarPrestadorAsync(plano)
         };
 
@@ -266,7 +267,7 @@ public sealed class OdontogramaPlanoExecucaoComandoService
             buscaResumida = false
         };
 
-        return (await _pacienteService.BuscaComCacheAsync(filtro)).FirstOrDefault();
+        return ((List<DTOPaciente>)await _pacienteService.BuscaComCacheAsync(filtro)).FirstOrDefault();
     }
 
     /// <summary>

@@ -204,7 +204,7 @@ public sealed class PrescricaoComandoService
         {
             ValidarItem(itemDto);
 
-            var psc = itemDto.ToEntity()
+            var psc = PscDTOPscResumo.ToEntity(itemDto)
                 ?? throw new Exception("Erro ao salvar prescrição.");
 
             apmHsp = 0;

@@ -39,7 +39,7 @@ public sealed class PrescricaoConversorDadoService
                     if (!string.IsNullOrEmpty(modo.Nome) && !modo.Nome.Contains("["))
                     {
                         dado = modo.Nome;
-                        abrev = modo.Abreviacao ?? string.Empty;
+                        abrev = modo.Abrev ?? string.Empty;
                     }
                     break;
                 }
@@ -52,7 +52,7 @@ public sealed class PrescricaoConversorDadoService
                     if (!string.IsNullOrEmpty(und.Nome) && !und.Nome.Contains("["))
                     {
                         dado = und.Nome;
-                        abrev = und.Abreviacao ?? string.Empty;
+                        abrev = und.Abrev ?? string.Empty;
                     }
                     else
                     {
@@ -69,7 +69,7 @@ public sealed class PrescricaoConversorDadoService
                     if (!string.IsNullOrEmpty(via.Nome) && !via.Nome.Contains("["))
                     {
                         dado = via.Nome;
-                        abrev = via.Abreviacao ?? string.Empty;
+                        abrev = via.Abrev ?? string.Empty;
                     }
                     else
                     {
@@ -86,10 +86,10 @@ public sealed class PrescricaoConversorDadoService
                     if (!string.IsNullOrEmpty(uso.Nome) && !uso.Nome.Contains("["))
                     {
                         // The leading space lets the frequency be appended directly after
-                        // preceding text; Abreviacao is not null-coalesced here, so a null
+                        // preceding text; Abrev is not null-coalesced here, so a null
                         // abbreviation yields just " ".
                         dado = " " + uso.Nome;
-                        abrev = " " + uso.Abreviacao;
+                        abrev = " " + uso.Abrev;
                     }
                     else
                     {

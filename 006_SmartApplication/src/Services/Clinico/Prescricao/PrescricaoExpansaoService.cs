@@ -1,10 +1,9 @@
-using Smart.Application.DTO.Ampm;
 using Smart.Application.DTO.Prescricao;
 using Smart.Application.Extensao;
 using Smart.Domain.Entities;
 using Smart.Application.Interfaces.Repositories;
 using Smart.Application.ServiceUtil;
-using Smart.LaudoGen.Contracts.Ampm;
+using Ini = Smart.Application.ServiceUtil.Ini;
 
 namespace Smart.Application.Services.Clinico.Prescricao
 {

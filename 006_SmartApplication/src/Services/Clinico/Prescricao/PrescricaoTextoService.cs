@@ -1,5 +1,6 @@
 using Smart.Application.Interfaces.Repositories;
 using Smart.Application.ServiceUtil;
+using Ini = Smart.Application.ServiceUtil.Ini;
 using Smart.Domain.Entities;
 
 namespace Smart.Application.Services.Clinico.Prescricao;

@@ -18,7 +18,7 @@ namespace Smart.Application.Services.Clinico.RegistroClinico
         private readonly IRequestContext _requestContext;
         private readonly FusoHorario _fusoHorario;
         private readonly Auditoria _auditoria;
-        private readonly LaudoGen.Contracts.ILaudoRtfPlaceholderService _laudoRtf;
+        private readonly Smart.LaudoGen.Contracts.ILaudoRtfPlaceholderService _laudoRtf;
 
         public LaudoOrdemServicoService(
             IRegistroClinicoRepository registroClinicoRepository,
@@ -26,7 +26,7 @@ namespace Smart.Application.Services.Clinico.RegistroClinico
             IRequestContext requestContext,
             FusoHorario fusoHorario,
             Auditoria auditoria,
-            LaudoGen.Contracts.ILaudoRtfPlaceholderService laudoRtf)
+            Smart.LaudoGen.Contracts.ILaudoRtfPlaceholderService laudoRtf)
         {
             _registroClinicoRepository = registroClinicoRepository;
             _unitOfWork = unitOfWork;

@@ -1,23 +1,19 @@
 using Microsoft.EntityFrameworkCore;
-using Smart.Application.Common.Request;
-using Smart.Application.DTO.PEP;
 using Smart.Application.DTO.RCL;
 using Smart.Application.DTO.RegistroClinico;
 using Smart.Application.Extensao;
 using Smart.Application.Interfaces;
 using Smart.Application.Interfaces.Repositories;
 using Smart.Application.UTIL.Syncfusion;
-using Smart.Application.DTO.CID10;
 using Smart.Application.DTO.OdontogramaMod;
 using Smart.Application.DTO.OrdemDeServico;
 using Smart.Application.DTO.WebDatawindow;
 using Smart.Application.Services.Cadastros;
-using Smart.Application.Services.PEP;
 using Smart.Application.UTIL;
 using Smart.Domain.Entities;
 using Psv = Smart.Domain.Entities.Psv;
 using Smart.Application.ServiceUtil;
-using Smart.Domain.MetaData;
+using Ini = Smart.Application.ServiceUtil.Ini;
 using System.Runtime.CompilerServices;
 
 namespace Smart.Application.Services.Clinico.RegistroClinico

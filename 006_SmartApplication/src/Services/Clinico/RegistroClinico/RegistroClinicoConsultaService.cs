@@ -13,8 +13,8 @@ using Smart.Application.Services.Financeiro;
 using Smart.Application.Services.Cadastros;
 using Smart.Application.DTO.Descritor;
 using Microsoft.Extensions.DependencyInjection;
-using Smart.Application.Mapper.Descritor;
 using Smart.Application.ServiceUtil;
+using Ini = Smart.Application.ServiceUtil.Ini;
 using Smart.Application.UTIL;
 using Smart.LaudoGen.Contracts;
 using Smart.Application.UTIL.Syncfusion;
@@ -23,7 +23,6 @@ using Syncfusion.Pdf;
 using Syncfusion.DocIO.DLS;
 using Smart.Application.DTO.OdontogramaMod;
 using Smart.Application.DTO.FilaDeEspera;
-using Smart.Application.Services.ExportaRelatorio;
 
 
 namespace Smart.Application.Services.Clinico.RegistroClinico
@@ -708,15 +707,15 @@ namespace Smart.Application.Services.Clinico.RegistroClinico
 
             foreach (var atributo in atributos)
             {
-                var apiDePara = atributo.AtrMnpNomeApiProp;
+                var apiDePara = atributo.dscDes;
                 if (string.IsNullOrWhiteSpace(apiDePara))
                     continue;
 
                 // The match is an ordinal prefix match on the flattened JSON path. Every non-blank
                 // value under that path is joined with CRLF.
                 var valores = pontos
-                    .Where(p => p.Caminho.StartsWith(apiDePara, StringComparison.Ordinal))
-                    .Select(p => p.Valor)
+                    .Where(p => p.path.StartsWith(apiDePara, StringComparison.Ordinal))
+                    .Select(p => p.valueStr)
                     .Where(v => !string.IsNullOrWhiteSpace(v))
                     .ToList();
 
@@ -725,9 +724,9 @@ namespace Smart.Application.Services.Clinico.RegistroClinico
 
                 resultado.Add(new DTOValorDaaiFormulario
                 {
-                    DscCod = atributo.DscCod,
-                    AtrNum = atributo.AtrNum,
-                    AtrTipo = atributo.AtrTipo,
+                    DscCod = atributo.dscCod,
+                    AtrNum = atributo.atrNum,
+                    AtrTipo = atributo.atrTipo,
                     Valor = string.Join("\r\n", valores)
                 });
             }
@@ -821,7 +820,7 @@ namespace Smart.Application.Services.Clinico.RegistroClinico
 
             if (queryPisLd != null)
             {
-                var atributos = Descritor.SplitAtr("03", queryPisLd.LdfTxt!);
+                var atributos = Descritor.SplitAtr("03", queryPisLd.LdfTxt!, false);
                 var valoresVdf = await GetValoresVdf(rclPac, rclTpCod, rclCod);
             }
             return "";

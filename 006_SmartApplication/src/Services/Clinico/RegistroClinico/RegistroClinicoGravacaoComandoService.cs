@@ -1,17 +1,12 @@
-using Smart.Application.DTO.Diversos.MP;
 using Smart.Application.DTO.FilaDeEspera;
-using Smart.Application.DTO.ModuloPaciente;
 using Smart.Application.DTO.RCL;
 using Smart.Application.DTO.RegistroClinico;
 using Smart.Application.Extensao;
 using Smart.Application.Interfaces;
 using Smart.Application.Interfaces.Repositories;
-using Smart.Application.Interfaces.Services.Clinico.RegistroClinico;
-using Smart.Application.Interfaces.Services.Clinico.RegistroClinico.CCIH;
 using Smart.Application.Mapper.RegistroClinico;
 using Smart.Application.ServiceUtil;
-using Smart.Application.Services.CCIH;
-using Smart.Application.UTIL.JWT;
+using Ini = Smart.Application.ServiceUtil.Ini;
 using Smart.Application.UTIL.Syncfusion;
 using Smart.Domain.Entities;
 using Smart.Util;

@@ -1,0 +1,7 @@
+namespace Smart.Domain.Entities;
+
+public class Apcp
+{
+    public string ApcpFilialPraptorStrCod { get; set; }
+    public int? ApcpFilialPraptorLocCod { get; set; }
+}

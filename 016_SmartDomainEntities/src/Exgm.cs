@@ -1,0 +1,6 @@
+namespace Smart.Domain.Entities;
+
+public class Exgm
+{
+    public int? ExgmCod { get; set; }
+}

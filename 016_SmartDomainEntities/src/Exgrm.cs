@@ -1,0 +1,7 @@
+namespace Smart.Domain.Entities;
+
+public class Exgrm
+{
+    public int? ExgrmCod { get; set; }
+    public string ExgrmStr { get; set; }
+}

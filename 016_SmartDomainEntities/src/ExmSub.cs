@@ -1,0 +1,6 @@
+namespace Smart.Domain.Entities;
+
+public class ExmSub
+{
+    public int? ExmSCod { get; set; }
+}

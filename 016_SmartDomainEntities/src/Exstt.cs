@@ -1,0 +1,6 @@
+namespace Smart.Domain.Entities;
+
+public class Exstt
+{
+    public int? ExsttCod { get; set; }
+}

@@ -1,0 +1,6 @@
+namespace Smart.Domain.Entities;
+
+public class Fpa
+{
+    public int? FpaCod { get; set; }
+}

@@ -1,0 +1,6 @@
+namespace Smart.Domain.Entities;
+
+public class ImgFdl
+{
+    public int? ImgFdlImgCod { get; set; }
+}

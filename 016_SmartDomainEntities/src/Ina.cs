@@ -1,0 +1,10 @@
+namespace Smart.Domain.Entities;
+
+public class Ina
+{
+    public int? InaPacReg { get; set; }
+    public string InaDEntrada { get; set; }
+    public int? InaPrvNum { get; set; }
+    public int? InaNum { get; set; }
+    public string InaDSaida { get; set; }
+}

@@ -1,0 +1,7 @@
+namespace Smart.Domain.Entities;
+
+public class Itbul
+{
+    public string PatCod { get; set; }
+    public string Bul { get; set; }
+}

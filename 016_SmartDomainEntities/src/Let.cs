@@ -1,0 +1,6 @@
+namespace Smart.Domain.Entities;
+
+public class Let
+{
+    public int? LetCod { get; set; }
+}

@@ -1,0 +1,6 @@
+namespace Smart.Domain.Entities;
+
+public class MatEsp
+{
+    public int? MatCod { get; set; }
+}

@@ -1,0 +1,6 @@
+namespace Smart.Domain.Entities;
+
+public class Movi
+{
+    public int? MoviCod { get; set; }
+}

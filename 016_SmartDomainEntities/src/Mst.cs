@@ -1,0 +1,5 @@
+namespace Smart.Domain.Entities;
+
+public class Mst
+{
+}

@@ -1,0 +1,6 @@
+namespace Smart.Domain.Entities;
+
+public class OdontoPlanoGrupo
+{
+    public int? OdontoCod { get; set; }
+}

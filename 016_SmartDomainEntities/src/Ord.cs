@@ -1,0 +1,8 @@
+namespace Smart.Domain.Entities;
+
+public class Ord
+{
+    public int? OrdOrgCod { get; set; }
+    public int? OrdNum { get; set; }
+    public string OrdIte { get; set; }
+}

@@ -1,0 +1,8 @@
+namespace Smart.Domain.Entities;
+
+public class Pec
+{
+    public int? PecPacReg { get; set; }
+    public DateTime? PecDth { get; set; }
+    public string PecLetExt { get; set; }
+}

@@ -1,0 +1,9 @@
+namespace Smart.Domain.Entities;
+
+public class PrescricaoItem
+{
+    public string PrisPatCod { get; set; }
+    public int? PrisHspCod { get; set; }
+    public int? PrisPacCod { get; set; }
+    public string Prescricao { get; set; }
+}

@@ -1,0 +1,6 @@
+namespace Smart.Domain.Entities;
+
+public class Propxm
+{
+    public int? PdtApmCod { get; set; }
+}

@@ -1,0 +1,6 @@
+namespace Smart.Domain.Entities;
+
+public class Rap
+{
+    public int? RapCod { get; set; }
+}

@@ -1,0 +1,6 @@
+namespace Smart.Domain.Entities;
+
+public class Req
+{
+    public string ReqCriadoPor { get; set; }
+}

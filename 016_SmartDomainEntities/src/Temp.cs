@@ -1,0 +1,7 @@
+namespace Smart.Domain.Entities;
+
+public class Temp
+{
+    public string TemLet { get; set; }
+    public int? TemNum { get; set; }
+}
