@@ -2,7 +2,6 @@ using Smart.Util;
 
 using Microsoft.AspNetCore.Builder;
 using Microsoft.EntityFrameworkCore;
-using Smart.Infrastructure.Context;
 
 namespace Smart.Autentication.Extensoes
 {

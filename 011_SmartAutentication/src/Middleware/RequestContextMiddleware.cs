@@ -1,8 +1,7 @@
+using Microsoft.AspNetCore.Http;
 using Smart.Application.Interfaces;
-using Smart.Autentication.Controllers;
 using Smart.Domain.Entities;
 using Smart.Util;
-using Smart.Util.SmartException;
 using System.IdentityModel.Tokens.Jwt;
 using System.Security.Claims;
 using System.Text.Json;
