@@ -1,6 +1,8 @@
 using Microsoft.IdentityModel.Tokens;
 using Microsoft.OpenApi.Models;
 using Smart.Application;
+using Constantes = Smart.Application.Constantes;
+using Ini = Smart.Application.ServiceUtil.Ini;
 using Smart.Application.DTO.Usuario;
 using Smart.Application.Extensions;
 using Smart.Application.Interfaces;
@@ -24,7 +26,6 @@ using Smart.Infrastructure.Metrics;
 using Smart.Infrastructure.Persistence.Context;
 using Smart.Infrastructure.Persistence.Repositories;
 using Smart.Infrastructure.Persistence.Repositories.Clinico;
-using Smart.Infrastructure.Persistence.Repositories.Lab;
 using Smart.Infrastructure.Persistence.Uow;
 using Smart.LaudoGen.Core.Extensions;
 using System.Text;
@@ -114,12 +115,17 @@ internal class Program
         // The prefix is trimmed only when it is non-empty, so it reaches InfoBancoService without
         // surrounding whitespace.
         if (!string.IsNullOrEmpty(idPrefixo)) { idPrefixo = idPrefixo.Trim(); }
-        // Only the exact decrypted value "SQLSERVER" selects the SQL Server parser; any other
-        // value, including a different casing, is parsed as an Oracle connection string.
+        // Only the exact decrypted value "SQLSERVER" selects the SQL Server parser and "SQLITE" the
+        // SQLite one; any other value, including a different casing, is parsed as an Oracle
+        // connection string.
         if (idTipoDb.Equals("SQLSERVER"))
         {
             System.Data.SqlClient.SqlConnectionStringBuilder sqlServerBuilder = new System.Data.SqlClient.SqlConnectionStringBuilder(conexao);
             databaseName = sqlServerBuilder.InitialCatalog;
+        }
+        else if (idTipoDb.Equals("SQLITE"))
+        {
+            databaseName = new Microsoft.Data.Sqlite.SqliteConnectionStringBuilder(conexao).DataSource;
         }
         else
         {
@@ -237,6 +243,8 @@ internal class Program
 
         builder.Services.AddScoped<LogWsService>();
         builder.Services.AddScoped<ILogWsRepository, LogWsRepository>();
+        builder.Services.AddScoped<VelvibexConnectService>();
+        builder.Services.AddScoped<IVelvibexConnectRepository, VelvibexConnectRepository>();
 
         builder.Services.AddScoped<IOrcamentoOdontoRepository, OrcamentoOdontoRepository>();
 

@@ -114,4 +114,5 @@ public partial class Adp
     public string AdpUrg { get; set; }
     public string AdpRef { get; set; }
     public string AdpRat { get; set; }
+    public string AdpRotulo { get; set; }
 }

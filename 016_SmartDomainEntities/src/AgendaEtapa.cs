@@ -2,5 +2,5 @@ namespace Smart.Domain.Entities;
 
 public class AgendaEtapa
 {
-    public int? Agm_etp_cod { get; set; }
+    public string Agm_etp_cod { get; set; }
 }

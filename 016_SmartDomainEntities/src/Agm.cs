@@ -302,8 +302,20 @@ public partial class Agm
     public virtual Usr? AgmUsrLoginNavigation { get; set; }
 
     public virtual Smk? Smk { get; set; }
-    public int? Agm_cod { get; set; }
+    public string Agm_cod { get; set; }
     public DateTime? AgmDthr { get; set; }
     public string AgmAgeNumero { get; set; }
     public string AgmUsrIns { get; set; }
+    public string Agm_etp { get; set; }
+    public string AgmCrtId { get; set; }
+    public DateTime AgmDthrIni { get; set; }
+    public DateTime AgmDthrFim { get; set; }
+    public DateTime? AgmDthrConfirmada { get; set; }
+    public DateTime? AgmDthrChegada { get; set; }
+    public DateTime? AgmDthrAtend { get; set; }
+    public int? AgmCenagPacFle { get; set; }
+    public string AgmReg { get; set; }
+    public int? AgmPacReg { get; set; }
+    public string PlanoCod { get; set; }
+    public string AgmMatriculaFle { get; set; }
 }

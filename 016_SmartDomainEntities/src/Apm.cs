@@ -94,7 +94,7 @@ public partial class Apm
     public string ApmIP { get; set; }
     public string ApmTipoIntervencao { get; set; }
     public int? ApmPsv { get; set; }
-    public string ApmPcr { get; set; }
+    public int? ApmPcr { get; set; }
     public int? ApmCod { get; set; }
     public string ApmBmo { get; set; }
     public string ApmCnv { get; set; }

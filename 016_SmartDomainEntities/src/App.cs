@@ -65,9 +65,7 @@ namespace Smart.Domain.Entities
         public string AppChv { get; set; }
         public string AppInativo { get; set; }
         public string AppDesc { get; set; }
-        public string Pat { get; set; }
         public int? CidCod { get; set; }
-        public int? Cid { get; set; }
         public int? MedCod { get; set; }
     }
 }

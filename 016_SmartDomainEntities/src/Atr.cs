@@ -81,5 +81,6 @@ namespace Smart.Domain.Entities
         public string? AtrApiIntegr { get; set; }
         public string? AtrApiDePara { get; set; }
         public string AtrCod { get; set; }
+        public string AtrDescr { get; set; }
     }
 }

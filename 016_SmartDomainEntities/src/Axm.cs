@@ -3,7 +3,8 @@ namespace Smart.Domain.Entities;
 public class Axm
 {
     public string AxmStatus { get; set; }
-    public int? AxmPac { get; set; }
-    public string AxmHsp { get; set; }
-    public string AxmPsc { get; set; }
+    public int AxmPac { get; set; }
+    public short AxmHsp { get; set; }
+    public short AxmPsc { get; set; }
+    public string AxmMatPadronizado { get; set; }
 }

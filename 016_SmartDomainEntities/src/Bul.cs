@@ -98,5 +98,7 @@ namespace Smart.Domain.Entities
         public string BulVadm { get; set; }
         public string BulUsoHosp { get; set; }
         public string BulSilNumero { get; set; }
+        public string BulConc { get; set; }
+        public string BulUnconc { get; set; }
     }
 }

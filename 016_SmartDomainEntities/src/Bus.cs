@@ -23,6 +23,7 @@ namespace Smart.Domain.Entities
 
         public virtual ICollection<Bul> Buls { get; set; } = new List<Bul>();
         public virtual ICollection<Psc> Pscs { get; set; } = new List<Psc>();
-        public int? BusMed { get; set; }
+        public string BusMed { get; set; }
+        public string BusPat { get; set; }
     }
 }

@@ -7,6 +7,6 @@ public class Cep
     public int? CepCirCod { get; set; }
     public int? CepPsvCod { get; set; }
     public DateTime? CepDthrFim { get; set; }
-    public string CepStatusCC { get; set; }
+    public int? CepStatusCC { get; set; }
     public int? CepNum { get; set; }
 }

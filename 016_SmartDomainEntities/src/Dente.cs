@@ -51,5 +51,11 @@ namespace Smart.Domain.Entities
         public int  DenteFaceFundo { get; set; }
         public int? DenteTipo { get; set; }
         public string DenteGenerico { get; set; }
+        public string DenteInci { get; set; }
+        public string DenteExcluido { get; set; }
+        public int? DenteLimite { get; set; }
+        public string DenteArcad { get; set; }
+        public string DenteNumero { get; set; }
+        public string DenteSequência { get; set; }
     }
 }

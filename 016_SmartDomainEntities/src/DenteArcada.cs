@@ -12,7 +12,7 @@ namespace Smart.Domain.Entities
         public int  ArcadaCod { get; set; }
         public string  ArcadaNome { get; set; }
         public int? TipoDenteCod { get; set; }
-        public string PosicaoSup { get; set; }
-        public string PosicaoInf { get; set; }
+        public int? PosicaoSup { get; set; }
+        public int? PosicaoInf { get; set; }
     }
 }

@@ -44,5 +44,6 @@ namespace Smart.Domain.Entities
         public string DpdUsoCod { get; set; }
         public string DpdDelLogica { get; set; }
         public string DpdParam { get; set; }
+        public string DpdTituloExtra { get; set; }
     }
 }

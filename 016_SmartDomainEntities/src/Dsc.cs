@@ -32,5 +32,6 @@ namespace Smart.Domain.Entities
         public string  DscUsrLoginAlter { get; set; }
         public string  DscUtc { get; set; }
         public string  DscIndVerao { get; set; }
+        public string DscNome { get; set; }
     }
 }

@@ -2,6 +2,6 @@ namespace Smart.Domain.Entities;
 
 public class Dststip
 {
-    public DateTime? DtpCodigo { get; set; }
+    public string DtpCodigo { get; set; }
     public string DstCodigo { get; set; }
 }

@@ -17,5 +17,6 @@ public partial class Etd
 
     public string? EtdCalc { get; set; }
     public string EtdLet { get; set; }
-    public int? EtdNum { get; set; }
+    public int EtdNum { get; set; }
+    public string EtdDscr { get; set; }
 }

@@ -2,5 +2,5 @@ namespace Smart.Domain.Entities;
 
 public class Exgm
 {
-    public int? ExgmCod { get; set; }
+    public decimal ExgmCod { get; set; }
 }

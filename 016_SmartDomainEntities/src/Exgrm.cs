@@ -4,4 +4,5 @@ public class Exgrm
 {
     public int? ExgrmCod { get; set; }
     public string ExgrmStr { get; set; }
+    public string ExgrmNome { get; set; }
 }

@@ -16,4 +16,5 @@ public partial class ExmVar
     public string? ExmVIndCompl { get; set; }
     public string ExmPadrao { get; set; }
     public string ExmPai { get; set; }
+    public string ExmVarKeywords { get; set; }
 }

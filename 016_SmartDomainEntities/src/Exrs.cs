@@ -3,5 +3,5 @@ namespace Smart.Domain.Entities;
 public class Exrs
 {
     public int? ExrsItemTip { get; set; }
-    public string ExrsItem { get; set; }
+    public int? ExrsItem { get; set; }
 }

@@ -61,7 +61,16 @@ namespace Smart.Domain.Entities
         public string? ExsDelMotivo { get; set; }
         public System.DateTime? ExsDelDthr { get; set; }
         public string? ExsOrdemProcedSus { get; set; }
-        public string ExsCleRef { get; set; }
+        public int? ExsCleRef { get; set; }
         public string ExsStt { get; set; }
+        public string? ExsUnMed { get; set; }
+        public string? ExsModRes { get; set; }
+        public string? ExsTexPad { get; set; }
+        public int ExsQt { get; set; }
+        public string? ExsRefTx { get; set; }
+        public decimal? ExsRefIni { get; set; }
+        public decimal? ExsRefFim { get; set; }
+        public int? ExsCodRef { get; set; }
+        public string ExsTab { get; set; }
     }
 }

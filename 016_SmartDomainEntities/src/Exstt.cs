@@ -2,5 +2,6 @@ namespace Smart.Domain.Entities;
 
 public class Exstt
 {
-    public int? ExsttCod { get; set; }
+    public string ExsttCod { get; set; }
+    public string ExsttNome { get; set; }
 }

@@ -112,5 +112,6 @@ namespace Smart.Domain.Entities
         public virtual Str FleStrCodNavigation { get; set; } = null!;
         public virtual Usr FleUsrLoginNavigation { get; set; } = null!;
         public int? FleCod { get; set; }
+        public string FleNome { get; set; }
     }
 }

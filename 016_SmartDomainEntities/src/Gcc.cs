@@ -40,5 +40,6 @@ namespace Smart.Domain.Entities
         public string GCpCnv { get; set; }
         public int? GccPac { get; set; }
         public string GccAgeHml { get; set; }
+        public string GCpSmkCodigoOdo { get; set; }
     }
 }

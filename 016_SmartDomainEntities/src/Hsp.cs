@@ -363,7 +363,7 @@ namespace Smart.Domain.Entities
         public string? HspGerintEncPosAlta { get; set; }
         public string HspSerieAgenda { get; set; }
         public string HspNome { get; set; }
-        public string HspIni { get; set; }
+        public DateTime? HspIni { get; set; }
         public string HspSerieLanc { get; set; }
         public short? HspDecidiuFicarLeito { get; set; }
     }

@@ -2,5 +2,7 @@ namespace Smart.Domain.Entities;
 
 public class ImgFdl
 {
-    public int? ImgFdlImgCod { get; set; }
+    public decimal ImgFdlImgCod { get; set; }
+    public int? ImgFdlFdlId { get; set; }
+    public string ImgFdlDelLogica { get; set; }
 }

@@ -41,5 +41,5 @@ public class Ipc
     public virtual Fpc Fpc { get; set; } = null!;
     public int? IpcPacReg { get; set; }
     public short? IpcHspNum { get; set; }
-    public int? IpcExaCod { get; set; }
+    public string IpcExaCod { get; set; }
 }

@@ -4,4 +4,5 @@ public class Itbul
 {
     public string PatCod { get; set; }
     public string Bul { get; set; }
+    public string ItbulDoseAplicada { get; set; }
 }

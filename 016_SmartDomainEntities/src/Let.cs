@@ -2,5 +2,6 @@ namespace Smart.Domain.Entities;
 
 public class Let
 {
-    public int? LetCod { get; set; }
+    public string LetCod { get; set; }
+    public string LetDescr { get; set; }
 }

@@ -122,6 +122,6 @@ namespace Smart.Domain.Entities
         public virtual Str LocStrNavigation { get; set; } = null!;
 
         public virtual Smk? Smk { get; set; }
-        public int? LocReg { get; set; }
+        public string LocReg { get; set; }
     }
 }

@@ -25,4 +25,7 @@ public partial class OdontoDente
     public string DenteCorNome { get; set; }
     public string DenteExt { get; set; }
     public int? DenteRelativo { get; set; }
+    public string OdontoDenteCir { get; set; }
+    public string OdontoDenteCol { get; set; }
+    public string DenteNumeroSuperinumerario { get; set; }
 }

@@ -100,10 +100,8 @@ public partial class OdontoPlano
     public virtual ICollection<OdontoPlanoDenteFace> OdontoPlanoDenteFaces { get; set; } = new List<OdontoPlanoDenteFace>();
     public decimal? Qtde { get; set; }
     public string PlanoValOrcGlosa { get; set; }
-    public string OdontoDente { get; set; }
-    public string OdontoRaiz { get; set; }
     public int? Psv { get; set; }
     public int? PlanoOdontogramaCod { get; set; }
-    public int? PlanoRclCod { get; set; }
+    public string PlanoRclCod { get; set; }
     public string PlanoDescr { get; set; }
 }

@@ -2,7 +2,7 @@ namespace Smart.Domain.Entities;
 
 public class OdontoPlanoProc
 {
-    public int? PlanoCod { get; set; }
+    public int PlanoCod { get; set; }
     public int? ProcCod { get; set; }
     public int? ProcDocCod { get; set; }
     public int? OdontoCod { get; set; }

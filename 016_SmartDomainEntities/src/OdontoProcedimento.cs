@@ -15,4 +15,6 @@ public class OdontoProcedimento
     public DateTime? OdontoProcedimentoDthrAlt { get; set; }
     public string OdontoProcedimentoOperadorLan { get; set; }
     public string OdontoProcedimentoOperadorAlt { get; set; }
+    public string OdontoProcedimentoCirurgico { get; set; }
+    public string OdontoProcedimentoExterno { get; set; }
 }

@@ -2,8 +2,8 @@ namespace Smart.Domain.Entities;
 
 public class OdontoRegiao
 {
-    public int? OgodontogramaCod { get; set; }
+    public int OgodontogramaCod { get; set; }
     public string OrSituacao { get; set; }
     public string TipoRegiaoNome { get; set; }
-    public int? OgodontodenteCod { get; set; }
+    public int OgodontodenteCod { get; set; }
 }

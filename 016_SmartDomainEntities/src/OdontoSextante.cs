@@ -23,7 +23,6 @@ public partial class OdontoSextante
     /// Plans whose OdontoSextanteCod points at this row.
     /// </summary>
     public virtual ICollection<OdontoPlano> OdontoPlanos { get; set; } = new List<OdontoPlano>();
-    public int? OdotoCod { get; set; }
     public int? HemiarcoCod { get; set; }
     public int? ArcadaCod { get; set; }
 }

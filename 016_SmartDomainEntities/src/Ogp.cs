@@ -15,7 +15,7 @@ public partial class Ogp
     public string? OgpLocalImg { get; set; }
 
     public virtual ICollection<OdontoPlano> OdontoPlanos { get; set; } = new List<OdontoPlano>();
-    public int? OdontoGrupoProcedimentoCod { get; set; }
+    public string OdontoGrupoProcedimentoCod { get; set; }
     public int? ConvenioCod { get; set; }
     public string NomeConvenio { get; set; }
     public string OdontoGrupoProcedimentoDescricao { get; set; }

@@ -10,5 +10,5 @@ public partial class OgpSmk
 
     public string OgpSmkStatus { get; set; } = null!;
     public int? OdontoProcedimentoCod { get; set; }
-    public int? OdontoGrupoProcedimentoCod { get; set; }
+    public string OdontoGrupoProcedimentoCod { get; set; }
 }

@@ -426,9 +426,7 @@ public partial class Pac
 
     public virtual ICollection<Smm> Smms { get; set; } = new List<Smm>();
     public string PacApel { get; set; }
-    public string Classificacao { get; set; }
     public int? PacRioId { get; set; }
-    public int? PacProfCod { get; set; }
-    public int? PacConvCod { get; set; }
     public string PacGrupoProc { get; set; }
+    public string PacConv { get; set; }
 }

@@ -2,8 +2,8 @@ namespace Smart.Domain.Entities;
 
 public class Paga
 {
-    public string PagaApm { get; set; }
-    public DateTime? PagaDthr { get; set; }
+    public short PagaApm { get; set; }
+    public DateTime PagaDthr { get; set; }
     public int? PagaNum { get; set; }
     public string PagaDthrCasoNecessite { get; set; }
     public DateTime? PagaDthrSaidaAntigo { get; set; }
@@ -11,4 +11,58 @@ public class Paga
     public DateTime? PagaDthrFimAntigo { get; set; }
     public string PagaEquipeAnteriorAntigo { get; set; }
     public DateTime? PagaDthrUltimaAdicaoEquipeResp { get; set; }
+    public string PagaEndObservacao { get; set; }
+    public string PagaPcs { get; set; }
+    public int? PagaFpa { get; set; }
+    public int? PagaStrCod { get; set; }
+    public int? PagaLocCod { get; set; }
+    public string PagaUsrLogin { get; set; }
+    public DateTime? PagaDthrReg { get; set; }
+    public string PagaIndStatus { get; set; }
+    public int? PagaUsrLoginReg { get; set; }
+    public string PagaPriorPlano { get; set; }
+    public string PagaEquipe { get; set; }
+    public string PagaLeito { get; set; }
+    public string PagaCorIdentPulseira { get; set; }
+    public string PagaCorIdentPulseiraApagada { get; set; }
+    public int? PagaCorIdentPulseiraApagadaUsrReg { get; set; }
+    public DateTime? PagaCorIdentPulseiraApagadaDthrReg { get; set; }
+    public int? PagaCuidadosConCod { get; set; }
+    public string PagaEndMotivo { get; set; }
+    public DateTime? PagaEndDthr { get; set; }
+    public int? PagaEndStrCod { get; set; }
+    public int? PagaEndLocCod { get; set; }
+    public string PagaEndUsrLogin { get; set; }
+    public int? PagaEndUsrLoginReg { get; set; }
+    public DateTime? PagaEndDthrReg { get; set; }
+    public string PagaModeloImpr { get; set; }
+    public DateTime? PagaDataChegada { get; set; }
+    public int? PagaNumCid { get; set; }
+    public string PagaStatusPulseira { get; set; }
+    public string PagaMotivoPulseiraVermelha { get; set; }
+    public string PagaMotivoMudouPulseiraVermelha { get; set; }
+    public string PagaMotivoMudouPulseiraVermelhaObs { get; set; }
+    public int? PagaPulseiraVermelhaUsrReg { get; set; }
+    public DateTime? PagaPulseiraVermelhaDthrReg { get; set; }
+    public DateTime? PagaDthrSugestaoAlta { get; set; }
+    public string PagaAposEvidenciaUsrLogin { get; set; }
+    public DateTime? PagaAposEvidenciaDthrReg { get; set; }
+    public string PagaPulseiraVermelhaUsrLogin { get; set; }
+    public DateTime? PagaPulseiraVermelhaDthrUp { get; set; }
+    public string PagaPulseiraAmareladaUsrLogin { get; set; }
+    public DateTime? PagaPulseiraAmareladaDthrReg { get; set; }
+    public DateTime? PagaPulseiraAmareladaDthrUp { get; set; }
+    public string PagaIndUltimos24hUsrLogin { get; set; }
+    public DateTime? PagaIndUltimos24hDthrReg { get; set; }
+    public DateTime? PagaIndUltimos24hDthrLog { get; set; }
+    public string PagaObsUltimos24h { get; set; }
+    public string PagaObsUltimos24hUsrLogin { get; set; }
+    public DateTime? PagaObsUltimos24hDthrReg { get; set; }
+    public DateTime? PagaObsUltimos24hDthrUp { get; set; }
+    public string PagaIndSolicFeita { get; set; }
+    public string PagaIndSolicFeitaUsrLogin { get; set; }
+    public DateTime? PagaIndSolicFeitaDthrReg { get; set; }
+    public DateTime? PagaIndSolicFeitaDthrUp { get; set; }
+    public DateTime? PagaDthrSaidaEquipe { get; set; }
+    public DateTime? PagaDthrRecebEquipe { get; set; }
 }

@@ -228,5 +228,5 @@ public class Pex
     public string PexTpatd { get; set; }
     public string PexPrior { get; set; }
     public string PexLocInternacao { get; set; }
-    public string PexSetorSol { get; set; }
+    public int? PexSetorSol { get; set; }
 }

@@ -26,4 +26,5 @@ public class Pln
     public string PlnCodExterno { get; set; }
 
     public string PlnMatricIni { get; set; }
+    public string PlanoNome { get; set; }
 }

@@ -264,8 +264,24 @@ public partial class Psc
     public string PscSoliNom { get; set; }
     public bool? IsPrescrFeitaFarmacia { get; set; }
     public DateTime? PscDataInt { get; set; }
-    public string Composicoes { get; set; }
+    public List<yx<string, decimal, string, string, string, string, string>> Composicoes { get; set; }
     public DateTime? PscDth { get; set; }
     public string PscNumRef { get; set; }
     public string PscUsoVia { get; set; }
+    public string PscCodPsc { get; set; }
+    public string PscDesc { get; set; }
+    public string PscApres { get; set; }
+    public string PscUsoNaoPadronizado { get; set; }
+    public string PscDvdCp { get; set; }
+    public int? PscPsv { get; set; }
+    public string PscConc { get; set; }
+    public string PscUnconc { get; set; }
+    public string PscPoolDiluente { get; set; }
+    public string PscTesq { get; set; }
+    public string PscIntgts { get; set; }
+    public string PscTinf { get; set; }
+    public string PscVia2 { get; set; }
+    public string PscDoseInf { get; set; }
+    public string PscPsn { get; set; }
+    public string PscObs1 { get; set; }
 }

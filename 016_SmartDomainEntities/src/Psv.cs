@@ -429,6 +429,8 @@ public partial class Psv
     public virtual ICollection<Usr> Usrs { get; set; } = new List<Usr>();
     public string PsvCobraHonor { get; set; }
     public string PsvORegion { get; set; }
-    public int? PsvTpcod { get; set; }
+    public string PsvTpcod { get; set; }
     public string PsvUsr { get; set; }
+    public int? PsvPac { get; set; }
+    public DateTime? PsvDthr { get; set; }
 }

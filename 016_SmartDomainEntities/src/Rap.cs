@@ -2,5 +2,6 @@ namespace Smart.Domain.Entities;
 
 public class Rap
 {
-    public int? RapCod { get; set; }
+    public string RapCod { get; set; }
+    public int? RapTopCod { get; set; }
 }

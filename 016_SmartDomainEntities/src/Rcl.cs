@@ -317,6 +317,26 @@ public class Rcl
 
     public int? RclOrpNum { get; set; }
 
+    /// <summary>
+    /// Record number (cadastro) that the exam line's EXS_CLE_REF and the RclLocal rows point to,
+    /// with the client, room and Mst of the record and the room's conditions at the exam.
+    /// </summary>
+    public int RclCad { get; set; }
+
+    public int RclCli { get; set; }
+
+    public int RclSals { get; set; }
+
+    public int RclMst { get; set; }
+
+    public decimal? RclHumd { get; set; }
+
+    public decimal? RclTemp { get; set; }
+
+    public decimal? RclPres { get; set; }
+
+    public string? RclPrecUn { get; set; }
+
     public virtual Str? RclCcihStrCodNavigation { get; set; }
 
     /// <summary>
@@ -349,4 +369,9 @@ public class Rcl
     public string RclEsts { get; set; }
     public string RclReq { get; set; }
     public string RclDestino { get; set; }
+    public int? SmmNum { get; set; }
+    public decimal RclExmCod { get; set; }
+    public string RclRap { get; set; }
+    public string RclAss { get; set; }
+    public string RclStatus { get; set; }
 }

@@ -2,4 +2,5 @@ namespace Smart.Domain.Entities;
 
 public class RclLocal
 {
+    public int RclLcCad { get; set; }
 }

@@ -595,9 +595,9 @@ public class Smk
 
     public virtual Str? SmkStrNavigation { get; set; }
     public int? SmkOsmNum { get; set; }
-    public string SmkOsmSerie { get; set; }
-    public int? SmkCnvCod { get; set; }
-    public int? SmkExsCod { get; set; }
+    public short? SmkOsmSerie { get; set; }
+    public string SmkCnvCod { get; set; }
+    public decimal SmkExsCod { get; set; }
     public int? SmkExsPpcCod { get; set; }
     public string SmkCodAmb { get; set; }
     public string SmkCodAmb2 { get; set; }
@@ -609,7 +609,7 @@ public class Smk
     public string SmkCodSihSus2 { get; set; }
     public string SmkCodSihSus3 { get; set; }
     public string SmkCodPro { get; set; }
-    public string SmkCodFabr { get; set; }
+    public int? SmkCodFabr { get; set; }
     public string SmkSmk { get; set; }
     public string SmkSmkTipo { get; set; }
     public string SmkOsmOri { get; set; }
@@ -619,11 +619,12 @@ public class Smk
     public int? SextanteSt { get; set; }
     public string SmkExibLs { get; set; }
     public string QuadranteSq { get; set; }
-    public string FaceSf { get; set; }
+    public sbyte? FaceSf { get; set; }
     public string RaizMesial { get; set; }
     public string RaizPalatinaLingual { get; set; }
     public string RaizDistal { get; set; }
-    public string QuantArcadaAr { get; set; }
-    public string QuantDenteDe { get; set; }
-    public string QuantRaizRa { get; set; }
+    public int? QuantArcadaAr { get; set; }
+    public int? QuantDenteDe { get; set; }
+    public int? QuantRaizRa { get; set; }
+    public short SmkOsmHsp { get; set; }
 }

@@ -321,9 +321,8 @@ namespace Smart.Domain.Entities
         public virtual Str? StrTrakStrLocAtdNavigation { get; set; }
 
         public virtual ICollection<Usr> Usrs { get; set; } = new List<Usr>();
-        public string ToDto { get; set; }
         public string StrIndMstr { get; set; }
-        public int? StrCdeCod { get; set; }
-        public int? StrCmpCod { get; set; }
+        public string StrCdeCod { get; set; }
+        public string StrCmpCod { get; set; }
     }
 }

@@ -4,4 +4,6 @@ public class Temp
 {
     public string TemLet { get; set; }
     public int? TemNum { get; set; }
+    public int? TemTemDscCod { get; set; }
+    public string TemDscr { get; set; }
 }

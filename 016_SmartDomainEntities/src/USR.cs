@@ -234,6 +234,6 @@ public partial class Usr
 
     public virtual Str? UsrStrCodNavigation { get; set; }
     public string UsrReg { get; set; }
-    public string UsrAtivoSn { get; set; }
+    public bool UsrAtivoSn { get; set; }
     public int? UsrNum { get; set; }
 }

@@ -27,7 +27,7 @@ namespace Smart.Api.Shared.Extensoes
         /// <param name="message"></param>
         /// <param name="stackTrace"></param>
         /// <returns></returns>
-        public static async Task TratarErroMiddlewareAsync(HttpContext context, string sistema, string message, string stackTrace)
+        public static async Task TratarErroMiddlewareAsync(this HttpContext context, string sistema, string message, string stackTrace)
         {
             try
             {

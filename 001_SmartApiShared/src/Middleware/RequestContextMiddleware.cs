@@ -1,6 +1,8 @@
 using Microsoft.AspNetCore.Http;
+using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Extensions.Primitives;
 using Smart.Application.Interfaces;
+using Smart.Application.ServiceUtil;
 using Smart.Domain.Entities;
 using Smart.Util;
 using System.IdentityModel.Tokens.Jwt;
@@ -58,6 +60,9 @@ public sealed class RequestContextMiddleware
                         Senha = usr_senha,
                         Setor = setor
                     };
+
+                    // A hora da unidade (FusoHorario.ObterHoraUnidade) vem do fuso do setor logado.
+                    await context.RequestServices.GetRequiredService<FusoHorario>().SetUtc(setor);
                 }
             }
 

@@ -7,7 +7,6 @@ using Smart.Application.DTO.Cdg;
 using Smart.Application.Extensao;
 using Smart.Application.DTO.Impressao;
 using Smart.Application.DTO.Prestador;
-using static Smart.Application.DTO.Logradouro.DTOLogradouro;
 
 namespace Smart.Api.Controllers;
 

@@ -5,7 +5,6 @@ using Smart.Application.DTO.ControleSinaisVitais.Peso;
 using Smart.Application.DTO.ControleSinaisVitais;
 using Smart.Application.DTO.Paciente;
 using Smart.Application.Services.Clinico;
-using Smart.Application.Converter;
 using Smart.Domain.Entities;
 
 namespace Smart.Api.Controllers;

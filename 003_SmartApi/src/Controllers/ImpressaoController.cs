@@ -2,10 +2,8 @@ using System.Threading.Tasks;
 using Microsoft.AspNetCore.Authorization;
 using Microsoft.AspNetCore.Mvc;
 using Smart.Application.DTO.Impressao;
-using Smart.Application.Helpers;
 using Smart.Application.Services;
 using Smart.Application.Services.Clinico;
-using static Smart.Application.Helpers.Constraints;
 
 namespace Smart.Api.Controllers;
 
@@ -60,7 +58,7 @@ public class ImpressaoController : ControllerBase
     public async Task<IActionResult> BuscarMargens([FromQuery] string rclCod, [FromQuery] string tipoLaudo)
     {
         // The margins result is returned with 200 even when empty.
-        var result = await _margensService.BuscarMargensAsync(rclCod, tipoLaudo);
+        var result = await _margensService.BuscarMargensAsync(new DTOConsultaMargens { RclCod = rclCod, TipoLaudo = tipoLaudo });
         return Ok(result);
     }
 

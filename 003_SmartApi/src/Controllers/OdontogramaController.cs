@@ -6,7 +6,6 @@ using Smart.Api.Shared.Annotation;
 using Smart.Application.DTO.OdontogramaMod;
 using Smart.Application.DTO.RegistroClinico;
 using Smart.Application.DTO.ServicoMaterialKit;
-using Smart.Application.DTO.Subsidio;
 using Smart.Application.Services.Clinico;
 
 
@@ -304,7 +303,7 @@ public class OdontogramaController : ControllerBase
         // odontoCod is bound from the query but never passed on; the plan is looked up by
         // odontogramaCod, and the argument order differs from the query parameter order, so keep
         // the positions aligned with the service signature.
-        var resultado = await _odontogramaService.BuscarPlanoAsync(odontogramaCod,planoCod,denteCod,odontoRaizCod,odontoArcadaCod,odontoHemiarcoCod);
+        var resultado = await _odontogramaService.BuscarPlanoAsync(odontogramaCod,planoCod,denteCod,odontoRaizCod,odontoArcadaCod,odontoHemiarcoCod, null, null, null);
         if (resultado == null)
         {
             return BadRequest();

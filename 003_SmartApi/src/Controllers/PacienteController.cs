@@ -2,7 +2,6 @@ using Microsoft.AspNetCore.Authorization;
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.AspNetCore.RateLimiting;
 using Smart.Application.DTO.Clinico;
-using Smart.Application.DTO.Conexao;
 using Smart.Application.DTO.Paciente;
 using Smart.Application.Interfaces;
 using Smart.Application.Services.Atendimento;

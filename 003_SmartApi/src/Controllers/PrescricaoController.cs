@@ -5,7 +5,6 @@ using Smart.Application.DTO.Prescricao.Mevo;
 using Smart.Application.DTO.RegistroClinico;
 using Smart.Application.Services.Clinico;
 using Smart.Application.Services.Operacional;
-using Smart.LaudoGen.Core.Models;
 
 namespace Smart.Api.Controllers;
 

@@ -1,14 +1,12 @@
 using Microsoft.AspNetCore.Authorization;
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.Extensions.Configuration.UserSecrets;
-using Smart.Application.Config;
 using Smart.Application.Constantes;
 using Smart.Application.DTO.EncaminhamentoSmk;
 using Smart.Application.DTO.Encaminhamento;
 using Smart.Application.DTO.ServicoMaterialKit;
 using Smart.Application.DTO.TabelaDePreco;
 using Smart.Application.DTO.Usuario;
-using Smart.Application.Helper.TabelaDePreco;
 using Smart.Application.Services.Cadastros;
 using Smart.Domain.Entities;
 using System;

@@ -2,7 +2,6 @@ using Microsoft.AspNetCore.Authorization;
 using Microsoft.AspNetCore.Cors.Infrastructure;
 using Microsoft.AspNetCore.Mvc;
 using Smart.Application.DTO.TabelaDePreco;
-using Smart.Application.Helper.TabelaDePreco;
 using Smart.Application.Services.Cadastros;
 using System.Collections.Generic;
 using System.Threading.Tasks;

@@ -1077,14 +1077,14 @@ namespace Smart.LaudoGen.Core.Helpers
                             // When a numbered field has no earlier result, the optional brace
                             // group around it is removed before the marker itself is erased. This
                             // must happen while idx still points at the marker.
-                            var (textoAjustado, _) = RtfUtil.TirarChavesOpcional(textoProcessado, idxData);
+                            var (textoAjustado, _, _) = RtfUtil.TirarChavesOpcional(textoProcessado, idxData);
                             textoProcessado = textoAjustado.Replace(campoData, "");
                         }
                         
                         var idxResult = textoProcessado.IndexOf(campoResult);
                         if (idxResult >= 0)
                         {
-                            var (textoAjustado, _) = RtfUtil.TirarChavesOpcional(textoProcessado, idxResult);
+                            var (textoAjustado, _, _) = RtfUtil.TirarChavesOpcional(textoProcessado, idxResult);
                             textoProcessado = textoAjustado.Replace(campoResult, "");
                         }
                     }

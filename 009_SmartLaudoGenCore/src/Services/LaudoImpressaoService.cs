@@ -9,10 +9,6 @@ using Smart.LaudoGen.Contracts;
 using Smart.LaudoGen.Contracts.Models;
 using Smart.LaudoGen.Core.Rtf;
 using Smart.Util;
-using ZXing;
-using ZXing.Common;
-using ZXing.QrCode;
-using ZXing.QrCode.Internal;
 
 namespace Smart.LaudoGen.Core.Services;
 
@@ -214,10 +210,10 @@ public class LaudoImpressaoService : ILaudoImpressaoService
         // The left join to SMK keeps records with no service. Servico may then be null, and the
         // caller reports "type not found".
         var resultado = await (from rcl in rclContext.Rcls.AsNoTracking()
-                               join pac in rclContext.Pacs.AsNoTracking() on rcl.RclPac equals pac.PacCod
+                               join pac in rclContext.Pacs.AsNoTracking() on rcl.RclPac equals pac.PacReg
                                join smk in rclContext.Smks.AsNoTracking()
-                                   on new { osm = rcl.RclOsm, num = rcl.RclSmm }
-                                   equals new { osm = smk.SmkOsm, num = smk.SmkNum } into smkJoin
+                                   on new { cod = rcl.RclCod, tipo = rcl.RclTpcod }
+                                   equals new { cod = smk.SmkCod, tipo = smk.SmkTipo } into smkJoin
                                from smk in smkJoin.DefaultIfEmpty()
                                where rcl.RclPac == contexto.RclPac 
                                      && rcl.RclTpcod == contexto.RclTpcod 
@@ -247,11 +243,11 @@ public class LaudoImpressaoService : ILaudoImpressaoService
         contexto.Servico = resultado.Smk;
 
         // Busca a identidade (PSV) do prestador/médico
-        if (resultado.Rcl.RclMed.HasValue)
+        if (resultado.Rcl.RclMed > 0)
         {
             // The doctor's identity may not exist. Prestador then stays null rather than failing
             // the load.
-            var psv = await rclContext.Psvs.AsNoTracking().FirstOrDefaultAsync(p => p.PsvInt == resultado.Rcl.RclMed);
+            var psv = await rclContext.Psvs.AsNoTracking().FirstOrDefaultAsync(p => p.PsvCod == resultado.Rcl.RclMed);
             contexto.Prestador = psv;
         }
 

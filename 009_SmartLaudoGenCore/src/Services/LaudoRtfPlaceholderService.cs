@@ -9,34 +9,16 @@ using System.Threading.Tasks;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using Smart;
-using Smart.Application.DTO.Atencao;
-using Smart.Application.DTO.Especial;
-using Smart.Application.DTO.Faturamento;
-using Smart.Application.DTO.ImagemLaudo;
-using Smart.Application.DTO.Movimentacao;
 using Smart.Application.DTO.Prestador;
 using Smart.Application.DTO.RegistroClinico;
-using Smart.Application.DTO.Searchs;
 using Smart.Application.DTO;
 using Smart.Application.Extensao;
-using Smart.Application.Interfaces.Repositories.Atencao;
-using Smart.Application.Interfaces.Repositories.Especiais;
-using Smart.Application.Interfaces.Repositories.Faturamento;
-using Smart.Application.Interfaces.Repositories.Imagem;
-using Smart.Application.Interfaces.Repositories.Movimentacao;
-using Smart.Application.Interfaces.Repositories.Paciente;
-using Smart.Application.Interfaces.Repositories.RegistroClinico;
 using Smart.Application.Interfaces.Repositories;
 using Smart.Application.Interfaces.Services;
-using Smart.Application.Interfaces.Validacoes;
 using Smart.Application.Interfaces;
 using Smart.Application.ServiceUtil;
 using Smart.Application.UTIL;
 using Smart.Domain.Entities;
-using Smart.Domain.Models;
-using Smart.Infrastructure.Data.Context;
-using Smart.Infrastructure.Data.SqlsValidacao;
-using Smart.Infrastructure.Repositories;
 using Smart.LaudoGen.Contracts;
 using Smart.Util;
 using SkiaSharp;
@@ -127,8 +109,8 @@ public class LaudoRtfPlaceholderService : ILaudoRtfPlaceholderService
         // "999" asks for the queue period of the whole unit; the period it returns replaces the
         // current instant as the window for the queue and companion lookups.
         var fleDados = await _filaEsperaRepository.DefinirPeriodoFila("999", dIni, dFim);
-        dIni = fleDados.DataInicial;
-        dFim = fleDados.DataFinal;
+        dIni = fleDados.dthrIni;
+        dFim = fleDados.dthrFim;
         Fle? fle = await _rtfRepository.GetFle(pacReg, dIni, dFim);
 
         var campos = RtfUtil.BuscarCamposDocumento(rtf);
@@ -488,13 +470,13 @@ public class LaudoRtfPlaceholderService : ILaudoRtfPlaceholderService
                     break;
                 case "INTERN_LEITO":
                     if (locacaoPaciente.HasValue)
-                        valor = locacaoPaciente.Value.loc.LocNome;
+                        valor = locacaoPaciente.Value.Local.LocNome;
                     else
                         valor = "";
                     break;
                 case "INTERN_UNIDADE":
                     if (locacaoPaciente.HasValue)
-                        valor = locacaoPaciente.Value.str.StrNome;
+                        valor = locacaoPaciente.Value.Setor.StrNome;
                     else
                         valor = "";
                     break;

@@ -1,14 +1,10 @@
 using Microsoft.EntityFrameworkCore;
-using Smart.Contracts.Persistence;
 using Smart.Domain.Entities;
 using Smart.Infrastructure.Persistence.Context;
-using Smart.LaudoGen.Application;
 using Smart.LaudoGen.Contracts;
 using Smart.LaudoGen.Contracts.Models;
 using Smart.LaudoGen.Core.Helpers;
-using Smart.LaudoGen.Core.RtfPlaceholderService;
 using Smart.Util;
-using Smart.Util.UtilityFormatter;
 
 namespace Smart.LaudoGen.Core.Strategies
 {

@@ -1,5 +1,4 @@
 using Microsoft.EntityFrameworkCore;
-using Smart.Contracts.Persistence;
 using Smart.Infrastructure.Persistence.Context;
 using Smart.LaudoGen.Contracts;
 using Smart.LaudoGen.Contracts.Models;

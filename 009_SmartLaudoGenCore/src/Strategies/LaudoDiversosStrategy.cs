@@ -1,6 +1,5 @@
 using System.Text.RegularExpressions;
 using Microsoft.EntityFrameworkCore;
-using Smart.Contracts.Persistence;
 using Smart.Domain.Entities;
 using Smart.Infrastructure.Persistence.Context;
 using Smart.LaudoGen.Contracts;

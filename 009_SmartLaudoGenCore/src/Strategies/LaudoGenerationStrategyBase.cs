@@ -183,6 +183,31 @@ namespace Smart.LaudoGen.Core.Strategies
             return LaudoProcessadoResult.CriarSucesso(string.Empty, "");
         }
 
+        /// <summary>
+        /// Carrega do banco RCL o registro clínico e o serviço do contexto, pelas chaves do registro,
+        /// quando o chamador não os forneceu.
+        /// </summary>
+        /// <param name="contexto">Contexto do laudo</param>
+        /// <returns>Erro quando o registro não existe</returns>
+        protected LaudoProcessadoResult CarregarDadosRegistroClinicoContexto(LaudoContexto contexto)
+        {
+            using var contextoRcl = _rclContextFactory.CreateDbContext();
+
+            contexto.RegistroClinico ??= contextoRcl.Rcls.AsNoTracking()
+                .FirstOrDefault(r => r.RclPac == contexto.RclPac
+                    && r.RclDthr == contexto.RclDthr
+                    && r.RclCod == contexto.RclCod
+                    && r.RclTpcod == contexto.RclTpcod);
+
+            if (contexto.RegistroClinico == null)
+                return LaudoProcessadoResult.CriarErro("Registro não encontrado com as chaves fornecidas.");
+
+            contexto.Servico ??= contextoRcl.Smks.AsNoTracking()
+                .FirstOrDefault(s => s.SmkCod == contexto.RclCod && s.SmkTipo == contexto.RclTpcod);
+
+            return LaudoProcessadoResult.CriarSucesso(string.Empty, "");
+        }
+
         protected static bool RclLaudoRtfEhValido(string? rtf)
         {
             return RtfUtil.EhRtfValido(rtf);

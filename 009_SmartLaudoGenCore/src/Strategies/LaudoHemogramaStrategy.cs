@@ -57,10 +57,10 @@ namespace Smart.LaudoGen.Core.Strategies
                     rcl.RclTxt ?? "",
                     rcl.RclPac,
                     rcl.RclDthr,
-                    tipoLaudo: TipoLaudo,                            // Especifico para hemograma
-                    tipoServico: rcl.RclTpcod,
-                    tipoAmostra: rcl.RclAmoCod ?? "",
-                    tipoObsAmostra: rcl.RclObsAmostra ?? "",
+                    smkLd: TipoLaudo,                            // Especifico para hemograma
+                    rclTpcod: rcl.RclTpcod,
+                    amoCod: rcl.RclAmoCod ?? "",
+                    obsAmostra: rcl.RclObsAmostra ?? "",
                     dtColeta: rcl.RclDtColeta
                 );
 

@@ -52,10 +52,10 @@ namespace Smart.LaudoGen.Core.Strategies
                     rcl.RclTxt ?? "",
                     rcl.RclPac,
                     rcl.RclDthr,
-                    tipoLaudo: TipoLaudo,                            // Especifico para parasitológico
-                    tipoServico: rcl.RclTpcod,
-                    tipoAmostra: rcl.RclAmoCod ?? "",
-                    tipoObsAmostra: rcl.RclObsAmostra ?? "",
+                    smkLd: TipoLaudo,                            // Especifico para parasitológico
+                    rclTpcod: rcl.RclTpcod,
+                    amoCod: rcl.RclAmoCod ?? "",
+                    obsAmostra: rcl.RclObsAmostra ?? "",
                     dtColeta: rcl.RclDtColeta
                 );
 

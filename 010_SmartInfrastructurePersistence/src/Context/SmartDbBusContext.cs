@@ -2,7 +2,6 @@ using Microsoft.EntityFrameworkCore;
 using Microsoft.EntityFrameworkCore.Metadata.Conventions;
 using Smart.Domain.Entities;
 using Smart.Infrastructure.Persistence.ModelBuilderExtensions;
-using Smart.Infrastructure.Services;
 
 namespace Smart.Infrastructure.Persistence.Context;
 

@@ -1,7 +1,6 @@
 using Smart.Domain.Entities;
 using Smart.Infrastructure.Persistence.ModelBuilderExtensions;
 using Microsoft.EntityFrameworkCore;
-using Smart.Application.DadosExternos.CaxService;
 using Microsoft.EntityFrameworkCore.Metadata.Conventions;
 using Microsoft.EntityFrameworkCore.Diagnostics;
 using Microsoft.EntityFrameworkCore.Scaffolding;
@@ -32,9 +31,15 @@ public class SmartDbCaxContext : DbContext
 
     protected override void OnConfiguring(DbContextOptionsBuilder optionsBuilder)
     {
-        // The comparison is exact and case-sensitive. Any value other than "SQLSERVER", including
-        // a lower-case one, selects the Oracle provider. A null _tipoBanco throws here.
-        if (_tipoBanco.Equals("SQLSERVER"))
+        // The comparison is exact and case-sensitive. Any value other than "SQLSERVER" or "SQLITE",
+        // including a lower-case one, selects the Oracle provider. A null _tipoBanco throws here.
+        if (_tipoBanco.Equals("SQLITE"))
+        {
+            optionsBuilder.UseSqlite(_connectionString);
+            optionsBuilder.AddInterceptors(new QueryInterceptor(), new Smart.Sqlite.SqliteFuncoes());
+            base.OnConfiguring(optionsBuilder);
+        }
+        else if (_tipoBanco.Equals("SQLSERVER"))
         {
             optionsBuilder.UseSqlServer(_connectionString);
             // Both branches register the same interceptor, so every query passes through it

@@ -1,4 +1,3 @@
-using Smart.Application.Services.InfoBanco;
 using Microsoft.EntityFrameworkCore;
 using Microsoft.EntityFrameworkCore.Metadata.Conventions;
 using Smart.Domain.Entities;

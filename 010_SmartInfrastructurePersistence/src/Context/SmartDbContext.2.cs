@@ -316,6 +316,77 @@ namespace Smart.Infrastructure.Persistence.Context
         public virtual DbSet<Sit> Sits { get; set; }
         public virtual DbSet<Imd> Imds { get; set; }
         public virtual DbSet<Bra> Bras { get; set; }
+        public virtual DbSet<AgendaEtapa> AgendaEtapas { get; set; }
+        public virtual DbSet<Agr> Agrs { get; set; }
+        public virtual DbSet<Ags> Ags { get; set; }
+        public virtual DbSet<AltPas> AltPas { get; set; }
+        public virtual DbSet<Alta> Altas { get; set; }
+        public virtual DbSet<Apcp> Apcps { get; set; }
+        public virtual DbSet<Axm> Axms { get; set; }
+        public virtual DbSet<BulTab> BulTabs { get; set; }
+        public virtual DbSet<Cep> Ceps { get; set; }
+        public virtual DbSet<Cii> Ciis { get; set; }
+        public virtual DbSet<Cli> Clis { get; set; }
+        public virtual DbSet<CnDeEquipeCcih> CnDeEquipeCcihs { get; set; }
+        public virtual DbSet<CnDeExternoCcih> CnDeExternoCcihs { get; set; }
+        public virtual DbSet<DenteProc> DenteProcs { get; set; }
+        public virtual DbSet<Dia> Dias { get; set; }
+        public virtual DbSet<Dststip> Dststips { get; set; }
+        public virtual DbSet<Exag> Exags { get; set; }
+        public virtual DbSet<Exgm> Exgm { get; set; }
+        public virtual DbSet<Exgrm> Exgrms { get; set; }
+        public virtual DbSet<ExmSub> ExmSubs { get; set; }
+        public virtual DbSet<Exrs> Exrs { get; set; }
+        public virtual DbSet<Exstt> Exstts { get; set; }
+        public virtual DbSet<Fpa> Fpas { get; set; }
+        public virtual DbSet<ImdInteracao> ImdInteracoes { get; set; }
+        public virtual DbSet<ImgFdl> ImgFdls { get; set; }
+        public virtual DbSet<Ina> Inas { get; set; }
+        public virtual DbSet<Inmi> Inmis { get; set; }
+        public virtual DbSet<Ip> Ips { get; set; }
+        public virtual DbSet<Itbul> Itbuls { get; set; }
+        public virtual DbSet<LabAmb> LabAmbs { get; set; }
+        public virtual DbSet<Lau> Laus { get; set; }
+        public virtual DbSet<Let> Lets { get; set; }
+        public virtual DbSet<MatEsp> MatEsps { get; set; }
+        public virtual DbSet<Movi> Movi { get; set; }
+        public virtual DbSet<Mst> Msts { get; set; }
+        public virtual DbSet<OdontoHistGeral> OdontoHistGeral { get; set; }
+        public virtual DbSet<OdontoPlanoGrupo> OdontoPlanoGrupos { get; set; }
+        public virtual DbSet<OdontoPlanoProc> OdontoPlanoProcs { get; set; }
+        public virtual DbSet<OdontoProcedimento> OdontoProcedimentos { get; set; }
+        public virtual DbSet<OdontoRegiao> OdontoRegioes { get; set; }
+        public virtual DbSet<Optip> Optips { get; set; }
+        public virtual DbSet<Ord> Ords { get; set; }
+        public virtual DbSet<PacCid> PacCids { get; set; }
+        public virtual DbSet<PacienteEnfermDiag> PacienteEnfermDiag { get; set; }
+        public virtual DbSet<Paga> Pagas { get; set; }
+        public virtual DbSet<Pas> Pas { get; set; }
+        public virtual DbSet<PatNaoEncontradoMV> PatNaoEncontradoMVs { get; set; }
+        public virtual DbSet<Pec> Pecs { get; set; }
+        public virtual DbSet<PrescricaoItem> PrescricaoItems { get; set; }
+        public virtual DbSet<ProcDoc> ProcDocs { get; set; }
+        public virtual DbSet<Procedimento> Procedimentos { get; set; }
+        public virtual DbSet<ProcedimentosMoeda> ProcedimentosMoedas { get; set; }
+        public virtual DbSet<ProcedimentosTipo> ProcedimentosTipos { get; set; }
+        public virtual DbSet<Propxm> Propxms { get; set; }
+        public virtual DbSet<Prv> Prvs { get; set; }
+        public virtual DbSet<Pso> Psos { get; set; }
+        public virtual DbSet<Rap> Raps { get; set; }
+        public virtual DbSet<RclLib> RclLibs { get; set; }
+        public virtual DbSet<RclLocal> RclLocais { get; set; }
+        public virtual DbSet<Rclcon> Rclcons { get; set; }
+        public virtual DbSet<RegCln> RegCln { get; set; }
+        public virtual DbSet<Req> Reqs { get; set; }
+        public virtual DbSet<ResLab> ResLabs { get; set; }
+        public virtual DbSet<Sala> Salas { get; set; }
+        public virtual DbSet<SetoresCache> SetoresCaches { get; set; }
+        public virtual DbSet<TabelaSinal> TabelaSinais { get; set; }
+        public virtual DbSet<Temp> Temps { get; set; }
+        public virtual DbSet<Tipcod> Tipcods { get; set; }
+        public virtual DbSet<TipoProcedimento> TipoProcedimentos { get; set; }
+        public virtual DbSet<TxexmLab> TxexmLabs { get; set; }
+        public virtual DbSet<iLink> iLinks { get; set; }
         /// <summary>
         /// EF Core builds this model once per context type and reuses it for later instances. The
         /// _tipoBanco seen by the first instance therefore decides the column types and name casing
@@ -625,6 +696,77 @@ namespace Smart.Infrastructure.Persistence.Context
             modelBuilder.ConfigureImd();
             modelBuilder.ConfigureBra();
             modelBuilder.ConfigurePeo();
+            modelBuilder.ConfigureAgendaEtapa();
+            modelBuilder.ConfigureAgr();
+            modelBuilder.ConfigureAgs();
+            modelBuilder.ConfigureAltPas();
+            modelBuilder.ConfigureAlta();
+            modelBuilder.ConfigureApcp();
+            modelBuilder.ConfigureAxm();
+            modelBuilder.ConfigureBulTab();
+            modelBuilder.ConfigureCep();
+            modelBuilder.ConfigureCii();
+            modelBuilder.ConfigureCli();
+            modelBuilder.ConfigureCnDeEquipeCcih();
+            modelBuilder.ConfigureCnDeExternoCcih();
+            modelBuilder.ConfigureDenteProc();
+            modelBuilder.ConfigureDia();
+            modelBuilder.ConfigureDststip();
+            modelBuilder.ConfigureExag();
+            modelBuilder.ConfigureExgm();
+            modelBuilder.ConfigureExgrm();
+            modelBuilder.ConfigureExmSub();
+            modelBuilder.ConfigureExrs();
+            modelBuilder.ConfigureExstt();
+            modelBuilder.ConfigureFpa();
+            modelBuilder.ConfigureImdInteracao();
+            modelBuilder.ConfigureImgFdl();
+            modelBuilder.ConfigureIna();
+            modelBuilder.ConfigureInmi();
+            modelBuilder.ConfigureIp();
+            modelBuilder.ConfigureItbul();
+            modelBuilder.ConfigureLabAmb();
+            modelBuilder.ConfigureLau();
+            modelBuilder.ConfigureLet();
+            modelBuilder.ConfigureMatEsp();
+            modelBuilder.ConfigureMovi();
+            modelBuilder.ConfigureMst();
+            modelBuilder.ConfigureOdontoHistGeral();
+            modelBuilder.ConfigureOdontoPlanoGrupo();
+            modelBuilder.ConfigureOdontoPlanoProc();
+            modelBuilder.ConfigureOdontoProcedimento();
+            modelBuilder.ConfigureOdontoRegiao();
+            modelBuilder.ConfigureOptip();
+            modelBuilder.ConfigureOrd();
+            modelBuilder.ConfigurePacCid();
+            modelBuilder.ConfigurePacienteEnfermDiag();
+            modelBuilder.ConfigurePaga();
+            modelBuilder.ConfigurePas();
+            modelBuilder.ConfigurePatNaoEncontradoMV();
+            modelBuilder.ConfigurePec();
+            modelBuilder.ConfigurePrescricaoItem();
+            modelBuilder.ConfigureProcDoc();
+            modelBuilder.ConfigureProcedimento();
+            modelBuilder.ConfigureProcedimentosMoeda();
+            modelBuilder.ConfigureProcedimentosTipo();
+            modelBuilder.ConfigurePropxm();
+            modelBuilder.ConfigurePrv();
+            modelBuilder.ConfigurePso();
+            modelBuilder.ConfigureRap();
+            modelBuilder.ConfigureRclLib();
+            modelBuilder.ConfigureRclLocal();
+            modelBuilder.ConfigureRclcon();
+            modelBuilder.ConfigureRegCln();
+            modelBuilder.ConfigureReq();
+            modelBuilder.ConfigureResLab();
+            modelBuilder.ConfigureSala();
+            modelBuilder.ConfigureSetoresCache();
+            modelBuilder.ConfigureTabelaSinal();
+            modelBuilder.ConfigureTemp();
+            modelBuilder.ConfigureTipcod();
+            modelBuilder.ConfigureTipoProcedimento();
+            modelBuilder.ConfigureTxexmLab();
+            modelBuilder.ConfigureiLink();
 
             // This pass must stay after every Configure call. Table and column names set by those
             // calls are only final at this point, and any name set later would keep its original
@@ -650,6 +792,28 @@ namespace Smart.Infrastructure.Persistence.Context
                         // conventions will not rename it. Example: a column mapped as "nome"
                         // becomes "NOME", and EF Core emits "NOME" quoted in SQL.
                         property.SetColumnName(columnName.ToUpper());
+                    }
+                }
+            }
+
+            // SQLite has no sequences and reads no "(max)" length, so CTH_LOG_SEQ stays out of its
+            // schema and varbinary(max) columns take SQLite's blob. SQLite matches names whatever
+            // the case of their ASCII letters but reports a column by the name its table declares,
+            // so those letters are declared in lower case, as SQL Server's names are, for the
+            // callers that read rows by column name.
+            if ("SQLITE".Equals(_infoBancoService._tipoBanco))
+            {
+                static string Minusculas(string nome) => string.Concat(nome.Select(c => char.IsAscii(c) ? char.ToLowerInvariant(c) : c));
+
+                modelBuilder.Model.RemoveSequence("CTH_LOG_SEQ");
+                foreach (var entity in modelBuilder.Model.GetEntityTypes().Where(e => e.GetTableName() != null))
+                {
+                    entity.SetTableName(Minusculas(entity.GetTableName()));
+                    foreach (var property in entity.GetProperties())
+                    {
+                        property.SetColumnName(Minusculas(property.GetColumnName()));
+                        if (property.GetColumnType() == "varbinary(max)")
+                            property.SetColumnType("blob");
                     }
                 }
             }

@@ -2,7 +2,6 @@ using Microsoft.EntityFrameworkCore;
 using Smart.Application.Interfaces.Repositories;
 using Smart.Domain.Entities;
 using Smart.Infrastructure.Persistence.ModelBuilderExtensions;
-using Smart.Util.Constants;
 using System;
 
 namespace Smart.Infrastructure.Persistence.Context;

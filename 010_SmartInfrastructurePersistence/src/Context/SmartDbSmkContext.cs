@@ -2,7 +2,6 @@
 using Microsoft.EntityFrameworkCore;
 using Microsoft.EntityFrameworkCore.Metadata;
 using Smart.Domain.Entities;
-using Smart.Domain.Response;
 using Smart.Infrastructure.Persistence.ModelBuilderExtensions;
 
 namespace Smart.Infrastructure.Persistence.Context;

@@ -1,7 +1,6 @@
 using Microsoft.EntityFrameworkCore;
 using Microsoft.EntityFrameworkCore.Metadata;
 using Smart.Infrastructure.Persistence.ModelBuilderExtensions;
-using Smart.Domain.Linq;
 using Smart.Domain.Entities;
 
 namespace Smart.Infrastructure.Persistence.Context

@@ -1,7 +1,6 @@
 using Microsoft.EntityFrameworkCore;
 using Microsoft.EntityFrameworkCore.Metadata;
 using Smart.Domain.Entities;
-using Smart.Domain.Linq;
 using Smart.Infrastructure.Persistence.ModelBuilderExtensions;
 
 namespace Smart.Infrastructure.Persistence.Context

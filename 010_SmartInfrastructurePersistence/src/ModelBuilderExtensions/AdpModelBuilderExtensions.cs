@@ -36,6 +36,23 @@ namespace Smart.Infrastructure.Persistence.ModelBuilderExtensions
                 // matches the existing constraint.
                 entity.HasKey(e => new { e.AdpTipo, e.AdpCod })
                     .HasName("pk_adp");
+                entity.Property(e => e.AdpRotulo).HasColumnName("ADP_ROTULO");
+                entity.Property(e => e.AdpInd).HasColumnName("ADP_IND");
+                entity.Property(e => e.AdpDstCodigo).HasColumnName("ADP_DST_CODIGO");
+                entity.Property(e => e.AdpPsv).HasColumnName("ADP_PSV");
+                entity.Property(e => e.AdpMod).HasColumnName("ADP_MOD");
+                entity.Property(e => e.AdpTempoInfusao).HasColumnName("ADP_TEMPO_INFUSAO");
+                entity.Property(e => e.AdpFreq).HasColumnName("ADP_FREQ");
+                entity.Property(e => e.AdpDur).HasColumnName("ADP_DUR");
+                entity.Property(e => e.AdpTempo).HasColumnName("ADP_TEMPO");
+                entity.Property(e => e.AdpRemarc).HasColumnName("ADP_REMARC");
+                entity.Property(e => e.AdpDrg).HasColumnName("ADP_DRG");
+                entity.Property(e => e.AdpDil).HasColumnName("ADP_DIL");
+                entity.Property(e => e.AdpGts).HasColumnName("ADP_GTS");
+                entity.Property(e => e.AdpTip).HasColumnName("ADP_TIP");
+                entity.Property(e => e.AdpUrg).HasColumnName("ADP_URG");
+                entity.Property(e => e.AdpRef).HasColumnName("ADP_REF");
+                entity.Property(e => e.AdpRat).HasColumnName("ADP_RAT");
 
                 entity.ToTable("ADP");
 

@@ -33,6 +33,7 @@ public static class AgdModelBuilderExtensions
             // AgdCtf together. Any lookup by key (Find, attach) needs all five in this order, and
             // AgdId is not part of it.
             entity.HasKey(e => new { e.AgdMed, e.AgdLoc, e.AgdDt, e.AgdTpctf, e.AgdCtf }).HasName("pk_agd");
+            entity.Property(e => e.AgdAgeNumero).HasColumnName("AGD_AGE_NUMERO");
 
             entity.ToTable("AGD");
 

@@ -33,6 +33,22 @@ public static class AgmModelBuilderExtensions
             // slightly different, so a later lookup or update with the original value can miss the
             // row.
             entity.HasKey(e => new { e.AgmMed, e.AgmLoc, e.AgmHini, e.AgmExt }).HasName("pk_agm");
+            entity.Property(e => e.AgmPacReg).HasColumnName("AGM_PAC_REG");
+            entity.Property(e => e.PlanoCod).HasColumnName("PLANO_COD");
+            entity.Property(e => e.AgmMatriculaFle).HasColumnName("AGM_MATRICULA_FLE");
+            entity.Property(e => e.AgmReg).HasColumnName("AGM_REG");
+            entity.Property(e => e.AgmDthrFim).HasColumnName("AGM_DTHR_FIM");
+            entity.Property(e => e.AgmDthrConfirmada).HasColumnName("AGM_DTHR_CONFIRMADA");
+            entity.Property(e => e.AgmDthrChegada).HasColumnName("AGM_DTHR_CHEGADA");
+            entity.Property(e => e.AgmDthrAtend).HasColumnName("AGM_DTHR_ATEND");
+            entity.Property(e => e.AgmCenagPacFle).HasColumnName("AGM_CENAG_PAC_FLE");
+            entity.Property(e => e.AgmDthrIni).HasColumnName("AGM_DTHR_INI");
+            entity.Property(e => e.Agm_etp).HasColumnName("AGM_ETP");
+            entity.Property(e => e.AgmCrtId).HasColumnName("AGM_CRT_ID");
+            entity.Property(e => e.AgmUsrIns).HasColumnName("AGM_USR_INS");
+            entity.Property(e => e.Agm_cod).HasColumnName("AGM_COD");
+            entity.Property(e => e.AgmDthr).HasColumnName("AGM_DTHR");
+            entity.Property(e => e.AgmAgeNumero).HasColumnName("AGM_AGE_NUMERO");
 
             entity.ToTable("AGM");
 

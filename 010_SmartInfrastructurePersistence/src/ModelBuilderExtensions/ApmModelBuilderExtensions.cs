@@ -28,6 +28,21 @@ public static class ApmModelBuilderExtensions
             // alters the schema migrations generate.
             entity.HasKey(e => new { e.ApmPac, e.ApmHsp, e.ApmNum })
                 .HasName("pk_apm");
+            entity.Property(e => e.ApmCnv).HasColumnName("APM_CNV");
+            entity.Property(e => e.ApmUsu).HasColumnName("APM_USU");
+            entity.Property(e => e.ApmCod).HasColumnName("APM_COD");
+            entity.Property(e => e.ApmBmo).HasColumnName("APM_BMO");
+            entity.Property(e => e.ApmDthrSaida).HasColumnName("APM_DTHR_SAIDA");
+            entity.Property(e => e.ApmPsvCod).HasColumnName("APM_PSV_COD");
+            entity.Property(e => e.ApmStatus).HasColumnName("APM_STATUS");
+            entity.Property(e => e.ApmStatusLib).HasColumnName("APM_STATUS_LIB");
+            entity.Property(e => e.ApmExibir).HasColumnName("APM_EXIBIR");
+            entity.Property(e => e.ApmForma).HasColumnName("APM_FORMA");
+            entity.Property(e => e.ApmProtocolo).HasColumnName("APM_PROTOCOLO");
+            entity.Property(e => e.ApmIP).HasColumnName("APM_IP");
+            entity.Property(e => e.ApmTipoIntervencao).HasColumnName("APM_TIPO_INTERVENCAO");
+            entity.Property(e => e.ApmPsv).HasColumnName("APM_PSV");
+            entity.Property(e => e.ApmPcr).HasColumnName("APM_PCR");
 
             entity.ToTable("apm");
 

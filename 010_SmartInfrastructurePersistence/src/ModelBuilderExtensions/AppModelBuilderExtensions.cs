@@ -36,6 +36,13 @@ public static class AppModelBuilderExtensions
             // refer to the right object.
             entity.HasKey(e => e.AppId)
                 .HasName("app_pk");
+            entity.Property(e => e.AppTipoReg).HasColumnName("APP_TIPO_REG");
+            entity.Property(e => e.AppChvInt).HasColumnName("APP_CHV_INT");
+            entity.Property(e => e.AppChv).HasColumnName("APP_CHV");
+            entity.Property(e => e.AppInativo).HasColumnName("APP_INATIVO");
+            entity.Property(e => e.AppDesc).HasColumnName("APP_DESC");
+            entity.Property(e => e.CidCod).HasColumnName("CID_COD");
+            entity.Property(e => e.MedCod).HasColumnName("MED_COD");
 
             entity.ToTable("APP");
             // Column order matters. The index serves lookups by patient first, then by hospital

@@ -30,6 +30,8 @@ public static class AtrModelBuilderExtensions
             // Key column order is AtrDsc then AtrNum, and it must match pk_atr. Lookups by key
             // take the values in this same order.
             entity.HasKey(e => new { e.AtrDsc, e.AtrNum }).HasName("pk_atr");
+            entity.Property(e => e.AtrDescr).HasColumnName("ATR_DESCR");
+            entity.Property(e => e.AtrCod).HasColumnName("ATR_COD");
 
             // Declaring the trigger makes EF Core save changes to this table without an OUTPUT
             // clause, which SQL Server rejects on tables with triggers. Removing it would make

@@ -18,6 +18,7 @@ public static class BmoModelBuilderExtensions
             // stored padded, and SQL Server ignores trailing spaces when comparing them.
             entity.HasKey(e => e.BmoCod)
                 .HasName("bmo_pk");
+            entity.Property(e => e.BmoNomeAssin).HasColumnName("BMO_NOME_ASSIN");
 
             entity.ToTable("bmo");
 

@@ -11,7 +11,7 @@ public static class BulModelBuilderExtensions
     /// </summary>
     public static void ConfigureBul(this ModelBuilder modelBuilder)
     {
-        modelBuilder.Configure("image");
+        Configure(modelBuilder, "image");
     }
 
     /// <summary>
@@ -19,7 +19,7 @@ public static class BulModelBuilderExtensions
     /// </summary>
     public static void ConfigureBul(this ModelBuilder modelBuilder, string tipoBinario)
     {
-        modelBuilder.Configure(tipoBinario);
+        Configure(modelBuilder, tipoBinario);
     }
 
     /// <summary>
@@ -35,6 +35,12 @@ public static class BulModelBuilderExtensions
             // it, including the diluent self-reference below. The name pk_bul must match the
             // existing constraint.
             entity.HasKey(e => new { e.BulMed}).HasName("pk_bul");
+            entity.Property(e => e.BulConc).HasColumnName("BUL_CONC");
+            entity.Property(e => e.BulUnconc).HasColumnName("BUL_UNCONC");
+            entity.Property(e => e.BulVadm).HasColumnName("BUL_VADM");
+            entity.Property(e => e.BulUsoHosp).HasColumnName("BUL_USO_HOSP");
+            entity.Property(e => e.BulSilNumero).HasColumnName("BUL_SIL_NUMERO");
+            entity.Property(e => e.BulCod).HasColumnName("BUL_COD");
 
             entity.ToTable("bul");
 

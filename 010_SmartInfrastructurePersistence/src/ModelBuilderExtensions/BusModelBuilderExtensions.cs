@@ -26,6 +26,8 @@ public static class BusModelBuilderExtensions
         modelBuilder.Entity<Bus>(entity =>
         {
             entity.HasKey(e => e.BusCod).HasName("bus_pk");
+            entity.Property(e => e.BusPat).HasColumnName("BUS_PAT");
+            entity.Property(e => e.BusMed).HasColumnName("BUS_MED");
 
             entity.ToTable("bus");
 

@@ -16,7 +16,7 @@ public static class CapModelBuilderExtensions
     /// </summary>
     public static void ConfigureCap(this ModelBuilder modelBuilder)
     {
-        modelBuilder.Configure("image");
+        Configure(modelBuilder, "image");
     }
 
     /// <summary>
@@ -24,7 +24,7 @@ public static class CapModelBuilderExtensions
     /// </summary>
     public static void ConfigureCap(this ModelBuilder modelBuilder, string tipoBinario)
     {
-        modelBuilder.Configure(tipoBinario);
+        Configure(modelBuilder, tipoBinario);
     }
 
     /// <summary>

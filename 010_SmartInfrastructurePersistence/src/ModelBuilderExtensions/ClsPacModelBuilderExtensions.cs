@@ -27,6 +27,8 @@ namespace Smart.Infrastructure.Persistence.ModelBuilderExtensions
                 // that patient.
                 entity.HasKey(e => e.ClsPPacReg)
                     .HasName("cls_pac_pk");
+                entity.Property(e => e.ClspNumRg).HasColumnName("CLSP_NUM_RG");
+                entity.Property(e => e.ClspNumCpf).HasColumnName("CLSP_NUM_CPF");
 
                 entity.ToTable("cls_pac");
 

@@ -14,8 +14,8 @@ public static class CnvModelBuilderExtensions
     /// The parameterless overload passes "image" on to Configure. The two-argument overload lets a
     /// caller supply a different value for the same parameter.
     /// </summary>
-    public static void ConfigureCnv(this ModelBuilder modelBuilder) => modelBuilder.Configure("image");
-    public static void ConfigureCnv(this ModelBuilder modelBuilder, string tipoBinario) => modelBuilder.Configure(tipoBinario);
+    public static void ConfigureCnv(this ModelBuilder modelBuilder) => Configure(modelBuilder, "image");
+    public static void ConfigureCnv(this ModelBuilder modelBuilder, string tipoBinario) => Configure(modelBuilder, tipoBinario);
 
     /// <summary>
     /// Configure can be called directly or through either ConfigureCnv overload. Calling it more

@@ -8,7 +8,7 @@ namespace Smart.Infrastructure.Persistence.ModelBuilderExtensions
         public static void ConfigureCsmk(this ModelBuilder modelBuilder)
         {
             // Passes "image" as the binary type by default.
-            modelBuilder.Configure("image");
+            Configure(modelBuilder, "image");
         }
 
       
@@ -18,7 +18,7 @@ namespace Smart.Infrastructure.Persistence.ModelBuilderExtensions
         /// </summary>
         public static void ConfigureCsmk(this ModelBuilder modelBuilder, string tipoBinario)
         {
-            modelBuilder.Configure(tipoBinario);
+            Configure(modelBuilder, tipoBinario);
         }
 
         public static void Configure(this ModelBuilder modelBuilder, string tipoBinario)

@@ -16,7 +16,7 @@ namespace Smart.Infrastructure.Persistence.ModelBuilderExtensions
 		public static void ConfigureCth(this ModelBuilder modelBuilder)
 		{
 			// This overload passes "image" as the binary column type.
-			modelBuilder.Configure("image");
+			Configure(modelBuilder, "image");
 		}
 
 		/// <summary>
@@ -26,7 +26,7 @@ namespace Smart.Infrastructure.Persistence.ModelBuilderExtensions
 		/// <param name="tipoBinario">Tipo para campos binários</param>
 		public static void ConfigureCth(this ModelBuilder modelBuilder, string tipoBinario)
 		{
-			modelBuilder.Configure(tipoBinario);
+			Configure(modelBuilder, tipoBinario);
 		}
 
 		/// <summary>

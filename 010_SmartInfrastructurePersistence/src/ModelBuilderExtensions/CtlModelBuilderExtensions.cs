@@ -15,12 +15,12 @@ public static class CtlModelBuilderExtensions
     /// </summary>
     public static void ConfigureCtl(this ModelBuilder modelBuilder)
     {
-        modelBuilder.Configure("image");
+        Configure(modelBuilder, "image");
     }
 
     public static void ConfigureCtl(this ModelBuilder modelBuilder, string tipoBinario)
     {
-        modelBuilder.Configure(tipoBinario);
+        Configure(modelBuilder, tipoBinario);
     }
     /// <summary>
     /// tipoBinario is passed in but not read by any mapping below, so changing it currently alters

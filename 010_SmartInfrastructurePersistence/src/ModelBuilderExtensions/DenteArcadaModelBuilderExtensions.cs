@@ -24,6 +24,9 @@ public static class DenteArcadaModelBuilderExtensions
         modelBuilder.Entity<DenteArcada>(entity =>
         {
             entity.HasKey(e => e.ArcadaCod).HasName("pk_dente_arcada");
+            entity.Property(e => e.TipoDenteCod).HasColumnName("TIPO_DENTE_COD");
+            entity.Property(e => e.PosicaoSup).HasColumnName("POSICAO_SUP");
+            entity.Property(e => e.PosicaoInf).HasColumnName("POSICAO_INF");
 
             entity.ToTable("dente_arcada");
 

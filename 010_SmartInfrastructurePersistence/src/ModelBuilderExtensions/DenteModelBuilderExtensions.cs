@@ -39,6 +39,14 @@ namespace Smart.Infrastructure.Persistence.ModelBuilderExtensions;
         modelBuilder.Entity<Domain.Entities.Dente>(entity =>
         {
             entity.HasKey(e => e.DenteCod).HasName("pk_dente");
+            entity.Property(e => e.DenteExcluido).HasColumnName("DENTE_EXCLUIDO");
+            entity.Property(e => e.DenteLimite).HasColumnName("DENTE_LIMITE");
+            entity.Property(e => e.DenteArcad).HasColumnName("DENTE_ARCAD");
+            entity.Property(e => e.DenteNumero).HasColumnName("DENTE_NUMERO");
+            entity.Property(e => e.DenteSequência).HasColumnName("DENTE_SEQUÊNCIA");
+            entity.Property(e => e.DenteInci).HasColumnName("DENTE_INCI");
+            entity.Property(e => e.DenteTipo).HasColumnName("DENTE_TIPO");
+            entity.Property(e => e.DenteGenerico).HasColumnName("DENTE_GENERICO");
 
             entity.ToTable("dente");
 

@@ -34,6 +34,13 @@ namespace Smart.Infrastructure.Persistence.ModelBuilderExtensions
                 // of key values EF expects in Find.
                 entity.HasKey(e => new { e.DpdPacReg, e.DpdPdgNum, e.DpdNum })
                     .HasName("dpd_pk");
+                entity.Property(e => e.DpdTituloExtra).HasColumnName("DPD_TITULO_EXTRA");
+                entity.Property(e => e.DpdParam).HasColumnName("DPD_PARAM");
+                entity.Property(e => e.DpdLet).HasColumnName("DPD_LET");
+                entity.Property(e => e.DpdCod).HasColumnName("DPD_COD");
+                entity.Property(e => e.DpdUsoCod).HasColumnName("DPD_USO_COD");
+                entity.Property(e => e.DpdDelLogica).HasColumnName("DPD_DEL_LOGICA");
+                entity.Property(e => e.DpdDth).HasColumnName("DPD_DTH");
 
                 entity.ToTable("DPD");
 

@@ -23,6 +23,7 @@ namespace Smart.Infrastructure.Persistence.ModelBuilderExtensions
             {
                 entity.HasKey(e => e.DscCod)
                     .HasName("pk_dsc");
+                entity.Property(e => e.DscNome).HasColumnName("DSC_NOME");
 
                 entity.ToTable("DSC");
 

@@ -11,12 +11,12 @@ public static class DvdModelBuilderExtensions
     /// </summary>
     public static void ConfigureDvd(this ModelBuilder modelBuilder)
     {
-        modelBuilder.Configure("image");
+        Configure(modelBuilder, "image");
     }
 
     public static void ConfigureDvd(this ModelBuilder modelBuilder, string tipoBinario)
     {
-        modelBuilder.Configure(tipoBinario);
+        Configure(modelBuilder, tipoBinario);
     }
 
     /// <summary>
@@ -30,6 +30,11 @@ public static class DvdModelBuilderExtensions
             // that pair must be unique.
             entity.HasKey(e => new { e.DvdBulMed, e.DvdCod })
                 .HasName("dvd_pk");
+            entity.Property(e => e.DvdPscApres).HasColumnName("DVD_PSC_APRES");
+            entity.Property(e => e.DvdViaL).HasColumnName("DVD_VIA_L");
+            entity.Property(e => e.DvdViaEnt).HasColumnName("DVD_VIA_ENT");
+            entity.Property(e => e.DvdDosLib).HasColumnName("DVD_DOS_LIB");
+            entity.Property(e => e.DvdSitCod).HasColumnName("DVD_SIT_COD");
 
             entity.ToTable("dvd");
 

@@ -27,6 +27,7 @@ public static class EmpModelBuilderExtensions
             // EmpCod is the only key. The constraint name "pk_emp" has to match the database,
             // because migrations compare it by name.
             entity.HasKey(e => e.EmpCod).HasName("pk_emp");
+            entity.Property(e => e.EmpOrdem).HasColumnName("EMP_ORDEM");
 
             entity.ToTable("emp");
 

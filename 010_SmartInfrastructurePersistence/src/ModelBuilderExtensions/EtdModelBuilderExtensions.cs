@@ -20,6 +20,9 @@ public static class EtdModelBuilderExtensions
             // The key has four parts: two leading fields copied from another table, then a type
             // and a code. The same code can appear under different types or parents.
             entity.HasKey(e => new { e.EtdCidTip, e.EtdCidCod, e.EtdTipo, e.EtdCod }).HasName("etd_pk");
+            entity.Property(e => e.EtdDscr).HasColumnName("ETD_DSCR");
+            entity.Property(e => e.EtdLet).HasColumnName("ETD_LET");
+            entity.Property(e => e.EtdNum).HasColumnName("ETD_NUM");
 
             entity.ToTable("ETD");
 

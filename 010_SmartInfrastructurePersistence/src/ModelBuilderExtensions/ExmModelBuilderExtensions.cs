@@ -25,6 +25,17 @@ public static class ExmModelBuilderExtensions {
             // The key name "exm_pk" must match the existing constraint so that migrations and the
             // database agree.
             entity.HasKey(e => e.ExmCod).HasName("exm_pk");
+            entity.Property(e => e.ExmStr).HasColumnName("EXM_STR");
+            entity.Property(e => e.ExmPpcCod).HasColumnName("EXM_PPC_COD");
+            entity.Property(e => e.FilExmCod).HasColumnName("FIL_EXM_COD");
+            entity.Property(e => e.ExmCnvCod).HasColumnName("EXM_CNV_COD");
+            entity.Property(e => e.ExmAgrupCod).HasColumnName("EXM_AGRUP_COD");
+            entity.Property(e => e.ExmNumAtd).HasColumnName("EXM_NUM_ATD");
+            entity.Property(e => e.ExmSitEspCond).HasColumnName("EXM_SIT_ESP_COND");
+            entity.Property(e => e.ExmSitEspAmb).HasColumnName("EXM_SIT_ESP_AMB");
+            entity.Property(e => e.ExmSitEspUti).HasColumnName("EXM_SIT_ESP_UTI");
+            entity.Property(e => e.ExmSitEspInt).HasColumnName("EXM_SIT_ESP_INT");
+            entity.Property(e => e.ExmSitEspDoa).HasColumnName("EXM_SIT_ESP_DOA");
 
             entity.ToTable("EXM");
 

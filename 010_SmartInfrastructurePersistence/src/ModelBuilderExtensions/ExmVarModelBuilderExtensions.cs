@@ -16,6 +16,9 @@ public static class ExmVarModelBuilderExtensions
             // and inserting a new one, and two variants of the same exam cannot share a
             // description.
             entity.HasKey(e => new { e.ExmVExmCod, e.ExmVDescr }).HasName("exm_var_pk");
+            entity.Property(e => e.ExmVarKeywords).HasColumnName("EXM_VAR_KEYWORDS");
+            entity.Property(e => e.ExmPai).HasColumnName("EXM_PAI");
+            entity.Property(e => e.ExmPadrao).HasColumnName("EXM_PADRAO");
 
             entity.ToTable("EXM_VAR");
 

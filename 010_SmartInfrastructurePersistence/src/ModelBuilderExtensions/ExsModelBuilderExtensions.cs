@@ -34,6 +34,17 @@ public static class ExsModelBuilderExtensions
             // Composite key of four columns. A row is unique only by patient, request date-time,
             // exam code and item id together, so inserting a duplicate of all four fails.
             entity.HasKey(e => new { e.ExsPexPac, e.ExsPexDthr, e.ExsExmCod, e.ExsItemId }).HasName("exs_pk");
+            entity.Property(e => e.ExsTab).HasColumnName("EXS_TAB");
+            entity.Property(e => e.ExsCodRef).HasColumnName("EXS_COD_REF");
+            entity.Property(e => e.ExsStt).HasColumnName("EXS_STT");
+            entity.Property(e => e.ExsCleRef).HasColumnName("EXS_CLE_REF");
+            entity.Property(e => e.ExsUnMed).HasColumnName("EXS_UN_MED");
+            entity.Property(e => e.ExsModRes).HasColumnName("EXS_MOD_RES");
+            entity.Property(e => e.ExsTexPad).HasColumnName("EXS_TEX_PAD");
+            entity.Property(e => e.ExsQt).HasColumnName("EXS_QT");
+            entity.Property(e => e.ExsRefTx).HasColumnName("EXS_REF_TX");
+            entity.Property(e => e.ExsRefIni).HasColumnName("EXS_REF_INI");
+            entity.Property(e => e.ExsRefFim).HasColumnName("EXS_REF_FIM");
 
             entity.ToTable("EXS");
 

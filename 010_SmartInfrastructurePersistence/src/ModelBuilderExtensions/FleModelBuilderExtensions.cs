@@ -34,6 +34,8 @@ public static class FleModelBuilderExtensions
             // rows.
             entity.HasKey(e => new { e.FleDthrChegada, e.FlePsvCod, e.FleStrCod, e.FlePacReg })
                 .HasName("fle_pk");
+            entity.Property(e => e.FleNome).HasColumnName("FLE_NOME");
+            entity.Property(e => e.FleCod).HasColumnName("FLE_COD");
 
             entity.ToTable("FLE");
 

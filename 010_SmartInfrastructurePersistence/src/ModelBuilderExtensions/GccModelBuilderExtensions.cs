@@ -24,6 +24,10 @@ public static class GccModelBuilderExtensions
         modelBuilder.Entity<Gcc>(entity =>
         {
             entity.HasKey(e => e.GccCod).HasName("gcc_pk");
+            entity.Property(e => e.GCpSmkCodigoOdo).HasColumnName("GCP_SMK_CODIGO_ODO");
+            entity.Property(e => e.GccAgeHml).HasColumnName("GCC_AGE_HML");
+            entity.Property(e => e.GCpCnv).HasColumnName("GCP_CNV");
+            entity.Property(e => e.GccPac).HasColumnName("GCC_PAC");
 
             // Declaring the trigger stops EF Core on SQL Server from using an OUTPUT clause on
             // saves, since SQL Server rejects OUTPUT without INTO on tables with triggers.

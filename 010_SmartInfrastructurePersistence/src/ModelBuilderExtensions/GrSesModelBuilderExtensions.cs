@@ -37,6 +37,8 @@ namespace Smart.Infrastructure.Persistence.ModelBuilderExtensions
                 // --------------
                 entity.HasKey(e => e.GrSesId)
                       .HasName("gr_ses_pk");
+                entity.Property(e => e.GrSesCheckIn).HasColumnName("GR_SES_CHECK_IN");
+                entity.Property(e => e.GrSesCheckInHour).HasColumnName("GR_SES_CHECK_IN_HOUR");
 
                 // --------------
                 // TABELA

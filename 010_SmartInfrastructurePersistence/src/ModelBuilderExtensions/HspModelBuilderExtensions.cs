@@ -37,6 +37,11 @@ public static class HspModelBuilderExtensions
             // many admissions, but each (HspPac, HspNum) pair must be unique. Reordering the
             // properties changes the key EF expects against the existing PK_hsp.
             entity.HasKey(e => new { e.HspPac, e.HspNum }).HasName("PK_hsp");
+            entity.Property(e => e.HspDecidiuFicarLeito).HasColumnName("HSP_DECIDIU_FICAR_LEITO");
+            entity.Property(e => e.HspSerieLanc).HasColumnName("HSP_SERIE_LANC");
+            entity.Property(e => e.HspSerieAgenda).HasColumnName("HSP_SERIE_AGENDA");
+            entity.Property(e => e.HspNome).HasColumnName("HSP_NOME");
+            entity.Property(e => e.HspIni).HasColumnName("HSP_INI");
 
             // The table is named explicitly, so renaming the Hsp class does not move it to a
             // different table.

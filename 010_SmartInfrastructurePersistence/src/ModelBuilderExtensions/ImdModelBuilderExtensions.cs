@@ -19,6 +19,10 @@ public static class ImdModelBuilderExtensions
             // The pair is ordered: (A, B) and (B, A) are distinct keys unless the data avoids
             // storing both.
             entity.HasKey(e => new { e.ImdPatCod1, e.ImdPatCod2 }).HasName("imd_pk").HasFillFactor(80);
+            entity.Property(e => e.ImdEqp).HasColumnName("IMD_EQP");
+            entity.Property(e => e.ImdCriterioExameFeito).HasColumnName("IMD_CRITERIO_EXAME_FEITO");
+            entity.Property(e => e.ImdIndAtivo).HasColumnName("IMD_IND_ATIVO");
+            entity.Property(e => e.ImdMed).HasColumnName("IMD_MED");
 
             entity.ToTable("imd");
 

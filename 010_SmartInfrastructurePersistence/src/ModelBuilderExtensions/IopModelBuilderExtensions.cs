@@ -28,6 +28,25 @@ namespace Smart.Infrastructure.Persistence.ModelBuilderExtensions
                 // a row.
                 entity.HasKey(e => new { e.IopOrpNum, e.IopNum })
                     .HasName("iop_pk");
+                entity.Property(e => e.IopPctFatCod).HasColumnName("IOP_PCT_FAT_COD");
+                entity.Property(e => e.IopProcCod).HasColumnName("IOP_PROC_COD");
+                entity.Property(e => e.IopSigla).HasColumnName("IOP_SIGLA");
+                entity.Property(e => e.IopEspCod).HasColumnName("IOP_ESP_COD");
+                entity.Property(e => e.IopEspNome).HasColumnName("IOP_ESP_NOME");
+                entity.Property(e => e.IopLocal).HasColumnName("IOP_LOCAL");
+                entity.Property(e => e.IopDthr).HasColumnName("IOP_DTHR");
+                entity.Property(e => e.IopQtdeSolic).HasColumnName("IOP_QTDE_SOLIC");
+                entity.Property(e => e.IopQtdeAprov).HasColumnName("IOP_QTDE_APROV");
+                entity.Property(e => e.IopQtdeProgr).HasColumnName("IOP_QTDE_PROGR");
+                entity.Property(e => e.IopSituacao).HasColumnName("IOP_SITUACAO");
+                entity.Property(e => e.IopPctMCod).HasColumnName("IOP_PCT_MCOD");
+                entity.Property(e => e.IopPctMNome).HasColumnName("IOP_PCT_MNOME");
+                entity.Property(e => e.IopOrpItnCod).HasColumnName("IOP_ORP_ITN_COD");
+                entity.Property(e => e.IopPacAtnCod).HasColumnName("IOP_PAC_ATN_COD");
+                entity.Property(e => e.FdpPctCod).HasColumnName("FDP_PCT_COD");
+                entity.Property(e => e.IopPctCod).HasColumnName("IOP_PCT_COD");
+                entity.Property(e => e.IopOrpSerieIdentOsm).HasColumnName("IOP_ORP_SERIE_IDENT_OSM");
+                entity.Property(e => e.IopOrpIdentOsm).HasColumnName("IOP_ORP_IDENT_OSM");
 
                 entity.ToTable("iop");
 

@@ -28,6 +28,9 @@ public static class IpcModelBuilderExtensions
             // columns together form the key.
             entity.HasKey(e => new { e.IpcFpcSerie, e.IpcFpcNum, e.IpcOsmSerie, e.IpcOsmNum })
                 .HasName("ipc_pk");
+            entity.Property(e => e.IpcPacReg).HasColumnName("IPC_PAC_REG");
+            entity.Property(e => e.IpcHspNum).HasColumnName("IPC_HSP_NUM");
+            entity.Property(e => e.IpcExaCod).HasColumnName("IPC_EXA_COD");
 
             entity.ToTable("IPC");
 

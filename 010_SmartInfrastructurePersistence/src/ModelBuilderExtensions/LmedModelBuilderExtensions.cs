@@ -48,6 +48,8 @@ namespace Smart.Infrastructure.Persistence.ModelBuilderExtensions
                 entity.HasKey(e => new { e.LmedAdpTipo, e.LmedAdpCod, e.LmedNum, e.LmedAsc })
                     .HasName("pk_lmed")
                     .HasFillFactor(80);
+                entity.Property(e => e.LmedMat).HasColumnName("LMED_MAT");
+                entity.Property(e => e.LmedAprq).HasColumnName("LMED_APRQ");
 
                 // The table name keeps its mixed case so generated schema uses the same name as
                 // the existing table.

@@ -34,6 +34,7 @@ namespace Smart.Infrastructure.Persistence.ModelBuilderExtensions
                 // name instead of EF's generated one.
                 entity.HasKey(e => e.LocCod)
                     .HasName("pk_loc");
+                entity.Property(e => e.LocReg).HasColumnName("LOC_REG");
 
                 entity.ToTable("LOC");
 

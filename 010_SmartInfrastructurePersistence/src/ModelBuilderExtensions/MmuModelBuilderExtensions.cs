@@ -14,6 +14,7 @@ public static class MmuModelBuilderExtensions
         modelBuilder.Entity<Mmu>(entity =>
         {
             entity.HasKey(e => new { e.MmuPsvCod, e.MmuTip, e.MmuCod }).HasName("pk_mmu");
+            entity.Property(e => e.MmuTot).HasColumnName("MMU_TOT");
 
             entity.ToTable("mmu");
 

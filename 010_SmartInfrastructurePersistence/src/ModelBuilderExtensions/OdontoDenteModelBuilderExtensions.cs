@@ -22,6 +22,19 @@ namespace Smart.Infrastructure.Persistence.ModelBuilderExtensions
                 // A tooth can appear only once per chart. OdontogramaCod holds the chart's
                 // OdontoCod.
                 entity.HasKey(e => new { e.DenteCod, e.OdontogramaCod }).HasName("pk_odonto_dente");
+                entity.Property(e => e.OdontoDenteCir).HasColumnName("ODONTO_DENTE_CIR");
+                entity.Property(e => e.OdontoDenteCol).HasColumnName("ODONTO_DENTE_COL");
+                entity.Property(e => e.DenteNumeroSuperinumerario).HasColumnName("DENTE_NUMERO_SUPERINUMERARIO");
+                entity.Property(e => e.DenteTotalCoronLesac).HasColumnName("DENTE_TOTAL_CORON_LESAC");
+                entity.Property(e => e.DenteTotalFrat).HasColumnName("DENTE_TOTAL_FRAT");
+                entity.Property(e => e.DenteTotalCaries).HasColumnName("DENTE_TOTAL_CARIES");
+                entity.Property(e => e.DenteTotalDiast).HasColumnName("DENTE_TOTAL_DIAST");
+                entity.Property(e => e.DenteTotalFaltTrat).HasColumnName("DENTE_TOTAL_FALT_TRAT");
+                entity.Property(e => e.DenteTotalAusenc).HasColumnName("DENTE_TOTAL_AUSENC");
+                entity.Property(e => e.DenteCorHexa).HasColumnName("DENTE_COR_HEXA");
+                entity.Property(e => e.DenteCorNome).HasColumnName("DENTE_COR_NOME");
+                entity.Property(e => e.DenteExt).HasColumnName("DENTE_EXT");
+                entity.Property(e => e.DenteRelativo).HasColumnName("DENTE_RELATIVO");
 
                 entity.ToTable("odonto_dente");
 

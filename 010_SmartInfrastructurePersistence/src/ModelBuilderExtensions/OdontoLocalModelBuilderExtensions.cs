@@ -22,6 +22,8 @@ namespace Smart.Infrastructure.Persistence.ModelBuilderExtensions
                 // The key name must match the existing constraint name in the database. Do not
                 // rename it.
                 entity.HasKey(e => e.OdontoLocalId).HasName("PK__odonto_l__8AC35300ABEB00AF");
+                entity.Property(e => e.OdontoHemiarcoCod).HasColumnName("ODONTO_HEMIARCO_COD");
+                entity.Property(e => e.OdontoCod).HasColumnName("ODONTO_COD");
 
                 entity.ToTable("odonto_local");
 

@@ -21,6 +21,11 @@ namespace Smart.Infrastructure.Persistence.ModelBuilderExtensions
             modelBuilder.Entity<Odonto>(entity =>
             {
                 entity.HasKey(e => e.OdontoCod).HasName("pk_odonto");
+                entity.Property(e => e.OdontoDthrLan).HasColumnName("ODONTO_DTHR_LAN");
+                entity.Property(e => e.OdontoPrincipal).HasColumnName("ODONTO_PRINCIPAL");
+                entity.Property(e => e.DtaAvaliacao).HasColumnName("DTA_AVALIACAO");
+                entity.Property(e => e.ConvOdCod).HasColumnName("CONV_OD_COD");
+                entity.Property(e => e.ConvOdSubCod).HasColumnName("CONV_OD_SUB_COD");
 
                 entity.ToTable("odonto");
 

@@ -22,6 +22,12 @@ public static class OdontoPlanoModelBuilderExtensions
         {
             // The key is named "pk_odonto_plano" to match the existing constraint name.
             entity.HasKey(e => e.PlanoCod).HasName("pk_odonto_plano");
+            entity.Property(e => e.PlanoDescr).HasColumnName("PLANO_DESCR");
+            entity.Property(e => e.Qtde).HasColumnName("QTDE");
+            entity.Property(e => e.PlanoValOrcGlosa).HasColumnName("PLANO_VAL_ORC_GLOSA");
+            entity.Property(e => e.Psv).HasColumnName("PSV");
+            entity.Property(e => e.PlanoOdontogramaCod).HasColumnName("PLANO_ODONTOGRAMA_COD");
+            entity.Property(e => e.PlanoRclCod).HasColumnName("PLANO_RCL_COD");
 
             entity.ToTable("odonto_plano");
 

@@ -22,6 +22,9 @@ public static class OdontoPlanoRclModelBuilderExtensions
         {
             // Id is set by the caller (ValueGeneratedNever below).
             entity.HasKey(e => e.Id).HasName("pk_odonto_plano_rcl");
+            entity.Property(e => e.OsmSerie).HasColumnName("OSM_SERIE");
+            entity.Property(e => e.OsmNum).HasColumnName("OSM_NUM");
+            entity.Property(e => e.SmmNum).HasColumnName("SMM_NUM");
 
             entity.ToTable("odonto_plano_rcl");
 

@@ -24,6 +24,9 @@ public static class OdontoRaizModelBuilderExtensions
             // The key name is fixed so that migrations target the existing constraint
             // "pk_odonto_raiz" rather than a generated name.
             entity.HasKey(e => e.OdontoRaizCod).HasName("pk_odonto_raiz");
+            entity.Property(e => e.OdontoRaizCodSu).HasColumnName("ODONTO_RAIZ_COD_SU");
+            entity.Property(e => e.OdontoRaizCodSuDir).HasColumnName("ODONTO_RAIZ_COD_SU_DIR");
+            entity.Property(e => e.OdontoRaizCodSuEsq).HasColumnName("ODONTO_RAIZ_COD_SU_ESQ");
 
             entity.ToTable("odonto_raiz");
 

@@ -21,6 +21,8 @@ public static class OdontoSextanteModelBuilderExtensions
         modelBuilder.Entity<Smart.Domain.Entities.OdontoSextante>(entity =>
         {
             entity.HasKey(e => e.OdontoSextanteCod).HasName("pk_odonto_sextante");
+            entity.Property(e => e.HemiarcoCod).HasColumnName("HEMIARCO_COD");
+            entity.Property(e => e.ArcadaCod).HasColumnName("ARCADA_COD");
 
             entity.ToTable("odonto_sextante");
 

@@ -20,6 +20,7 @@ public static class OgpArcadaModelBuilderExtensions
             // Composite key: the same arch code may repeat across templates, but only once within
             // a given OgpId.
             entity.HasKey(e => new { e.OgpId, e.OgpArcadaCod }).HasName("pk_ogp_arcada");
+            entity.Property(e => e.ArcadaCod).HasColumnName("ARCADA_COD");
 
             entity.ToTable("ogp_arcada");
 

@@ -19,6 +19,7 @@ public static class OgpDenteHemiarcoModelBuilderExtensions
         {
             // Key (OgpId, OgpHemiarcoCod): each half-arch appears at most once per template.
             entity.HasKey(e => new { e.OgpId, e.OgpHemiarcoCod }).HasName("pk_ogp_dente_hemiarco");
+            entity.Property(e => e.HemiarcoCod).HasColumnName("HEMIARCO_COD");
 
             entity.ToTable("ogp_dente_hemiarco");
 

@@ -19,6 +19,7 @@ public static class OgpDenteSextanteModelBuilderExtensions
         {
             // Key (OgpId, OgpDenteSextanteCod): one row per sextant in each template.
             entity.HasKey(e => new { e.OgpId, e.OgpDenteSextanteCod }).HasName("pk_ogp_dente_sextante");
+            entity.Property(e => e.SextanteCod).HasColumnName("SEXTANTE_COD");
 
             entity.ToTable("ogp_dente_sextante");
 

@@ -20,6 +20,15 @@ public static class OgpModelBuilderExtensions
             // The primary key name "ogp_PK" breaks the "pk_" naming used elsewhere. Migrations
             // depend on this exact name.
             entity.HasKey(e => e.OgpId).HasName("ogp_PK");
+            entity.Property(e => e.ConvenioCod).HasColumnName("CONVENIO_COD");
+            entity.Property(e => e.NomeConvenio).HasColumnName("NOME_CONVENIO");
+            entity.Property(e => e.OdontoGrupoProcedimentoDescricao).HasColumnName("ODONTO_GRUPO_PROCEDIMENTO_DESCRICAO");
+            entity.Property(e => e.OdontoGrupoProcedimentoStatus).HasColumnName("ODONTO_GRUPO_PROCEDIMENTO_STATUS");
+            entity.Property(e => e.OdontoGrupoProcedimentoDthrLan).HasColumnName("ODONTO_GRUPO_PROCEDIMENTO_DTHR_LAN");
+            entity.Property(e => e.OdontoGrupoProcedimentoDthrAlt).HasColumnName("ODONTO_GRUPO_PROCEDIMENTO_DTHR_ALT");
+            entity.Property(e => e.OdontoGrupoProcedimentoOperadorLan).HasColumnName("ODONTO_GRUPO_PROCEDIMENTO_OPERADOR_LAN");
+            entity.Property(e => e.OdontoGrupoProcedimentoOperadorAlt).HasColumnName("ODONTO_GRUPO_PROCEDIMENTO_OPERADOR_ALT");
+            entity.Property(e => e.OdontoGrupoProcedimentoCod).HasColumnName("ODONTO_GRUPO_PROCEDIMENTO_COD");
 
             entity.ToTable("ogp");
 

@@ -26,6 +26,8 @@ public static class OgpSmkModelBuilderExtensions
             // under different types.
             entity.HasKey(e => new { e.OgpId, e.OgpSmkTipo, e.OgpSmkCod })
                 .HasName("pk_ogp_smk");
+            entity.Property(e => e.OdontoGrupoProcedimentoCod).HasColumnName("ODONTO_GRUPO_PROCEDIMENTO_COD");
+            entity.Property(e => e.OdontoProcedimentoCod).HasColumnName("ODONTO_PROCEDIMENTO_COD");
             
             entity.ToTable("ogp_smk");
             

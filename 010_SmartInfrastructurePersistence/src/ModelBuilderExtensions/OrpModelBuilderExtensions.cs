@@ -23,6 +23,13 @@ public static class OrpModelBuilderExtensions
             // Naming the constraint "orp_pk" keeps generated migrations in line with the existing
             // constraint name.
             entity.HasKey(e => e.OrpNum).HasName("orp_pk");
+            entity.Property(e => e.OrpQtdMedAprov).HasColumnName("ORP_QTD_MED_APROV");
+            entity.Property(e => e.OrpQtdMedProgr).HasColumnName("ORP_QTD_MED_PROGR");
+            entity.Property(e => e.OrpPropDthr).HasColumnName("ORP_PROP_DTHR");
+            entity.Property(e => e.OrpCsCod).HasColumnName("ORP_CS_COD");
+            entity.Property(e => e.OrpRestEsperaCod).HasColumnName("ORP_REST_ESPERA_COD");
+            entity.Property(e => e.OrpPlanoCod).HasColumnName("ORP_PLANO_COD");
+            entity.Property(e => e.OrpPlano).HasColumnName("ORP_PLANO");
 
             entity.ToTable("orp");
 

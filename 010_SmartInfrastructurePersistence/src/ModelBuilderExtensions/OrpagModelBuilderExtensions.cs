@@ -20,6 +20,8 @@ public static class OrpagModelBuilderExtensions
             // Without a key, EF Core cannot track, update or delete these rows, so it only reads
             // them.
             entity.HasNoKey();
+            entity.Property(e => e.OrpagPac).HasColumnName("ORPAG_PAC");
+            entity.Property(e => e.OrpagEmp).HasColumnName("ORPAG_EMP");
 
             entity.ToTable("orpag");
 

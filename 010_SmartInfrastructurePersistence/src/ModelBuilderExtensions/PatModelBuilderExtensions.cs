@@ -23,6 +23,7 @@ namespace Smart.Infrastructure.Persistence.ModelBuilderExtensions
             modelBuilder.Entity<Pat>(entity =>
             {
                 entity.HasKey(e => e.PatCod).HasName("pk_pat");
+                entity.Property(e => e.PatDescri).HasColumnName("PAT_DESCRI");
 
                 entity.ToTable("PAT");
 

@@ -29,8 +29,30 @@ public static class PdgModelBuilderExtensions
             // the constraint name must match the existing database key.
             entity.HasKey(e => new { e.PdgPac, e.PdgNum })
                 .HasName("pdg_pk");
+            entity.Property(e => e.PdgDta).HasColumnName("PDG_DTA");
+            entity.Property(e => e.PdgHra).HasColumnName("PDG_HRA");
+            entity.Property(e => e.PdgOrdNum).HasColumnName("PDG_ORD_NUM");
+            entity.Property(e => e.PdgOrdInst).HasColumnName("PDG_ORD_INST");
+            entity.Property(e => e.PdgPeriodicidade).HasColumnName("PDG_PERIODICIDADE");
+            entity.Property(e => e.PdgDiasDuracao).HasColumnName("PDG_DIAS_DURACAO");
+            entity.Property(e => e.PdgUnico).HasColumnName("PDG_UNICO");
+            entity.Property(e => e.PdgCidCod).HasColumnName("PDG_CID_COD");
+            entity.Property(e => e.PdgObsCid).HasColumnName("PDG_OBS_CID");
+            entity.Property(e => e.PdgSetorCid).HasColumnName("PDG_SETOR_CID");
+            entity.Property(e => e.MotAltaCid).HasColumnName("MOT_ALTA_CID");
+            entity.Property(e => e.MotAltaCidExt).HasColumnName("MOT_ALTA_CID_EXT");
+            entity.Property(e => e.PdgIndicador).HasColumnName("PDG_INDICADOR");
+            entity.Property(e => e.PdgDthrInterrompido).HasColumnName("PDG_DTHR_INTERROMPIDO");
+            entity.Property(e => e.PdgUsrInterrompido).HasColumnName("PDG_USR_INTERROMPIDO");
+            entity.Property(e => e.PdgMotInterrompido).HasColumnName("PDG_MOT_INTERROMPIDO");
+            entity.Property(e => e.PdgObsInterrompido).HasColumnName("PDG_OBS_INTERROMPIDO");
+            entity.Property(e => e.PdgHrInc).HasColumnName("PDG_HR_INC");
+            entity.Property(e => e.PdgHrAlt).HasColumnName("PDG_HR_ALT");
+            entity.Property(e => e.PdgOrig).HasColumnName("PDG_ORIG");
+            entity.Property(e => e.PdgAutorTp).HasColumnName("PDG_AUTOR_TP");
 
             entity.ToTable("PDG");
+            entity.HasMany(e => e.Dpds).WithOne().HasForeignKey(d => new { d.DpdPacReg, d.DpdPdgNum });
 
             entity.Property(e => e.PdgPac).HasColumnName("PDG_PAC");
 

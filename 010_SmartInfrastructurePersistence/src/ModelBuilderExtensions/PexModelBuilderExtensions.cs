@@ -40,6 +40,13 @@ public static class PexModelBuilderExtensions
             // the value kept in memory must match the stored value exactly, or lookups and updates
             // miss the row.
             entity.HasKey(e => new { e.PexPac, e.PexDthr }).HasName("pk_pex");
+            entity.Property(e => e.PexCnvCod).HasColumnName("PEX_CNV_COD");
+            entity.Property(e => e.PexPathPsv).HasColumnName("PEX_PATH_PSV");
+            entity.Property(e => e.PexSolic).HasColumnName("PEX_SOLIC");
+            entity.Property(e => e.PexTpatd).HasColumnName("PEX_TPATD");
+            entity.Property(e => e.PexPrior).HasColumnName("PEX_PRIOR");
+            entity.Property(e => e.PexLocInternacao).HasColumnName("PEX_LOC_INTERNACAO");
+            entity.Property(e => e.PexSetorSol).HasColumnName("PEX_SETOR_SOL");
 
             entity.ToTable("PEX");
 

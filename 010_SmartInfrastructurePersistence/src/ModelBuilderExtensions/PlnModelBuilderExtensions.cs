@@ -27,6 +27,7 @@ namespace Smart.Infrastructure.Persistence.ModelBuilderExtensions
                 // the key.
                 entity.HasKey(e => new { e.PlnCnvCod, e.PlnCod })
                     .HasName("pk_pln");
+                entity.Property(e => e.PlanoNome).HasColumnName("PLANO_NOME");
 
                 // Declaring the trigger tells EF Core the table has one, so SQL Server saves are
                 // issued without an OUTPUT clause, which triggers would reject.

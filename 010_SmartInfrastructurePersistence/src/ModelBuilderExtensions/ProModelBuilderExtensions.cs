@@ -11,12 +11,12 @@ namespace Smart.Infrastructure.Persistence.ModelBuilderExtensions
         /// </summary>
         public static void ConfigurePro(this ModelBuilder modelBuilder)
         {
-            modelBuilder.Configure("image");
+            Configure(modelBuilder, "image");
         }
 
         public static void ConfigurePro(this ModelBuilder modelBuilder, string tipoBinario)
         {
-            modelBuilder.Configure(tipoBinario);
+            Configure(modelBuilder, tipoBinario);
         }
 
         public static void Configure(this ModelBuilder modelBuilder, string tipoBinario)

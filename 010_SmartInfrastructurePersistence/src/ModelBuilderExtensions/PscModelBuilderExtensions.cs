@@ -28,6 +28,30 @@ public static class PscModelBuilderExtensions
             // pk_psc. The Apm relationship below reuses PscPac and PscHsp, so changing either of
             // those key columns also changes which appointment row the prescription points to.
             entity.HasKey(e => new { e.PscPac, e.PscHsp, e.PscNum, e.PscAsc }).HasName("pk_psc");
+            entity.Property(e => e.PscPsv).HasColumnName("PSC_PSV");
+            entity.Property(e => e.PscConc).HasColumnName("PSC_CONC");
+            entity.Property(e => e.PscUnconc).HasColumnName("PSC_UNCONC");
+            entity.Property(e => e.PscPoolDiluente).HasColumnName("PSC_POOL_DILUENTE");
+            entity.Property(e => e.PscTesq).HasColumnName("PSC_TESQ");
+            entity.Property(e => e.PscIntgts).HasColumnName("PSC_INTGTS");
+            entity.Property(e => e.PscTinf).HasColumnName("PSC_TINF");
+            entity.Property(e => e.PscVia2).HasColumnName("PSC_VIA2");
+            entity.Property(e => e.PscDoseInf).HasColumnName("PSC_DOSE_INF");
+            entity.Property(e => e.PscPsn).HasColumnName("PSC_PSN");
+            entity.Property(e => e.PscObs1).HasColumnName("PSC_OBS1");
+            entity.Property(e => e.PscCodPsc).HasColumnName("PSC_COD_PSC");
+            entity.Property(e => e.PscDesc).HasColumnName("PSC_DESC");
+            entity.Property(e => e.PscApres).HasColumnName("PSC_APRES");
+            entity.Property(e => e.PscUsoNaoPadronizado).HasColumnName("PSC_USO_NAO_PADRONIZADO");
+            entity.Property(e => e.PscDvdCp).HasColumnName("PSC_DVD_CP");
+            entity.Property(e => e.PscMatPadronizado).HasColumnName("PSC_MAT_PADRONIZADO");
+            entity.Property(e => e.PscSoliNom).HasColumnName("PSC_SOLI_NOM");
+            entity.Property(e => e.IsPrescrFeitaFarmacia).HasColumnName("IS_PRESCR_FEITA_FARMACIA");
+            entity.Property(e => e.PscDataInt).HasColumnName("PSC_DATA_INT");
+            entity.Ignore(e => e.Composicoes);
+            entity.Property(e => e.PscDth).HasColumnName("PSC_DTH");
+            entity.Property(e => e.PscNumRef).HasColumnName("PSC_NUM_REF");
+            entity.Property(e => e.PscUsoVia).HasColumnName("PSC_USO_VIA");
 
             entity.ToTable("psc");
 

@@ -11,13 +11,13 @@ public static class PsvModelBuilderExtensions
     /// This overload always passes "image" as the binary type, so callers that don't care get that
     /// default without repeating it.
     /// </summary>
-    public static void ConfigurePsv(this ModelBuilder modelBuilder) => modelBuilder.Configure("image");
+    public static void ConfigurePsv(this ModelBuilder modelBuilder) => Configure(modelBuilder, "image");
 
     /// <summary>
     /// Use this overload when the caller needs a binary type other than "image". The value is
     /// handed through to Configure unchanged.
     /// </summary>
-    public static void ConfigurePsv(this ModelBuilder modelBuilder, string tipoBinario) => modelBuilder.Configure(tipoBinario);
+    public static void ConfigurePsv(this ModelBuilder modelBuilder, string tipoBinario) => Configure(modelBuilder, tipoBinario);
 
     /// <summary>
     /// Registers the whole mapping for Psv on the given builder. Every call goes through
@@ -36,6 +36,12 @@ public static class PsvModelBuilderExtensions
             // the constraint name. Renaming it shows up as a drop and re-create of the primary
             // key.
             entity.HasKey(e => e.PsvCod).HasName("pk_psv");
+            entity.Property(e => e.PsvDthr).HasColumnName("PSV_DTHR");
+            entity.Property(e => e.PsvPac).HasColumnName("PSV_PAC");
+            entity.Property(e => e.PsvCobraHonor).HasColumnName("PSV_COBRA_HONOR");
+            entity.Property(e => e.PsvORegion).HasColumnName("PSV_OREGION");
+            entity.Property(e => e.PsvTpcod).HasColumnName("PSV_TPCOD");
+            entity.Property(e => e.PsvUsr).HasColumnName("PSV_USR");
 
             // The table name is given explicitly, so renaming the entity class does not move the
             // table.

@@ -12,7 +12,7 @@ namespace Smart.Infrastructure.Persistence.ModelBuilderExtensions
         /// </summary>
         public static void ConfigureRcl(this ModelBuilder modelBuilder)
         {
-            modelBuilder.Configure("image");
+            Configure(modelBuilder, "image");
         }
 
         /// <summary>
@@ -20,7 +20,7 @@ namespace Smart.Infrastructure.Persistence.ModelBuilderExtensions
         /// </summary>
         public static void ConfigureRcl(this ModelBuilder modelBuilder, string tipoBinario)
         {
-            modelBuilder.Configure(tipoBinario);
+            Configure(modelBuilder, tipoBinario);
         }
 
         /// <summary>
@@ -35,6 +35,15 @@ namespace Smart.Infrastructure.Persistence.ModelBuilderExtensions
                 // patient can hold the same exam again only at a different RclDthr.
                 entity.HasKey(e => new { e.RclPac, e.RclTpcod, e.RclCod, e.RclDthr })
                     .HasName("rcl_pk");
+                entity.Property(e => e.RclAss).HasColumnName("RCL_ASS");
+                entity.Property(e => e.RclStatus).HasColumnName("RCL_STATUS");
+                entity.Property(e => e.RclRap).HasColumnName("RCL_RAP");
+                entity.Property(e => e.RclExmCod).HasColumnName("RCL_EXM_COD");
+                entity.Property(e => e.SmmNum).HasColumnName("SMM_NUM");
+                entity.Property(e => e.RclDelLogica).HasColumnName("RCL_DEL_LOGICA");
+                entity.Property(e => e.RclEsts).HasColumnName("RCL_ESTS");
+                entity.Property(e => e.RclReq).HasColumnName("RCL_REQ");
+                entity.Property(e => e.RclDestino).HasColumnName("RCL_DESTINO");
 
                 entity.ToTable("RCL");
 
@@ -197,6 +206,14 @@ namespace Smart.Infrastructure.Persistence.ModelBuilderExtensions
                 entity.Property(e => e.RclChaveSapdb).HasColumnName("RCL_CHAVE_SAPDB");
 
                 entity.Property(e => e.RclOrpNum).HasColumnName("RCL_ORP_NUM");
+                entity.Property(e => e.RclCad).HasColumnName("RCL_CAD");
+                entity.Property(e => e.RclCli).HasColumnName("RCL_CLI");
+                entity.Property(e => e.RclSals).HasColumnName("RCL_SALS");
+                entity.Property(e => e.RclMst).HasColumnName("RCL_MST");
+                entity.Property(e => e.RclHumd).HasColumnName("RCL_HUMD");
+                entity.Property(e => e.RclTemp).HasColumnName("RCL_TEMP");
+                entity.Property(e => e.RclPres).HasColumnName("RCL_PRES");
+                entity.Property(e => e.RclPrecUn).HasColumnName("RCL_PREC_UN");
 
                 entity.Property(e => e.RclCodIntegraNexodata).HasColumnName("rcl_cod_integra_nexodata");
 

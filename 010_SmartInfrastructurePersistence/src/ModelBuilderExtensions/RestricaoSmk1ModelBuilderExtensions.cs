@@ -29,6 +29,12 @@ public static class RestricaoSmk1ModelBuilderExtensions
         modelBuilder.Entity<RestricaoSmk1>(entity =>
         {
             entity.HasKey(e => e.RtcConjuSmkId).HasName("PK__restrica__5B5BA569F81CD96D");
+            entity.Property(e => e.OdontoDente).HasColumnName("ODONTO_DENTE");
+            entity.Property(e => e.Denominador).HasColumnName("DENOMINADOR");
+            entity.Property(e => e.OdontoArcada).HasColumnName("ODONTO_ARCADA");
+            entity.Property(e => e.OdontoHemiarco).HasColumnName("ODONTO_HEMIARCO");
+            entity.Property(e => e.OdontoSextante).HasColumnName("ODONTO_SEXTANTE");
+            entity.Property(e => e.OdontoLocal).HasColumnName("ODONTO_LOCAL");
     
             entity.ToTable("restricao_smk1");
     

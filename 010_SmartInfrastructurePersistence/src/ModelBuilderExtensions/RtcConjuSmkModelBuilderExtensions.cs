@@ -25,6 +25,14 @@ public static class RtcConjuSmkModelBuilderExtensions
         modelBuilder.Entity<RtcConjuSmk>(entity =>
         {
             entity.HasKey(e => e.RtcConjuSmkId).HasName("PK__rtc_conj__5B5BA569CCA7108A");
+            entity.Property(e => e.OdontoDente).HasColumnName("ODONTO_DENTE");
+            entity.Property(e => e.ConjuSetor).HasColumnName("CONJU_SETOR");
+            entity.Property(e => e.ConjuLocal).HasColumnName("CONJU_LOCAL");
+            entity.Property(e => e.ConjuAtivo).HasColumnName("CONJU_ATIVO");
+            entity.Property(e => e.Denominador).HasColumnName("DENOMINADOR");
+            entity.Property(e => e.OdontoArcada).HasColumnName("ODONTO_ARCADA");
+            entity.Property(e => e.OdontoHemiarco).HasColumnName("ODONTO_HEMIARCO");
+            entity.Property(e => e.OdontoSextante).HasColumnName("ODONTO_SEXTANTE");
 
             entity.ToTable("rtc_conju_smk");
 

@@ -26,6 +26,16 @@ namespace Smart.Infrastructure.Persistence.ModelBuilderExtensions
                 // Fill factor 80 leaves about 20% free space in each page of the key index when it
                 // is built.
                 entity.HasKey(e => e.SitCod).HasName("sit_pk").HasFillFactor(80);
+                entity.Property(e => e.SitReg).HasColumnName("SIT_REG");
+                entity.Property(e => e.SitUsrLogin).HasColumnName("SIT_USR_LOGIN");
+                entity.Property(e => e.SitPropDthr).HasColumnName("SIT_PROP_DTHR");
+                entity.Property(e => e.SitProp).HasColumnName("SIT_PROP");
+                entity.Property(e => e.SitCloseVerDthr).HasColumnName("SIT_CLOSE_VER_DTHR");
+                entity.Property(e => e.SitCloseVerUsrLogin).HasColumnName("SIT_CLOSE_VER_USR_LOGIN");
+                entity.Property(e => e.SitCloseAutDthr).HasColumnName("SIT_CLOSE_AUT_DTHR");
+                entity.Property(e => e.SitCloseAutUsrLogin).HasColumnName("SIT_CLOSE_AUT_USR_LOGIN");
+                entity.Property(e => e.SitPlanoAprovSn).HasColumnName("SIT_PLANO_APROV_SN");
+                entity.Property(e => e.SitOrpNum).HasColumnName("SIT_ORP_NUM");
 
                 entity.ToTable("sit");
 

@@ -46,6 +46,39 @@ namespace Smart.Infrastructure.Persistence.ModelBuilderExtensions
                 // an 8-char column and break the relationship mapping.
                 entity.HasKey(e => new { e.SmkTipo, e.SmkCod })
                     .HasName("pk_smk");
+                entity.Property(e => e.SmkOsmHsp).HasColumnName("SMK_OSM_HSP");
+                entity.Property(e => e.SmkExibLs).HasColumnName("SMK_EXIB_LS");
+                entity.Property(e => e.QuadranteSq).HasColumnName("QUADRANTE_SQ");
+                entity.Property(e => e.FaceSf).HasColumnName("FACE_SF");
+                entity.Property(e => e.RaizMesial).HasColumnName("RAIZ_MESIAL");
+                entity.Property(e => e.RaizPalatinaLingual).HasColumnName("RAIZ_PALATINA_LINGUAL");
+                entity.Property(e => e.RaizDistal).HasColumnName("RAIZ_DISTAL");
+                entity.Property(e => e.QuantArcadaAr).HasColumnName("QUANT_ARCADA_AR");
+                entity.Property(e => e.QuantDenteDe).HasColumnName("QUANT_DENTE_DE");
+                entity.Property(e => e.QuantRaizRa).HasColumnName("QUANT_RAIZ_RA");
+                entity.Property(e => e.SmkOsmOri).HasColumnName("SMK_OSM_ORI");
+                entity.Property(e => e.DenteSu).HasColumnName("DENTE_SU");
+                entity.Property(e => e.ArcadaCod).HasColumnName("ARCADA_COD");
+                entity.Property(e => e.HemiarcoHa).HasColumnName("HEMIARCO_HA");
+                entity.Property(e => e.SextanteSt).HasColumnName("SEXTANTE_ST");
+                entity.Property(e => e.SmkOsmNum).HasColumnName("SMK_OSM_NUM");
+                entity.Property(e => e.SmkOsmSerie).HasColumnName("SMK_OSM_SERIE");
+                entity.Property(e => e.SmkCnvCod).HasColumnName("SMK_CNV_COD");
+                entity.Property(e => e.SmkExsCod).HasColumnName("SMK_EXS_COD");
+                entity.Property(e => e.SmkExsPpcCod).HasColumnName("SMK_EXS_PPC_COD");
+                entity.Property(e => e.SmkCodAmb).HasColumnName("SMK_COD_AMB");
+                entity.Property(e => e.SmkCodAmb2).HasColumnName("SMK_COD_AMB2");
+                entity.Property(e => e.SmkCodAmb3).HasColumnName("SMK_COD_AMB3");
+                entity.Property(e => e.SmkCodSiaSus).HasColumnName("SMK_COD_SIA_SUS");
+                entity.Property(e => e.SmkCodSiaSus2).HasColumnName("SMK_COD_SIA_SUS2");
+                entity.Property(e => e.SmkCodSiaSus3).HasColumnName("SMK_COD_SIA_SUS3");
+                entity.Property(e => e.SmkCodSihSus).HasColumnName("SMK_COD_SIH_SUS");
+                entity.Property(e => e.SmkCodSihSus2).HasColumnName("SMK_COD_SIH_SUS2");
+                entity.Property(e => e.SmkCodSihSus3).HasColumnName("SMK_COD_SIH_SUS3");
+                entity.Property(e => e.SmkCodPro).HasColumnName("SMK_COD_PRO");
+                entity.Property(e => e.SmkCodFabr).HasColumnName("SMK_COD_FABR");
+                entity.Property(e => e.SmkSmk).HasColumnName("SMK_SMK");
+                entity.Property(e => e.SmkSmkTipo).HasColumnName("SMK_SMK_TIPO");
 
                 // The table name is given explicitly because it differs from the entity and DbSet
                 // names, and existing SQL depends on the upper-case SMK name.

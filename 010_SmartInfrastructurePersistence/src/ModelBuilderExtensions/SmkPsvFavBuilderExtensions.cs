@@ -24,6 +24,7 @@ public static class SmkPsvFavBuilderExtensions
             // different types; the constraint name must match the existing database key or
             // migrations will rename it.
             entity.HasKey(e => new { e.PsvCod, e.SmkCod, e.SmkTipo }).HasName("PK__smk_psv___22E06AB19213ED4F");
+            entity.Property(e => e.SmkPosicao).HasColumnName("SMK_POSICAO");
             entity.ToTable("smk_psv_fav");
 
             entity.Property(e => e.PsvCod).HasColumnName("psv_cod");

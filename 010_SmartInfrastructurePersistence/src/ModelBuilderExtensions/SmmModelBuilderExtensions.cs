@@ -42,6 +42,8 @@ public static class SmmModelBuilderExtensions
                 // clustered as well would conflict with that index.
                 entity.HasKey(e => new { e.SmmOsmSerie, e.SmmOsm, e.SmmNum }).HasName("PK_smm")
                     .IsClustered(false);
+                entity.Property(e => e.SmmDthrPvrs).HasColumnName("SMM_DTHR_PVRS");
+                entity.Property(e => e.SmmCodDoc).HasColumnName("SMM_COD_DOC");
 
                 entity.ToTable("SMM");
 

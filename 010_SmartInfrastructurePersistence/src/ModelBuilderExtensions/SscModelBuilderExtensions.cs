@@ -24,6 +24,10 @@ public static class SscModelBuilderExtensions
         {
             // The key constraint name is fixed so the model matches the existing primary key.
             entity.HasKey(e => e.SscCod).HasName("PK__ssc__F097CD829C298820");
+            entity.Property(e => e.PacReg).HasColumnName("PAC_REG");
+            entity.Property(e => e.SscDtReg).HasColumnName("SSC_DT_REG");
+            entity.Property(e => e.SscTipo).HasColumnName("SSC_TIPO");
+            entity.Property(e => e.SscDelLogica).HasColumnName("SSC_DEL_LOGICA");
 
             entity.ToTable("ssc");
 

@@ -15,7 +15,7 @@ namespace Smart.Infrastructure.Persistence.ModelBuilderExtensions;
         /// </summary>
         public static void ConfigureStr(this ModelBuilder modelBuilder)
         {
-            modelBuilder.Configure("image");
+            Configure(modelBuilder, "image");
         }
 
         /// <summary>
@@ -41,6 +41,9 @@ namespace Smart.Infrastructure.Persistence.ModelBuilderExtensions;
                 // facets so its values compare equal to this key. Changing the key's facets means
                 // changing all of those as well.
                 entity.HasKey(e => e.StrCod).HasName("pk_str");
+                entity.Property(e => e.StrIndMstr).HasColumnName("STR_IND_MSTR");
+                entity.Property(e => e.StrCdeCod).HasColumnName("STR_CDE_COD");
+                entity.Property(e => e.StrCmpCod).HasColumnName("STR_CMP_COD");
 
                 // The table name keeps its upper-case spelling, but many columns below use lower
                 // case. The column names must match the database exactly, so leave their casing as

@@ -1,6 +1,5 @@
 using Microsoft.EntityFrameworkCore;
 using Smart.Domain.Entities;
-using Smart.Infrastructure.Persistence.Converters;
 
 namespace Smart.Infrastructure.Persistence.ModelBuilderExtensions
 {

@@ -34,6 +34,9 @@ namespace Smart.Infrastructure.Persistence.ModelBuilderExtensions
                 // the row. Related rows that point at it, such as a supervisor login, would have
                 // to be updated as well.
                 entity.HasKey(e => e.UsrLogin).HasName("pk_usr");
+                entity.Property(e => e.UsrReg).HasColumnName("USR_REG");
+                entity.Property(e => e.UsrAtivoSn).HasColumnName("USR_ATIVO_SN");
+                entity.Property(e => e.UsrNum).HasColumnName("USR_NUM");
 
                 entity.ToTable("USR");
 

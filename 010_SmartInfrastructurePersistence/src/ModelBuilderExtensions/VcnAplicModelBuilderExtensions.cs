@@ -24,6 +24,26 @@ public static class VcnAplicModelBuilderExtensions
 		modelBuilder.Entity<VcnAplic>(entity =>
         {
             entity.HasKey(e => e.VcnAId).HasName("vcn_aplic_pk");
+            entity.Property(e => e.VcnAData).HasColumnName("VCN_ADATA");
+            entity.Property(e => e.VcnALoteNum).HasColumnName("VCN_ALOTE_NUM");
+            entity.Property(e => e.VcnADosagemQtd).HasColumnName("VCN_ADOSAGEM_QTD");
+            entity.Property(e => e.VcnAAplAgenNum).HasColumnName("VCN_AAPL_AGEN_NUM");
+            entity.Property(e => e.VcnASeq).HasColumnName("VCN_ASEQ");
+            entity.Property(e => e.VcnASeqDosagem).HasColumnName("VCN_ASEQ_DOSAGEM");
+            entity.Property(e => e.VcnAVcnBulaSeq).HasColumnName("VCN_AVCN_BULA_SEQ");
+            entity.Property(e => e.VcnANomeCom).HasColumnName("VCN_ANOME_COM");
+            entity.Property(e => e.VcnAPAtiTextoLivreAplic).HasColumnName("VCN_APATI_TEXTO_LIVRE_APLIC");
+            entity.Property(e => e.VcnAPAtiTextoLivre).HasColumnName("VCN_APATI_TEXTO_LIVRE");
+            entity.Property(e => e.VcnAVcnPesInicio).HasColumnName("VCN_AVCN_PES_INICIO");
+            entity.Property(e => e.VcnAVcnPesFim).HasColumnName("VCN_AVCN_PES_FIM");
+            entity.Property(e => e.VcnrefInicialNum).HasColumnName("VCNREF_INICIAL_NUM");
+            entity.Property(e => e.VcnrefFinalNum).HasColumnName("VCNREF_FINAL_NUM");
+            entity.Property(e => e.VcnrefPesqNum).HasColumnName("VCNREF_PESQ_NUM");
+            entity.Property(e => e.VcnaPesNum).HasColumnName("VCNA_PES_NUM");
+            entity.Property(e => e.VcnrefUnidMedida).HasColumnName("VCNREF_UNID_MEDIDA");
+            entity.Property(e => e.VcnInSys).HasColumnName("VCN_IN_SYS");
+            entity.Property(e => e.VcnNxt).HasColumnName("VCN_NXT");
+            entity.Property(e => e.VcnAGrupo).HasColumnName("VCN_AGRUPO");
 
             entity.ToTable("VCN_APLIC");
 

@@ -42,8 +42,8 @@ namespace Smart.Infrastructure.Persistence.Repositories
                                    img.ImgCod,
                                    img.ImgNome,
                                    ImgTipo = "IMG",
-                                   img.ImgDthr,
-                                   img.ImgUsuario,
+                                   img.ImgDthrReg,
+                                   img.ImgUsrLoginReg,
                                    img.ImgDelLogica,
                                    img.ImgExtensao,
                                    img.ImgCaxId,
@@ -72,8 +72,8 @@ namespace Smart.Infrastructure.Persistence.Repositories
                         imgTipo = d.ImgTipo,
                         caxId = d.ImgCaxId,
                         ImgExtensao = d.ImgExtensao.Trim(),
-                        DataModificacao = d.ImgDthr,
-                        UsuarioModificacao = d.ImgUsuario,
+                        DataModificacao = d.ImgDthrReg,
+                        UsuarioModificacao = d.ImgUsrLoginReg,
                         ImgDelLogica = d.ImgDelLogica,
                         ImgTipoDoc = d.ImgTipoDoc,
                         Prioridade = d.ImgPrioridade
@@ -108,8 +108,8 @@ namespace Smart.Infrastructure.Persistence.Repositories
                     imgTipo = item.ImgTipo,
                     caxId = item.ImgCaxId,
                     ImgExtensao = item.ImgExtensao.Trim(),
-                    DataModificacao = item.ImgDthr,
-                    UsuarioModificacao = item.ImgUsuario,
+                    DataModificacao = item.ImgDthrReg,
+                    UsuarioModificacao = item.ImgUsrLoginReg,
                     ImgDelLogica = item.ImgDelLogica,
                     ImgTipoDoc = item.ImgTipoDoc,
                     Prioridade = item.ImgPrioridade
@@ -135,8 +135,8 @@ namespace Smart.Infrastructure.Persistence.Repositories
                                    ImgCod = IMG.ImgCod,
                                    ImgNome = IMG.ImgNome,
                                    ImgTipo = "IMG",
-                                   ImgDthr = IMG.ImgDthr,
-                                   ImgUsuario = IMG.ImgUsuario,
+                                   ImgDthr = IMG.ImgDthrReg,
+                                   ImgUsuario = IMG.ImgUsrLoginReg,
                                    ImgDelLogica = IMG.ImgDelLogica,
                                    ImgExtensao = IMG.ImgExtensao,
                                    ImgCaxId = IMG.ImgCaxId,
@@ -213,8 +213,8 @@ namespace Smart.Infrastructure.Persistence.Repositories
                                    img.ImgCod,
                                    img.ImgNome,
                                    ImgTipo = "PSV",
-                                   img.ImgDthr,
-                                   img.ImgUsuario,
+                                   img.ImgDthrReg,
+                                   img.ImgUsrLoginReg,
                                    img.ImgDelLogica,
                                    img.ImgExtensao,
                                    img.ImgCaxId,
@@ -229,8 +229,8 @@ namespace Smart.Infrastructure.Persistence.Repositories
                                    img.ImgCod,
                                    img.ImgNome,
                                    ImgTipo = "PSV",
-                                   img.ImgDthr,
-                                   img.ImgUsuario,
+                                   img.ImgDthrReg,
+                                   img.ImgUsrLoginReg,
                                    img.ImgDelLogica,
                                    img.ImgExtensao,
                                    img.ImgCaxId,
@@ -256,8 +256,8 @@ namespace Smart.Infrastructure.Persistence.Repositories
                 imgTipo = img.ImgTipo,
                 caxId = img.ImgCaxId,
                 ImgExtensao = img.ImgExtensao.Trim(),
-                DataModificacao = img.ImgDthr,
-                UsuarioModificacao = img.ImgUsuario,
+                DataModificacao = img.ImgDthrReg,
+                UsuarioModificacao = img.ImgUsrLoginReg,
                 ImgDelLogica = img.ImgDelLogica,
                 ImgTipoDoc = img.ImgTipoDoc,
                 Prioridade = img.ImgPrioridade
@@ -284,8 +284,8 @@ namespace Smart.Infrastructure.Persistence.Repositories
                     imgTipo = item.ImgTipo,
                     caxId = item.ImgCaxId,
                     ImgExtensao = item.ImgExtensao.Trim(),
-                    DataModificacao = item.ImgDthr,
-                    UsuarioModificacao = item.ImgUsuario,
+                    DataModificacao = item.ImgDthrReg,
+                    UsuarioModificacao = item.ImgUsrLoginReg,
                     ImgDelLogica = item.ImgDelLogica,
                     ImgTipoDoc = item.ImgTipoDoc,
                     Prioridade = item.ImgPrioridade
@@ -310,8 +310,8 @@ namespace Smart.Infrastructure.Persistence.Repositories
                                    img.ImgCod,
                                    img.ImgNome,
                                    ImgTipo = "IMG",
-                                   img.ImgDthr,
-                                   img.ImgUsuario,
+                                   img.ImgDthrReg,
+                                   img.ImgUsrLoginReg,
                                    img.ImgDelLogica,
                                    img.ImgExtensao,
                                    img.ImgCaxId,
@@ -334,8 +334,8 @@ namespace Smart.Infrastructure.Persistence.Repositories
                 imgTipo = img.ImgTipo,
                 caxId = img.ImgCaxId,
                 ImgExtensao = img.ImgExtensao.Trim(),
-                DataModificacao = img.ImgDthr,
-                UsuarioModificacao = img.ImgUsuario,
+                DataModificacao = img.ImgDthrReg,
+                UsuarioModificacao = img.ImgUsrLoginReg,
                 ImgDelLogica = img.ImgDelLogica,
                 ImgTipoDoc = img.ImgTipoDoc,
                 Prioridade = img.ImgPrioridade
@@ -360,8 +360,8 @@ namespace Smart.Infrastructure.Persistence.Repositories
                     imgTipo = item.ImgTipo,
                     caxId = item.ImgCaxId,
                     ImgExtensao = item.ImgExtensao.Trim(),
-                    DataModificacao = item.ImgDthr,
-                    UsuarioModificacao = item.ImgUsuario,
+                    DataModificacao = item.ImgDthrReg,
+                    UsuarioModificacao = item.ImgUsrLoginReg,
                     ImgDelLogica = item.ImgDelLogica,
                     ImgTipoDoc = item.ImgTipoDoc,
                     Prioridade = item.ImgPrioridade
@@ -538,7 +538,7 @@ namespace Smart.Infrastructure.Persistence.Repositories
         /// No deletion filter and no AsNoTracking apply here; ImgRclObs1 is returned in the name
         /// position of the tuple.
         /// </summary>
-        public async Task<(int ImgCod, string ImgNome, string ImgExtensao, byte[] ImgImagem, int? ImgCaxId)?> BuscarImgRclParaBase64Async(int imgCod)
+        public async Task<(int ImgRclInd, string ImgRclObs1, string ImgRclExtensao, byte[] ImgRclImg, int? ImgRclCaxId)?> BuscarImgRclParaBase64Async(int imgCod)
         {
             var resultado = await _context.ImgRcls
                 .Where(img => img.ImgRclInd == imgCod)
@@ -565,7 +565,7 @@ namespace Smart.Infrastructure.Persistence.Repositories
         /// Returns null when either the CAX or the row is missing; the CaxId element is left out
         /// since the caller already supplied it.
         /// </summary>
-        public async Task<(int ImgCod, string ImgNome, string ImgExtensao, byte[] ImgImagem)?> BuscarImgRclEmCaxParaBase64Async(int imgCod, int caxId)
+        public async Task<(int ImgRclInd, string ImgRclObs1, string ImgRclExtensao, byte[] ImgRclImg)?> BuscarImgRclEmCaxParaBase64Async(int imgCod, int caxId)
         {
             var caxBanco = await BuscarCaxPorIdAsync(caxId);
             if (caxBanco == null) return null;

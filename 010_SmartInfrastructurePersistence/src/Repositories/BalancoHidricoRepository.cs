@@ -152,6 +152,48 @@ public class BalancoHidricoRepository : IBalancoHidricoRepository
     }
 
     /// <summary>
+    /// Lançamentos do balanço no período com os sinais vitais aferidos no mesmo horário; sem
+    /// aferição, os sinais ficam nulos.
+    /// </summary>
+    public async Task<List<DTOBalancoSinaisBh>> BuscarBalancoHidricoSinaisBh(int pac_reg, int hsp_num, DateTime dtIni, DateTime dtFin)
+    {
+        return await (
+            from bhd in _context.Bhds
+            join liq in _context.Liqs on bhd.BhdLiq equals liq.LiqCod
+            join ctl in _context.Ctls
+                on new { Pac = bhd.BhdPac, Hsp = (int)bhd.BhdHsp, Dthr = bhd.BhdDthr }
+                equals new { Pac = ctl.CtlPac, Hsp = (int)ctl.CtlHsp, Dthr = ctl.CtlDthr } into ctlJoin
+            from ctl in ctlJoin.DefaultIfEmpty()
+            where bhd.BhdPac == pac_reg
+                  && bhd.BhdHsp == hsp_num
+                  && bhd.BhdDthr >= dtIni
+                  && bhd.BhdDthr < dtFin
+                  && bhd.BhdDelLogica == "N"
+            orderby bhd.BhdDthr
+            select new DTOBalancoSinaisBh
+            {
+                Pac = bhd.BhdPac,
+                Hsp = (int)bhd.BhdHsp,
+                Liq = bhd.BhdLiq,
+                Dthr = bhd.BhdDthr,
+                Qtde = (decimal)(bhd.BhdIn - bhd.BhdOut),
+                LiqDescr = liq.LiqDescr,
+                IndSangue = liq.LiqIndSangue,
+                Obs = bhd.BhdObs,
+                LiqTipo = liq.LiqTipo,
+                InfoObs = liq.LiqInfoObs,
+                T = (decimal?)ctl.CtlTemp,
+                Fc = ctl.CtlFc,
+                Fr = ctl.CtlResp,
+                Tas = ctl.CtlTas,
+                Tad = ctl.CtlTad,
+                Pam = ctl.CtlPam,
+                Sato2 = ctl.CtlSato2,
+                Pvc = ctl.CtlPvc
+            }).AsNoTracking().ToListAsync();
+    }
+
+    /// <summary>
     /// Only stages the insert; the caller has to save the context.
     /// </summary>
     public async Task GravarBalancoHidrico(Bhd entity)

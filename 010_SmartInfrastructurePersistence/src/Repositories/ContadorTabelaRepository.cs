@@ -1,4 +1,6 @@
+using Dapper;
 using Microsoft.Data.SqlClient;
+using Microsoft.Data.Sqlite;
 using Microsoft.EntityFrameworkCore;
 using Microsoft.EntityFrameworkCore.Storage;
 using Smart.Application.Interfaces.Repositories;
@@ -84,6 +86,30 @@ namespace Smart.Infrastructure.Persistence.Repositories
             string? tipoBanco = null,
             string? versaoOracle = null)
         {
+            // SQLite has no sp_ObterProximoContador: the number is taken from cnt in a transaction of
+            // its own, the first request for a tipo/serie pair creating the row with 1.
+            if (_context.Database.IsSqlite())
+            {
+                await using var conexao = new SqliteConnection(_context.Database.GetConnectionString());
+                await conexao.OpenAsync();
+                await using var transacao = conexao.BeginTransaction();
+
+                var contador = (await conexao.QueryAsync<int?>(
+                    "SELECT cnt_num FROM cnt WHERE cnt_tipo = @tipo AND cnt_serie = @serie", new { tipo, serie }, transacao)).ToList();
+
+                if (contador.Count == 0)
+                {
+                    await conexao.ExecuteAsync("INSERT INTO cnt (cnt_tipo, cnt_serie, cnt_num) VALUES (@tipo, @serie, 1)", new { tipo, serie }, transacao);
+                    await transacao.CommitAsync();
+                    return 1;
+                }
+
+                var proximo = contador[0] + 1;
+                await conexao.ExecuteAsync("UPDATE cnt SET cnt_num = @proximo WHERE cnt_tipo = @tipo AND cnt_serie = @serie", new { tipo, serie, proximo }, transacao);
+                await transacao.CommitAsync();
+                return proximo.Value;
+            }
+
             // Opens its own connection from the context's connection string, so the procedure runs
             // outside any transaction the context holds and its result is committed independently
             // of the caller's unit of work.

@@ -54,7 +54,7 @@ namespace Smart.Infrastructure.Persistence.Repositories
             var codigoBd = await _context.HPes
                 .Where(x => x.HPesPacReg == paciente)
                 .AsNoTracking()
-                .Select(f => f.HPesId).MaxAsync();
+                .Select(f => (int?)f.HPesId).MaxAsync();
 
             // With no readings for the patient, the max of the nullable ids is null, so this
             // returns 0.

@@ -1,5 +1,4 @@
 using Smart.Domain.Entities;
-using Smart.Domain.Interfaces.Repositories;
 using Smart.Infrastructure.Persistence.Context;
 using Smart.Util;
 using Dapper;
@@ -439,7 +438,7 @@ namespace Smart.Infrastructure.Persistence.Repositories
                              && c.CabBanda == banda
                              && setores.Contains(c.CabStrCod));
         }
-        public async Task<(string CabStrCod, DateTime? CabDthrUltAlter, int? CabPplId)?> BuscarCabPorTipoBandaNomeSetorAsync(string cabTipo, string cabBanda, string cabNome, string cabStrCod)
+        public async Task<(string cabStrCod, DateTime? cabDthrUltAlter, int? cabPplId)?> BuscarCabPorTipoBandaNomeSetorAsync(string cabTipo, string cabBanda, string cabNome, string cabStrCod)
         {
             var cab = await _context.Cabs.AsNoTracking()
                 .Where(c =>
@@ -506,7 +505,7 @@ namespace Smart.Infrastructure.Persistence.Repositories
                     c.CabStrCod == cabStrCod);
         }
 
-        public async Task<(string CabNome, DateTime? CabDthrUltAlter, int? CabPplId)?> BuscarCabPorTipoBandaNomeAsync(
+        public async Task<(string cabNome, DateTime? cabDthrUltAlter, int? cabPplId)?> BuscarCabPorTipoBandaNomeAsync(
             string cabTipo,
             string cabBanda,
             string cabNome)
@@ -530,7 +529,7 @@ namespace Smart.Infrastructure.Persistence.Repositories
                 : (cab.CabNome, cab.CabDthrUltAlter, cab.CabPplId);
         }
 
-        public async Task<(string CabNome, DateTime? CabDthrUltAlter, int? CabPplId)?> BuscarCabPorTipoBandaSetorAsync(
+        public async Task<(string cabNome, DateTime? cabDthrUltAlter, int? cabPplId)?> BuscarCabPorTipoBandaSetorAsync(
             string cabTipo,
             string cabBanda,
             string cabStrCod)
@@ -555,7 +554,7 @@ namespace Smart.Infrastructure.Persistence.Repositories
         }
 
 
-        public async Task<(string CabTipo, string CabNome, int? CabPplId)?> BuscarSmkComCabPorCodETipoAsync(string smkCod, string cabTipo, string cabBanda)
+        public async Task<(string cabTipo, string cabNome, int? pplId)?> BuscarSmkComCabPorCodETipoAsync(string smkCod, string cabTipo, string cabBanda)
         {
 
             // Joins catalog items to templates by name and keeps only catalog type "S"; the first
@@ -707,7 +706,7 @@ namespace Smart.Infrastructure.Persistence.Repositories
         /// Attributes are returned in ascending attribute number order; the projection runs in the
         /// database and the tuples are built in memory.
         /// </summary>
-        public async Task<List<(int Dsc, short Num, string Tipo, string Form, string Rot, string Formtab)>>
+        public async Task<List<(int dscCod, short atrNum, string atrTipo, string atrForm, string atrRot, string atrFormtab)>>
        BuscarAtributosPorSmkCodETipoAsync(string smkCod, string smkTipo)
         {
             var lista = await _context.Atrs

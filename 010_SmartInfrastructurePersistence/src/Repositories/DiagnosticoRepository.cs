@@ -2,12 +2,8 @@ using Dapper;
 using Microsoft.EntityFrameworkCore;
 using MimeKit;
 using Smart.Application.DTO.Diagnostico;
-using Smart.Application.DTO.EnfermagemDiagnosticos;
-using Smart.Application.DTO.Paciente.Fat;
 using Smart.Application.Interfaces.Repositories;
 using Smart.Domain.Entities;
-using Smart.Domain.Entities.Enums;
-using Smart.Domain.Objects;
 using Smart.Infrastructure.Persistence.Context;
 using System.Data;
 using System.Reflection.Metadata.Ecma335;
@@ -116,7 +112,7 @@ namespace Smart.Infrastructure.Persistence.Repositories
             // rather than in SQL.
             var listaBruta = await _context.VcnAplics
             .AsNoTracking()
-            .Where(c => c.VcnAPacreg == pacReg)
+            .Where(c => c.VcnAPacReg == pacReg)
             .Select(c => new {
                 c.VcnAId,
                 c.VcnAData,
@@ -147,8 +143,8 @@ namespace Smart.Infrastructure.Persistence.Repositories
             {
                 Id = (int)c.VcnAId,
                 DT_SISTEMA = c.VcnAData,
-                LOTE = c.VcnALoteNum.ToString(),
-                DOSE = c.VcnADosagemQtd?.ToString(),
+                Lote = c.VcnALoteNum.ToString(),
+                Dose = c.VcnADosagemQtd?.ToString(),
                 LOCAL_APLICACAO = new DTOAplicativoVacina(
                     c.VcnAId,
                     c.VcnAAplAgenNum,
@@ -229,10 +225,10 @@ namespace Smart.Infrastructure.Persistence.Repositories
             .Select(p => new DTOProblemaDiagnostico
             {
                 PdgNum = p.PdgNum,
-                PdgDescricao = p.PdgDescricao,
+                PdgDescricao = p.PdgDescr,
                 PdgDta = p.PdgDta,
                 PdgHra = p.PdgHra,
-                PdgTp = p.PdgTp,
+                PdgTp = p.PdgTip,
                 PdgOrdNum = p.PdgOrdNum,
                 PdgOrdInst = p.PdgOrdInst,
                 PdgPeriodicidade = p.PdgPeriodicidade,
@@ -244,21 +240,21 @@ namespace Smart.Infrastructure.Persistence.Repositories
                 PdgPac = p.PdgPac,
                 PdgHsp = p.PdgHsp,
                 PdgSetorCid = p.PdgSetorCid,
-                PdgDtInicio = p.PdgDtInicio,
+                PdgDtInicio = p.PdgDthrIni,
                 MotAltaCid = p.MotAltaCid,
                 MotAltaCidExt = p.MotAltaCidExt,
                 PdgIndicador = p.PdgIndicador,
-                PdgStatus = p.PdgStatus,
+                PdgStatus = p.PdgStat,
                 PdgDthrInterrompido = p.PdgDthrInterrompido,
                 PdgUsrInterrompido = p.PdgUsrInterrompido,
                 PdgMotInterrompido = p.PdgMotInterrompido,
                 PdgObsInterrompido = p.PdgObsInterrompido,
                 PdgPri = p.PdgPri,
-                PdgUsuInc = p.PdgUsuInc,
-                PdgDtInc = p.PdgDtInc,
+                PdgUsuInc = p.PdgUsrLoginReg,
+                PdgDtInc = p.PdgDthrReg,
                 PdgHrInc = p.PdgHrInc,
-                PdgUsuAlt = p.PdgUsuAlt,
-                PdgDtAlt = p.PdgDtAlt,
+                PdgUsuAlt = p.PdgUsrLoginAlter,
+                PdgDtAlt = p.PdgDthrAlter,
                 PdgHrAlt = p.PdgHrAlt,
                 PdgDelLogica = p.PdgDelLogica,
                 PdgOrig = p.PdgOrig,
@@ -372,19 +368,19 @@ namespace Smart.Infrastructure.Persistence.Repositories
                     p.PdgHsp == hspNum &&
                     p.PdgDelLogica != "S" &&
                     (
-                        (p.PdgStatus == "P" && DateTime.Now < p.PdgDtInicio) ||
-                        (p.PdgStatus == "A" &&
-                         DateTime.Now >= p.PdgDtInicio &&
+                        (p.PdgStat == "P" && DateTime.Now < p.PdgDthrIni) ||
+                        (p.PdgStat == "A" &&
+                         DateTime.Now >= p.PdgDthrIni &&
                          DateTime.Now <= (p.PdgDthrInterrompido ?? DateTime.Now))
                     ))
-        .OrderBy(p => p.PdgDtInicio)
+        .OrderBy(p => p.PdgDthrIni)
         .Select(item => new DTOProblemaDiagnostico
         {
             PdgNum = item.PdgNum,
-            PdgDescricao = item.PdgDescricao,
+            PdgDescricao = item.PdgDescr,
             PdgDta = item.PdgDta,
             PdgHra = item.PdgHra,
-            PdgTp = item.PdgTp,
+            PdgTp = item.PdgTip,
             PdgOrdNum = item.PdgOrdNum,
             PdgOrdInst = item.PdgOrdInst,
             PdgPeriodicidade = item.PdgPeriodicidade,
@@ -396,21 +392,21 @@ namespace Smart.Infrastructure.Persistence.Repositories
             PdgPac = item.PdgPac,
             PdgHsp = item.PdgHsp,
             PdgSetorCid = item.PdgSetorCid,
-            PdgDtInicio = item.PdgDtInicio,
+            PdgDtInicio = item.PdgDthrIni,
             MotAltaCid = item.MotAltaCid,
             MotAltaCidExt = item.MotAltaCidExt,
             PdgIndicador = item.PdgIndicador,
-            PdgStatus = item.PdgStatus,
+            PdgStatus = item.PdgStat,
             PdgDthrInterrompido = item.PdgDthrInterrompido,
             PdgUsrInterrompido = item.PdgUsrInterrompido,
             PdgMotInterrompido = item.PdgMotInterrompido,
             PdgObsInterrompido = item.PdgObsInterrompido,
             PdgPri = item.PdgPri,
-            PdgUsuInc = item.PdgUsuInc,
-            PdgDtInc = item.PdgDtInc,
+            PdgUsuInc = item.PdgUsrLoginReg,
+            PdgDtInc = item.PdgDthrReg,
             PdgHrInc = item.PdgHrInc,
-            PdgUsuAlt = item.PdgUsuAlt,
-            PdgDtAlt = item.PdgDtAlt,
+            PdgUsuAlt = item.PdgUsrLoginAlter,
+            PdgDtAlt = item.PdgDthrAlter,
             PdgHrAlt = item.PdgHrAlt,
             PdgDelLogica = item.PdgDelLogica,
             PdgOrig = item.PdgOrig,
@@ -438,10 +434,10 @@ namespace Smart.Infrastructure.Persistence.Repositories
                 .Select(item => new DTOProblemaDiagnostico
                 {
                     PdgNum = item.PdgNum,
-                    PdgDescricao = item.PdgDescricao,
+                    PdgDescricao = item.PdgDescr,
                     PdgDta = item.PdgDta,
                     PdgHra = item.PdgHra,
-                    PdgTp = item.PdgTp,
+                    PdgTp = item.PdgTip,
                     PdgOrdNum = item.PdgOrdNum,
                     PdgOrdInst = item.PdgOrdInst,
                     PdgPeriodicidade = item.PdgPeriodicidade,
@@ -453,21 +449,21 @@ namespace Smart.Infrastructure.Persistence.Repositories
                     PdgPac = item.PdgPac,
                     PdgHsp = item.PdgHsp,
                     PdgSetorCid = item.PdgSetorCid,
-                    PdgDtInicio = item.PdgDtInicio,
+                    PdgDtInicio = item.PdgDthrIni,
                     MotAltaCid = item.MotAltaCid,
                     MotAltaCidExt = item.MotAltaCidExt,
                     PdgIndicador = item.PdgIndicador,
-                    PdgStatus = item.PdgStatus,
+                    PdgStatus = item.PdgStat,
                     PdgDthrInterrompido = item.PdgDthrInterrompido,
                     PdgUsrInterrompido = item.PdgUsrInterrompido,
                     PdgMotInterrompido = item.PdgMotInterrompido,
                     PdgObsInterrompido = item.PdgObsInterrompido,
                     PdgPri = item.PdgPri,
-                    PdgUsuInc = item.PdgUsuInc,
-                    PdgDtInc = item.PdgDtInc,
+                    PdgUsuInc = item.PdgUsrLoginReg,
+                    PdgDtInc = item.PdgDthrReg,
                     PdgHrInc = item.PdgHrInc,
-                    PdgUsuAlt = item.PdgUsuAlt,
-                    PdgDtAlt = item.PdgDtAlt,
+                    PdgUsuAlt = item.PdgUsrLoginAlter,
+                    PdgDtAlt = item.PdgDthrAlter,
                     PdgHrAlt = item.PdgHrAlt,
                     PdgDelLogica = item.PdgDelLogica,
                     PdgOrig = item.PdgOrig,
@@ -502,7 +498,7 @@ namespace Smart.Infrastructure.Persistence.Repositories
 
                     // Filtro de Datas
                     if (dtIni.HasValue && dtFin.HasValue)
-                        query = query.Where(p => p.PdgDtInc >= dtIni.Value.Date && p.PdgDtInc <= dtFin.Value.Date);
+                        query = query.Where(p => p.PdgDthrReg >= dtIni.Value.Date && p.PdgDthrReg <= dtFin.Value.Date);
 
                     // Filtro de Status (dinâmico)
                     var filtrosPermitidos = new List<int?>();
@@ -517,15 +513,15 @@ namespace Smart.Infrastructure.Persistence.Repositories
                     // With no flag set, no status filter is applied and rows of every status are
                     // returned.
                     if (filtrosPermitidos.Any())
-                        query = query.Where(p => filtrosPermitidos.Contains(p.PdgStatus));
+                        query = query.Where(p => filtrosPermitidos.Contains(p.PdgStat));
 
             var projecao = query.Select(item => new DTOProblemaDiagnostico
             {
                 PdgNum = item.PdgNum,
-                PdgDescricao = item.PdgDescricao,
+                PdgDescricao = item.PdgDescr,
                 PdgDta = item.PdgDta,
                 PdgHra = item.PdgHra,
-                PdgTp = item.PdgTp,
+                PdgTp = item.PdgTip,
                 PdgOrdNum = item.PdgOrdNum,
                 PdgOrdInst = item.PdgOrdInst,
                 PdgPeriodicidade = item.PdgPeriodicidade,
@@ -537,21 +533,21 @@ namespace Smart.Infrastructure.Persistence.Repositories
                 PdgPac = item.PdgPac,
                 PdgHsp = item.PdgHsp,
                 PdgSetorCid = item.PdgSetorCid,
-                PdgDtInicio = item.PdgDtInicio,
+                PdgDtInicio = item.PdgDthrIni,
                 MotAltaCid = item.MotAltaCid,
                 MotAltaCidExt = item.MotAltaCidExt,
                 PdgIndicador = item.PdgIndicador,
-                PdgStatus = item.PdgStatus,
+                PdgStatus = item.PdgStat,
                 PdgDthrInterrompido = item.PdgDthrInterrompido,
                 PdgUsrInterrompido = item.PdgUsrInterrompido,
                 PdgMotInterrompido = item.PdgMotInterrompido,
                 PdgObsInterrompido = item.PdgObsInterrompido,
                 PdgPri = item.PdgPri,
-                PdgUsuInc = item.PdgUsuInc,
-                PdgDtInc = item.PdgDtInc,
+                PdgUsuInc = item.PdgUsrLoginReg,
+                PdgDtInc = item.PdgDthrReg,
                 PdgHrInc = item.PdgHrInc,
-                PdgUsuAlt = item.PdgUsuAlt,
-                PdgDtAlt = item.PdgDtAlt,
+                PdgUsuAlt = item.PdgUsrLoginAlter,
+                PdgDtAlt = item.PdgDthrAlter,
                 PdgHrAlt = item.PdgHrAlt,
                 PdgDelLogica = item.PdgDelLogica,
                 PdgOrig = item.PdgOrig,

@@ -194,5 +194,29 @@ public partial class DocumentoTissRepository : IDocumentoTissRepository
         return query;
     }
 
+        /// <summary>
+    /// Documento como a tela o lista: descrição do tipo pela TDP, do procedimento pela SMK;
+    /// transmitido quando já tem protocolo.
+    /// </summary>
+    private IQueryable<DTODocumentoTiss> ProjetarDocumentos(IQueryable<Img> query)
+    {
+        return query.Select(img => new DTODocumentoTiss
+        {
+            ImgCod = img.ImgCod,
+            ImgNome = img.ImgNome,
+            ImgDthrReg = img.ImgDthrReg,
+            ImgObs = img.ImgObs,
+            ImgTipoDoc = img.ImgTipoDoc,
+            ImgTipoDocDescr = _context.Tdps.Where(t => t.TdpCod == img.ImgTipoDoc).Select(t => t.TdpDescr).FirstOrDefault(),
+            ImgSmkTipo = img.ImgSmkTipo,
+            ImgSmkCod = img.ImgSmkCod,
+            ImgSmkDescr = _context.Smks.Where(s => s.SmkTipo == img.ImgSmkTipo && s.SmkCod == img.ImgSmkCod).Select(s => s.SmkRot).FirstOrDefault(),
+            ImgStatusDoc = img.ImgStatusDoc,
+            ImgProtocoloDoc = img.ImgProtocoloDoc,
+            Excluido = img.ImgDelLogica == "S",
+            Transmitido = img.ImgProtocoloDoc != null
+        });
+    }
+
     #endregion
 }

@@ -6,6 +6,7 @@ using Smart.Application.DTO.Prestador;
 using Smart.Application.Interfaces;
 using Smart.Application.Interfaces.Repositories;
 using Smart.Application.ServiceUtil;
+using Ini = Smart.Application.ServiceUtil.Ini;
 using Smart.Infrastructure.Persistence.Context;
 using Smart.Domain;
 using Smart.Domain.Entities;
@@ -269,7 +270,7 @@ public class FilaEsperaRepository : IFilaEsperaRepository
                 from psv in psvGroup.DefaultIfEmpty()
                 join agm in agmSubquery on fila.FlePacReg equals agm.AgmPac into agmGroup
                 from agm in agmGroup.Take(1).DefaultIfEmpty()
-                from agd in _context.AgendaDescricaoGrupos
+                from agd in _context.Agds
                     .Where(d => d.AgdAgeNumero == agm.AgmAgeNumero)
                     .Take(1)
                     .DefaultIfEmpty()
@@ -278,13 +279,13 @@ public class FilaEsperaRepository : IFilaEsperaRepository
                     usrGroup
                 from usr in usrGroup.DefaultIfEmpty()
                 join pac in _context.Pacs on fila.FlePacReg equals pac.PacReg
-                join smk in smkSubquery on new { agm.AgmOsmSerie, agm.AgmOsmNum } equals new
-                    { smk.SmkOsmSerie, smk.SmkOsmNum }
+                join smk in smkSubquery on new { Serie = agm.AgmOsmSerie, Num = agm.AgmOsmNum } equals new
+                    { Serie = smk.SmkOsmSerie, Num = smk.SmkOsmNum }
                 into smkGroup
                 from smk in smkGroup.Take(1).DefaultIfEmpty()
                 join hsp in hspSubquery on smk.SmkOsmHsp equals hsp.HspNum into hspGroup
                 from hsp in hspGroup.Take(1).DefaultIfEmpty()
-                join conv in _context.Convs on pac.PacConv equals conv.CnvCod
+                join conv in _context.Cnvs on pac.PacConv equals conv.CnvCod
                 into convGroup
                 from conv in convGroup.DefaultIfEmpty()
                 join str in _context.Strs on fila.FleStrCod equals str.StrCod
@@ -361,7 +362,7 @@ public class FilaEsperaRepository : IFilaEsperaRepository
 
         // This projection runs in memory after the query. QtdeChamada therefore sends one count
         // query per row.
-        var fila = resultado
+        var filaDto = resultado
             .Select(q => new DTOFilaDeEsperaListaFila
             {
                 FleDthrChegada = q.fila.FleDthrChegada,
@@ -402,7 +403,7 @@ public class FilaEsperaRepository : IFilaEsperaRepository
             .ToList();
 
         // Remove as linhas repetidas que os joins podem trazer
-        var listaSaida = fila
+        var listaSaida = filaDto
             .GroupBy(x => new
             {
                 x.FleDthrChegada,

@@ -4,7 +4,6 @@ using Smart.Domain.Entities;
 using Smart.Application.Interfaces;
 using Smart.Application.Interfaces.Repositories;
 using Smart.Infrastructure.Persistence.Context;
-using Smart.Application.Exceptions;
 
 namespace Smart.Infrastructure.Persistence.Repositories
 {
@@ -225,6 +224,11 @@ namespace Smart.Infrastructure.Persistence.Repositories
             var query = string.Empty;
             var parametros = new DynamicParameters();
             var resultado = string.Empty;
+
+            // SQLite runs inside this process and has no session id of its own: the process is its
+            // session.
+            if (_infoBancoService._tipoBanco.Equals("SQLITE"))
+                return Environment.ProcessId.ToString();
 
             if (_infoBancoService._tipoBanco.Equals("ORACLE"))
             {

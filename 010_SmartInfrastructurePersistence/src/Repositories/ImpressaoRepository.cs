@@ -3,7 +3,6 @@ using Smart.Application.DTO.Impressao;
 using Smart.Application.Interfaces;
 using Smart.Application.Interfaces.Repositories;
 using Smart.Domain.Entities;
-using Smart.Domain.Helpers;
 using Smart.Infrastructure.Persistence.Context;
 using System;
 using System.Collections.Generic;
@@ -62,7 +61,7 @@ namespace Smart.Infrastructure.Persistence.Repositories
                          join pac in _context.Pacs on apm.ApmPac equals pac.PacReg
                          join psc in _context.Pscs
                               on new { PscPac = apm.ApmPac, PscHsp = apm.ApmHsp, PscApm = apm.ApmNum }
-                              equals new { PscPac = psc.PscPac, PscHsp = psc.PscHsp, PscApm = (int)psc.PscApm! }
+                              equals new { PscPac = psc.PscPac, PscHsp = psc.PscHsp, PscApm = (short)psc.PscApm! }
                          join psv in _context.Psvs on psc.PscPsv equals psv.PsvCod into psvGroup
                          from psv in psvGroup.DefaultIfEmpty()
                          where apm.ApmPac == apmPac && apm.ApmHsp == apmHsp && apm.ApmNum == apmNum

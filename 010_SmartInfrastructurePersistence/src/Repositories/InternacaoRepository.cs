@@ -30,6 +30,26 @@ public class InternacaoRepository : Application.Interfaces.Repositories.IInterna
             .ContinueWith(t => t.Result.Select(x => (x.hsp, x.psv)).ToList());
     }
 
+    /// <summary>
+    /// Internações do paciente com o médico (HspMde) e o convênio; com período informado, só as de
+    /// entrada (HspDthre) dentro dele.
+    /// </summary>
+    public async Task<List<(Hsp Hsp, Psv Psv, Cnv Cnv)>> BuscarHspComPsvECnvAsync(int pacReg, DateTime? inicioDia = null, DateTime? fimDia = null)
+    {
+        var resultado = await (
+            from hsp in _context.Hsps
+            join psv in _context.Psvs on (int)hsp.HspMde! equals psv.PsvCod
+            join cnv in _context.Cnvs on hsp.HspCnv equals cnv.CnvCod
+            where hsp.HspPac == pacReg
+                  && (inicioDia == null || hsp.HspDthre >= inicioDia)
+                  && (fimDia == null || hsp.HspDthre <= fimDia)
+            select new { hsp, psv, cnv })
+            .AsNoTracking()
+            .ToListAsync();
+
+        return resultado.Select(x => (x.hsp, x.psv, x.cnv)).ToList();
+    }
+
     public async Task<Hsp?> BuscarHspPorChaveAsync(int hspNum, int hspPac)
     {
         // The result is tracked, which lets AtualizarHspAsync changes be persisted.

@@ -1,6 +1,5 @@
 using Dapper;
 using Smart.Application.DTO.OdontogramaMod;
-using Smart.Application.DTO.PacienteInfoMod;
 using Smart.Application.Interfaces.Repositories;
 using Smart.Domain.Entities;
 using Smart.Infrastructure.Persistence.Context;
@@ -115,7 +114,7 @@ public partial class OdontogramaRepository : IOdontogramaRepository
                                  DataInclusao = x.DataIns,
                                  UsuarioNome = x.UserNameIns,
                                  OdontogramaNome = x.OdontoNome,
-                                 OdontogramaCod = x.OdontogramaCod,
+                                 odontogramaCod = x.OdontogramaCod,
                              })
                              .AsNoTracking()
                              .ToListAsync();

@@ -157,12 +157,12 @@ public partial class OdontogramaRepository : IOdontogramaRepository
 
         return new DTOSituacaoDenteFaces
         {
-            OdontodenteCod = result.t1.OdontoDenteCod,
+            OdontodenteCod = result.t1.DenteCod,
             OdontogramaCod = odontogramaCod,
             DenteCod = denteCod,
             DenteTipo = result.t2.DenteTipo,
-            DenteSituacao = result.t1.DenteSituacao,
-            DenteObs = result.t1.DenteObs,
+            DenteSituacao = result.t1.SituacaoDenteCod,
+            DenteObs = result.t1.Obs,
             DenteTotalCoronLesac = result.t1.DenteTotalCoronLesac,
             DenteTotalFrat = result.t1.DenteTotalFrat,
             DenteTotalCaries = result.t1.DenteTotalCaries,

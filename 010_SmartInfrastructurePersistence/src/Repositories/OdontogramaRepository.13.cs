@@ -2,7 +2,6 @@ using System.Data.Common;
 using Dapper;
 using Microsoft.EntityFrameworkCore;
 using Smart.Application.DTO.OdontogramaMod;
-using Smart.Application.Enum;
 using Smart.Application.Interfaces.Repositories;
 using Smart.Domain.Entities;
 

@@ -261,7 +261,7 @@ namespace Smart.Infrastructure.Persistence.Repositories
         {
             return await _context.OdontoDentes
                 .FirstOrDefaultAsync(o =>
-                    o.OdontoCod == odontoCod &&
+                    o.OdontogramaCod == odontoCod &&
                     o.DenteCod == DenteCod);
         }
 
@@ -450,7 +450,7 @@ namespace Smart.Infrastructure.Persistence.Repositories
         {
             return await _context.OgpDentes
                 .AsNoTracking()
-                .Where(d => d.DenteCod == denteSu)
+                .Where(d => d.OgpDenteCod == denteSu)
                 .Join(_context.Ogps,
                       d => d.OgpId,
                       grupo => grupo.OgpId,
@@ -466,7 +466,7 @@ namespace Smart.Infrastructure.Persistence.Repositories
 
         public async Task<List<DTOOdontoGrupoProcedimento>> BuscarGruposPorArcadaAsync(int arcadaCod)
         {
-            return await _context.OgpArcadas
+            return await _context.OgpArcada
                 .AsNoTracking()
                 .Where(d => d.ArcadaCod == arcadaCod)
                 .Join(_context.Ogps,
@@ -484,7 +484,7 @@ namespace Smart.Infrastructure.Persistence.Repositories
 
         public async Task<List<DTOOdontoGrupoProcedimento>> BuscarGruposPorHemiarcoAsync(int hemiarcoCod)
         {
-            return await _context.OgpHemiarcos
+            return await _context.OgpDenteHemiarcos
                 .AsNoTracking()
                 .Where(d => d.HemiarcoCod == hemiarcoCod)
                 .Join(_context.Ogps,
@@ -502,7 +502,7 @@ namespace Smart.Infrastructure.Persistence.Repositories
 
         public async Task<List<DTOOdontoGrupoProcedimento>> BuscarGruposPorSextanteAsync(int sextanteCod)
         {
-            return await _context.OgpSextantes
+            return await _context.OgpDenteSextantes
                 .AsNoTracking()
                 .Where(d => d.SextanteCod == sextanteCod)
                 .Join(_context.Ogps,

@@ -15,11 +15,11 @@ namespace Smart.Infrastructure.Persistence.Repositories
         /// </summary>
         public async Task<List<DTOOdontoGrupoProcedimento>> BuscarGruposPorPacRegAsync(int pacReg)
         {
-            var query = _context.Pacientes
+            var query = _context.Pacs
                 .AsNoTracking()
-                .Where(paciente => paciente.PacCod == pacReg)
+                .Where(paciente => paciente.PacReg == pacReg)
                 .Join(
-                    _context.OdontoGrupoProcedimentos,
+                    _context.Ogps,
                     paciente => paciente.PacGrupoProc,
                     grupo => grupo.OdontoGrupoProcedimentoCod,
                     (paciente, grupo) => new DTOOdontoGrupoProcedimento
@@ -63,12 +63,12 @@ namespace Smart.Infrastructure.Persistence.Repositories
                     )
                     && odontoProcedimento.OdontoProcedimentoStatus == StatusConstants.ProcedimentoAtivo)
                 .Join(
-                    _context.OdontoGrupoProcedimentoItens,
+                    _context.OgpSmks,
                     odontoProcedimento => odontoProcedimento.OdontoProcedimentoCod,
                     item => item.OdontoProcedimentoCod,
                     (odontoProcedimento, item) => new { odontoProcedimento, item })
                 .Join(
-                    _context.OdontoGrupoProcedimentos,
+                    _context.Ogps,
                     combo => combo.item.OdontoGrupoProcedimentoCod,
                     grupo => grupo.OdontoGrupoProcedimentoCod,
                     (combo, grupo) => new DTOOdontoProcedimento
@@ -125,12 +125,12 @@ namespace Smart.Infrastructure.Persistence.Repositories
                     odontoProcedimento.OdontoProcedimentoArcada == arcadaCod ||
                     odontoProcedimento.OdontoProcedimentoArcada == null)
                 .Join(
-                    _context.OdontoGrupoProcedimentoItens,
+                    _context.OgpSmks,
                     odontoProcedimento => odontoProcedimento.OdontoProcedimentoCod,
                     item => item.OdontoProcedimentoCod,
                     (odontoProcedimento, item) => new { odontoProcedimento, item })
                 .Join(
-                    _context.OdontoGrupoProcedimentos,
+                    _context.Ogps,
                     combo => combo.item.OdontoGrupoProcedimentoCod,
                     grupo => grupo.OdontoGrupoProcedimentoCod,
                     (combo, grupo) => new DTOOdontoProcedimento
@@ -186,12 +186,12 @@ namespace Smart.Infrastructure.Persistence.Repositories
                     odontoProcedimento.OdontoProcedimentoHemiarco == hemiarcoCod ||
                     odontoProcedimento.OdontoProcedimentoHemiarco == null)
                 .Join(
-                    _context.OdontoGrupoProcedimentoItens,
+                    _context.OgpSmks,
                     odontoProcedimento => odontoProcedimento.OdontoProcedimentoCod,
                     item => item.OdontoProcedimentoCod,
                     (odontoProcedimento, item) => new { odontoProcedimento, item })
                 .Join(
-                    _context.OdontoGrupoProcedimentos,
+                    _context.Ogps,
                     combo => combo.item.OdontoGrupoProcedimentoCod,
                     grupo => grupo.OdontoGrupoProcedimentoCod,
                     (combo, grupo) => new DTOOdontoProcedimento
@@ -247,12 +247,12 @@ namespace Smart.Infrastructure.Persistence.Repositories
                     odontoProcedimento.OdontoProcedimentoSextante == sextanteCod ||
                     odontoProcedimento.OdontoProcedimentoSextante == null)
                 .Join(
-                    _context.OdontoGrupoProcedimentoItens,
+                    _context.OgpSmks,
                     odontoProcedimento => odontoProcedimento.OdontoProcedimentoCod,
                     item => item.OdontoProcedimentoCod,
                     (odontoProcedimento, item) => new { odontoProcedimento, item })
                 .Join(
-                    _context.OdontoGrupoProcedimentos,
+                    _context.Ogps,
                     combo => combo.item.OdontoGrupoProcedimentoCod,
                     grupo => grupo.OdontoGrupoProcedimentoCod,
                     (combo, grupo) => new DTOOdontoProcedimento
@@ -322,12 +322,12 @@ namespace Smart.Infrastructure.Persistence.Repositories
                     odontoProcedimento.OdontoProcedimentoStatus == StatusConstants.ProcedimentoAtivo
                 )
                 .Join(
-                    _context.OdontoGrupoProcedimentoItens,
+                    _context.OgpSmks,
                     odontoProcedimento => odontoProcedimento.OdontoProcedimentoCod,
                     item => item.OdontoProcedimentoCod,
                     (odontoProcedimento, item) => new { odontoProcedimento, item })
                 .Join(
-                    _context.OdontoGrupoProcedimentos,
+                    _context.Ogps,
                     combo => combo.item.OdontoGrupoProcedimentoCod,
                     grupo => grupo.OdontoGrupoProcedimentoCod,
                     (combo, grupo) => new DTOOdontoProcedimento
@@ -695,7 +695,7 @@ namespace Smart.Infrastructure.Persistence.Repositories
         /// RCL and Smk are matched on both code and type. The method returns null when no RCL
         /// matches the key or when the RCL has no Smk with the same code and type.
         /// </summary>
-        public async Task<(Rcl rcl, Smk smk)?> BuscarRclComSmkPorChaveAsync(int rclPac, string rclTpcod, string rclCod, DateTime rclDthr)
+        public async Task<(Rcl Rcl, Smk Smk)?> BuscarRclComSmkPorChaveAsync(int rclPac, string rclTpcod, string rclCod, DateTime rclDthr)
         {
             var result = await (from rcl in _context.Rcls
                                 join smk in _context.Smks
@@ -825,10 +825,10 @@ namespace Smart.Infrastructure.Persistence.Repositories
                          && r.RclDthr >= new DateTime(2025, 10, 13))
                 .Where(r => !_context.OdontoPlanos.Any(p => p.PlanoRclCod == r.RclCod))
                 .Where(r => !_context.Smks.Any(s => s.SmkCod == r.RclCod && s.SmkTipo == r.RclTpcod
-                    && (s.SmkDescr.Contains("PROCEDIMENTO EXTERNO")
-                        || s.SmkDescr.Contains("ENCAMINHAMENTO")
-                        || s.SmkDescr.Contains("CIRURGIAS")
-                        || s.SmkDescr.Contains("CIRURGIAS/EXODONTIAS"))))
+                    && (s.SmkNome.Contains("PROCEDIMENTO EXTERNO")
+                        || s.SmkNome.Contains("ENCAMINHAMENTO")
+                        || s.SmkNome.Contains("CIRURGIAS")
+                        || s.SmkNome.Contains("CIRURGIAS/EXODONTIAS"))))
                 .ToListAsync();
 
             // Caches one Smm lookup per distinct key (order series, order number, item number).

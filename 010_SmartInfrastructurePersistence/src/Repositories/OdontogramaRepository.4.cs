@@ -1,6 +1,5 @@
 using Microsoft.EntityFrameworkCore;
 using Smart.Application.DTO.OdontogramaMod;
-using Smart.Application.Interfaces.Logging;
 using Smart.Application.Interfaces.Repositories;
 using Smart.Domain.Entities;
 using Smart.Infrastructure.Persistence.Context;
@@ -442,9 +441,9 @@ namespace Smart.Infrastructure.Persistence.Repositories
         /// Finds the latest chart row whose DenteRelativo is the given tooth and pairs it with its
         /// catalogue tooth. Ties on DthrReg are broken by the higher OdontoDenteCod. The method
         /// returns null when no row matches. A match with no catalogue tooth gives the tuple with
-        /// CatalogoDente null.
+        /// dente null.
         /// </summary>
-        public async Task<(OdontoDente? DenteRelativo, Dente? CatalogoDente)?> BuscarOdontoDentePermanenteRelativoAsync(
+        public async Task<(OdontoDente? odontoDente, Dente? dente)?> BuscarOdontoDentePermanenteRelativoAsync(
             int odontoCod,
             int denteCod)
         {
@@ -453,7 +452,7 @@ namespace Smart.Infrastructure.Persistence.Repositories
                 AsNoTracking()
                 .Where(x => x.OdontogramaCod == odontoCod && x.DenteRelativo == denteCod)
                 .OrderByDescending(x => x.DthrReg)
-                .ThenByDescending(x => x.OdontoDenteCod)
+                .ThenByDescending(x => x.DenteCod)
                 .FirstOrDefaultAsync();
 
             if (odontoDente == null)

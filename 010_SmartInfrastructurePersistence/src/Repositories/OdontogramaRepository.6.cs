@@ -1,7 +1,6 @@
 using Dapper;
 using Smart.Application.DTO.OdontogramaMod;
 using Smart.Application.Interfaces.Repositories;
-using Smart.Infrastructure.Data;
 using Smart.Domain.Entities;
 using System;
 using System.Collections.Generic;
@@ -13,9 +12,9 @@ namespace Smart.Infrastructure.Persistence.Repositories
 {
     public partial class OdontogramaRepository : IOdontogramaRepository
     {
-        public async Task<List<(int DenteCod, int OdontogramaCod, string DenteDeciduo)>> BuscarOdontoDentesComDentesPorOdontogramaAsync(int odontoCod)
+        public async Task<List<(int DentePalmer, int OdontogramaCod, string Deciduo)>> BuscarOdontoDentesComDentesPorOdontogramaAsync(int odontoCod)
         {
-            using var ctx = new AppDbContext();
+            var ctx = _context;
             // Left join from the chart's teeth to Dentes, ordered by DenteInci. The deciduous flag
             // is reduced to "S" or "N", with null counting as "N".
             var result = await (from od in ctx.OdontoDentes
@@ -28,7 +27,7 @@ namespace Smart.Infrastructure.Persistence.Repositories
                                 {
                                     d.DenteCod,
                                     od.OdontogramaCod,
-                                    DenteDeciduo = d.DenteDeciduo.HasValue && d.DenteDeciduo.Value ? "S" : "N"
+                                    DenteDeciduo = d.DenteDeciduo == "S" ? "S" : "N"
                                 } into x
                                 select new
                                 {
@@ -48,7 +47,7 @@ namespace Smart.Infrastructure.Persistence.Repositories
         /// </summary>
         public async Task<List<DTOOdontoDenteBusca>> BuscarDentesAsync(int odontoCod, int? denteSu)
         {
-            using var ctx = new AppDbContext();
+            var ctx = _context;
             // Both face lists are loaded once, before the per-tooth projection, so each tooth is
             // resolved in memory instead of by a query per face.
             var facesOdonto = 
@@ -91,11 +90,11 @@ namespace Smart.Infrastructure.Persistence.Repositories
                  }).ToList();
 
 
-            // When denteSu is given, keeps only permanent teeth (DenteDeciduo == false) whose
-            // DenteLimite equals it; a tooth with null DenteDeciduo is dropped too, since null ==
-            // false is false. When null, every tooth on the chart is returned.
+            // When denteSu is given, keeps only permanent teeth (DenteDeciduo "N", which a null
+            // flag also becomes) whose DenteLimite equals it. When null, every tooth on the chart
+            // is returned.
             var listaDentes = denteSu != null ?
-                todosDentes.Where(x => x.DenteLimite == denteSu && x.DenteDeciduo == false).ToList() : todosDentes;
+                todosDentes.Where(x => x.DenteLimite == denteSu && x.DenteDeciduo == "N").ToList() : todosDentes;
 
 
             return listaDentes.Select(d =>

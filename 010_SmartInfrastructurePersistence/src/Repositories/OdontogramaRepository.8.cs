@@ -1,22 +1,8 @@
 using Dapper;
 using Microsoft.EntityFrameworkCore;
 using Smart.Application.DTO;
-using Smart.Application.DTO.Medicamentos;
-using Smart.Application.DTO.Medicamentos.Retorno;
-using Smart.Application.DTO.MontagemSala;
-using Smart.Application.DTO.Odonto;
 using Smart.Application.DTO.OdontogramaMod;
-using Smart.Application.DTO.Procedimentos.Queries.BuscarProcedimentosPorDescCod;
-using Smart.Application.Filtros;
 using Smart.Application.Interfaces.Repositories;
-using Smart.Application.Queries;
-using Smart.Domain.Interfaces.Repositories;
-using Smart.Domain.Models.Atendimentos;
-using Smart.Domain.Models.Odontogramas;
-using Smart.Domain.Models.Procedimentos;
-using Smart.Domain.Models.ProcedimentosMod;
-using Smart.Infrastructure.Context;
-using Smart.Util.Structs;
 using System.Text;
 
 namespace Smart.Infrastructure.Persistence.Repositories;

@@ -1,12 +1,9 @@
 using Microsoft.Data.SqlClient;
 using Microsoft.EntityFrameworkCore;
-using Smart.Application.DTO.DocumentoAtestadoMod;
 using Smart.Application.DTO.OdontogramaMod;
-using Smart.Application.DTO.ProntuarioMod;
 using Smart.Application.Interfaces.Repositories;
 using Smart.Domain.Entities;
 using Smart.Infrastructure.Persistence.Context;
-using Smart.Util.Paginacao;
 using System.Data;
 
 namespace Smart.Infrastructure.Persistence.Repositories

@@ -31,7 +31,7 @@ namespace Smart.Infrastructure.Persistence.Repositories
 
             return new DTOOdontogramaBusca
             {
-                OdotoCod = odonto.OdontoCod,
+                OdontoCod = odonto.OdontoCod,
                 Data = odonto.DtaAvaliacao,
                 ConvenioCod = odonto.ConvOdCod,
                 ConvenioSub = odonto.ConvOdSubCod
@@ -40,7 +40,7 @@ namespace Smart.Infrastructure.Persistence.Repositories
 
         public async Task<List<DTOOdontoRaizBusca>> BuscarRaizesAsync(int odontoCod, int? raizSu)
         {
-            var query = _context.OdontoRaizes.AsNoTracking().Where(r => r.OdontoCod == odontoCod);
+            var query = _context.OdontoRaizs.AsNoTracking().Where(r => r.OdontoCod == odontoCod);
             
             if (raizSu.HasValue)
                 query = query.Where(r => r.OdontoRaizCodSu == raizSu.Value || r.OdontoRaizCodSuDir == raizSu.Value || r.OdontoRaizCodSuEsq == raizSu.Value);
@@ -66,7 +66,7 @@ namespace Smart.Infrastructure.Persistence.Repositories
         {
             var odontoDentes = await BuscarDenteArcadas(odontoCod);
             var dentes = await _context.Dentes.AsNoTracking().Where(d => d.DenteArcada == 1 || d.DenteArcada == 2).ToListAsync();
-            var arcadaDentesMap = await _context.ArcadaDentes.AsNoTracking().ToListAsync();
+            var arcadaDentesMap = await _context.DenteArcada.AsNoTracking().ToListAsync();
             var tabelaSinais = await _context.TabelaSinais.AsNoTracking().ToListAsync();
 
             var listaDTO = new List<DTOOdontoArcada>();
@@ -97,19 +97,19 @@ namespace Smart.Infrastructure.Persistence.Repositories
 
                     var dtoOdontoArcada = new DTOOdontoArcada
                     {
-                        ArcadaCod = dente.DenteArcada,
+                        arcadaCod = dente.DenteArcada,
                         DenteArcadaPosicao = denteArcadaPosicao,
                         TipoDenteCod = item.TipoDenteCod,
-                        OdontoArcadaCod = odontoCodArcada == 0 ? null : odontoCodArcada,
-                        OdontoDenteCod = odontoDenteEncontrado?.OdontoDenteCod
+                        OdontoArcadaCod = odontoCodArcada,
+                        OdontoDenteCod = odontoDenteEncontrado?.DenteCod
                     };
 
                     if (dente.DenteCod > 0)
                     {
                         dtoOdontoArcada.DenteCod = dente.DenteCod;
                         dtoOdontoArcada.NomeDente = dente.DenteNome;
-                        dtoOdontoArcada.OdontoDenteSituacao = odontoDenteEncontrado?.DenteSituacao;
-                        dtoOdontoArcada.OdontoDenteAusente = odontoDenteEncontrado?.DenteAusente ?? false;
+                        dtoOdontoArcada.OdontoDenteSituacao = odontoDenteEncontrado?.SituacaoDenteCod;
+                        dtoOdontoArcada.OdontoDenteAusente = odontoDenteEncontrado?.Ausente ?? false;
                         dtoOdontoArcada.OdontoDenteGenerico = dente.DenteGenerico?.ToUpper() == "S";
 
                         if (!string.IsNullOrWhiteSpace(dente.DenteGenerico))
@@ -133,7 +133,7 @@ namespace Smart.Infrastructure.Persistence.Repositories
 
             // Upper-arch rows come first, then lower-arch rows, each ordered by position. This
             // does not depend on the order in which teeth were read.
-            return listaDTO.OrderBy(x => x.ArcadaCod).ThenBy(x => x.DenteArcadaPosicao).ToList();
+            return listaDTO.OrderBy(x => x.arcadaCod).ThenBy(x => x.DenteArcadaPosicao).ToList();
         }
 
         public async Task<List<DTOOdontoHemiarco>> BuscarHemiarcosAsync(int odontoCod)
@@ -144,7 +144,7 @@ namespace Smart.Infrastructure.Persistence.Repositories
             var listaOdontoDenteArcaSup = await _context.OdontoArcadas.AsNoTracking().FirstOrDefaultAsync(a => a.OdontoCod == odontoCod && a.ArcadaCod == 1);
             var listaOdontoDenteArcaInf = await _context.OdontoArcadas.AsNoTracking().FirstOrDefaultAsync(a => a.OdontoCod == odontoCod && a.ArcadaCod == 2);
 
-            var listaArcaDentes = await _context.ArcadaDentes.AsNoTracking().ToListAsync();
+            var listaArcaDentes = await _context.DenteArcada.AsNoTracking().ToListAsync();
             var odontoDentes = await BuscarDenteArcadas(odontoCod);
 
             var listaDTO = new List<DTOOdontoHemiarco>();
@@ -169,12 +169,12 @@ namespace Smart.Infrastructure.Persistence.Repositories
                 var dto = new DTOOdontoHemiarco
                 {
                     ArcadaCod = arcaCod,
-                    HemiarcoCod = hemiarcoCod,
+                    hemiarcoCod = hemiarcoCod,
                     NomeTapinha = item.NomeTapinha,
                     DenteArcadaPosicao = arcaCod == 1 ? posicaoSup : posicaoInf,
                     TipoDenteCod = null,
                     OdontoArcadaCod = odontoArcadaCod == 0 ? null : odontoArcadaCod,
-                    OdontoHemiarcoCod = odontoHemiarco?.OdontoHemiarcoCod != 0 ? odontoHemiarco?.OdontoHemiarcoCod : null
+                    OdontoHemiarcoCod = odontoHemiarco?.OdontoHemiarcoCod ?? 0
                 };
 
                 await PreencheOdontogramaSinais(dto);
@@ -182,18 +182,18 @@ namespace Smart.Infrastructure.Persistence.Repositories
             }
 
             // Upper before lower; within an arch, half-arch 2 is listed before half-arch 1.
-            return listaDTO.OrderBy(x => x.ArcadaCod).ThenByDescending(x => x.HemiarcoCod).ToList();
+            return listaDTO.OrderBy(x => x.ArcadaCod).ThenByDescending(x => x.hemiarcoCod).ToList();
         }
 
         public async Task<List<DTOOdontoSextante>> BuscarSextantesAsync(int odontoCod)
         {
-            var listaOdontoSet = await _context.OdontoSetantes.AsNoTracking().Where(s => s.OdotoCod == odontoCod).ToListAsync();
+            var listaOdontoSet = await _context.OdontoSextantes.AsNoTracking().Where(s => s.OdontoCod == odontoCod).ToListAsync();
             var listaSinal = await _context.TabelaSinais.AsNoTracking().Where(s => s.Posicao == 1 || s.Posicao == 2 || s.Posicao == 3 || s.Posicao == 4).ToListAsync();
 
             var listaOdontoDenteArcaSup = await _context.OdontoArcadas.AsNoTracking().FirstOrDefaultAsync(a => a.OdontoCod == odontoCod && a.ArcadaCod == 1);
             var listaOdontoDenteArcaInf = await _context.OdontoArcadas.AsNoTracking().FirstOrDefaultAsync(a => a.OdontoCod == odontoCod && a.ArcadaCod == 2);
 
-            var listaArcaDentes = await _context.ArcadaDentes.AsNoTracking().ToListAsync();
+            var listaArcaDentes = await _context.DenteArcada.AsNoTracking().ToListAsync();
             var odontoDentes = await BuscarDenteArcadas(odontoCod);
 
             var listaDTO = new List<DTOOdontoSextante>();
@@ -244,7 +244,7 @@ namespace Smart.Infrastructure.Persistence.Repositories
                         DenteArcadaPosicao = arcadaCod == 1 ? posicaoSup : posicaoInf,
                         TipoDenteCod = sinalArca.TipoDenteCod,
                         OdontoArcadaCod = odontoArcadaCod == 0 ? null : odontoArcadaCod,
-                        OdontoSextanteCod = odontoSextante?.OdontoSextanteCod != 0 ? odontoSextante?.OdontoSextanteCod : null
+                        OdontoSextanteCod = odontoSextante?.OdontoSextanteCod ?? 0
                     };
 
                     await PreencheOdontogramaSinais(dto);
@@ -550,6 +550,53 @@ namespace Smart.Infrastructure.Persistence.Repositories
             }).ToList();
 
             return result;
+        }
+        /// <summary>
+        /// Dentes já registrados no odontograma, pelo código do dente.
+        /// </summary>
+        private async Task<Dictionary<int, OdontoDente>> BuscarDenteArcadas(int odontoCod)
+        {
+            return await _context.OdontoDentes.AsNoTracking()
+                .Where(od => od.OdontogramaCod == odontoCod)
+                .ToDictionaryAsync(od => od.DenteCod);
+        }
+
+        private static DTOOdontoRaizBusca ConstruirDTORaizBusca(OdontoRaiz raiz)
+        {
+            return new DTOOdontoRaizBusca
+            {
+                OdontoRaizCod = raiz.OdontoRaizCod,
+                DenteRaizCod = raiz.DenteRaizCod,
+                SituacaoCod = raiz.SituacaoCod,
+                Obs = raiz.Obs
+            };
+        }
+
+        /// <summary>
+        /// Situação gravada para a arcada do odontograma; sem registro, fica vazia.
+        /// </summary>
+        private async Task PreencheOdontogramaSinais(DTOOdontoArcada dto)
+        {
+            dto.odontoArcadaSituacao = await _context.OdontoArcadas.AsNoTracking()
+                .Where(a => a.OdontoArcadaCod == dto.OdontoArcadaCod)
+                .Select(a => a.ArcadaSituacao)
+                .FirstOrDefaultAsync();
+        }
+
+        private async Task PreencheOdontogramaSinais(DTOOdontoHemiarco dto)
+        {
+            dto.odontoHemiarcoSituacao = await _context.OdontoHemiarcos.AsNoTracking()
+                .Where(h => h.OdontoHemiarcoCod == dto.OdontoHemiarcoCod)
+                .Select(h => h.HemiarcoSituacao)
+                .FirstOrDefaultAsync();
+        }
+
+        private async Task PreencheOdontogramaSinais(DTOOdontoSextante dto)
+        {
+            dto.odontoSextanteSituacao = await _context.OdontoSextantes.AsNoTracking()
+                .Where(s => s.OdontoSextanteCod == dto.OdontoSextanteCod)
+                .Select(s => s.SextanteSituacao)
+                .FirstOrDefaultAsync();
         }
     }
 }

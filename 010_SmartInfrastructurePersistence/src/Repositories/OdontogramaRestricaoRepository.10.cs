@@ -1,7 +1,6 @@
 using Microsoft.EntityFrameworkCore;
 using Smart.Application.Interfaces.Repositories;
 using Smart.Domain.Entities;
-using Smart.Infrastructure.Persistence.Contexts;
 
 namespace Smart.Infrastructure.Persistence.Repositories;
 

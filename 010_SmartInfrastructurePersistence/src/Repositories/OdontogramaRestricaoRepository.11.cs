@@ -1,5 +1,4 @@
 using Microsoft.EntityFrameworkCore;
-using Smart.Application.Features.AtendimentoOdontologico.OdontogramaRestricoes.Dtos;
 using Smart.Application.Interfaces.Repositories;
 using Smart.Domain.Entities;
 

@@ -1,7 +1,6 @@
 using Microsoft.EntityFrameworkCore;
 using Smart.Application.Interfaces.Repositories;
 using Smart.Domain.Entities;
-using Smart.Domain.ValueObjects;
 
 namespace Smart.Infrastructure.Persistence.Repositories
 {

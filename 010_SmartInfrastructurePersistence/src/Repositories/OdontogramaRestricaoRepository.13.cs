@@ -1,9 +1,6 @@
 using Microsoft.EntityFrameworkCore;
-using Smart.Application.Common.Models;
-using Smart.Application.DTOs.OdontoPlano;
 using Smart.Application.Interfaces.Repositories;
 using Smart.Domain.Entities;
-using Smart.Domain.Interfaces;
 using Smart.Infrastructure.Persistence.Context;
 using System;
 using System.Linq;

@@ -1,5 +1,4 @@
 using Smart.Domain.Entities;
-using Smart.Infrastructure.Persistence.Contexts;
 using Microsoft.EntityFrameworkCore;
 using Smart.Application.DTO.OdontogramaMod;
 using Smart.Application.Interfaces.Repositories;
@@ -8,9 +7,9 @@ namespace Smart.Infrastructure.Persistence.Repositories;
 
 /// <summary>
 /// Read-only repository for restriction rules; every query uses AsNoTracking, so returned entities
-/// are detached and edits to them are not saved by this context.
+/// are detached and edits to them are not saved by this _context.
 /// </summary>
-public class OdontogramaRestricaoRepository(SmartContext context) : IOdontogramaRestricaoRepository
+public partial class OdontogramaRestricaoRepository : IOdontogramaRestricaoRepository
 {
     /// <summary>
     /// Both lists are filtered by the plan's SmkCod, an active flag of "S" and an arch value other
@@ -21,9 +20,9 @@ public class OdontogramaRestricaoRepository(SmartContext context) : IOdontograma
     {
         // An inner join repeats a restriction once per matching RtcConjuPrt row, so duplicates are
         // possible.
-        var restricoes1 = await context.RestricaoSmk1s
+        var restricoes1 = await _context.RestricaoSmk1s
             .Join(
-                context.RtcConjuPrts,
+                _context.RtcConjuPrts,
                 r1 => r1.RtcConjuId,
                 prt => prt.RtcConjuId,
                 (r1, prt) => new { r1, prt }
@@ -38,9 +37,9 @@ public class OdontogramaRestricaoRepository(SmartContext context) : IOdontograma
             .AsNoTracking()
             .ToListAsync();
 
-        var restricoes2 = await context.RestricaoSmk2s
+        var restricoes2 = await _context.RestricaoSmk2s
             .Join(
-                context.RtcConjuPrts,
+                _context.RtcConjuPrts,
                 r2 => r2.RtcConjuId,
                 prt => prt.RtcConjuId,
                 (r2, prt) => new { r2, prt }
@@ -64,8 +63,8 @@ public class OdontogramaRestricaoRepository(SmartContext context) : IOdontograma
     public async Task<(List<RtcConjuSmk> rtcSmks, List<RtcConju> rtcs)> GetAllOdontoRestricoesAsync()
     {
         // Carrega os RtcConjuSmk cujo RtcConju está ativo e com arcada informada e diferente de 3
-        var rtcSmks = await context.RtcConjuSmks
-            .Join(context.RtcConjus,
+        var rtcSmks = await _context.RtcConjuSmks
+            .Join(_context.RtcConjus,
                 rtcSmk => rtcSmk.RtcConjuId,
                 rtc => rtc.RtcConjuId,
                 (rtcSmk, rtc) => new { rtcSmk, rtc })
@@ -77,8 +76,8 @@ public class OdontogramaRestricaoRepository(SmartContext context) : IOdontograma
             .ToListAsync();
 
         // This is a second round trip; a change between the two queries can misalign the lists.
-        var rtcs = await context.RtcConjuSmks
-            .Join(context.RtcConjus,
+        var rtcs = await _context.RtcConjuSmks
+            .Join(_context.RtcConjus,
                 rtcSmk => rtcSmk.RtcConjuId,
                 rtc => rtc.RtcConjuId,
                 (rtcSmk, rtc) => new { rtcSmk, rtc })

@@ -3,7 +3,6 @@ using System.Threading.Tasks;
 using Microsoft.EntityFrameworkCore;
 using Smart.Application.DTO.OdontogramaMod;
 using Smart.Application.Interfaces.Repositories;
-using Smart.Domain.Dataaccess;
 using Smart.Domain.Entities;
 
 namespace Smart.Infrastructure.Persistence.Repositories
@@ -40,7 +39,7 @@ namespace Smart.Infrastructure.Persistence.Repositories
             var restricoes1 = await (
                 from r1 in _context.RestricaoSmk1s.AsNoTracking()
                 join prt in _context.RtcConjuPrts on r1.RtcConjuId equals prt.RtcConjuId
-                where r1.RtcConjuSmk.SmkCod == plano.SmkCod
+                where r1.RtcConjuSmk == plano.SmkCod
 
                        &&  prt.RtcConjuDentes == "P"
                        && prt.RtcConjuAtivo == "S"
@@ -55,7 +54,7 @@ namespace Smart.Infrastructure.Persistence.Repositories
             var restricoes2 = await (
                from r2 in _context.RestricaoSmk2s.AsNoTracking()
                join prt in _context.RtcConjuPrts on r2.RtcConjuId equals prt.RtcConjuId
-               where r2.RtcConjuSmk.SmkCod == plano.SmkCod
+               where r2.RtcConjuSmk == plano.SmkCod
 
                      && prt.RtcConjuDentes == "P"
                      && prt.RtcConjuAtivo == "S"

@@ -2,7 +2,6 @@ using Microsoft.EntityFrameworkCore;
 using Smart.Application.DTO.OdontogramaMod;
 using Smart.Application.Interfaces.Repositories;
 using Smart.Domain.Entities;
-using Smart.Infrastructure.Persistence.EF.ERP;
 
 namespace Smart.Infrastructure.Persistence.Repositories
 {

@@ -3,10 +3,7 @@ using Microsoft.EntityFrameworkCore;
 using Microsoft.Extensions.Logging;
 using Smart.Application.DTO.OdontogramaMod;
 using Smart.Application.Interfaces.Repositories;
-using Smart.Application.Profiles.OdontogramaMod;
 using Smart.Domain.Entities;
-using Smart.Infrastructure.Persistence.Contexts;
-using Smart.Infrastructure.Persistence.SqlQueries;
 using System.Data;
 using System.Data.SqlClient;
 
@@ -16,9 +13,8 @@ namespace Smart.Infrastructure.Persistence.Repositories
     /// Reads restriction sets and their procedure rules; every query is no-tracking, so returned
     /// entities are not change-tracked by the context.
     /// </summary>
-    public class OdontogramaRestricaoRepository(SmartContext context) : IOdontogramaRestricaoRepository
+    public partial class OdontogramaRestricaoRepository : IOdontogramaRestricaoRepository
     {
-        private readonly SmartContext _context = context;
 
         public async Task<(List<RtcConjuSmk> RtcConjuSmk, List<RtcConju> rtcConju)> ObterRtcConjuSmkRtcConju(int rtcConjuId)
         {

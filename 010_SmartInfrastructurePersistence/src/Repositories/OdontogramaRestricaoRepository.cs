@@ -105,7 +105,7 @@ public partial class OdontogramaRestricaoRepository : IOdontogramaRestricaoRepos
         // must stay in this order.
         var restricoes = await _context.RtcConjuSmks
             .AsNoTracking()
-            .Where(x => x.ConjuSmk == plano.SmkCod
+            .Where(x => x.RtcConjuSmk1 == plano.SmkCod
                      && x.OdontoDente == plano.OdontoDenteCod
                      && x.ConjuSetor == plano.OdontoSetor
                      && x.ConjuLocal == plano.OdontoLocalCod
@@ -120,7 +120,7 @@ public partial class OdontogramaRestricaoRepository : IOdontogramaRestricaoRepos
 
         var conjuntos = await _context.RtcConjus
             .AsNoTracking()
-            .Where(x => rtcConjuIds.Contains(x.RtcConju1))
+            .Where(x => rtcConjuIds.Contains(x.RtcConjuId))
             .ToListAsync();
 
         return (restricoes, conjuntos);
@@ -130,7 +130,7 @@ public partial class OdontogramaRestricaoRepository : IOdontogramaRestricaoRepos
     {
         var restricoes = await _context.RtcConjuSmks
             .AsNoTracking()
-            .Where(x => x.ConjuSmk == plano.SmkCod
+            .Where(x => x.RtcConjuSmk1 == plano.SmkCod
                      && x.OdontoArcada == plano.OdontoArcadaCod
                      && x.ConjuSetor == plano.OdontoSetor
                      && x.ConjuLocal == plano.OdontoLocalCod
@@ -144,7 +144,7 @@ public partial class OdontogramaRestricaoRepository : IOdontogramaRestricaoRepos
 
         var conjuntos = await _context.RtcConjus
             .AsNoTracking()
-            .Where(x => rtcConjuIds.Contains(x.RtcConju1))
+            .Where(x => rtcConjuIds.Contains(x.RtcConjuId))
             .ToListAsync();
 
         return (restricoes, conjuntos);
@@ -154,7 +154,7 @@ public partial class OdontogramaRestricaoRepository : IOdontogramaRestricaoRepos
     {
         var restricoes = await _context.RtcConjuSmks
             .AsNoTracking()
-            .Where(x => x.ConjuSmk == plano.SmkCod
+            .Where(x => x.RtcConjuSmk1 == plano.SmkCod
                      && x.OdontoHemiarco == plano.OdontoHemiarcoCod
                      && x.ConjuSetor == plano.OdontoSetor
                      && x.ConjuLocal == plano.OdontoLocalCod
@@ -168,7 +168,7 @@ public partial class OdontogramaRestricaoRepository : IOdontogramaRestricaoRepos
 
         var conjuntos = await _context.RtcConjus
             .AsNoTracking()
-            .Where(x => rtcConjuIds.Contains(x.RtcConju1))
+            .Where(x => rtcConjuIds.Contains(x.RtcConjuId))
             .ToListAsync();
 
         return (restricoes, conjuntos);
@@ -178,7 +178,7 @@ public partial class OdontogramaRestricaoRepository : IOdontogramaRestricaoRepos
     {
         var restricoes = await _context.RtcConjuSmks
             .AsNoTracking()
-            .Where(x => x.ConjuSmk == plano.SmkCod
+            .Where(x => x.RtcConjuSmk1 == plano.SmkCod
                      && x.OdontoSextante == plano.OdontoSextanteCod
                      && x.ConjuSetor == plano.OdontoSetor
                      && x.ConjuLocal == plano.OdontoLocalCod
@@ -192,7 +192,7 @@ public partial class OdontogramaRestricaoRepository : IOdontogramaRestricaoRepos
 
         var conjuntos = await _context.RtcConjus
             .AsNoTracking()
-            .Where(x => rtcConjuIds.Contains(x.RtcConju1))
+            .Where(x => rtcConjuIds.Contains(x.RtcConjuId))
             .ToListAsync();
 
         return (restricoes, conjuntos);
@@ -204,7 +204,7 @@ public partial class OdontogramaRestricaoRepository : IOdontogramaRestricaoRepos
         // Denominador or region condition.
         var restricoes = await _context.RtcConjuSmks
             .AsNoTracking()
-            .Where(x => x.ConjuSmk == plano.SmkCod
+            .Where(x => x.RtcConjuSmk1 == plano.SmkCod
                      && x.ConjuLocal == plano.OdontoLocalCod
                      && x.ConjuSetor == plano.OdontoSetor
                      && x.ConjuAtivo == "S")
@@ -214,7 +214,7 @@ public partial class OdontogramaRestricaoRepository : IOdontogramaRestricaoRepos
 
         var conjuntos = await _context.RtcConjus
             .AsNoTracking()
-            .Where(x => rtcConjuIds.Contains(x.RtcConju1))
+            .Where(x => rtcConjuIds.Contains(x.RtcConjuId))
             .ToListAsync();
 
         return (restricoes, conjuntos);
@@ -419,7 +419,7 @@ public partial class OdontogramaRestricaoRepository : IOdontogramaRestricaoRepos
         var query = _context.OdontoPlanos
             .AsNoTracking()
             .Where(p => p.OdontoCod == odontoCod
-                     && (p.OdontoArcadaCod == odontoArcadaCod || p.ArcadaCod == arcadaCod));
+                     && (p.OdontoArcadaCod == odontoArcadaCod || p.OdontoArcadaCod == arcadaCod));
 
         if (!string.IsNullOrEmpty(listaSmk))
         {
@@ -465,7 +465,7 @@ public partial class OdontogramaRestricaoRepository : IOdontogramaRestricaoRepos
         var query = _context.OdontoPlanos
             .AsNoTracking()
             .Where(p => p.OdontoCod == odontoCod
-                     && (p.OdontoHemiarcoCod == odontoHemiarcoCod || p.HemiarcoCod == hemiarcoCod));
+                     && (p.OdontoHemiarcoCod == odontoHemiarcoCod || p.OdontoHemiarcoCod == hemiarcoCod));
 
         if (!string.IsNullOrEmpty(listaSmk))
         {
@@ -511,7 +511,7 @@ public partial class OdontogramaRestricaoRepository : IOdontogramaRestricaoRepos
         var query = _context.OdontoPlanos
             .AsNoTracking()
             .Where(p => p.OdontoCod == odontoCod
-                     && (p.OdontoSextanteCod == odontoSextanteCod || p.SextanteCod == sextanteCod));
+                     && (p.OdontoSextanteCod == odontoSextanteCod || p.OdontoSextanteCod == sextanteCod));
 
         if (!string.IsNullOrEmpty(listaSmk))
         {

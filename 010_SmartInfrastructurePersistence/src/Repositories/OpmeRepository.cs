@@ -171,7 +171,7 @@ public class OpmeRepository : IOpmeRepository
             // Both sides are upper-cased, so the match ignores case. For example, " placa
             // ?parafuso" becomes "PLACA%PARAFUSO%", a prefix match with anything allowed between
             // the words.
-            q = q.Where(x => x.SmkDescr != null && EF.Functions.Like(x.SmkDescr.ToUpper(), padrao));
+            q = q.Where(x => x.SmkNome != null && EF.Functions.Like(x.SmkNome.ToUpper(), padrao));
         }
 
         // Kits come first (true sorts after false, so descending puts them on top), then rows are

@@ -145,6 +145,29 @@ namespace Smart.Infrastructure.Persistence.Repositories
             return result.Select(r => (r.iop, r.smk)).ToList();
         }
 
+        /// <summary>
+        /// Empresas com contrato do tipo informado que abrange a unidade (ou todas, "999").
+        /// </summary>
+        public async Task<List<DTOOrcamentoEmpresaContrato>> BuscarEmpresasContratoAsync(string strCod, string tipoContrato)
+        {
+            return await (from ctr_ss_str in _context.CtrSsStrs.AsNoTracking()
+                          join ctr_ss in _context.CtrSss.AsNoTracking()
+                          on ctr_ss_str.CtrSsEmpCod equals ctr_ss.CtrSEmpCod
+                          join emp in _context.Emps.AsNoTracking()
+                          on ctr_ss.CtrSEmpCod equals emp.EmpCod
+                          where (ctr_ss_str.CtrSsStrCod == strCod || ctr_ss_str.CtrSsStrCod == "999")
+                                && ctr_ss.CtrSTipoCtr == tipoContrato
+                          select new DTOOrcamentoEmpresaContrato
+                          {
+                              EmpCod = emp.EmpCod,
+                              StrCod = ctr_ss_str.CtrSsStrCod,
+                              EmpNome = emp.EmpNomeFantasia ?? emp.EmpRazSoc,
+                              CtrSTipoCtr = ctr_ss.CtrSTipoCtr
+                          })
+                          .Distinct()
+                          .ToListAsync();
+        }
+
         public async Task<decimal> SomarValorIopsAsync(int orpNum)
         {
             // The sum is nullable so an empty item list or all-null values gives 0 instead of
@@ -152,7 +175,7 @@ namespace Smart.Infrastructure.Persistence.Repositories
             return await _context.Iops
                 .AsNoTracking()
                 .Where(x => x.IopOrpNum == orpNum)
-                .SumAsync(x => x.IopValor) ?? 0m;
+                .SumAsync(x => (decimal?)x.IopValor) ?? 0m;
         }
 
         public async Task<Pac?> BuscarPacPorRegAsync(int pacReg)
@@ -216,7 +239,7 @@ namespace Smart.Infrastructure.Persistence.Repositories
                .FirstOrDefaultAsync(x => x.OsmPac == pacReg && x.OsmHspNum == (int?)hspNum);
         }
 
-        public async Task<List<(string strCod, string strNome)>> BuscarStrsAtendimentoAsync()
+        public async Task<List<(string StrCod, string StrNome)>> BuscarStrsAtendimentoAsync()
         {
             // Only units that are not inactive, not the code 999, not marked as not attending, and
             // not present in Gccs are listed for attendance.

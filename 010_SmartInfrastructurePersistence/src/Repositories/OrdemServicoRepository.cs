@@ -20,6 +20,55 @@ namespace Smart.Infrastructure.Persistence.Repositories
         }
 
         /// <summary>
+        /// Ordens de serviço do paciente, mais recentes primeiro, uma página por vez; a data final
+        /// vale até o fim do dia.
+        /// </summary>
+        public async Task<DTOHistoricoOsPaginado> ObterHistoricoPacientePaginadoAsync(int pacReg, int page, int pageSize,
+            DateTime? dtIni, DateTime? dtFin)
+        {
+            var query =
+                from osm in _context.Osms.AsNoTracking()
+                join cnv in _context.Cnvs.AsNoTracking() on osm.OsmCnv equals cnv.CnvCod into cnvJoin
+                from cnv in cnvJoin.DefaultIfEmpty()
+                join psv in _context.Psvs.AsNoTracking() on osm.OsmMreq equals psv.PsvCod into psvJoin
+                from psv in psvJoin.DefaultIfEmpty()
+                where osm.OsmPac == pacReg
+                      && (dtIni == null || osm.OsmDthr >= dtIni.Value.Date)
+                      && (dtFin == null || osm.OsmDthr < dtFin.Value.Date.AddDays(1))
+                select new DTOHistoricoOs
+                {
+                    OsmSerie = osm.OsmSerie,
+                    OsmNum = osm.OsmNum,
+                    OsmPac = osm.OsmPac,
+                    OsmDthr = osm.OsmDthr,
+                    OsmCnv = osm.OsmCnv,
+                    NomeConvenio = cnv.CnvNome,
+                    OsmMreq = osm.OsmMreq,
+                    NomePrestador = psv.PsvNome,
+                    OsmStatus = osm.OsmStatus,
+                    OsmIndUrg = osm.OsmIndUrg,
+                    OsmAtend = osm.OsmAtend,
+                    TotalItens = _context.Smms.Count(s => s.SmmOsmSerie == osm.OsmSerie && s.SmmOsm == osm.OsmNum)
+                };
+
+            var total = await query.CountAsync();
+            var itens = await query
+                .OrderByDescending(x => x.OsmDthr)
+                .Skip((page - 1) * pageSize)
+                .Take(pageSize)
+                .ToListAsync();
+
+            return new DTOHistoricoOsPaginado
+            {
+                Items = itens,
+                Total = total,
+                Page = page,
+                PageSize = pageSize,
+                TotalPages = pageSize > 0 ? (int)Math.Ceiling(total / (double)pageSize) : 0
+            };
+        }
+
+        /// <summary>
         /// Projects only the listed columns, so other properties of the returned object keep their
         /// defaults; returns null when no match exists despite the non-nullable return type.
         /// </summary>

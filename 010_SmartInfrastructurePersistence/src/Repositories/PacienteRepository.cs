@@ -21,7 +21,6 @@ public class PacienteRepository : IPacienteRepository
         DTOPacienteFiltro paciente)
     {
         var query = _context.Pacs.AsNoTracking()
-            .Include(p => p.Classificacao)
             .AsQueryable();
 
         if (!string.IsNullOrWhiteSpace(paciente.Cpf))
@@ -30,7 +29,7 @@ public class PacienteRepository : IPacienteRepository
             // digits adds no CPF filter.
             var cpf = new string(paciente.Cpf.Where(char.IsDigit).ToArray());
             if (!string.IsNullOrEmpty(cpf))
-                query = query.Where(p => p.PacCPF == cpf);
+                query = query.Where(p => p.PacNumcpf == cpf);
         }
 
         if (!string.IsNullOrWhiteSpace(paciente.Paciente))
@@ -51,9 +50,9 @@ public class PacienteRepository : IPacienteRepository
             .Select(p => new
             {
                 Paciente = p,
-                Classificacao = p.Classificacao,
-                ProfissaoNome = p.PacProfCod,
-                ConvenioNome = p.PacConvCod
+                Classificacao = _context.ClsPacs.FirstOrDefault(c => c.ClsPPacReg == p.PacReg),
+                ProfissaoNome = _context.Pros.Where(pr => pr.ProCod == p.PacProCod).Select(pr => pr.ProNome).FirstOrDefault(),
+                ConvenioNome = _context.Cnvs.Where(c => c.CnvCod == p.PacCnvCod).Select(c => c.CnvNome).FirstOrDefault()
             })
             .ToListAsync();
 

@@ -1,18 +1,15 @@
 using Dapper;
 using Microsoft.EntityFrameworkCore;
+using Microsoft.EntityFrameworkCore.Storage;
+using Smart.Infrastructure.Extensao;
 using Smart.Application.DTO.Cdg;
-using Smart.Application.DTO.Especialidade;
-using Smart.Application.DTO.ExameGrupo;
 using Smart.Application.DTO.PedidoExame;
-using Smart.Application.Interfaces.Cache;
 using Smart.Application.Interfaces.Repositories;
 using Smart.Domain.Entities;
 using Smart.Domain.Enums;
-using Smart.Infrastructure.Integration.Configuration;
 using Smart.Infrastructure.Persistence.Context;
 using Smart.Application.Interfaces.Services;
 using System.Data;
-using Smart.Infrastructure.Extensions;
 
 namespace Smart.Infrastructure.Persistence.Repositories;
 
@@ -107,7 +104,7 @@ public partial class PedidoExameRepository : IPedidoExameRepository
 
         var atende = await _context.Smks
             .Where(s => s.SmkTipo == smkTipo && s.SmkCod == smkCod)
-            .Select(s => s.SmkAtende)
+            .Select(s => s.SmkIndAtende)
             .FirstOrDefaultAsync();
 
         // A null atende also covers the case where no SMK row exists. In that case the child and
@@ -124,20 +121,20 @@ public partial class PedidoExameRepository : IPedidoExameRepository
             {
                 var subSmk = await _context.Smks
                     .Where(s => s.SmkTipo == smkTipo && s.SmkCod == sub)
-                    .Select(s => new { s.SmkAtende, s.SmkSmk, s.SmkSmkTipo })
+                    .Select(s => new { s.SmkIndAtende, s.SmkSmk, s.SmkSmkTipo })
                     .FirstOrDefaultAsync();
 
                 // The child's value is returned as soon as it differs from "2". Only a child with
                 // "2" goes one level deeper through SMK_SMK.
-                if (subSmk != null && subSmk.SmkAtende != "2")
-                    return subSmk.SmkAtende;
+                if (subSmk != null && subSmk.SmkIndAtende != "2")
+                    return subSmk.SmkIndAtende;
 
                 // Um nível mais profundo
                 if (subSmk != null && !string.IsNullOrEmpty(subSmk.SmkSmk))
                 {
                     var subSmk2 = await _context.Smks
                         .Where(s => s.SmkTipo == subSmk.SmkSmkTipo && s.SmkCod == subSmk.SmkSmk)
-                        .Select(s => s.SmkAtende)
+                        .Select(s => s.SmkIndAtende)
                         .FirstOrDefaultAsync();
 
                     if (!string.IsNullOrEmpty(subSmk2))
@@ -147,7 +144,7 @@ public partial class PedidoExameRepository : IPedidoExameRepository
 
             // Fallback: tenta variante
             var varPai = await _context.Set<ExmVar>()
-                .Where(ev => ev.ExmCod == decimal.Parse(smkCod) && ev.ExmPadrao == "S")
+                .Where(ev => ev.ExmVExmCod == decimal.Parse(smkCod) && ev.ExmPadrao == "S")
                 .Select(ev => ev.ExmPai)
                 .FirstOrDefaultAsync();
 
@@ -157,7 +154,7 @@ public partial class PedidoExameRepository : IPedidoExameRepository
             {
                 var varSmk = await _context.Smks
                     .Where(s => s.SmkTipo == smkTipo && s.SmkCod == varPai)
-                    .Select(s => s.SmkAtende)
+                    .Select(s => s.SmkIndAtende)
                     .FirstOrDefaultAsync();
 
                 if (!string.IsNullOrEmpty(varSmk))
@@ -526,7 +523,7 @@ public partial class PedidoExameRepository : IPedidoExameRepository
     }
 
     /// <summary>SELECT DISTINCT EXS.EXS_TAP_COD, EXS_SVC_COD, EXS_ORD, EXS_FILA_PSV FROM EXS WHERE PEX_PAC AND PEX_DTHR.</summary>
-    public async Task<List<(short? TapCod, string SvcCod, short? Ord, int? FilaPsv)>> BuscarExsTapCodDistintosAsync(int pexPac, DateTime pexDthr)
+    public async Task<List<(short? ExsPexHsp, string ExsTapCod, short? ExsPexOsmSerie, int? ExsPexOsmNum)>> BuscarExsTapCodDistintosAsync(int pexPac, DateTime pexDthr)
     {
         const string sql = """
             SELECT DISTINCT e.EXS_TAP_COD, e.EXS_SVC_COD, e.EXS_ORD, e.EXS_FILA_PSV
@@ -844,4 +841,14 @@ public partial class PedidoExameRepository : IPedidoExameRepository
     public void RemoverOsm(Osm osm) => _context.Osms.Remove(osm);
 
     #endregion
+
+    /// <summary>
+    /// O texto sem acentos: cada letra decomposta perde as marcas combinantes.
+    /// </summary>
+    private static string StripAccents(string texto)
+    {
+        var decomposto = texto.Normalize(System.Text.NormalizationForm.FormD);
+        var semAcentos = decomposto.Where(c => System.Globalization.CharUnicodeInfo.GetUnicodeCategory(c) != System.Globalization.UnicodeCategory.NonSpacingMark);
+        return new string(semAcentos.ToArray()).Normalize(System.Text.NormalizationForm.FormC);
+    }
 }

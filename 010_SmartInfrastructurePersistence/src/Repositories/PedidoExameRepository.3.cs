@@ -5,7 +5,6 @@ using Microsoft.EntityFrameworkCore;
 using Microsoft.Extensions.Logging;
 using Smart.Application.Interfaces.Repositories;
 using Smart.Domain.Entities;
-using Smart.Domain.ValueObjects;
 using Smart.Application.DTO.PedidoExame;
 
 namespace Smart.Infrastructure.Persistence.Repositories;

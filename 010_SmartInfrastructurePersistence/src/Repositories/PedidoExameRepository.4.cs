@@ -1,6 +1,5 @@
 using Microsoft.EntityFrameworkCore;
 using Oracle.ManagedDataAccess.Client;
-using Smart.Application.DTO.Laudo;
 using Smart.Application.DTO.PedidoExame;
 using Smart.Application.Interfaces.Repositories;
 using Smart.Application.Mapper.PedidoExame;
@@ -65,7 +64,7 @@ namespace Smart.Infrastructure.Persistence.Repositories
 
             var entities = await query.AsNoTracking().ToListAsync();
 
-            return entities.ToDtoList();
+            return ExmDTOExames.ToDtoList(entities);
         }
 
         public async Task<List<DTOExames>> GetExamesPlanoSaudePorFiltroScData(DTOExames filtro)
@@ -101,7 +100,7 @@ namespace Smart.Infrastructure.Persistence.Repositories
             }
 
             var entities = await query.AsNoTracking().ToListAsync();
-            return entities.ToDtoList();
+            return ExmDTOExames.ToDtoList(entities);
         }
 
         /// <summary>

@@ -11,11 +11,9 @@ using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Data.SqlClient;
 using Oracle.ManagedDataAccess.Client;
 using Smart.Application.DTO.PedidoExame;
-using Smart.Application.Helpers;
 using Smart.Application.Interfaces.Repositories;
 using Smart.Application.Interfaces.Services;
 using Smart.Domain.Entities;
-using Smart.Domain.Enum;
 
 namespace Smart.Infrastructure.Persistence.Repositories
 {

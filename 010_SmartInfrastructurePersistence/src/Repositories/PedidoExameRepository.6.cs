@@ -9,15 +9,8 @@ using Smart.Application.Interfaces.Repositories;
 
 namespace Smart.Infrastructure.Persistence.Repositories;
 
-public class PedidoExameRepository : IPedidoExameRepository
+public partial class PedidoExameRepository : IPedidoExameRepository
 {
-    private readonly AppDbContext _context;
-
-    public PedidoExameRepository(AppDbContext context)
-    {
-        _context = context;
-    }
-
     public async Task<Exm?> GetExamePorCodigoAsync(int codigo, int filialCodigo)
     {
         return await _context.Exms.FirstOrDefaultAsync(e => e.ExmCod == codigo && e.FilExmCod == filialCodigo);

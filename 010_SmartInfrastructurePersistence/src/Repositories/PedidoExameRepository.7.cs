@@ -7,8 +7,6 @@ using System.Linq;
 using System.Threading.Tasks;
 using Smart.Application.Interfaces.Repositories;
 using Smart.Domain.Entities;
-using Smart.Infrastructure.Persistence.Contexts;
-using Smart.Application.Exceptions;
 
 namespace Smart.Infrastructure.Persistence.Repositories
 {

@@ -6,7 +6,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using Smart.Application.DTO.PedidoExame;
-using Smart.Infrastructure.Persistence.Contexts;
 
 namespace Smart.Infrastructure.Persistence.Repositories
 {

@@ -1,12 +1,7 @@
 using Microsoft.EntityFrameworkCore;
-using Shared.Core.Messaging;
-using Smart.Application.DTOs.SolicitacaoExame;
-using Smart.Application.Interfaces.Exames;
 using Smart.Application.Interfaces.Repositories;
 using Smart.Domain.Constants;
 using Smart.Domain.Entities;
-using Smart.Domain.ValueObjects.Exames;
-using Smart.Infrastructure.Persistence.Contexts;
 
 namespace Smart.Infrastructure.Persistence.Repositories;
 

@@ -12,7 +12,7 @@ namespace Smart.Infrastructure.Persistence.Repositories;
 /// Read access for exam orders and related lookups. Methods that return tracked entities are meant
 /// for callers that update them. The rest use AsNoTracking.
 /// </summary>
-public class PedidoExameRepository : IPedidoExameRepository
+public partial class PedidoExameRepository : IPedidoExameRepository
 {
     private readonly SmartDbContext _context;
 
@@ -21,14 +21,14 @@ public class PedidoExameRepository : IPedidoExameRepository
         _context = context;
     }
 
-    public async Task<List<(Pex pex, string? pacNome, string? pexStatus, int totalExames, string? primeiroExame)>>
+    public async Task<List<(Pex Pex, int PsvCod, string? PsvCodCpe, string? PsvTitulacao, string? PsvNome)>>
         BuscarPexsComPsvAsync(int pacReg, DateTime? dthrInicio, DateTime? dthrFim)
     {
         var query =
             from p in _context.Pexs.AsNoTracking()
             join pa in _context.Pacs.AsNoTracking() on p.PexPac equals pa.PacReg into pac
             from pac2 in pac.DefaultIfEmpty()
-            join s in _context.Psvs.AsNoTracking() on p.PexPsv equals s.PsvCod into psv
+            join s in _context.Psvs.AsNoTracking() on p.PexMed equals s.PsvCod into psv
             from psv2 in psv.DefaultIfEmpty()
             where p.PexPac == pacReg
                   && (dthrInicio == null || p.PexDthr.Date >= dthrInicio.Value.Date)
@@ -39,6 +39,9 @@ public class PedidoExameRepository : IPedidoExameRepository
                 Pex = p,
                 pacNome = pac2.PacNome,
                 psvNome = psv2.PsvNome,
+                psvCod = (int?)psv2.PsvCod,
+                psvCodCpe = psv2.PsvEspCod,
+                psvTitulacao = psv2.PsvTrat,
                 totalExames = _context.Exss
                     .Count(e => e.ExsPexPac == p.PexPac && e.ExsPexDthr == p.PexDthr),
                 primeiroExame =
@@ -55,15 +58,14 @@ public class PedidoExameRepository : IPedidoExameRepository
 
         var results = await query.ToListAsync();
 
-        // The anonymous projection is reshaped into the named tuple the interface expects. The
-        // status element is filled from the PSV name.
+        // The anonymous projection is reshaped into the named tuple the interface expects.
         return results
             .Select(x => (
-                pex: x.Pex,
-                pacNome: x.pacNome,
-                pexStatus: x.psvNome,
-                totalExames: x.totalExames,
-                primeiroExame: x.primeiroExame
+                Pex: x.Pex,
+                PsvCod: x.psvCod ?? 0,
+                PsvCodCpe: x.psvCodCpe,
+                PsvTitulacao: x.psvTitulacao,
+                PsvNome: x.psvNome
             ))
             .ToList();
     }
@@ -163,14 +165,14 @@ public class PedidoExameRepository : IPedidoExameRepository
         // Each filter is applied only when its value is present. Empty strings are treated as
         // absent.
         var query = _context.Pexs.AsNoTracking().AsQueryable();
-        if (filtro.PexPac.HasValue)
+        if (filtro.PexPac != 0)
         {
-            query = query.Where(p => p.PexPac == filtro.PexPac.Value);
+            query = query.Where(p => p.PexPac == filtro.PexPac);
         }
 
-        if (filtro.PexDthr.HasValue)
+        if (filtro.PexDthr != default)
         {
-            query = query.Where(p => p.PexDthr == filtro.PexDthr.Value);
+            query = query.Where(p => p.PexDthr == filtro.PexDthr);
         }
 
         if (!string.IsNullOrEmpty(filtro.PexSolic))
@@ -185,7 +187,7 @@ public class PedidoExameRepository : IPedidoExameRepository
 
         if (filtro.PexPsv.HasValue)
         {
-            query = query.Where(p => p.PexPsv == filtro.PexPsv.Value);
+            query = query.Where(p => p.PexMed == filtro.PexPsv.Value);
         }
 
         if (!string.IsNullOrEmpty(filtro.PexPrior))
@@ -254,7 +256,7 @@ public class PedidoExameRepository : IPedidoExameRepository
             .ToListAsync();
     }
 
-    public async Task<List<(Exs exs, string? exmNome, string? grmExmNome, string? sttExm)>> BuscarExsComExmPorPexAsync(
+    public async Task<List<(Exs Exs, string? Nome, string? SmkRot, string? SmkCod)>> BuscarExsComExmPorPexAsync(
         int pexPac, DateTime pexDthr)
     {
         // The inner join to EXM drops items whose exam code is missing from the catalogue. The
@@ -640,7 +642,7 @@ public class PedidoExameRepository : IPedidoExameRepository
     {
         // The rows are tracked so the caller can remove them.
         return await _context.Gihs
-            .Where(g => g.GihOsmSerie == osmSerie && g.GihOsm == osmNum)
+            .Where(g => g.GihOsmSerie == osmSerie && g.GihOsmNum == osmNum)
             .ToListAsync();
     }
 

@@ -1,10 +1,8 @@
 using Microsoft.EntityFrameworkCore;
 using Smart.Application.Interfaces.Repositories;
 using Smart.Domain.Entities;
-using Smart.Domain.Enum;
 using Smart.Infrastructure.Persistence.Context;
 using Smart.Application.DTO.Prescricao;
-using Smart.Application.Common;
 using System.Reflection.PortableExecutable;
 using Dapper;
 namespace Smart.Infrastructure.Persistence.Repositories

@@ -2,11 +2,9 @@ using Dapper;
 using Microsoft.EntityFrameworkCore;
 using Microsoft.Extensions.Caching.Memory;
 using Smart.Application.DTO.Prescricao;
-using Smart.Application.DTO.RequestPars;
 using Smart.Application.Interfaces.Repositories;
 using Smart.Domain.Entities;
 using Smart.Domain.Enums;
-using Smart.Infrastructure.Persistence.Contexts;
 using System;
 using System.Collections.Generic;
 using System.Data;
@@ -52,7 +50,7 @@ namespace Smart.Infrastructure.Persistence.Repositories
 
             var item0 = await _context.Pscs
                 .Where(p => p.PscPac == pacReg && p.PscHsp == hspNum && p.PscMatPadronizado == bulMed &&
-                    (p.PscStatus == StatusRequisicao.Pendente || p.PscStatus == StatusRequisicao.Aprovado))
+                    (p.PscStat == StatusRequisicao.Pendente || p.PscStat == StatusRequisicao.Aprovado))
                 .AnyAsync();
 
             // Only the direct prescription lookup filters on pending or approved. The joined
@@ -61,7 +59,7 @@ namespace Smart.Infrastructure.Persistence.Repositories
                 return true;
 
             var item1 = await _context.Pscs
-                .Join(_context.Pas, p0 => new { stat = p0.PscStatus, x1 = p0.PscPac, x2 = p0.PscHsp, x3 = p0.PscNum },
+                .Join(_context.Pas, p0 => new { stat = p0.PscStat, x1 = p0.PscPac, x2 = p0.PscHsp, x3 = p0.PscNum },
                                     p1 => new { stat = p1.PasStatus, x1 = p1.PasPac, x2 = p1.PasHsp, x3 = p1.PasNumOri },
                                     (p0, p1) => new { p0, p1 })
                 .Where(x => x.p0.PscPac == pacReg && x.p0.PscHsp == hspNum && x.p1.PasMatPadronizado == bulMed)
@@ -71,7 +69,7 @@ namespace Smart.Infrastructure.Persistence.Repositories
                 return true;
 
             var item2 = await _context.Pscs
-                .Join(_context.Ags, p0 => new { stat = p0.PscStatus, x1 = p0.PscPac, x2 = p0.PscHsp, x3 = p0.PscNum },
+                .Join(_context.Ags, p0 => new { stat = p0.PscStat, x1 = p0.PscPac, x2 = p0.PscHsp, x3 = p0.PscNum },
                                     p2 => new { stat = p2.AgsStatus, x1 = p2.AgsPac, x2 = p2.AgsHsp, x3 = p2.AgsPsc },
                                     (p0, p2) => new { p0, p2 })
                 .Where(x => x.p0.PscPac == pacReg && x.p0.PscHsp == hspNum && x.p2.AgsMatPadronizado == bulMed)
@@ -81,7 +79,7 @@ namespace Smart.Infrastructure.Persistence.Repositories
                 return true;
 
             var item3 = await _context.Pscs
-                .Join(_context.Axms, p0 => new { stat = p0.PscStatus, x1 = p0.PscPac, x2 = p0.PscHsp, x3 = p0.PscNum },
+                .Join(_context.Axms, p0 => new { stat = p0.PscStat, x1 = p0.PscPac, x2 = p0.PscHsp, x3 = p0.PscNum },
                                      p3 => new { stat = p3.AxmStatus, x1 = p3.AxmPac, x2 = p3.AxmHsp, x3 = p3.AxmPsc },
                                      (p0, p3) => new { p0, p3 })
                 .Where(x => x.p0.PscPac == pacReg && x.p0.PscHsp == hspNum && x.p3.AxmMatPadronizado == bulMed)
@@ -475,8 +473,8 @@ where psc.pscPac=:pacReg and psc.pscHsp=:hspNum and axmStatus in ('PE','AP') and
                      psc => new { a1 = psc.PscPac, a2 = psc.PscHsp },
                      (apm, psc) => new { apm, psc })
                .Where(x => ((x.psc.PscSoliNom != null && x.psc.IsPrescrFeitaFarmacia))
-                           && x.psc.PscStatus == StatusRequisicao.Aprovado
-                           && x.psc.PscDataInt >= x.apm.ApmDtHr
+                           && x.psc.PscStat == StatusRequisicao.Aprovado
+                           && x.psc.PscDataInt >= x.apm.ApmDthr
                            && x.psc.PscPac == apmPac && x.psc.PscHsp == apmHsp)
                .Join(_context.Ords.AsNoTracking(),
                      x => new { a1 = x.psc.PscOridOrg, a2 = x.psc.PscOridNum, a3 = x.psc.PscOridIte },
@@ -541,7 +539,7 @@ where psc.pscPac=:pacReg and psc.pscHsp=:hspNum and axmStatus in ('PE','AP') and
                     a => new { Pac = a.ApmPac, Hsp = a.ApmHsp },
                     p => new { Pac = p.PscPac, Hsp = p.PscHsp },
                     (a, p) => new { a, p })
-                .Where(x => x.p.PscStatus == StatusRequisicao.Aprovado && x.p.PscDataInt >= x.a.ApmDtHr)
+                .Where(x => x.p.PscStat == StatusRequisicao.Aprovado && x.p.PscDataInt >= x.a.ApmDthr)
                 .OrderBy(x => x.p.PscNum)
                 .Select(x => new DTOPscResumo(
                     x.p.PscCodPsc,

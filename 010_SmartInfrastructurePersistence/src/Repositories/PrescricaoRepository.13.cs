@@ -4,7 +4,6 @@ using Smart.Infrastructure.Persistence.Context;
 using Dapper;
 using System.Data;
 using Microsoft.Data.SqlClient; 
-using Smart.Infrastructure.Services.DatabaseServices;
 using Smart.Application.Interfaces.Repositories;
 using Smart.Application.DTO.Prescricao;
 using System.Linq.Expressions;

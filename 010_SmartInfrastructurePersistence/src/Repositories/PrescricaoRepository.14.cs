@@ -3,7 +3,6 @@ using System.Data;
 using System.Linq;
 using Smart.Application.DTO.Prescricao;
 using Smart.Application.Interfaces.Repositories;
-using Smart.Database.Context;
 using Smart.Domain.Entities;
 using Dapper;
 using Microsoft.EntityFrameworkCore;

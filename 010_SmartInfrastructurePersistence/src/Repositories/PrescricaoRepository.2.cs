@@ -1,5 +1,4 @@
 using Microsoft.EntityFrameworkCore;
-using Smart.Application.Constants;
 using Smart.Application.DTO.Cids;
 using Smart.Application.DTO.Paciente;
 using Smart.Application.DTO.Prescricao;
@@ -47,8 +46,8 @@ namespace Smart.Infrastructure.Persistence.Repositories
             // FromSqlInterpolated sends pacCod, hspCod and patCod as parameters. A null int is
             // compared with "=" and therefore matches no rows.
             var acumulado = await _context.Itbuls
-                .AsNoTracking()
                 .FromSqlInterpolated($"SELECT * FROM smar_dosagem_accum_201010 WHERE pac_reg = {pacCod} AND hsp_num = {hspCod} AND pat_cod = {patCod}")
+                .AsNoTracking()
                 .GroupBy(i => 1)
                 .Select(g => new
                 {
@@ -274,7 +273,7 @@ WHERE (apm_pac_reg = psc_pac) AND (apm_hsp_num = psc_hsp)
         /// branch divides by the t3 item count, so a request group with no 'S' items under the 'M'
         /// item given by pscCod yields no rows from that branch.
         /// </summary>
-        public async Task<IEnumerable<(string Cod, string Med, decimal DoseMaxAlert, decimal LimiteInf, decimal LimiteSup)>>
+        public async Task<IEnumerable<(string Via, string Unidade, decimal DoseMin, decimal DoseMax, decimal Fator)>>
             BuscarLimitesDvdAsync(string pscCod)
         {
             var rows = await _context.Database
@@ -372,7 +371,7 @@ WHERE (apm_pac_reg = psc_pac) AND (apm_hsp_num = psc_hsp)
             return rows;
         }
 
-        public async Task<IEnumerable<(string Pat, string Cid, string RestSexo, string RestEspecie, string Alerta, string MsgSysDiag)>>
+        public async Task<IEnumerable<(string PatCidPatNome, string PatCidCod, string PatCidTip, string RestEspecie, string PatCidAcao, string PatCidDescricao)>>
             BuscarPatCidRestricaoAsync(string bulMed)
         {
             return await _context.Database
@@ -672,8 +671,8 @@ WHERE (apm_pac_reg = psc_pac) AND (apm_hsp_num = psc_hsp)
         {
             // Open means no exit time. The highest admission number is taken as the most recent.
             return await _context.Apms
-                .Where(a => a.ApmPacReg == pacReg
-                    && a.ApmHspNum == hspNum
+                .Where(a => a.ApmPac == pacReg
+                    && a.ApmHsp == hspNum
                     && a.ApmDthrSaida == null)
                 .OrderByDescending(a => a.ApmNum)
                 .FirstOrDefaultAsync();
@@ -682,8 +681,8 @@ WHERE (apm_pac_reg = psc_pac) AND (apm_hsp_num = psc_hsp)
         public async Task<List<Apm>> BuscarApmsAbertasAsync(int pacReg, int hspNum)
         {
             return await _context.Apms
-                .Where(a => a.ApmPacReg == pacReg
-                    && a.ApmHspNum == hspNum
+                .Where(a => a.ApmPac == pacReg
+                    && a.ApmHsp == hspNum
                     && a.ApmDthrSaida == null)
                 .OrderByDescending(a => a.ApmNum)
                 .ToListAsync();
@@ -887,8 +886,8 @@ WHERE (apm_pac_reg = psc_pac) AND (apm_hsp_num = psc_hsp)
             var paga = await (
                 from ap in _context.Apms
                 join p in _context.Pagas on ap.ApmNum equals p.PagaApm
-                where ap.ApmPacReg == pacReg
-                   && ap.ApmHspNum == hspNum
+                where ap.ApmPac == pacReg
+                   && ap.ApmHsp == hspNum
                    && ap.ApmDthrSaida == null
                    && p.PagaEndObservacao == null
                 orderby ap.ApmNum descending, p.PagaDthr descending, p.PagaNum descending

@@ -5,7 +5,6 @@ using Microsoft.EntityFrameworkCore;
 using Smart.Application.DTO.Prescricao;
 using Smart.Application.Interfaces.Repositories;
 using Smart.Domain.Entities;
-using Smart.Domain.Entities.View;
 using Smart.Infrastructure.Persistence.Context;
 
 namespace Smart.Infrastructure.Persistence.Repositories;

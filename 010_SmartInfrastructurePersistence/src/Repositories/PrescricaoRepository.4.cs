@@ -1,7 +1,6 @@
 using Microsoft.EntityFrameworkCore;
 using Oracle.ManagedDataAccess.Client;
 using Smart.Application.DTO.Prescricao;
-using Smart.Application.DTO.Prescricao.Outros;
 using Smart.Application.Interfaces.Repositories;
 using Smart.Domain.Entities;
 using Smart.Infrastructure.Persistence.Context;
@@ -62,7 +61,7 @@ namespace Smart.Infrastructure.Persistence.Repositories
 
             // Without a Propxm link, falls back to the patient admission's own template,
             // considering only those with a protocol set.
-            return propxm != null ? await _context.Apms.FindAsync(propxm.PdtApmCod) : await _context.Apms.Where(apm => apm.ApmProtocolo != null && (apm.ApmPacCodigo == pacReg && apm.ApmPacHsp == hspNum)).OrderBy(apm => apm.ApmPacHsp).FirstOrDefaultAsync();
+            return propxm != null ? await _context.Apms.FindAsync(propxm.PdtApmCod) : await _context.Apms.Where(apm => apm.ApmProtocolo != null && (apm.ApmPac == pacReg && apm.ApmHsp == hspNum)).OrderBy(apm => apm.ApmHsp).FirstOrDefaultAsync();
         }
     }
 }

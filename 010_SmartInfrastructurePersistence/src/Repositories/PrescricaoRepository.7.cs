@@ -1,4 +1,5 @@
 using Dapper;
+using Microsoft.Data.Sqlite;
 using Microsoft.EntityFrameworkCore;
 using Oracle.ManagedDataAccess.Client;
 using Smart.Application.DTO.Prescricao;
@@ -8,7 +9,7 @@ using Smart.Infrastructure.Persistence.Context;
 
 namespace Smart.Infrastructure.Persistence.Repositories;
 
-public partial class PrescricaoRepository(SmartDbContext context) : IPrescricaoRepository
+public partial class PrescricaoRepository : IPrescricaoRepository
 {
     /// <summary>
     /// Lists the scheme groups that have at least one active scheme, sorted by IdxTxt2. The query
@@ -19,8 +20,8 @@ public partial class PrescricaoRepository(SmartDbContext context) : IPrescricaoR
         // A group qualifies when it is an FRM index entry, is not logically deleted, and at least
         // one ADP of type E points at it with status A or no status. The double cast lets IdxN1 be
         // compared with the nullable AdpIdxN1 column.
-        return await context.Idxs
-            .Where(i => i.IdxTipo == "FRM" && i.IdxDelLogica != "S" && context.Adps.Any(a =>
+        return await _context.Idxs
+            .Where(i => i.IdxTipo == "FRM" && i.IdxDelLogica != "S" && _context.Adps.Any(a =>
                 a.AdpTipo == "E" &&
                 a.AdpIdxN1 == (int?)(int)i.IdxN1 &&
                 (a.AdpStatus == "A" || a.AdpStatus == null)))
@@ -50,7 +51,7 @@ public partial class PrescricaoRepository(SmartDbContext context) : IPrescricaoR
     {
         // Takes the first matching PSO row without any ordering. A patient with no PSO row gets an
         // empty list and no further queries run.
-        int? solUltAtd = await context.Psos
+        int? solUltAtd = await _context.Psos
             .Where(p => p.PsoHspNum == hspNum && p.PsoPacReg == pacReg)
             .Select(p => (int?)p.PsoNum)
             .FirstOrDefaultAsync();
@@ -68,7 +69,7 @@ public partial class PrescricaoRepository(SmartDbContext context) : IPrescricaoR
                 AND PSC_HSP_NUM = :HspNum
                 ORDER BY PSC_NUM DESC";
 
-        var itensSplit = await context.Database
+        var itensSplit = await _context.Database
             .GetDbConnection()
             .QueryAsync<Psc>(sqlInicial, new
             {
@@ -91,7 +92,7 @@ public partial class PrescricaoRepository(SmartDbContext context) : IPrescricaoR
             // non-deleted order row is therefore kept, and when no view row matches, the view
             // columns come back null. The column aliases must match the Item1..Item7 names for the
             // mapping to work.
-            item.Composicoes = await context.Database.SqlQueryRaw<yx<string, decimal, string, string, string, string, string>>(
+            item.Composicoes = await _context.Database.SqlQueryRaw<yx<string, decimal, string, string, string, string, string>>(
                 $@"
                             Select 
                                 PSS_PRD_NUM as ""{nameof(yx<string, decimal, string, string, string, string, string>.Item1)}"",
@@ -107,12 +108,18 @@ public partial class PrescricaoRepository(SmartDbContext context) : IPrescricaoR
                             and pe.PSS_HSP_NUM = :hspNum
                             where pe.PSS_PSC_NUM = :pscNum
                             and pe.PSS_DEL_LOGICA = 'N'",
-                new OracleParameter("hspNum", hspNum),
-                new OracleParameter("pscNum", item.PscNum)).ToListAsync();
+                ParametroOracle("hspNum", hspNum),
+                ParametroOracle("pscNum", item.PscNum)).ToListAsync();
         }
 
         return result;
     }
+
+    /// <summary>
+    /// An Oracle parameter, or SQLite's on the stand-in database; both read the :name placeholders.
+    /// </summary>
+    private System.Data.Common.DbParameter ParametroOracle(string nome, object? valor) =>
+        _context.Database.IsSqlite() ? new SqliteParameter(nome, valor) : new OracleParameter(nome, valor);
 
     /// <summary>
     /// Returns null without querying only when hospital, code and index are all null. Any other
@@ -123,7 +130,7 @@ public partial class PrescricaoRepository(SmartDbContext context) : IPrescricaoR
         if (hspNum == null && adpCod == null && idxN1 == null)
             return null;
 
-        return await context.Database.SqlQueryRaw<int?>(@"                       
+        return await _context.Database.SqlQueryRaw<int?>(@"                       
             SELECT FN_SEQ_ADP_HISTORICO(
                 :cHspNum, 
                 :cAdpCod, 
@@ -133,10 +140,10 @@ public partial class PrescricaoRepository(SmartDbContext context) : IPrescricaoR
                 NULL,
                 :cIdxN1
             ) AS ""Value"" FROM DUAL",
-            new OracleParameter("cHspNum", (object?)hspNum ?? DBNull.Value),
-            new OracleParameter("cAdpCod", (object?)adpCod ?? DBNull.Value),
-            new OracleParameter("cDtRet", (object?)dtRet?.ToString("dd/MM/yyyy") ?? DBNull.Value),
-            new OracleParameter("cIdxN1", (object?)idxN1 ?? DBNull.Value))
+            ParametroOracle("cHspNum", (object?)hspNum ?? DBNull.Value),
+            ParametroOracle("cAdpCod", (object?)adpCod ?? DBNull.Value),
+            ParametroOracle("cDtRet", (object?)dtRet?.ToString("dd/MM/yyyy") ?? DBNull.Value),
+            ParametroOracle("cIdxN1", (object?)idxN1 ?? DBNull.Value))
         .FirstOrDefaultAsync();
     }
 
@@ -163,7 +170,7 @@ public partial class PrescricaoRepository(SmartDbContext context) : IPrescricaoR
                             AND PSC.PSC_ADP_TIPO = 'E' 
                             ORDER BY PSC.PSC_CPOE_NUM DESC";
 
-        var result = await context.Database
+        var result = await _context.Database
             .GetDbConnection()
             .QueryAsync<DTOHistoricoPrescricao>(sqlCabecalho, new
             {
@@ -256,7 +263,7 @@ public partial class PrescricaoRepository(SmartDbContext context) : IPrescricaoR
               AND PSC.PSC_ADP_TIPO = 'E'
               AND PSC.PSC_ADP_COD IS NULL";
 
-            var pscs = await context.Database.GetDbConnection()
+            var pscs = await _context.Database.GetDbConnection()
                 .QueryAsync<Psc>(itensSql, new
                 {
                     cCpoeNum = item.PscCpoeNum
@@ -266,8 +273,8 @@ public partial class PrescricaoRepository(SmartDbContext context) : IPrescricaoR
 
             // Only N counts as active and only S as cancelled. A row with any other flag,
             // including null, is left out of both lists.
-            item.Itens = pscList.Where(p => p.DelLogica == "N").ToList();
-            item.ItensCancelados = pscList.Where(p => p.DelLogica == "S").ToList();
+            item.Itens = pscList.Where(p => p.PscDelLogica == "N").ToList();
+            item.ItensCancelados = pscList.Where(p => p.PscDelLogica == "S").ToList();
         }
 
         return list;

@@ -1,9 +1,5 @@
 using Microsoft.EntityFrameworkCore;
-using Smart.Application.DTO.Cerih;
-using Smart.Application.DTO.Enums;
-using Smart.Application.DTO.Filters;
 using Smart.Application.DTO.Prescricao;
-using Smart.Application.DTO.Request.Paciente;
 using Smart.Application.Interfaces.Repositories;
 using Smart.Domain.Entities;
 using Smart.Infrastructure.Persistence.Context;

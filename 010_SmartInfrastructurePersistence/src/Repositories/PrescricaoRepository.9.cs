@@ -1,11 +1,10 @@
 using Microsoft.EntityFrameworkCore;
 using Smart.Application.DTO.Prescricao;
 using Smart.Application.Interfaces.Repositories;
-using Smart.Infrastructure.Persistence.Contexts;
 
 namespace Smart.Infrastructure.Persistence.Repositories
 {
-    public partial class PrescricaoRepository(ApplicationDbContext context) : IPrescricaoRepository
+    public partial class PrescricaoRepository : IPrescricaoRepository
     {
         /// <summary>
         /// Returns every matching prescription, newest first by fptCod, without paging. The same

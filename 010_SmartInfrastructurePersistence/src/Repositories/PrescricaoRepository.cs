@@ -6,7 +6,7 @@ using Smart.Infrastructure.Persistence.Context;
 
 namespace Smart.Infrastructure.Persistence.Repositories
 {
-    public class PrescricaoRepository : IPrescricaoRepository
+    public partial class PrescricaoRepository : IPrescricaoRepository
     {
         private readonly SmartDbContext _context;
 
@@ -156,7 +156,7 @@ namespace Smart.Infrastructure.Persistence.Repositories
                             ? bul.BulRotulo
                             : psc.PscCod, // fallback
                         TipoPrescNome = med.HspNome ?? psc.PscTip,
-                        DtPsc = psc.PscDth ?? apm.ApmDth ?? med.HspIni
+                        DtPsc = psc.PscDth ?? apm.ApmDthr ?? med.HspIni
                     };
 
             List<DTOHistoricoPrescricao> lista = await q.ToListAsync();
@@ -282,7 +282,7 @@ namespace Smart.Infrastructure.Persistence.Repositories
             };
         }
 
-        public async Task<(Apm? Apm, string? Nome, string? CnvNome, string? BmoNome, DateTime? Dth)>
+        public async Task<(Apm? Apm, string? UsuNom, string? PsvNom, string? ApmAssinante, DateTime? ApmCdgDthr)>
             BuscarApmComPsvPorIdAsync(short? apmNum, int? apmPac, short? apmHsp)
         {
             // The date comes back as a separate tuple member. When no attendance matches, the
@@ -297,7 +297,7 @@ namespace Smart.Infrastructure.Persistence.Repositories
                     Apm = a,
                     Nome = p != null ? p.PsvNome.Trim() : null,
                     BmoCod = a.ApmBmo,
-                    Dth = a.ApmDth
+                    Dth = a.ApmDthr
                 }).AsNoTracking().FirstOrDefaultAsync();
 
             if (apm == null) return default;
@@ -322,9 +322,9 @@ namespace Smart.Infrastructure.Persistence.Repositories
             return await (
                 from a in _context.Apms
                 where a.ApmPac == pacReg
-                      && (dthrInicio == null || a.ApmDth >= dthrInicio)
-                      && (dthrFim == null || a.ApmDth < dthrFim)
-                orderby a.ApmDth descending
+                      && (dthrInicio == null || a.ApmDthr >= dthrInicio)
+                      && (dthrFim == null || a.ApmDthr < dthrFim)
+                orderby a.ApmDthr descending
                 join psv in _context.Psvs on a.ApmPsv equals psv.PsvCod into psvG
                 from p in psvG.DefaultIfEmpty()
                 select new
@@ -495,48 +495,48 @@ namespace Smart.Infrastructure.Persistence.Repositories
             // (null, null) is returned.
             if (psc?.PscUsoVia == null) return (null, null);
 
-            var uso = await _context.Usos.AsNoTracking()
-                .Where(x => x.UsoCod == psc.PscUsoVia)
-                .Select(x => new { x.UsoNome, x.UsoAbrev })
+            var uso = await _context.Buss.AsNoTracking()
+                .Where(x => x.BusCod == psc.PscUsoVia)
+                .Select(x => new { x.BusNome, x.BusAbrev })
                 .FirstOrDefaultAsync();
 
-            return (uso?.UsoNome, uso?.UsoAbrev);
+            return (uso?.BusNome, uso?.BusAbrev);
         }
 
-        public async Task<(string? Abrev, string? NomeAbrev)> BuscarBmoNomeAbrevAsync(string bmoCod)
+        public async Task<(string? Nome, string? Abrev)> BuscarBmoNomeAbrevAsync(string bmoCod)
         {
             var bmo = await _context.Bmos.AsNoTracking()
                 .Where(x => x.BmoCod == bmoCod)
-                .Select(x => new { x.BmoAbrev, x.BmoNomeAbrev })
+                .Select(x => new { x.BmoNome, x.BmoAbrev })
                 .FirstOrDefaultAsync();
-            return (bmo?.BmoAbrev, bmo?.BmoNomeAbrev);
+            return (bmo?.BmoNome, bmo?.BmoAbrev);
         }
 
         public async Task<(string? Nome, string? Abrev)> BuscarBunNomeAbrevAsync(string bunCod)
         {
             var bun = await _context.Buns.AsNoTracking()
                 .Where(x => x.BunCod == bunCod)
-                .Select(x => new { x.BunNome, x.BunNomeAbrev })
+                .Select(x => new { x.BunNome, x.BunAbrev })
                 .FirstOrDefaultAsync();
-            return (bun?.BunNome, bun?.BunNomeAbrev);
+            return (bun?.BunNome, bun?.BunAbrev);
         }
 
         public async Task<(string? Nome, string? Abrev)> BuscarBviNomeAbrevAsync(string bviCod)
         {
             var bvi = await _context.Bvis.AsNoTracking()
                 .Where(x => x.BviCod == bviCod)
-                .Select(x => new { x.BviNome, x.BviNomeAbrev })
+                .Select(x => new { x.BviNome, x.BviAbrev })
                 .FirstOrDefaultAsync();
-            return (bvi?.BviNome, bvi?.BviNomeAbrev);
+            return (bvi?.BviNome, bvi?.BviAbrev);
         }
 
         public async Task<(string? Nome, string? Abrev)> BuscarBusNomeAbrevAsync(string busCod)
         {
             var bus = await _context.Buss.AsNoTracking()
                 .Where(x => x.BusCod == busCod)
-                .Select(x => new { x.BusNome, x.BusNomeAbrev })
+                .Select(x => new { x.BusNome, x.BusAbrev })
                 .FirstOrDefaultAsync();
-            return (bus?.BusNome, bus?.BusNomeAbrev);
+            return (bus?.BusNome, bus?.BusAbrev);
         }
 
         public async Task<int> BuscarApmMaxNumAsync(int pacReg, int hspNum)
@@ -567,9 +567,9 @@ namespace Smart.Infrastructure.Persistence.Repositories
                 .OrderBy(x => x.AdpCod)
                 .Select(x => new DTOAdpResumo
                 {
-                    adp_cod = x.AdpCod,
-                    adp_tipo = x.AdpTipo,
-                    adp_nome = x.AdpNome
+                    AdpCod = x.AdpCod,
+                    AdpTipo = x.AdpTipo,
+                    AdpNome = x.AdpNome
                 })
                 .ToListAsync();
         }
@@ -621,7 +621,7 @@ namespace Smart.Infrastructure.Persistence.Repositories
             if (distintos.Count == 0)
                 return new Dictionary<string, List<string>>();
 
-            var buscas = await _context.Buses
+            var buscas = await _context.Buss
                 .AsNoTracking()
                 // O cliente pode estar comparando com espaços à direita,
                 // então normaliza o medicamento antes do filtro

@@ -1,5 +1,4 @@
 using Microsoft.EntityFrameworkCore;
-using Smart.Application.DTO.Clinica;
 using Smart.Application.DTO.Empresa;
 using Smart.Application.DTO.Paciente;
 using Smart.Application.DTO.Prestador;

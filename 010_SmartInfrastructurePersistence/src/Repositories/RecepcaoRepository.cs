@@ -5,9 +5,9 @@ using Smart.Application.DTO.Recepcao;
 using Smart.Application.DTO.Usuario;
 using Smart.Application.Extensao;
 using Smart.Application.Interfaces.Repositories;
-using Smart.Application.Mapper.Motivo;
 using Smart.Application.Mapper.Setor;
 using Smart.Application.ServiceUtil;
+using Ini = Smart.Application.ServiceUtil.Ini;
 using Smart.Domain.Entities;
 using Smart.Infrastructure.Persistence.Context;
 using System;
@@ -60,7 +60,7 @@ namespace Smart.Infrastructure.Persistence.Repositories
             List<DTORecepcao> listRecep = new List<DTORecepcao>();
             foreach (var item in result)
             {
-                 listRecep.Add(item.ToDto());                      
+                 listRecep.Add(StrDTORecepcao.ToDto(item));                      
             }
             return listRecep;
         }
@@ -78,7 +78,7 @@ namespace Smart.Infrastructure.Persistence.Repositories
             List<DTORecepcao> listRecep = new List<DTORecepcao>();
             foreach (var item in res)
             {
-                listRecep.Add(item.ToDto());
+                listRecep.Add(StrDTORecepcao.ToDto(item));
             }
             return listRecep;
         }

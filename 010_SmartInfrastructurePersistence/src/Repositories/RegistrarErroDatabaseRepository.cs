@@ -3,6 +3,8 @@ using Smart.Application.Interfaces.Repositories;
 using Smart.Domain.Entities;
 using Smart.Infrastructure.Persistence.Context;
 using Microsoft.Data.SqlClient; // Necessário para SqlConnection e SqlCommand
+using Microsoft.Data.Sqlite;
+using Dapper;
 using System.Threading.Tasks;
 
 namespace Smart.Infrastructure.Persistence.Repositories
@@ -25,9 +27,6 @@ namespace Smart.Infrastructure.Persistence.Repositories
         // Método para adicionar erro diretamente via SQL Server connection string
         public async Task AddErrManual(Err err, string cs)
         {
-            using var conn = new SqlConnection(cs);
-            await conn.OpenAsync();
-
             string sql = @"
                         INSERT INTO ERR
                         (
@@ -53,6 +52,21 @@ namespace Smart.Infrastructure.Persistence.Repositories
                             @VERSAO,
                             @MSG_LONGA
                         )";
+
+            // SQLite: the same insert on a connection of its own.
+            if (context.Database.IsSqlite())
+            {
+                await using var conexao = new SqliteConnection(cs);
+                await conexao.ExecuteAsync(sql, new
+                {
+                    SEQ = err.ErrSeq, NUMERO = err.ErrNumero, MENSAGEM = err.ErrMensagem, DTHR = err.ErrDthr, APLIC = err.ErrAplic,
+                    USR = err.ErrUsrSmart, COMPUTADOR = err.ErrComputador, VERSAO = err.ErrVersao, MSG_LONGA = err.ErrMsgLonga
+                });
+                return;
+            }
+
+            using var conn = new SqlConnection(cs);
+            await conn.OpenAsync();
 
             using var cmd = new SqlCommand(sql, conn);
             // Sequence, number, date, application, user and version are bound as they are, without

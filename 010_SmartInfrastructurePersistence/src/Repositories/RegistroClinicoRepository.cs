@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using Microsoft.EntityFrameworkCore;
-using Smart.Application.DTO.Pac;
 using Smart.Application.DTO.PedidoExame;
 using Smart.Application.DTO.RCL;
 using Smart.Application.Interfaces.Repositories;

@@ -2,13 +2,11 @@ using Dapper;
 using Microsoft.EntityFrameworkCore;
 using Smart.Application.DTO.Agenda;
 using Smart.Application.DTO.FilaDeEspera;
-using Smart.Application.DTO.Guia;
 using Smart.Application.DTO.Guia.ConsultaGuiaSp;
-using Smart.Application.DTO.Odontograma;
 using Smart.Application.DTO.OdontogramaMod;
 using Smart.Application.DTO.Orcamento;
 using Smart.Application.DTO.Paciente;
-using Smart.Application.DTO.PainelExame;
+using Smart.Application.DTO.Prestador;
 using Smart.Application.DTO.VelvibexConnect;
 using Smart.Application.DTO.Requisicao;
 using Smart.Application.Extensao;
@@ -17,12 +15,12 @@ using Smart.Application.Interfaces.Repositories;
 using Smart.Application.Mapper.OdontoPlanoDenteFace;
 using Smart.Application.Mapper.Paciente;
 using Smart.Application.ServiceUtil;
+using Ini = Smart.Application.ServiceUtil.Ini;
 using Smart.Application.UTIL;
 using Smart.Application.UTIL.Syncfusion;
 using Smart.Domain.Constants;
 using Smart.Domain.Entities;
 using Smart.Infrastructure.Persistence.Context;
-using Smart.Util.Utilitarios;
 using System;
 using System.Collections.Generic;
 using System.Data;
@@ -220,7 +218,7 @@ namespace Smart.Infrastructure.Persistence.Repositories
                 .Where(x => x.PacReg == pacReg)
                 .Join(_context.ClsPacs,
                     pac => pac.PacReg, // Chave da tabela Patient
-                    cls => cls.ClspPac,         // Chave da tabela PatientCpl
+                    cls => cls.ClsPPacReg,         // Chave da tabela PatientCpl
                     (pac, cls) => new { pac, cls })
                 .FirstOrDefaultAsync();
 
@@ -253,7 +251,7 @@ namespace Smart.Infrastructure.Persistence.Repositories
         public async Task<DTOAgendamentoDetalhe> ObterDadosAgendamentoAgendaAsync(int agmMed, string agmLoc, DateTime dthrIni, string agmExt)
         {
             var query = from a in _context.Agms
-                        join p in _context.Plns on a.Agm_cod equals p.PlanoCod
+                        join p in _context.Plns on a.Agm_cod equals p.PlnCod
                         join s in _context.AgendaEtapas on a.Agm_etp equals s.Agm_etp_cod
                         join x in _context.Cnvs on a.AgmCrtId equals x.CnvCod
                         join c in _context.Gccs on x.CnvCod equals c.GCpCnv
@@ -324,7 +322,7 @@ namespace Smart.Infrastructure.Persistence.Repositories
             }
 
             var agm = await (from Agm in _context.Agms
-                             join Pln in _context.Plns on Agm.Agm_cod equals Pln.PlanoCod
+                             join Pln in _context.Plns on Agm.Agm_cod equals Pln.PlnCod
                              join Cnv in _context.Cnvs on Agm.AgmCrtId equals Cnv.CnvCod
 
                              // Join condicional: Só executa se AgenValCod estiver preenchido
@@ -1069,7 +1067,7 @@ namespace Smart.Infrastructure.Persistence.Repositories
                 .Where(x => x.PacReg == pacReg)
                 .Join(_context.ClsPacs,
                     pac => pac.PacReg, // Chave da tabela Patient
-                    cls => cls.ClspPac,         // Chave da tabela PatientCpl
+                    cls => cls.ClsPPacReg,         // Chave da tabela PatientCpl
                     (pac, cls) => new { pac, cls })
                 .FirstOrDefaultAsync();
 
@@ -1128,10 +1126,10 @@ namespace Smart.Infrastructure.Persistence.Repositories
 
                     DenteCod = p.DenteCod,
 
-                    IdentDente = p.OdontoDente != null
-                        ? p.OdontoDente.DenteCod
+                    IdentDente = p.OdontoDenteCodNavigation != null
+                        ? p.OdontoDenteCodNavigation.DenteCod
                         : p.OdontoRaizCod != null
-                            ? p.OdontoRaiz.DenteRaizCod
+                            ? p.OdontoRaizCodNavigation.DenteRaizCod
                             : p.DenteCod
                 })
                 .OrderBy(p => p.DescricaoProc)
@@ -1166,8 +1164,8 @@ namespace Smart.Infrastructure.Persistence.Repositories
 
             detalhe.OrpNum = orcamento.OrpNum;
             detalhe.OrpDthr = orcamento.OrpDthr;
-            detalhe.PacCod = orcamento.PacReg;
-            detalhe.PacNome = orcamento.PacNome;
+            detalhe.PacCod = orcamento.OrpPacReg;
+            detalhe.PacNome = orcamento.OrpPacNome;
             detalhe.OrpValOrig = total;
             detalhe.OrpValDesc = orcamento.OrpValDesc;
             // The net total is total minus discount without rounding. This is unlike
@@ -1193,8 +1191,8 @@ namespace Smart.Infrastructure.Persistence.Repositories
                     SerieOPP = "",
                     NumOrcamento = c.OrpNum,
                     DataOrcamento = c.OrpDthr,
-                    Paciente = c.PacReg,
-                    PacienteNome = c.PacNome,
+                    Paciente = c.OrpPacReg,
+                    PacienteNome = c.OrpPacNome,
                     PlanoCod = c.OrpPlanoCod ?? 0,
                     PlanoNome = c.OrpPlano,
                     OrcamentoStatus = c.OrpStatus,
@@ -1254,7 +1252,7 @@ namespace Smart.Infrastructure.Persistence.Repositories
 
 
             // Sit
-            var propostas = await _context.Sit
+            var propostas = await _context.Sits
                 .AsNoTracking()
                 .Where(s => s.SitOrpNum == orpNum)
                 .Select(s => new Application.DTO.Orcamento.DTOOrcamentoProposta

@@ -34,11 +34,11 @@ namespace Smart.Application.DTO.Arquivos
         public string Caminho { get; set; }
         public string nomeOriginal { get; set; }
         public string imgTipo { get; set; }
-        public int caxId { get; set; }
+        public int? caxId { get; set; }
         public DateTime? DataModificacao { get; set; }
         public string UsuarioModificacao { get; set; }
         public string? ImgDelLogica { get; set; }
-        public short? Prioridade { get; set; }
+        public int? Prioridade { get; set; }
     }
 
     public class DTOPasta

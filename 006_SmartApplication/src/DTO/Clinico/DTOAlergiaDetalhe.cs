@@ -37,6 +37,7 @@ namespace Smart.Application.DTO.Clinico
         public DateTime? AlergiaData { get; set; }
         public int? Cid { get; set; }
         public string RegistroMedico { get; set; }
+        public string Medico { get; set; }
         public string MedClassificacao { get; set; }
         public string CodigoTipo { get; set; }
         public string TipoDescricao { get; set; }

@@ -26,5 +26,6 @@ namespace Smart.Application.DTO.Clinico
         /// </summary>
         public List<DTODpdDetalhe> Detalhes { get; set; } = new List<DTODpdDetalhe>();
         public int PacReg { get; set; }
+        public List<DTODpdDetalhe> Dpds { get; set; }
     }
 }

@@ -66,7 +66,7 @@ namespace Smart.Application.DTO.Diagnostico
         public int? PdgCidCod { get; set; }
         public int? PdgObsCid { get; set; }
         public int? PdgSetorCid { get; set; }
-        public string PdgDtInicio { get; set; }
+        public DateTime PdgDtInicio { get; set; }
         public int? MotAltaCid { get; set; }
         public string MotAltaCidExt { get; set; }
         public string PdgIndicador { get; set; }
@@ -76,10 +76,10 @@ namespace Smart.Application.DTO.Diagnostico
         public string PdgMotInterrompido { get; set; }
         public string PdgObsInterrompido { get; set; }
         public string PdgUsuInc { get; set; }
-        public string PdgDtInc { get; set; }
+        public DateTime? PdgDtInc { get; set; }
         public string PdgHrInc { get; set; }
         public string PdgUsuAlt { get; set; }
-        public string PdgDtAlt { get; set; }
+        public DateTime? PdgDtAlt { get; set; }
         public string PdgHrAlt { get; set; }
         public string PdgOrig { get; set; }
         public string PdgAutorTp { get; set; }

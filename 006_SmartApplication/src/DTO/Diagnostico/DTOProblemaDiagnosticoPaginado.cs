@@ -15,7 +15,7 @@ namespace Smart.Application.DTO.Diagnostico
         /// Comes with the other counts and is not worked out from them inside this class.
         /// </summary>
         public int TotalPages { get; set; }
-        public string Dados { get; set; }
-        public string Paginacao { get; set; }
+        public List<DTOProblemaDiagnostico> Dados { get; set; }
+        public DTOPaginacao Paginacao { get; set; }
     }
 }

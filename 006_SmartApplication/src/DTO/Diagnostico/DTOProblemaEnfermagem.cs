@@ -17,8 +17,8 @@ namespace Smart.Application.DTO.Diagnostico
         /// Nullable reference to another problem entry by its number.
         /// </summary>
         public int? PdePdeNum { get; set; }
-        public int Pac { get; set; }
-        public int Hsp { get; set; }
+        public int? Pac { get; set; }
+        public int? Hsp { get; set; }
         public int? Num { get; set; }
         public string Tipo { get; set; }
         public string? Responsavel { get; set; }

@@ -24,6 +24,6 @@ namespace Smart.Application.DTO.FilaDeEspera
         public string Opcao { get; set; }
         public string? Setor { get; set; }
         public int Pagina { get; set; }
-        public string TamanhoPagina { get; set; }
+        public int TamanhoPagina { get; set; }
     }
 }

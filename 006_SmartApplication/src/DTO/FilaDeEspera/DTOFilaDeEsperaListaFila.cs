@@ -49,14 +49,14 @@ namespace Smart.Application.DTO.FilaDeEspera
         public string Agrupamento { get; set; }
         public int? AgenValCod { get; set; }
         public string AgenReg { get; set; }
-        public int AgenQtdeExecutada { get; set; }
-        public int AgenQtdeProgramada { get; set; }
+        public int? AgenQtdeExecutada { get; set; }
+        public int? AgenQtdeProgramada { get; set; }
         public string AgenLoc { get; set; }
         public string UsrLogin { get; set; }
         public DateTime AgenDthrIni { get; set; }
         public int? AgenPac { get; set; }
         public int AgenConf { get; set; }
         public int AgenCancel { get; set; }
-        public string AgenDtipo { get; set; }
+        public DateTime? AgenDtipo { get; set; }
     }
 }

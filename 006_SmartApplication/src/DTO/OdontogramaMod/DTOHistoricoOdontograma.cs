@@ -35,6 +35,6 @@ namespace Smart.Application.DTO.OdontogramaMod
         public int TotalPlanos { get; set; }
         public int TotalRcls { get; set; }
         public int TotalSmks { get; set; }
-        public string CoresDentes { get; set; }
+        public List<DTOOdontoDenteCor> CoresDentes { get; set; }
     }
 }

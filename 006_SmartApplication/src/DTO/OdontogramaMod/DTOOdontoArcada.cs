@@ -20,13 +20,13 @@ namespace Smart.Application.DTO.OdontogramaMod
         public List<DTOOdontoPlano>? procedimentos { get; set; }
 
 
-        public string DenteArcadaPosicao { get; set; }
+        public int? DenteArcadaPosicao { get; set; }
         public int? TipoDenteCod { get; set; }
         public int? OdontoDenteCod { get; set; }
         public int DenteCod { get; set; }
         public string NomeDente { get; set; }
-        public string OdontoDenteSituacao { get; set; }
-        public string OdontoDenteAusente { get; set; }
+        public int? OdontoDenteSituacao { get; set; }
+        public bool OdontoDenteAusente { get; set; }
         public bool OdontoDenteGenerico { get; set; }
         public string NomeTapinha { get; set; }
     }

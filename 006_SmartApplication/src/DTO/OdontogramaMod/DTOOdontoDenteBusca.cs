@@ -40,7 +40,7 @@ namespace Smart.Application.DTO.OdontogramaMod
         public int OdontogramaCod { get; set; }
         public string DenteNome { get; set; }
         public string DenteExcluido { get; set; }
-        public string DenteLimite { get; set; }
+        public int? DenteLimite { get; set; }
         public string OdontoDenteCol { get; set; }
         public string OdontoDenteCir { get; set; }
         public string DenteArcad { get; set; }

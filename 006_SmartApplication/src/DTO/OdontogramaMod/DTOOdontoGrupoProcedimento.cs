@@ -8,7 +8,7 @@ namespace Smart.Application.DTO.OdontogramaMod
         public int OgpId { get; set; }
         public string OgpDescr { get; set; }
         public string OgpStatus { get; set; }
-        public int? OdontoGrupoProcedimentoCod { get; set; }
+        public string OdontoGrupoProcedimentoCod { get; set; }
         public int? ConvenioCod { get; set; }
         public string? NomeConvenio { get; set; }
         public string OdontoGrupoProcedimentoDescricao { get; set; }

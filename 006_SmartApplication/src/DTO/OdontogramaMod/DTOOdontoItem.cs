@@ -20,7 +20,7 @@ namespace Smart.Application.DTO.OdontogramaMod
         public string Sigla { get; set; }
         public string CodigoProcedimento { get; set; }
         public string Observacao { get; set; }
-        public decimal Quantidade { get; set; }
+        public decimal? Quantidade { get; set; }
         public int? SerieOsm { get; set; }
         public int? NumeroOsm { get; set; }
         public string ValorUni { get; set; }
@@ -29,6 +29,6 @@ namespace Smart.Application.DTO.OdontogramaMod
         public int CodigoPlano { get; set; }
         public string Status { get; set; }
         public int? DenteCod { get; set; }
-        public string IdentDente { get; set; }
+        public int? IdentDente { get; set; }
     }
 }

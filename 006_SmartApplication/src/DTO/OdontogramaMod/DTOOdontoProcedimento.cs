@@ -13,11 +13,11 @@ namespace Smart.Application.DTO.OdontogramaMod
         public string SmkNome { get; set; }
         public int? OdontoProcedimentoCod { get; set; }
         public string OdontoProcedimentoDescricao { get; set; }
-        public string OdontoProcedimentoDenteSu { get; set; }
-        public string OdontoProcedimentoDenteSi { get; set; }
-        public string OdontoProcedimentoArcada { get; set; }
-        public string OdontoProcedimentoHemiarco { get; set; }
-        public string OdontoProcedimentoSextante { get; set; }
+        public int? OdontoProcedimentoDenteSu { get; set; }
+        public int? OdontoProcedimentoDenteSi { get; set; }
+        public int? OdontoProcedimentoArcada { get; set; }
+        public int? OdontoProcedimentoHemiarco { get; set; }
+        public int? OdontoProcedimentoSextante { get; set; }
         public string OdontoProcedimentoOutros { get; set; }
         public string OdontoProcedimentoStatus { get; set; }
         public DateTime? OdontoProcedimentoDthrLan { get; set; }
@@ -32,16 +32,17 @@ namespace Smart.Application.DTO.OdontogramaMod
         public string SmkCod { get; set; }
         public string SmkExibR3 { get; set; }
         public string SmkQuadrante { get; set; }
-        public string SmkSextante { get; set; }
-        public string SmkHemiarco { get; set; }
+        public int? SmkSextante { get; set; }
+        public int? SmkHemiarco { get; set; }
         public int SmkFace { get; set; }
         public string SmkRaizMesial { get; set; }
         public string SmkRaizPalatina { get; set; }
         public string SmkRaizDistal { get; set; }
-        public string SmkArcadas { get; set; }
-        public string SmkDentes { get; set; }
-        public string SmkFaces { get; set; }
-        public string SmkRaizes { get; set; }
-        public string SmkValido { get; set; }
+        public int? SmkArcadas { get; set; }
+        public int? SmkDentes { get; set; }
+        public int? SmkFaces { get; set; }
+        public int? SmkRaizes { get; set; }
+        public bool? SmkValido { get; set; }
+        public int? ConvenioCod { get; set; }
     }
 }

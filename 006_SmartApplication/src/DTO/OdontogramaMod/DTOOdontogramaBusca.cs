@@ -34,8 +34,7 @@ namespace Smart.Application.DTO.OdontogramaMod
         /// </summary>
         public DTOQuadroLateralOdontograma? QuadroLateralDente { get; set; }
         public DTOQuadroLateralOdontograma? QuadroLateralArcada { get; set; }
-        public int OdotoCod { get; set; }
-        public DateTime Data { get; set; }
+        public DateTime? Data { get; set; }
         public int? ConvenioCod { get; set; }
         public string ConvenioSub { get; set; }
     }

@@ -19,8 +19,8 @@ namespace Smart.Application.DTO.OdontogramaMod
         public string ObservacaoPlano { get; set; }
         public string StatusProcedimento {  get; set; }
         
-        public string pexGrupos { get; set; }
-        public string pexProcedimentos { get; set; }
+        public List<DTOQuadroLateralGrupo> pexGrupos { get; set; } = new List<DTOQuadroLateralGrupo>();
+        public List<DTOQuadroLateralProcedimentoItem> pexProcedimentos { get; set; }
     }
 
     /// <summary>
@@ -33,7 +33,7 @@ namespace Smart.Application.DTO.OdontogramaMod
         public List<DTOQuadroLateralIcone> C2 { get; set; }
         public List<DTOQuadroLateralIcone> C3 { get; set; }
         public int Total { get; set; }
-        public DateTime Data { get; set; }
+        public List<DTOQuadroLateralOrigem> Data { get; set; } = new List<DTOQuadroLateralOrigem>();
     }
 
 

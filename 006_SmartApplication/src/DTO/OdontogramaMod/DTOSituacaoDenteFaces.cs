@@ -17,15 +17,15 @@ namespace Smart.Application.DTO.OdontogramaMod
         public int OdontodenteCod { get; set; }
         public int OdontogramaCod { get; set; }
         public int? DenteCod { get; set; }
-        public int DenteTipo { get; set; }
-        public int DenteSituacao { get; set; }
+        public int? DenteTipo { get; set; }
+        public int? DenteSituacao { get; set; }
         public string DenteObs { get; set; }
-        public int DenteTotalCoronLesac { get; set; }
-        public int DenteTotalFrat { get; set; }
-        public int DenteTotalCaries { get; set; }
-        public int DenteTotalDiast { get; set; }
-        public int DenteTotalFaltTrat { get; set; }
-        public int DenteTotalAusenc { get; set; }
+        public int? DenteTotalCoronLesac { get; set; }
+        public int? DenteTotalFrat { get; set; }
+        public int? DenteTotalCaries { get; set; }
+        public int? DenteTotalDiast { get; set; }
+        public int? DenteTotalFaltTrat { get; set; }
+        public int? DenteTotalAusenc { get; set; }
         public List<OdontoDenteFace> Faces { get; set; }
         public string situacaoL { get; set; }
         public string situacaoR { get; set; }

@@ -116,6 +116,8 @@ namespace Smart.Application.DTO.OdontogramaMod
         public DateTime? PlanoDthrAlt { get; set; }
         public string Usuario { get; set; }
         public int? PlanoProcedimentoCod { get; set; }
+        public DTOPsv Psv { get; set; }
+        public DTORcl Rcl { get; set; }
     }
 
     /// <summary>

@@ -23,6 +23,6 @@ public class DTOOpmeCatalogoBusca
     public string SmkCodSiaSus { get; set; }
     public string SmkCodSihSus { get; set; }
     public string SmkCodPro { get; set; }
-    public string SmkCodFabr { get; set; }
+    public int? SmkCodFabr { get; set; }
     public string SmkDescr { get; set; }
 }

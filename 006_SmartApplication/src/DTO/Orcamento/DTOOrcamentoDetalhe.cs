@@ -23,8 +23,9 @@ namespace Smart.Application.DTO.Orcamento
         public DateTime? OrpPropDthr { get; set; }
         public int OrpFaturarPlano { get; set; }
         public string OrpFilaEspera { get; set; }
-        public string Grades { get; set; }
-        public string Propostas { get; set; }
+        public List<DTOOrcamentoGrade> Grades { get; set; }
+        public List<DTOOrcamentoProposta> Propostas { get; set; }
         public string Subtitulo { get; set; }
+        public DTOOrcamentoCabecalho Cabecalho { get; set; }
     }
 }

@@ -69,7 +69,7 @@ public class DTOPaciente
     public List<DTOCid>? DiagnosticosAtivosLista { get; set; }
 
 
-    public int pacienteCodigo { get; set; }
+    public string pacienteCodigo { get; set; }
     public string? pacienteNome { get; set; }
     public string cpf { get; set; }
     public string rg { get; set; }

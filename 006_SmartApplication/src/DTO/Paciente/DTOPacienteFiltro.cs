@@ -24,7 +24,7 @@ namespace Smart.Application.DTO.Paciente
         /// </summary>
         public string? buscaGeral { get; set; }
         public string Cpf { get; set; }
-        public int Paciente { get; set; }
-        public string Reg { get; set; }
+        public string Paciente { get; set; }
+        public int? Reg { get; set; }
     }
 }

@@ -32,7 +32,7 @@ public class DTOHistoricoPedidoExame
     public string Primeiro_Exame { get; set; }
     public int Qtd_Exames { get; set; }
     public int Qtd_Resultados { get; set; }
-    public string Total_Itens { get; set; }
+    public int Total_Itens { get; set; }
 }
 
 public class DTOHistoricoPedidoExamePaginado
@@ -49,4 +49,5 @@ public class DTOHistoricoPedidoExamePaginado
     public int TotalItens { get; set; }
     public int Pagina { get; set; }
     public int TamanhoPagina { get; set; }
+    public List<DTOHistoricoPedidoExame> Itens { get; set; }
 }

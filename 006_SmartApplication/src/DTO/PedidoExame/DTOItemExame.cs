@@ -1,3 +1,4 @@
+using Smart.Domain.Entities;
 using System;
 
 namespace Smart.Application.DTO.PedidoExame;
@@ -42,9 +43,10 @@ public class DTOItemExame
     public int? ExsItemPai { get; set; }
     public bool? ExsRclVinculo { get; set; }
     public string? ExsCodConv { get; set; }
-    public string Pex { get; set; }
-    public string Exs { get; set; }
+    public Pex Pex { get; set; }
+    public Smart.Domain.Entities.Exs Exs { get; set; }
     public short OsmSerie { get; set; }
     public int? OsmNum { get; set; }
     public string Item { get; set; }
+    public ExmSub Exame { get; set; }
 }

@@ -45,5 +45,5 @@ public class DTOPedidoExame
     public int? PexPsv { get; set; }
     public string PexPrior { get; set; }
     public string PexLocInternacao { get; set; }
-    public string PexSetorSol { get; set; }
+    public int? PexSetorSol { get; set; }
 }

@@ -34,5 +34,5 @@ public class DTOEsqItemDetalhe
     public string EsqGrupo { get; set; }
     public string AdpTipo { get; set; }
     public string AdpCod { get; set; }
-    public string LmedItens { get; set; }
+    public List<DTOLmedItem> LmedItens { get; set; }
 }

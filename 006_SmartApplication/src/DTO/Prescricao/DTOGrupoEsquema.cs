@@ -22,4 +22,5 @@ public class DTOGrupoEsquema
     public string EsqTipo { get; set; }
     public string EsqCod { get; set; }
     public string? EsqDescr { get; set; }
+    public List<DTOEsqItemDetalhe> Itens { get; set; }
 }

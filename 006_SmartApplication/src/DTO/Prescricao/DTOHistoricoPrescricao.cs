@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using Smart.Domain.Entities;
 
 namespace Smart.Application.DTO.Prescricao;
 
@@ -19,7 +20,7 @@ public class DTOHistoricoPrescricao
     public DateTime? CdgDthr { get; set; }
     public int? QuantidadeItens { get; set; }
     public int? PscCpoeNum { get; set; }
-    public string ItensCancelados { get; set; }
+    public List<Psc> ItensCancelados { get; set; }
     public int? fptCod { get; set; }
     public string funPre { get; set; }
     public int? atdNum { get; set; }
@@ -41,12 +42,15 @@ public class DTOHistoricoPrescricao
     public short? PscAsc { get; set; }
     public string PscTip { get; set; }
     public int? ApmPsv { get; set; }
-    public string ApmPcr { get; set; }
+    public int? ApmPcr { get; set; }
     public string Nome { get; set; }
     public string TipoPrescNome { get; set; }
     public DateTime? DtPsc { get; set; }
     public string ItHist { get; set; }
     public int RecordCount { get; set; }
+    public List<Psc> Itens { get; set; }
+    public DTOHistoricoPrescricaoPaciente paciente { get; set; }
+    public int SecaoNum { get; set; }
 }
 
 public class DTOHistoricoPrescricaoPaginado
@@ -59,6 +63,6 @@ public class DTOHistoricoPrescricaoPaginado
     public List<DTOHistoricoPrescricao> Itens { get; set; }
     public int Pagina { get; set; }
     public int TamanhoPagina { get; set; }
-    public string Results { get; set; }
+    public List<DTOHistoricoPrescricao> Results { get; set; }
     public int? TotalCount { get; set; }
 }

@@ -444,9 +444,9 @@ public class DTOPscResumo
     public string FlagBomba { get; set; }
     public int Pac { get; set; }
     public int Hsp { get; set; }
-    public string NumPsc { get; set; }
-    public string NumPscAsc { get; set; }
-    public int? AgrCod { get; set; }
+    public short NumPsc { get; set; }
+    public short NumPscAsc { get; set; }
+    public string AgrCod { get; set; }
     public string AgrNome { get; set; }
     public int? AgrMed { get; set; }
     public string AgrCrtl { get; set; }
@@ -461,4 +461,5 @@ public class DTOPscResumo
     public string AgrDiluente { get; set; }
     public string AgrVolume { get; set; }
     public bool? AgrFreqSN { get; set; }
+    public short? Apm { get; set; }
 }

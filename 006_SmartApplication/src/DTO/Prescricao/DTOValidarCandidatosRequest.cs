@@ -69,7 +69,7 @@ public class DTOInteracaoImd
     public string Severidade { get; set; }
     public string BulMedPrev { get; set; }
     public string BulMedUso { get; set; }
-    public string Interacoes { get; set; }
+    public string[] Interacoes { get; set; }
     public int? Codigo { get; set; }
     public string TextoPrioritario { get; set; }
     public string TextoParaCoParticip { get; set; }

@@ -18,6 +18,13 @@ public class DTOPrestador
    public string? PsvConselho { get; set; }
    public string? PsvCidUf { get; set; }
    public string? PsvCrmGenerico { get; set; }
+   public int prestadorCodigo { get; set; }
+   public string? prestadorNome { get; set; }
+   public bool solicitanteEditavel { get; set; }
+   public int? stSolicitanteCod { get; set; }
+   public string stSolicitanteNome { get; set; }
+   public string cboCodigo { get; set; }
+   public string cboDescricao { get; set; }
 }
 
 /// <summary>

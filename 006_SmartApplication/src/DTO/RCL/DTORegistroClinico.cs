@@ -87,4 +87,24 @@ public class DTORegistroClinico
     public bool? IndGeraOs { get; set; }
     public bool EhAtestado { get; set; }
     public bool LaudoImportadoPdf { get; set; }
+    /// <summary>
+    /// Record view built per exam item: the record with its client, doctor, room and Mst names,
+    /// the item's exam fields and the room's conditions formatted for display.
+    /// </summary>
+    public Smart.Domain.Entities.Rcl? Rcl { get; set; }
+    public string? CliNome { get; set; }
+    public string? MedNome { get; set; }
+    public string? SalDesc { get; set; }
+    public string? DescMst { get; set; }
+    public string? TisDesc { get; set; }
+    public string? ExsModRes { get; set; }
+    public string? ExsTexPad { get; set; }
+    public int ExsQt { get; set; }
+    public string? ExsRefTx { get; set; }
+    public decimal? ExsRefIni { get; set; }
+    public decimal? ExsRefFim { get; set; }
+    public string? Humidade { get; set; }
+    public string? Temperatura { get; set; }
+    public string? Pressao { get; set; }
+    public List<Smart.Domain.Entities.RclLocal>? RclLocais { get; set; }
 }

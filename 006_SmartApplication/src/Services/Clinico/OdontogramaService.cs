@@ -13,7 +13,7 @@ using Smart.Application.ServiceUtil;
 namespace Smart.Application.Services.Clinico
 {
     /// <summary>
-    /// Facade over one query service and one command service; it holds no state of its own and
+    /// Facade over the query, command and Sigop sync services; it holds no state of its own and
     /// forwards every call unchanged.
     /// </summary>
     public sealed class OdontogramaService

@@ -7,6 +7,8 @@ using Smart.Application.Mapper.Orcamento;
 using Smart.Application.ServiceUtil;
 using Ini = Smart.Application.ServiceUtil.Ini;
 using Smart.Application.Services.Atendimento;
+using Smart.Application.Services.Operacional;
+using Smart.Application.DTO.VelvibexConnect;
 using Smart.Domain.Entities;
 using Smart.Util;
 
@@ -27,6 +29,7 @@ namespace Smart.Application.Services.Financeiro
         private readonly Auditoria _auditoria;
         private readonly Ini _ini;
         private readonly RecepcaoService _recepcaoService;
+        private readonly VelvibexConnectService _velvibexConnectService;
 
         public OrcamentoService(
             IOrcamentoRepository orcamentoRepository,
@@ -37,7 +40,8 @@ namespace Smart.Application.Services.Financeiro
             FusoHorario fusoHorario,
             Auditoria auditoria,
             Ini ini,
-            RecepcaoService recepcaoService)
+            RecepcaoService recepcaoService,
+            VelvibexConnectService velvibexConnectService)
         {
             _orcamentoRepository = orcamentoRepository;
             _orcamentoOdontoRepository = orcamentoOdontoRepository;
@@ -48,6 +52,7 @@ namespace Smart.Application.Services.Financeiro
             _auditoria = auditoria;
             _ini = ini;
             _recepcaoService = recepcaoService;
+            _velvibexConnectService = velvibexConnectService;
         }
 
         public async Task<DTOOrcamento> SalvarOrcamentoAsync(DTOOrcamento dtoOrp)
@@ -356,6 +361,27 @@ namespace Smart.Application.Services.Financeiro
                 throw new SmartErrorException("Orçamento não encontrado");
             else
                 return await _orcamentoRepository.VerificaIsencaoAsync(orcamento.OrpTdcMtvCod);
+        }
+
+        /// <summary>
+        /// Sends the quote to Sigop. An exempt quote (discount reason with exemption) or one whose
+        /// items add up to zero is first marked with payment status "999".
+        /// </summary>
+        public async Task<DTOOrcamentoVelvibexConnect> SincronizarVelvibexConnectAsync(int orpNum)
+        {
+            var orc = await _orcamentoRepository.BuscarOrpPorNumTrackingAsync(orpNum);
+
+            if (orc is null) throw new SmartErrorException("Orçamento não encontrado");
+
+            decimal valorTotal = await _orcamentoRepository.SomarValorIopsAsync(orpNum);
+
+            if (orc.OrpTdcMtvCod is not null && await _orcamentoRepository.VerificaIsencaoAsync(orc.OrpTdcMtvCod) || valorTotal == 0.0M)
+            {
+                orc.OrpPgtCodStatus = "999";
+                await PersistirComAuditoriaAsync();
+            }
+
+            return await _velvibexConnectService.EnviaOrcamentoSigop(orc);
         }
 
         private async Task<DTOOrcamento> AtualizarOrcamentoExistenteAsync(DTOOrcamento dtoOrp)

@@ -42,11 +42,11 @@ namespace Smart.Infrastructure.Persistence.Repositories.Clinico
                          && (a.AppTipo == "A" || a.AppTipo == "I")
                          && (
                              (hspNum != null && (a.AppChvInt == pacReg || a.AppChvInt == null)
-                                             && a.HspNum == hspNum)
+                                             && a.AppHspNum == hspNum)
                              ||
                              (a.AppChv == pacReg.ToString()
-                                 && (a.HspNum == null || a.HspNum == lv2)
-                                 && (a.AppCod == tapcod_lv2 || a.AppCod == tapcod_lv2p))
+                                 && (a.AppHspNum == null || a.AppHspNum == lv2)
+                                 && (a.AppTapCod == tapcod_lv2 || a.AppTapCod == tapcod_lv2p))
                          ));
 
             // Rows with AppInativo null pass this filter, so only "S" counts as inactive.
@@ -56,22 +56,22 @@ namespace Smart.Infrastructure.Persistence.Repositories.Clinico
             // Inner join: an alert whose code has no row in Taps is dropped from the result.
             var resultado = await (
                 from a in apps
-                join ta in _context.Taps on a.AppCod equals ta.TapCod
+                join ta in _context.Taps on a.AppTapCod equals ta.TapCod
                 select new DTOAlergiaDetalhe
                 {
-                    CodigoTipo = a.AppCod ?? "",
+                    CodigoTipo = a.AppTapCod ?? "",
                     TipoDescricao = ta.TapDescr ?? "",
-                    Tipo = ta.TapTipo == "I" ? Tipo.Intolerancia : Tipo.Alergia,
+                    Tipo = (ta.TapTipo == "I" ? Tipo.Intolerancia : Tipo.Alergia).ToString(),
                     Detalhe = a.AppDesc,
-                    NivelApp = a.HspNum == hspNum ? "lv1" : "lv2",
-                    CodigoSubstancia = a.PatCod,
-                    SubstanciaDescricao = a.Pat != null ? a.Pat.PatNome : null,
+                    NivelApp = a.AppHspNum == hspNum ? "lv1" : "lv2",
+                    CodigoSubstancia = a.AppPatCod,
+                    SubstanciaDescricao = _context.Pats.Where(p => p.PatCod == a.AppPatCod).Select(p => p.PatNome).FirstOrDefault(),
                     CodigoCid = a.CidCod,
-                    CidDescricao = a.Cid != null ? a.Cid.CidNome : null,
+                    CidDescricao = _context.Cids.Where(c => c.CidCod == a.CidCod.ToString()).Select(c => c.CidNome).FirstOrDefault(),
                     Inativo = a.AppInativo == "S",
-                    UsuarioRegistro = a.UsrReg ?? "",
-                    DataRegistro = a.DtReg,
-                    HsdNum = a.HsdNum,
+                    UsuarioRegistro = a.AppRegUsrLogin ?? "",
+                    DataRegistro = a.AppRegDthr,
+                    HsdNum = a.AppHspNum,
                     MedCod = a.MedCod
                 }
             ).ToListAsync();

@@ -138,7 +138,7 @@ namespace Smart.Infrastructure
 
         /// <summary>
         /// Returns a new, unopened connection that the caller must dispose; the type must be
-        /// exactly "SQLSERVER" or "ORACLE", case-sensitive.
+        /// exactly "SQLSERVER", "ORACLE" or "SQLITE", case-sensitive.
         /// </summary>
         public IDbConnection GetConnection()
         {
@@ -148,6 +148,8 @@ namespace Smart.Infrastructure
                     return new SqlConnection(_infoBancoService._connectionString);
                 case "ORACLE":
                     return new OracleConnection(_infoBancoService._connectionString);
+                case "SQLITE":
+                    return Smart.Sqlite.SqliteFuncoes.NovaConexao(_infoBancoService._connectionString);
                 default:
                     throw new ArgumentException("Tipo de banco de dados não suportado");
             }

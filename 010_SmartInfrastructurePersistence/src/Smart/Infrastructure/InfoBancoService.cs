@@ -1,3 +1,4 @@
+using Microsoft.Data.Sqlite;
 using Oracle.ManagedDataAccess.Client;
 using System.Data.SqlClient;
 
@@ -29,10 +30,13 @@ namespace Smart.Infrastructure
 
 
         /// <summary>
-        /// Any type other than "SQLSERVER" is parsed as an Oracle connection string.
+        /// Any type other than "SQLSERVER" or "SQLITE" is parsed as an Oracle connection string.
         /// </summary>
         public string GetDataBaseName()
         {
+            // SQLite's database is its file.
+            if (_tipoBanco == "SQLITE")
+                return new SqliteConnectionStringBuilder(_connectionString).DataSource;
             if (_tipoBanco == "SQLSERVER")
             {
                 SqlConnectionStringBuilder builder = new SqlConnectionStringBuilder(_connectionString);
@@ -52,6 +56,8 @@ namespace Smart.Infrastructure
         /// </summary>
         public string GetPwdDataBase()
         {
+            if (_tipoBanco == "SQLITE")
+                return new SqliteConnectionStringBuilder(_connectionString).Password;
             if (_tipoBanco == "SQLSERVER")
             {
                 SqlConnectionStringBuilder builder = new SqlConnectionStringBuilder(_connectionString);
@@ -66,6 +72,8 @@ namespace Smart.Infrastructure
 
         public string GetServidorDataBase()
         {
+            if (_tipoBanco == "SQLITE")
+                return new SqliteConnectionStringBuilder(_connectionString).DataSource;
             if (_tipoBanco == "SQLSERVER")
             {
                 SqlConnectionStringBuilder builder = new SqlConnectionStringBuilder(_connectionString);
@@ -80,6 +88,9 @@ namespace Smart.Infrastructure
 
         public string GetUsuarioDatabase()
         {
+            // SQLite has no users.
+            if (_tipoBanco == "SQLITE")
+                return string.Empty;
             if (_tipoBanco == "SQLSERVER")
             {
                 SqlConnectionStringBuilder builder = new SqlConnectionStringBuilder(_connectionString);

@@ -1,5 +1,6 @@
 using Microsoft.AspNetCore.Http;
 using Smart.Application.Interfaces;
+using Smart.Application.ServiceUtil;
 using Smart.Domain.Entities;
 using System.Security.Claims;
 
@@ -29,6 +30,10 @@ namespace SmartLabApoio.Api.Middleware
                 {
                     Usuario = usuario
                 };
+                // The shared services (OrdemServicoService, AuditoriaRepository...) read the user from IRequestContext.
+                context.RequestServices.GetRequiredService<IRequestContext>().ClaimSmart = new ClaimsSmart { Usuario = usuario };
+                // Without a sector in the token the unit's hour comes from sector "999", as for a request without claims.
+                await context.RequestServices.GetRequiredService<FusoHorario>().SetUtc("999");
             }
 
             await _next(context);

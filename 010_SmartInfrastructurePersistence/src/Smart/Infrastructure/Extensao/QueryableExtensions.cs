@@ -1,5 +1,4 @@
 using Microsoft.EntityFrameworkCore;
-using Smart.Domain.Restritor;
 
 namespace Smart.Infrastructure.Extensao;
 

@@ -159,17 +159,22 @@ public static class SetDbsContextExtensions
         
         options.AddInterceptors(new QueryInterceptor());
         
-        // Any value other than SQLSERVER, matched ignoring case, is treated as Oracle.
-        if (tipoBanco.Equals("SQLSERVER", StringComparison.OrdinalIgnoreCase))
+        // SQLITE is the stand-in database; any other value than SQLSERVER or SQLITE, matched
+        // ignoring case, is treated as Oracle.
+        if (tipoBanco.Equals("SQLITE", StringComparison.OrdinalIgnoreCase))
+        {
+            options.UseSqlite(connectionString).AddInterceptors(new Smart.Sqlite.SqliteFuncoes());
+        }
+        else if (tipoBanco.Equals("SQLSERVER", StringComparison.OrdinalIgnoreCase))
         {
             options.UseSqlServer(connectionString);
         }
         else
         {
-            // Defaults to the 12 setting when the version is empty or does not name an
+            // Defaults to the 19 setting (the oldest the provider offers) when the version is empty or does not name an
             // OracleSQLCompatibility member; a bare number such as "11" names no member, though
             // Enum.TryParse also accepts numeric strings.
-            var compatibility = OracleSQLCompatibility.DatabaseVersion12;
+            var compatibility = OracleSQLCompatibility.DatabaseVersion19;
 
             if (!string.IsNullOrEmpty(versaoOracle) &&
                 Enum.TryParse<OracleSQLCompatibility>(versaoOracle, ignoreCase: true, out var parsed))

@@ -4,7 +4,7 @@ using Microsoft.EntityFrameworkCore;
 using Smart.Application.Interfaces;
 using Smart.Application.ServiceUtil;
 using Smart.Domain.Entities;
-using Smart.Domain.Enum;
+using Ini = Smart.Application.ServiceUtil.Ini;
 using Smart.Infrastructure.Persistence.Context;
 
 namespace Smart.Infrastructure.Integracao;

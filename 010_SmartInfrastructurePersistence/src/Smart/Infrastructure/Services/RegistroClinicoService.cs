@@ -5,7 +5,6 @@ using System.Collections.Generic;
 using System.Net.Http.Headers;
 using System.Text.Json;
 using System.Threading.Tasks;
-using Smart.Application.DTO.Pac;
 using System.Linq;
 using Smart.Application.Interfaces.Repositories;
 using Smart.Application.DTO.RCL;

@@ -1,0 +1,7 @@
+namespace Smart.Application.DTO.OdontogramaMod;
+
+public class DTOPsv
+{
+    public int? PsvCod { get; set; }
+    public string PsvDescr { get; set; }
+}

@@ -1,0 +1,206 @@
+using System.IdentityModel.Tokens.Jwt;
+using System.Net;
+using System.Net.Http.Headers;
+using System.Security.Claims;
+using System.Text;
+using System.Text.Json;
+using Microsoft.AspNetCore.Mvc;
+using Microsoft.AspNetCore.Mvc.Testing;
+using Microsoft.EntityFrameworkCore;
+using Microsoft.Extensions.Configuration;
+using Microsoft.Extensions.DependencyInjection;
+using Microsoft.IdentityModel.Tokens;
+using Smart.Infrastructure.Persistence.Context;
+using Smart.Token;
+using Smart.Util;
+
+namespace BackEnd.Tests;
+
+/// <summary>
+/// Points the programs at a fresh copy of the seeded SQLite stand-in. The settings name environment
+/// variables (003/004 appsettings.json), so the values are set there, in plain text
+/// (UtilFormatarDados.Decrypt passes plain text through).
+/// </summary>
+internal static class BancoDeTeste
+{
+    public const string Ambiente = "TESTE";
+    public const string Versao = "1.0.0-teste";
+
+    public static void Preparar()
+    {
+        var semeado = Environment.GetEnvironmentVariable("SMART_BANCO_SEMEADO")
+            ?? throw new InvalidOperationException("SMART_BANCO_SEMEADO: caminho do banco SQLite semeado pela ferramenta de stubs/.");
+        var copia = Path.Combine(Path.GetTempPath(), $"smart-teste-{Guid.NewGuid():N}.db");
+        File.Copy(semeado, copia);
+
+        Environment.SetEnvironmentVariable("SMART_CONEXAO", $"Data Source={copia}");
+        Environment.SetEnvironmentVariable("SMART_TIPO_DB", "SQLITE");
+        Environment.SetEnvironmentVariable("SMART_TIPO_AMBIENTE", Ambiente);
+        Environment.SetEnvironmentVariable("SMART_VERSAO_ORACLE", "19");
+        Environment.SetEnvironmentVariable("VERSAO", Versao);
+        Environment.SetEnvironmentVariable("Jwt__Secret", "chave-de-teste-dos-programas-smart-0123456789");
+    }
+}
+
+/// <summary>The programs read process-wide settings at start, so their tests never run side by side.</summary>
+[CollectionDefinition("Programas", DisableParallelization = true)]
+public sealed class ProgramasCollection { }
+
+public sealed class SmartApiFactory : WebApplicationFactory<Program>
+{
+    public SmartApiFactory()
+    {
+        BancoDeTeste.Preparar();
+        _ = Services;
+    }
+}
+
+[Collection("Programas")]
+public class ApiTests : IClassFixture<SmartApiFactory>
+{
+    private readonly SmartApiFactory _factory;
+
+    public ApiTests(SmartApiFactory factory)
+    {
+        _factory = factory;
+    }
+
+    public static IEnumerable<object[]> Controllers =>
+        typeof(Program).Assembly.GetTypes()
+            .Where(t => typeof(ControllerBase).IsAssignableFrom(t) && !t.IsAbstract)
+            .Select(t => new object[] { t.FullName });
+
+    [Theory]
+    [MemberData(nameof(Controllers))]
+    public void Controller_ResolveDoContainer(string controller)
+    {
+        using var scope = _factory.Services.CreateScope();
+        var tipo = typeof(Program).Assembly.GetType(controller);
+
+        Assert.NotNull(ActivatorUtilities.CreateInstance(scope.ServiceProvider, tipo));
+    }
+
+    [Fact]
+    public async Task Versao_RespondeSemToken()
+    {
+        var resposta = await _factory.CreateClient().GetAsync("/Versao");
+
+        Assert.Equal(HttpStatusCode.OK, resposta.StatusCode);
+        using var json = JsonDocument.Parse(await resposta.Content.ReadAsStringAsync());
+        Assert.Equal(BancoDeTeste.Versao, json.RootElement.GetProperty("versao").GetString());
+    }
+
+    [Fact]
+    public async Task Convenio_ComToken_RespondeAsLinhasDoBanco()
+    {
+        var esperados = Banco(db => db.Cnvs.AsNoTracking().Where(c => c.CnvCod != null).Select(c => c.CnvCod.Trim()).ToList());
+        Assert.NotEmpty(esperados);
+
+        var resposta = await Cliente().GetAsync("/Convenio");
+
+        Assert.Equal(HttpStatusCode.OK, resposta.StatusCode);
+        Assert.Equal(esperados.OrderBy(c => c), await CodigosDeConvenio(resposta));
+    }
+
+    [Fact]
+    public async Task ParametroQCifrado_FiltraComoAQueryString()
+    {
+        var codigo = Banco(db => db.Cnvs.AsNoTracking().Where(c => c.CnvCod != null).Select(c => c.CnvCod.Trim()).First());
+        var q = Convert.ToBase64String(Encoding.UTF8.GetBytes(JsonSerializer.Serialize(new { cnvCod = codigo })))
+            .TrimEnd('=').Replace('+', '-').Replace('/', '_');
+
+        var resposta = await Cliente().GetAsync($"/Convenio?q={q}");
+
+        Assert.Equal(HttpStatusCode.OK, resposta.StatusCode);
+        Assert.Equal(new[] { codigo }, await CodigosDeConvenio(resposta));
+    }
+
+    [Theory]
+    [InlineData("sem-token", "Dados inválidos na comunicação[4].")]
+    [InlineData("assinado-com-outra-chave", "Dados inválidos na comunicação[4].")]
+    [InlineData("sem-claim-dados", "Dados inválidos na comunicação[4].")]
+    [InlineData("usuario-fora-da-tabela-usr", "Acesso bloqueado.")]
+    public async Task ChamadaSemAcessoValido_Responde401(string caso, string mensagem)
+    {
+        var configuracao = _factory.Services.GetRequiredService<IConfiguration>();
+        string token = caso switch
+        {
+            "sem-token" => null,
+            "assinado-com-outra-chave" => TokenSmart.Gerar(
+                new ConfigurationBuilder().AddConfiguration(configuracao)
+                    .AddInMemoryCollection(new Dictionary<string, string> { ["Jwt:Secret"] = "outra-chave-que-a-api-nao-conhece-0123456789" }).Build(),
+                BancoDeTeste.Ambiente, UsuarioDoSeed(), UnidadeDoSeed()),
+            "sem-claim-dados" => new JwtSecurityTokenHandler().WriteToken(new JwtSecurityToken(
+                configuracao["Jwt:Issuer"], configuracao["Jwt:Audience"], new[] { new Claim("usr", UsuarioDoSeed()) },
+                DateTime.UtcNow, DateTime.UtcNow.AddHours(1),
+                new SigningCredentials(new SymmetricSecurityKey(Encoding.UTF8.GetBytes(configuracao["Jwt:Secret"])), SecurityAlgorithms.HmacSha256))),
+            _ => TokenSmart.Gerar(configuracao, BancoDeTeste.Ambiente, "NINGUEM_" + Guid.NewGuid().ToString("N")[..8], UnidadeDoSeed())
+        };
+        var cliente = _factory.CreateClient();
+        if (token != null)
+            cliente.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Bearer", token);
+
+        var resposta = await cliente.GetAsync("/Convenio");
+
+        Assert.Equal(HttpStatusCode.Unauthorized, resposta.StatusCode);
+        Assert.StartsWith(mensagem, await resposta.Content.ReadAsStringAsync());
+    }
+
+    [Fact]
+    public async Task HorarioUnidade_RespondeAHoraUtcDeslocadaPeloFusoDoSetor()
+    {
+        var resposta = await Cliente().GetAsync("/Util/horarioUnidade");
+
+        Assert.Equal(HttpStatusCode.OK, resposta.StatusCode);
+        var hora = JsonSerializer.Deserialize<DateTime>(await resposta.Content.ReadAsStringAsync());
+        var deslocamento = hora - DateTime.UtcNow;
+        Assert.InRange(Math.Abs(deslocamento.TotalHours), 0, 14);
+        Assert.InRange(Math.Abs(deslocamento.TotalMinutes - Math.Round(deslocamento.TotalHours) * 60), 0, 2);
+    }
+
+    /// <summary>
+    /// ExceptionHandlingMiddleware: a known warning keeps its own status (490) and message; any
+    /// other error answers 491 with the generic notice.
+    /// </summary>
+    [Theory]
+    [InlineData("POST", "/Os", "{\"osmStr\":\"ZZZ\"}", 490, "aviso", "Setor solicitante não encontrado")]
+    [InlineData("GET", "/Convenio/convenio-unidade?strCod=ZZZ", null, 491, "aviso", "Ocorreu um erro inesperado")]
+    public async Task ErroNaChamada_RespondeComOCodigoDoTipoDeErro(string metodo, string url, string corpo, int status, string campo, string inicio)
+    {
+        var cliente = Cliente();
+        cliente.DefaultRequestHeaders.Add("setorLogado", UtilFormatarDados.Encrypt("ZZZ"));
+        var pedido = new HttpRequestMessage(new HttpMethod(metodo), url);
+        if (corpo != null)
+            pedido.Content = new StringContent(corpo, Encoding.UTF8, "application/json");
+
+        var resposta = await cliente.SendAsync(pedido);
+
+        Assert.Equal(status, (int)resposta.StatusCode);
+        using var json = JsonDocument.Parse(await resposta.Content.ReadAsStringAsync());
+        Assert.StartsWith(inicio, json.RootElement.GetProperty(campo).GetString());
+    }
+
+    private HttpClient Cliente()
+    {
+        var token = TokenSmart.Gerar(_factory.Services.GetRequiredService<IConfiguration>(), BancoDeTeste.Ambiente, UsuarioDoSeed(), UnidadeDoSeed());
+        var cliente = _factory.CreateClient();
+        cliente.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Bearer", token);
+        return cliente;
+    }
+
+    private string UsuarioDoSeed() => Banco(db => db.Usrs.AsNoTracking().Select(u => u.UsrLogin.Trim()).First());
+
+    private string UnidadeDoSeed() => Banco(db => db.Strs.AsNoTracking().Select(s => s.StrCod.Trim()).First());
+
+    private T Banco<T>(Func<SmartDbContext, T> consulta)
+    {
+        using var scope = _factory.Services.CreateScope();
+        return consulta(scope.ServiceProvider.GetRequiredService<SmartDbContext>());
+    }
+
+    private static async Task<List<string>> CodigosDeConvenio(HttpResponseMessage resposta)
+    {
+        using var json = JsonDocument.Parse(await resposta.Content.ReadAsStringAsync());
+        return json.RootElement.EnumerateArray().Select(c => c.GetProperty("cnvCod").GetString().Trim()).OrderBy(c => c).ToList();
+    }
+}
