@@ -3,5 +3,5 @@ namespace Smart.Domain.Entities;
 public class Apcp
 {
     public string ApcpFilialPraptorStrCod { get; set; }
-    public int? ApcpFilialPraptorLocCod { get; set; }
+    public string ApcpFilialPraptorLocCod { get; set; }
 }

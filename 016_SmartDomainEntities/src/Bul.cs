@@ -95,6 +95,7 @@ namespace Smart.Domain.Entities
         public virtual ICollection<Bul> InverseBulBulMedDilNavigation { get; set; } = new List<Bul>();
         public virtual ICollection<Psc> Pscs { get; set; } = new List<Psc>();
         public string BulCod { get; set; }
+        public string BulNomGen { get; set; }
         public string BulVadm { get; set; }
         public string BulUsoHosp { get; set; }
         public string BulSilNumero { get; set; }

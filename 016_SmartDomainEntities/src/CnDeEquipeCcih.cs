@@ -11,4 +11,6 @@ public class CnDeEquipeCcih
     public DateTime? CndeqHistoricoDataFim { get; set; }
     public int? CndeqNum { get; set; }
     public int? CndeqCentroCod { get; set; }
+    public string CndeqLocCod { get; set; }
+    public string CndeqNome { get; set; }
 }

@@ -525,6 +525,8 @@ public class Cnv
 
     public string? CnvIndApiAgenda { get; set; }
 
+    public string? CnvStrCodPed { get; set; }
+
     /// <summary>
     /// Collections start empty rather than null, so callers can add or enumerate without a null
     /// check.

@@ -7,4 +7,5 @@ public class Inmi
     public string InmSitCod { get; set; }
     public string InmTipCod { get; set; }
     public string InmIni { get; set; }
+    public string InmSevImd { get; set; }
 }

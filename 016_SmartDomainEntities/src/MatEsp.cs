@@ -2,5 +2,6 @@ namespace Smart.Domain.Entities;
 
 public class MatEsp
 {
-    public int? MatCod { get; set; }
+    public string MatCod { get; set; }
+    public string MatDescricao { get; set; }
 }

@@ -2,5 +2,7 @@ namespace Smart.Domain.Entities;
 
 public class Movi
 {
-    public int? MoviCod { get; set; }
+    public string MoviCod { get; set; }
+    public string MoviNom { get; set; }
+    public string MoviNomGen { get; set; }
 }

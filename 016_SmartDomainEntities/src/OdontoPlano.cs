@@ -101,7 +101,6 @@ public partial class OdontoPlano
     public decimal? Qtde { get; set; }
     public string PlanoValOrcGlosa { get; set; }
     public int? Psv { get; set; }
-    public int? PlanoOdontogramaCod { get; set; }
     public string PlanoRclCod { get; set; }
     public string PlanoDescr { get; set; }
 }

@@ -5,4 +5,5 @@ public class Ord
     public int? OrdOrgCod { get; set; }
     public int? OrdNum { get; set; }
     public string OrdIte { get; set; }
+    public string OrdFaprDescLista { get; set; }
 }

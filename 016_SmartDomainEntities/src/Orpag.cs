@@ -14,5 +14,4 @@ public partial class Orpag
 
     public string? OrpagStrSolicIndAll { get; set; }
     public int? OrpagPac { get; set; }
-    public string OrpagEmp { get; set; }
 }

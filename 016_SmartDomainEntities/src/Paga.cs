@@ -14,8 +14,8 @@ public class Paga
     public string PagaEndObservacao { get; set; }
     public string PagaPcs { get; set; }
     public int? PagaFpa { get; set; }
-    public int? PagaStrCod { get; set; }
-    public int? PagaLocCod { get; set; }
+    public string PagaStrCod { get; set; }
+    public string PagaLocCod { get; set; }
     public string PagaUsrLogin { get; set; }
     public DateTime? PagaDthrReg { get; set; }
     public string PagaIndStatus { get; set; }

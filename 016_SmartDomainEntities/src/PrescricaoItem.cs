@@ -5,5 +5,6 @@ public class PrescricaoItem
     public string PrisPatCod { get; set; }
     public int? PrisHspCod { get; set; }
     public int? PrisPacCod { get; set; }
-    public string Prescricao { get; set; }
+    public string PresSituacao { get; set; }
+    public decimal PrisConsumo { get; set; }
 }

@@ -262,7 +262,7 @@ public partial class Psc
     public virtual Bvi? PscViaNavigation { get; set; }
     public string PscMatPadronizado { get; set; }
     public string PscSoliNom { get; set; }
-    public bool? IsPrescrFeitaFarmacia { get; set; }
+    public bool IsPrescrFeitaFarmacia { get; set; }
     public DateTime? PscDataInt { get; set; }
     public List<yx<string, decimal, string, string, string, string, string>> Composicoes { get; set; }
     public DateTime? PscDth { get; set; }
@@ -284,4 +284,7 @@ public partial class Psc
     public string PscDoseInf { get; set; }
     public string PscPsn { get; set; }
     public string PscObs1 { get; set; }
+    public int? PscOridOrg { get; set; }
+    public int? PscOridNum { get; set; }
+    public string PscOridIte { get; set; }
 }

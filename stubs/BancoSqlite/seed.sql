@@ -30,8 +30,8 @@ INSERT INTO tab (tab_cod, tab_nome, tab_del_logica, tab_padrao) VALUES ('TAB', '
 INSERT INTO cnv (CNV_COD, CNV_NOME, CNV_RSOC, CNV_TAB, CNV_TABM, CNV_BASE, CNV_STAT, CNV_TIPO, CNV_EMP_COD, CNV_MFIM_URG_SAB)
 VALUES ('PAR', 'PARTICULAR', 'PARTICULAR', 'TAB', 'TAB', 'TAB', 'A', 'P', 1, 0);
 INSERT INTO cot (cot_umo_sigla, cot_cnv_cod, cot_dt_inic, cot_dt_final, cot_valor) VALUES ('R$', 'PAR', '2000-01-01 00:00:00', '2099-12-31 00:00:00', 1);
-INSERT INTO smk (SMK_TIPO, SMK_COD, SMK_NOME, SMK_ROT, SMK_STR, SMK_SUS_VALOR_SANEST, SMK_EXS_COD) VALUES ('S', 'HEMO', 'HEMOGRAMA', 'HEMOGRAMA', '001', 0, 0);
-INSERT INTO smk (SMK_TIPO, SMK_COD, SMK_NOME, SMK_ROT, SMK_STR, SMK_SUS_VALOR_SANEST, SMK_EXS_COD) VALUES ('S', 'GLI', 'GLICOSE', 'GLICOSE', '001', 0, 0);
+INSERT INTO smk (SMK_TIPO, SMK_COD, SMK_NOME, SMK_ROT, SMK_STR, SMK_SUS_VALOR_SANEST, SMK_EXS_COD, SMK_OSM_HSP) VALUES ('S', 'HEMO', 'HEMOGRAMA', 'HEMOGRAMA', '001', 0, 0, 0);
+INSERT INTO smk (SMK_TIPO, SMK_COD, SMK_NOME, SMK_ROT, SMK_STR, SMK_SUS_VALOR_SANEST, SMK_EXS_COD, SMK_OSM_HSP) VALUES ('S', 'GLI', 'GLICOSE', 'GLICOSE', '001', 0, 0, 0);
 INSERT INTO pre (pre_tab_cod, pre_smk_tipo, pre_smk_cod, pre_umo_sigla, pre_vlr_p1,
   pre_vl_co_1, pre_vl_co_2, pre_vl_co_3, pre_vl_co_4, pre_vl_co_5, pre_vl_co_6, pre_vl_copartic_1, pre_vl_copartic_2, pre_vl_copartic_3, pre_vl_copartic_4, pre_vl_copartic_5, pre_vl_copartic_6)
 VALUES ('TAB', 'S', 'HEMO', 'R$', 25, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0);

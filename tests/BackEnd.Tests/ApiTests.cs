@@ -10,6 +10,7 @@ using Microsoft.EntityFrameworkCore;
 using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.DependencyInjection;
 using Microsoft.IdentityModel.Tokens;
+using Smart.BancoSqlite;
 using Smart.Infrastructure.Persistence.Context;
 using Smart.Token;
 using Smart.Util;
@@ -17,8 +18,8 @@ using Smart.Util;
 namespace BackEnd.Tests;
 
 /// <summary>
-/// Points the programs at a fresh copy of the seeded SQLite stand-in. The settings name environment
-/// variables (003/004 appsettings.json), so the values are set there, in plain text
+/// Points the programs at a new seeded SQLite stand-in (stubs/BancoSqlite). The settings name
+/// environment variables (003/004 appsettings.json), so the values are set there, in plain text
 /// (UtilFormatarDados.Decrypt passes plain text through).
 /// </summary>
 internal static class BancoDeTeste
@@ -28,12 +29,9 @@ internal static class BancoDeTeste
 
     public static void Preparar()
     {
-        var semeado = Environment.GetEnvironmentVariable("SMART_BANCO_SEMEADO")
-            ?? throw new InvalidOperationException("SMART_BANCO_SEMEADO: caminho do banco SQLite semeado pela ferramenta de stubs/.");
-        var copia = Path.Combine(Path.GetTempPath(), $"smart-teste-{Guid.NewGuid():N}.db");
-        File.Copy(semeado, copia);
+        var arquivo = BancoSqlite.Criar(Path.Combine(Path.GetTempPath(), $"smart-teste-{Guid.NewGuid():N}.db"));
 
-        Environment.SetEnvironmentVariable("SMART_CONEXAO", $"Data Source={copia}");
+        Environment.SetEnvironmentVariable("SMART_CONEXAO", $"Data Source={arquivo}");
         Environment.SetEnvironmentVariable("SMART_TIPO_DB", "SQLITE");
         Environment.SetEnvironmentVariable("SMART_TIPO_AMBIENTE", Ambiente);
         Environment.SetEnvironmentVariable("SMART_VERSAO_ORACLE", "19");

@@ -41,6 +41,7 @@ public static class BulModelBuilderExtensions
             entity.Property(e => e.BulUsoHosp).HasColumnName("BUL_USO_HOSP");
             entity.Property(e => e.BulSilNumero).HasColumnName("BUL_SIL_NUMERO");
             entity.Property(e => e.BulCod).HasColumnName("BUL_COD");
+            entity.Property(e => e.BulNomGen).HasColumnName("BUL_NOM_GEN");
 
             entity.ToTable("bul");
 

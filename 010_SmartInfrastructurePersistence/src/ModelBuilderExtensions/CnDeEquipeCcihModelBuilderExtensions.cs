@@ -13,6 +13,8 @@ public static class CnDeEquipeCcihModelBuilderExtensions
         {
             entity.HasNoKey();
             entity.Property(e => e.CndeqCentroCod).HasColumnName("CNDEQ_CENTRO_COD");
+            entity.Property(e => e.CndeqLocCod).HasColumnName("CNDEQ_LOC_COD");
+            entity.Property(e => e.CndeqNome).HasColumnName("CNDEQ_NOME");
             entity.Property(e => e.CndeqNum).HasColumnName("CNDEQ_NUM");
             entity.Property(e => e.CndeqCod).HasColumnName("CNDEQ_COD");
             entity.Property(e => e.CndeqTipo).HasColumnName("CNDEQ_TIPO");

@@ -513,6 +513,12 @@ public static class CnvModelBuilderExtensions
                 .HasDefaultValue("N")
                 .HasColumnName("cnv_ind_api_agenda");
 
+            entity.Property(e => e.CnvStrCodPed)
+                .HasMaxLength(3)
+                .IsUnicode(false)
+                .IsFixedLength()
+                .HasColumnName("cnv_str_cod_ped");
+
             entity.Property(e => e.CnvIndBiometria)
                 .IsFixedLength()
                 .IsUnicode(false)

@@ -17,6 +17,7 @@ public static class InmiModelBuilderExtensions
             entity.Property(e => e.InmSitCod).HasColumnName("INM_SIT_COD");
             entity.Property(e => e.InmTipCod).HasColumnName("INM_TIP_COD");
             entity.Property(e => e.InmIni).HasColumnName("INM_INI");
+            entity.Property(e => e.InmSevImd).HasColumnName("INM_SEV_IMD");
 
             entity.ToTable("INMI");
         });

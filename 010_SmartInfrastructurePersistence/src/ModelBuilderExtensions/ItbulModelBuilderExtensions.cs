@@ -15,6 +15,10 @@ public static class ItbulModelBuilderExtensions
             entity.Property(e => e.ItbulDoseAplicada).HasColumnName("ITBUL_DOSE_APLICADA");
             entity.Property(e => e.PatCod).HasColumnName("PAT_COD");
             entity.Property(e => e.Bul).HasColumnName("BUL");
+            entity.Property(e => e.ItapPacReg).HasColumnName("ITAP_PAC_REG");
+            entity.Property(e => e.ItapHspNum).HasColumnName("ITAP_HSP_NUM");
+            entity.Property(e => e.BulDthrEnvio).HasColumnName("BUL_DTHR_ENVIO");
+            entity.Property(e => e.BulDthrEnvioLocal).HasColumnName("BUL_DTHR_ENVIO_LOCAL");
 
             entity.ToTable("ITBUL");
         });

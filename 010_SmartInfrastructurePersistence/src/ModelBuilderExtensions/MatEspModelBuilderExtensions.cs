@@ -13,6 +13,7 @@ public static class MatEspModelBuilderExtensions
         {
             entity.HasNoKey();
             entity.Property(e => e.MatCod).HasColumnName("MAT_COD");
+            entity.Property(e => e.MatDescricao).HasColumnName("MAT_DESCRICAO");
 
             entity.ToTable("MAT_ESP");
         });

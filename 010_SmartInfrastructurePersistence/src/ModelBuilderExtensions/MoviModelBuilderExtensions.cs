@@ -13,6 +13,8 @@ public static class MoviModelBuilderExtensions
         {
             entity.HasNoKey();
             entity.Property(e => e.MoviCod).HasColumnName("MOVI_COD");
+            entity.Property(e => e.MoviNom).HasColumnName("MOVI_NOM");
+            entity.Property(e => e.MoviNomGen).HasColumnName("MOVI_NOM_GEN");
 
             entity.ToTable("MOVI");
         });

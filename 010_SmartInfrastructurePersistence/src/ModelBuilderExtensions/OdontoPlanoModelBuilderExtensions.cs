@@ -26,7 +26,6 @@ public static class OdontoPlanoModelBuilderExtensions
             entity.Property(e => e.Qtde).HasColumnName("QTDE");
             entity.Property(e => e.PlanoValOrcGlosa).HasColumnName("PLANO_VAL_ORC_GLOSA");
             entity.Property(e => e.Psv).HasColumnName("PSV");
-            entity.Property(e => e.PlanoOdontogramaCod).HasColumnName("PLANO_ODONTOGRAMA_COD");
             entity.Property(e => e.PlanoRclCod).HasColumnName("PLANO_RCL_COD");
 
             entity.ToTable("odonto_plano");

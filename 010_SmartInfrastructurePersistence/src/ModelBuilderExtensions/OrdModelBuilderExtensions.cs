@@ -15,6 +15,7 @@ public static class OrdModelBuilderExtensions
             entity.Property(e => e.OrdOrgCod).HasColumnName("ORD_ORG_COD");
             entity.Property(e => e.OrdNum).HasColumnName("ORD_NUM");
             entity.Property(e => e.OrdIte).HasColumnName("ORD_ITE");
+            entity.Property(e => e.OrdFaprDescLista).HasColumnName("ORD_FAPR_DESC_LISTA");
 
             entity.ToTable("ORD");
         });

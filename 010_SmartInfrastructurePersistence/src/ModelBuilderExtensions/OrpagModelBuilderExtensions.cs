@@ -21,7 +21,6 @@ public static class OrpagModelBuilderExtensions
             // them.
             entity.HasNoKey();
             entity.Property(e => e.OrpagPac).HasColumnName("ORPAG_PAC");
-            entity.Property(e => e.OrpagEmp).HasColumnName("ORPAG_EMP");
 
             entity.ToTable("orpag");
 

@@ -15,7 +15,8 @@ public static class PrescricaoItemModelBuilderExtensions
             entity.Property(e => e.PrisPatCod).HasColumnName("PRIS_PAT_COD");
             entity.Property(e => e.PrisHspCod).HasColumnName("PRIS_HSP_COD");
             entity.Property(e => e.PrisPacCod).HasColumnName("PRIS_PAC_COD");
-            entity.Property(e => e.Prescricao).HasColumnName("PRESCRICAO");
+            entity.Property(e => e.PresSituacao).HasColumnName("PRES_SITUACAO");
+            entity.Property(e => e.PrisConsumo).HasColumnName("PRIS_CONSUMO");
 
             entity.ToTable("PRESCRICAO_ITEM");
         });

@@ -39,6 +39,9 @@ public static class PscModelBuilderExtensions
             entity.Property(e => e.PscDoseInf).HasColumnName("PSC_DOSE_INF");
             entity.Property(e => e.PscPsn).HasColumnName("PSC_PSN");
             entity.Property(e => e.PscObs1).HasColumnName("PSC_OBS1");
+            entity.Property(e => e.PscOridOrg).HasColumnName("PSC_ORID_ORG");
+            entity.Property(e => e.PscOridNum).HasColumnName("PSC_ORID_NUM");
+            entity.Property(e => e.PscOridIte).HasColumnName("PSC_ORID_ITE");
             entity.Property(e => e.PscCodPsc).HasColumnName("PSC_COD_PSC");
             entity.Property(e => e.PscDesc).HasColumnName("PSC_DESC");
             entity.Property(e => e.PscApres).HasColumnName("PSC_APRES");

@@ -141,23 +141,23 @@ namespace Smart.Infrastructure.Persistence.Repositories
             // match Horario's property names for SqlQuery to map them.
             return await _context.Database
        .SqlQuery<Horario>(
-           $"SELECT " +
-           $"    HORARIO_ID as id, " +
-           $"    HORARIO_PSV_COD AS prestador, " +
-           $"    HORARIO_CTF_COD AS classe, " +
-           $"    HORARIO_CTF_TIPO as tipo, " +
-           $"    HORARIO_DIA_SEMANA AS dia, " +
-           $"    HORARIO_TIPO AS tipo_horario, " +
-           $"    HORARIO_LOC_COD AS local, " +
-           $"    CAST(HORARIO_INICIO AS DATE) AS inicio, " +
-           $"    CAST(HORARIO_FINAL AS DATE) AS final, " +
-           $"    HORARIO_DURACAO AS duracao, " +
-           $"    HORARIO_TOLERANCIA AS tolerancia " +
-           $"FROM HORARIO " +
-           $"WHERE HORARIO_DTHR_CANC IS NULL " +
-           $"  AND (HORARIO_DTHR_CANC >= GETDATE() OR HORARIO_DTHR_CANC IS NULL) " +
-           $"  AND (( HORARIO_TIPO = 'N' ) OR ( HORARIO_INICIO < {inicio} AND {fim} < HORARIO_FINAL )) " +
-           $"ORDER BY HORARIO_CTF_COD ASC"
+           $@"SELECT 
+               HORARIO_ID as id, 
+               HORARIO_PSV_COD AS prestador, 
+               HORARIO_CTF_COD AS classe, 
+               HORARIO_CTF_TIPO as tipo, 
+               HORARIO_DIA_SEMANA AS dia, 
+               HORARIO_TIPO AS tipo_horario, 
+               HORARIO_LOC_COD AS local, 
+               CAST(HORARIO_INICIO AS DATE) AS inicio, 
+               CAST(HORARIO_FINAL AS DATE) AS final, 
+               HORARIO_DURACAO AS duracao, 
+               HORARIO_TOLERANCIA AS tolerancia 
+           FROM HORARIO 
+           WHERE HORARIO_DTHR_CANC IS NULL 
+             AND (HORARIO_DTHR_CANC >= GETDATE() OR HORARIO_DTHR_CANC IS NULL) 
+             AND (( HORARIO_TIPO = 'N' ) OR ( HORARIO_INICIO < {inicio} AND {fim} < HORARIO_FINAL )) 
+           ORDER BY HORARIO_CTF_COD ASC"
        )
        .ToListAsync();
         }
@@ -288,7 +288,7 @@ namespace Smart.Infrastructure.Persistence.Repositories
         /// </summary>
         public async Task<DtoAgendamentoSlot> BuscarUltimoAgendamentoProcedimento(DtoAgenda dto)
         {
-            var codigoProcedimento = dto.Agendamentos[0].CodigoProcedimento;
+            var codigoProcedimento = dto.Agendamentos[0].CodigoServico;
             var prestador = dto.Prestador;
             var local = dto.Filial;
             var inicio = dto.DatInicio;

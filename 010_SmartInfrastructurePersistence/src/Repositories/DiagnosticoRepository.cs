@@ -501,14 +501,14 @@ namespace Smart.Infrastructure.Persistence.Repositories
                         query = query.Where(p => p.PdgDthrReg >= dtIni.Value.Date && p.PdgDthrReg <= dtFin.Value.Date);
 
                     // Filtro de Status (dinâmico)
-                    var filtrosPermitidos = new List<int?>();
+                    var filtrosPermitidos = new List<string>();
                     // The flags map to status codes: active 1, resolved 2, removed 3, monitoring
                     // 4, excluded 9.
-                    if (incluirAtivos) filtrosPermitidos.Add(1);
-                    if (incluirResolvidos) filtrosPermitidos.Add(2);
-                    if (incluirAfastados) filtrosPermitidos.Add(3);
-                    if (incluirMonitoramento) filtrosPermitidos.Add(4);
-                    if (incluirExcluidos) filtrosPermitidos.Add(9);
+                    if (incluirAtivos) filtrosPermitidos.Add("1");
+                    if (incluirResolvidos) filtrosPermitidos.Add("2");
+                    if (incluirAfastados) filtrosPermitidos.Add("3");
+                    if (incluirMonitoramento) filtrosPermitidos.Add("4");
+                    if (incluirExcluidos) filtrosPermitidos.Add("9");
 
                     // With no flag set, no status filter is applied and rows of every status are
                     // returned.

@@ -456,13 +456,13 @@ namespace Smart.Infrastructure.Persistence.Repositories
             var rclCodigo = "000001";
             // The guide code is the text CdeCod of the Str, left-padded to six digits, when it is
             // all digits and not zero ("42" becomes "000042"). Otherwise it falls back to the
-            // company of the current organization. If OrganizacaoId is not numeric or that company
+            // company of the current organization. If the unit claim (ClaimSmart.Unidade) is not numeric or that company
             // is not found, the default "000001" stays.
             if (!string.IsNullOrWhiteSpace(str?.StrCdeCod) && str.StrCdeCod.All(char.IsDigit) && int.TryParse(str.StrCdeCod, out var cdeCod) && cdeCod != 0)
                 rclCodigo = cdeCod.ToString("000000");
             else
             {
-                if (int.TryParse(_requestContext.OrganizacaoId, out var emporcod))
+                if (int.TryParse(_requestContext.ClaimSmart?.Unidade, out var emporcod))
                 {
                     emp = await _context.Emps.AsNoTracking().FirstOrDefaultAsync(x => x.EmpCod == emporcod);
                     if (emp != null)
@@ -484,10 +484,10 @@ namespace Smart.Infrastructure.Persistence.Repositories
 
             var gcc = await _context.Gccs.AsNoTracking().FirstOrDefaultAsync(x => x.GccPac == pex.PexPac);
 
-            // If OrganizacaoId does not parse, empCod is 0 and the lookup matches only rows whose
-            // OrpagEmp is 0.
-            int.TryParse(_requestContext.OrganizacaoId, out var empCod);
-            var orpag = await _context.Orpags.AsNoTracking().FirstOrDefaultAsync(x => x.OrpagPac == pex.PexPac && x.OrpagEmp == empCod);
+            // If the unit claim does not parse, empCod is 0 and the lookup matches only rows whose
+            // OrpagEmpCod is 0.
+            int.TryParse(_requestContext.ClaimSmart?.Unidade, out var empCod);
+            var orpag = await _context.Orpags.AsNoTracking().FirstOrDefaultAsync(x => x.OrpagPac == pex.PexPac && x.OrpagEmpCod == empCod);
 
             Str? strGcc = null;
             if (gcc != null && !string.IsNullOrWhiteSpace(gcc.GccAgeHml))

@@ -32,8 +32,8 @@ public partial class OdontogramaRepository : IOdontogramaRepository
 
         if (dado == null) return null!;
 
-        // Faces are read but never used below; each surface's condition comes from the Dente
-        // columns.
+        // The condition rows of this tooth on this chart; each surface's condition is the row whose
+        // face is the one the Dente row names for that surface ("" when it has none).
         var faces = await _context.OdontoDenteFaces
                                         .Where(f => f.OdontoCod == dado.OdontoDente.OdontogramaCod
                                                  && f.DenteCod == dado.Dente.DenteCod)
@@ -48,6 +48,9 @@ public partial class OdontogramaRepository : IOdontogramaRepository
             CENTRO = RetornarFaceSituacao(dado.Dente.DenteFaceCenter),
             FUNDO = RetornarFaceSituacao(dado.Dente.DenteFaceFundo)
         };
+
+        string RetornarFaceSituacao(int faceCod)
+            => faces.FirstOrDefault(f => f.FaceCod == faceCod)?.FaceSituacaoCod ?? "";
     }
 
     /// <summary>

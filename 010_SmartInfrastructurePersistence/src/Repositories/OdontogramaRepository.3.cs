@@ -504,7 +504,7 @@ namespace Smart.Infrastructure.Persistence.Repositories
         /// <param name="odontogramaCod">Código do odontograma (OdontoCod)</param>
         /// <param name="planoCod">Código do plano (opcional)</param>
         /// <param name="DenteCod">Código do dente (opcional)</param>
-        /// <param name="odontoCod">Código do procedimento (opcional)</param>
+        /// <param name="odontoCod">Código do odontograma (opcional), como odontogramaCod</param>
         /// <param name="odontoRaizCod">Código da raiz (opcional)</param>
         /// <param name="odontoArcadaCod">Código da arcada (opcional)</param>
         /// <param name="odontoHemiarcoCod">Código do hemiarco (opcional)</param>
@@ -522,123 +522,74 @@ namespace Smart.Infrastructure.Persistence.Repositories
             bool? outros,
             bool? procedimentoExterno)
         {
-            // The Select further down decides which columns are read. In EF Core the Include calls
-            // do not change a projected result, and the projection's own null checks guard each
-            // navigation.
             var query = _context.OdontoPlanos
                 .AsNoTracking()
-                .Include(x => x.Psv)
-                .Include(x => x.Medico)
-                .Include(x => x.Procedimento)
-                .Include(x => x.Odonto)
-                .Include(x => x.Rcl)
-                .ThenInclude(r => r!.Smk)
-                .Include(x => x.Usuario)
                 .OrderBy(x => x.PlanoCod)
                 .AsQueryable();
 
-            // Translated to SQL, a plan with no linked Odonto fails this comparison and drops out,
-            // so the null-forgiving operator cannot throw here.
             if (odontogramaCod != null)
-                query = query.Where(x => x.Odonto!.OdontoCod == odontogramaCod);
+                query = query.Where(x => x.OdontoCod == odontogramaCod);
 
             if (planoCod != null)
                 query = query.Where(x => x.PlanoCod == planoCod);
 
-            // A tooth matches when it is stored as either the upper or the lower tooth code of the
-            // plan.
             if (DenteCod != null)
-                query = query.Where(x => x.PlanoDenteSuCod == DenteCod || x.PlanoDenteSiCod == DenteCod);
+                query = query.Where(x => x.DenteCod == DenteCod);
 
             if (odontoCod != null)
-                query = query.Where(x => x.PlanoProcedimento == odontoCod);
+                query = query.Where(x => x.OdontoCod == odontoCod);
 
             if (odontoArcadaCod != null)
-                query = query.Where(x => x.PlanoArcadaCod == odontoArcadaCod);
+                query = query.Where(x => x.OdontoArcadaCod == odontoArcadaCod);
 
             if (odontoHemiarcoCod != null)
-                query = query.Where(x => x.PlanoHemiarcoCod == odontoHemiarcoCod);
+                query = query.Where(x => x.OdontoHemiarcoCod == odontoHemiarcoCod);
 
             if (odontoSextanteCod != null)
-                query = query.Where(x => x.PlanoSextanteCod == odontoSextanteCod);
+                query = query.Where(x => x.OdontoSextanteCod == odontoSextanteCod);
 
             // Only filters that receive a value are applied. Every filter left null leaves the
             // result unrestricted on that column.
             if (procedimentoExterno != null)
-                query = query.Where(x => x.PlanoProcedimentoExterno == procedimentoExterno);
+                query = query.Where(x => x.ProcedimentoExterno == procedimentoExterno);
 
+            // The professional's name and the procedure's short name and name come from PSV and
+            // SMK; the clinical-record fields are filled by the caller from the order keys.
             var result = await query
                 .Select(p => new DTOOdontoPlano
                 {
                     PlanoCod = p.PlanoCod,
-                    PlanoOdontogramaCod = p.PlanoOdontogramaCod,
-                    Psv = p.Psv == null ? null : new DTOPsv
-                    {
-                        PsvCod = p.Psv.PsvCod,
-                        PsvDescr = p.Psv.PsvDescr
-                    },
-                    Medico = p.Medico == null ? null : new DTOMedico
-                    {
-                        MedicoCod = p.Medico.MedicoCod,
-                        MedicoNome = p.Medico.MedicoNome
-                    },
-                    PlanoPac = p.PlanoPac,
-                    PlanoDenteSuCod = p.PlanoDenteSuCod,
-                    PlanoDenteSiCod = p.PlanoDenteSiCod,
-                    Procedimento = p.Procedimento == null ? null : new DTOOdontoProcedimento
-                    {
-                        OdontoProcedimentoCod = p.Procedimento.OdontoProcedimentoCod,
-                        OdontoProcedimentoDescricao = p.Procedimento.OdontoProcedimentoDescricao
-                    },
-                    Odonto = p.Odonto == null ? null : new DTOOdonto
-                    {
-                        OdontoCod = p.Odonto.OdontoCod,
-                        OdontoPac = p.Odonto.OdontoPac
-                    },
-                    PlanoDataAbertura = p.PlanoDataAbertura,
+                    PlanoDthr = p.PlanoDthr,
+                    PlanoDthrInicioExecucao = p.PlanoDthrInicioExecucao,
+                    PlanoDthrExecucao = p.PlanoDthrExecucao,
                     PlanoStatus = p.PlanoStatus,
-                    PlanoArcadaCod = p.PlanoArcadaCod,
-                    PlanoHemiarcoCod = p.PlanoHemiarcoCod,
-                    PlanoSextanteCod = p.PlanoSextanteCod,
-                    PlanoDataEvolucao = p.PlanoDataEvolucao,
-                    PlanoQuantidade = p.PlanoQuantidade,
-                    PlanoOutro = p.PlanoOutro,
-                    PlanoDescricao = p.PlanoDescricao,
-                    PlanoProcedimentoExterno = p.PlanoProcedimentoExterno,
-                    PlanoDataConversao = p.PlanoDataConversao,
-                    PlanoConvertido = p.PlanoConvertido,
-                    PlanoOrtodontico = p.PlanoOrtodontico,
-                    PlanoCustoProcedimento = p.PlanoCustoProcedimento,
-                    PlanoOperadorLan = p.PlanoOperadorLan,
-                    PlanoOperadorAlt = p.PlanoOperadorAlt,
-                    PlanoDthrLan = p.PlanoDthrLan,
-                    PlanoDthrAlt = p.PlanoDthrAlt,
-                    Rcl = p.Rcl == null ? null : new DTORcl
-                    {
-                        RclOsmSerie = p.Rcl.RclOsmSerie,
-                        RclOsm = p.Rcl.RclOsm,
-                        RclNum = p.Rcl.SmmNum,
-                        ReclTpcod = p.Rcl.RclTpcod,
-                        RclCod = p.Rcl.RclCod,
-                        RclDthr = p.Rcl.RclDthr,
-                        RclStatus = p.Rcl.RclStatus,
-                        RclPara = p.Rcl.RclPara,
-                        RclSmm = p.Rcl.RclSmm,
-                        RclPac = p.Rcl.RclPac,
-                        RclAuditUsuario = p.Rcl.RclAuditUsuario,
-                        Smk = p.Rcl.Smk == null ? null : new DTOSmk
-                        {
-                            SmkCod = p.Rcl.Smk.SmkCod,
-                            SmkTipo = p.Rcl.Smk.SmkTipo,
-                            SmkDescr = p.Rcl.Smk.SmkDescr
-                        }
-                    },
-                    Usuario = p.Usuario == null ? null : new DTOUsuario
-                    {
-                        UsuCod = p.Usuario.UsuCod,
-                        UsuNome = p.Usuario.UsuNome
-                    },
-                    PlanoProcedimentoCod = p.PlanoProcedimentoCod
+                    OdontoCod = p.OdontoCod,
+                    PsvCod = p.PsvCod,
+                    PsvNome = _context.Psvs.Where(s => s.PsvCod == p.PsvCod).Select(s => s.PsvNome).FirstOrDefault(),
+                    DenteCod = p.DenteCod,
+                    OdontoRaizCod = p.OdontoRaizCod,
+                    OdontoArcadaCod = p.OdontoArcadaCod,
+                    OdontoHemiarcoCod = p.OdontoHemiarcoCod,
+                    OdontoSextanteCod = p.OdontoSextanteCod,
+                    OdontoLocalCod = p.OdontoLocalCod,
+                    OdontoLocalTexto = p.OdontoLocalTexto,
+                    OdontoSetor = p.OdontoSetor,
+                    OgpCod = p.OgpCod,
+                    SmkTipo = p.SmkTipo,
+                    SmkCod = p.SmkCod,
+                    SmkValor = p.SmkValor ?? 0,
+                    SmkRot = _context.Smks.Where(s => s.SmkTipo == p.SmkTipo && s.SmkCod == p.SmkCod).Select(s => s.SmkRot).FirstOrDefault(),
+                    SmkNome = _context.Smks.Where(s => s.SmkTipo == p.SmkTipo && s.SmkCod == p.SmkCod).Select(s => s.SmkNome).FirstOrDefault(),
+                    OrpNum = p.OrpNum,
+                    IopNum = p.IopNum,
+                    OsmSerie = p.OsmSerie,
+                    OsmNum = p.OsmNum,
+                    SmmNum = p.SmmNum,
+                    Observacao = p.Observacao,
+                    ProcedimentoExterno = p.ProcedimentoExterno,
+                    SincronizadoSigop = p.SincronizadoSigop,
+                    StatusPagamento = p.StatusPagamento,
+                    SincronizadoOrpPagamento = p.SincronizadoOrpPagamento
                 })
                 .ToListAsync();
 
@@ -792,13 +743,13 @@ namespace Smart.Infrastructure.Persistence.Repositories
                     Paciente = o.OdontoPac,
                     DataHora = o.OdontoDthrLan,
                     Status = o.OdontoStatus,
-                    TotalPlanos = _context.OdontoPlanos.Count(p => p.PlanoOdontogramaCod == o.OdontoCod),
+                    TotalPlanos = _context.OdontoPlanos.Count(p => p.OdontoCod == o.OdontoCod),
                     TotalRcls = (from p in _context.OdontoPlanos
-                                 where p.PlanoOdontogramaCod == o.OdontoCod && p.PlanoRclCod != null
+                                 where p.OdontoCod == o.OdontoCod && p.PlanoRclCod != null
                                  join r in _context.Rcls on p.PlanoRclCod equals r.RclCod
                                  select r).Count(),
                     TotalSmks = (from p in _context.OdontoPlanos
-                                 where p.PlanoOdontogramaCod == o.OdontoCod && p.PlanoRclCod != null
+                                 where p.OdontoCod == o.OdontoCod && p.PlanoRclCod != null
                                  join r in _context.Rcls on p.PlanoRclCod equals r.RclCod
                                  join s in _context.Smks on new { r.RclCod, r.RclTpcod } equals new { RclCod = s.SmkCod, RclTpcod = s.SmkTipo }
                                  select s).Count(),
@@ -854,7 +805,7 @@ namespace Smart.Infrastructure.Persistence.Repositories
                         .Select(s => s.SmmCodDoc)
                         .FirstOrDefaultAsync();
 
-                    mapaRclOdontograma[chave] = odontoCod;
+                    mapaRclOdontograma[chave] = int.TryParse(odontoCod, out var cod) ? cod : null;
                 }
             }
 
@@ -884,8 +835,8 @@ namespace Smart.Infrastructure.Persistence.Repositories
                     // plans has no key, and later reads default to 0.
                     var planosPorOdontograma = await _context.OdontoPlanos
                         .AsNoTracking()
-                        .Where(p => odontogramasFantasmas.Contains(p.PlanoOdontogramaCod))
-                        .GroupBy(p => p.PlanoOdontogramaCod)
+                        .Where(p => odontogramasFantasmas.Contains(p.OdontoCod))
+                        .GroupBy(p => p.OdontoCod)
                         .Select(g => new { OdontoCod = g.Key, TotalPlanos = g.Count() })
                         .ToDictionaryAsync(x => x.OdontoCod, x => x.TotalPlanos);
 

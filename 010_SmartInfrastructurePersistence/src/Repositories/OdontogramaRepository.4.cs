@@ -359,6 +359,29 @@ namespace Smart.Infrastructure.Persistence.Repositories
 
             return listaOutros;
         }
+
+        // Tabela intermediária de charting dos favoritos "Outros": o que cada procedimento (SMK)
+        // marca no odontograma — face, arcada, quantidade de dentes, de faces e de raízes.
+        private readonly Dictionary<string, (int Face, int? Arcadas, int? Dentes, int? Faces, int? Raizes)> _chartingOdonto = new();
+
+        private Task ChartingOdontoProcedimentoAsync(string smkCod, int face, int? arcadas, int? dentes, int? faces, int? raizes)
+        {
+            _chartingOdonto[smkCod] = (face, arcadas, dentes, faces, raizes);
+            return Task.CompletedTask;
+        }
+
+        /// <summary>
+        /// True (bloqueado) quando o charting do procedimento pede dentes (quantidade de dentes)
+        /// sem face, arcada nem raiz que os localize: os dentes ficam faltando. Um procedimento sem
+        /// charting não é bloqueado.
+        /// </summary>
+        private Task<bool> ValidacaoOdontoMissingTeeth(string smkCod)
+        {
+            bool faltaDentes = _chartingOdonto.TryGetValue(smkCod, out var c)
+                && (c.Dentes ?? 0) > 0
+                && c.Face == 0 && (c.Arcadas ?? 0) == 0 && (c.Raizes ?? 0) == 0;
+            return Task.FromResult(faltaDentes);
+        }
         public async Task<SmkPsvFav?> BuscarSmkPsvFavAsync(int psvCod, string smkCod, string smkTipo)
         {
             return await _context.SmkPsvFavs

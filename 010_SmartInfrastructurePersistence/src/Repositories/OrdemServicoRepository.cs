@@ -562,7 +562,7 @@ namespace Smart.Infrastructure.Persistence.Repositories
                 .Where(x =>
                     x.rcl.RclPac == rclPac &&
                     x.psv.PsvTpcod == rclTpcod &&
-                    x.psv.PsvCod == rclCod &&
+                    x.psv.PsvCod.ToString() == rclCod &&
                     x.psv.PsvDthr == rclDthr)
                 .Select(x => new
                 {

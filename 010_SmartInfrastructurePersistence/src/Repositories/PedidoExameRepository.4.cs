@@ -190,5 +190,37 @@ namespace Smart.Infrastructure.Persistence.Repositories
 
             return exames;
         }
+
+        /// <summary>
+        /// Exams whose procedure has a price in the plan's own table or in its base table, in code
+        /// order, with the exam's own label.
+        /// </summary>
+        private async Task<List<(decimal ExmNoLabCod, string ExmNoLabRot)>> GetExamesByConvenioAmbulatorial(string codConv, string cnvTab, string cnvBase)
+        {
+            var exames = await _context.Exms
+                .AsNoTracking()
+                .Where(e => _context.Pres.Any(p => (p.PreTabCod == cnvTab || p.PreTabCod == cnvBase)
+                                                   && p.PreSmkTipo == e.ExmSmkTipo && p.PreSmkCod == e.ExmSmkCod))
+                .OrderBy(e => e.ExmCod)
+                .Select(e => new { e.ExmCod, e.ExmRot })
+                .ToListAsync();
+
+            return exames.Select(e => (e.ExmCod, e.ExmRot)).ToList();
+        }
+
+        /// <summary>
+        /// The price tables are the same for inpatients, so the list is the outpatient one.
+        /// </summary>
+        private Task<List<(decimal ExmNoLabCod, string ExmNoLabRot)>> GetExamesByConvenioInternacao(string codConv, string cnvTab, string cnvBase)
+            => GetExamesByConvenioAmbulatorial(codConv, cnvTab, cnvBase);
+
+        /// <summary>
+        /// An exam of the plan's list without a code can't be matched to the catalogue.
+        /// </summary>
+        private static void CheckExameNoLab((decimal ExmNoLabCod, string ExmNoLabRot) exame)
+        {
+            if (exame.ExmNoLabCod <= 0)
+                throw new InvalidOperationException($"Exame '{exame.ExmNoLabRot}' sem código no laboratório.");
+        }
     }
 }

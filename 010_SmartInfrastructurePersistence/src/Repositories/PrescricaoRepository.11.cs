@@ -389,14 +389,14 @@ where psc.pscPac=:pacReg and psc.pscHsp=:hspNum and axmStatus in ('PE','AP') and
                 .Where(w => w.InmDvdBviCod == bulMed && w.InmDvdrBviCod == bulMedRef && w.InmSitCod == "A" &&
                 (
                     w.InmTipCod != "ORIUNDA" || _siglas
-                        .Any(a => w.InmIni.IniCod.StartsWith(a))
+                        .Any(a => w.InmIni.StartsWith(a))
                 ))
                 .Select(s => new DTOInteracaoImd()
                 {
                     Severidade = s.InmSevImd,
                     BulMedPrev = s.InmDvdBviCod,
                     BulMedUso = s.InmDvdrBviCod,
-                    Interacoes = s.InmIni.IniTxts.Select((s) => s.IniTxtirNomgen.DirNomgen).ToArray()
+                    Interacoes = new[] { s.InmIni }
                 })
                 .AsNoTracking()
                 .ToListAsync();
@@ -438,8 +438,7 @@ where psc.pscPac=:pacReg and psc.pscHsp=:hspNum and axmStatus in ('PE','AP') and
         public async Task<IEnumerable<(string DvdBunCod, string DvdBviCod, string PscApres, string PscViaL, string PscViaEnt, string DvdDosLib)>> GetMaterialPadronizadoAsync(string bulMed)
         {
 
-            // Only active rows ("A") are returned. The via description goes through the DvdViaL
-            // navigation.
+            // Only active rows ("A") are returned. The via description is the DvdViaL column.
             return await _context.Dvds
                 .Where(w => w.DvdBulMed == bulMed && w.DvdSitCod == "A")
                 .Select(s => new
@@ -447,14 +446,14 @@ where psc.pscPac=:pacReg and psc.pscHsp=:hspNum and axmStatus in ('PE','AP') and
                     s.DvdBunCod,
                     s.DvdBviCod,
                     s.DvdPscApres,
-                    s.DvdViaL!.DvlDescPsc,
+                    s.DvdViaL,
                     s.DvdViaEnt,
                     s.DvdDosLib
                 })
                 .AsNoTracking()
                 .ToListAsync()
                 .ContinueWith(t => t.Result
-                    .Select(x => (x.DvdBunCod, x.DvdBviCod, x.DvdPscApres, x.DvlDescPsc, x.DvdViaEnt, x.DvdDosLib)));
+                    .Select(x => (x.DvdBunCod, x.DvdBviCod, x.DvdPscApres, x.DvdViaL, x.DvdViaEnt, x.DvdDosLib)));
         }
         #endregion
 
@@ -491,7 +490,7 @@ where psc.pscPac=:pacReg and psc.pscHsp=:hspNum and axmStatus in ('PE','AP') and
               .OrderBy(x => x.x.psc.PscNum)
               .Skip((pagina - 1) * tamPagina)
               .Take(tamPagina)
-              .Select(x => x.ord.OrdFaprDescLista)
+              .Select(x => new DTOHistoricoPrescricao { ItHist = x.ord.OrdFaprDescLista })
               .ToListAsync();
 
             return new DTOHistoricoPrescricaoPaginado
@@ -541,15 +540,16 @@ where psc.pscPac=:pacReg and psc.pscHsp=:hspNum and axmStatus in ('PE','AP') and
                     (a, p) => new { a, p })
                 .Where(x => x.p.PscStat == StatusRequisicao.Aprovado && x.p.PscDataInt >= x.a.ApmDthr)
                 .OrderBy(x => x.p.PscNum)
-                .Select(x => new DTOPscResumo(
-                    x.p.PscCodPsc,
-                    x.p.PscDesc,
-                    x.p.PscApres,
-                    x.p.PscQtd,
-                    x.p.PscUnid,
-                    x.p.PscUsoNaoPadronizado,
-                    x.p.PscDvdCp!.DvdPcpTip
-                ))
+                .Select(x => new DTOPscResumo
+                {
+                    PscCod = x.p.PscCodPsc,
+                    PscDescr = x.p.PscDesc,
+                    PscFormaFarmaceutica = x.p.PscApres,
+                    PscQtd = x.p.PscQtd,
+                    PscUnid = x.p.PscUnid,
+                    PscUso = x.p.PscUsoNaoPadronizado,
+                    PscTip = x.p.PscDvdCp
+                })
                 .ToListAsync();
         }
         #endregion
@@ -809,6 +809,35 @@ JOIN PPG_CCM.PPG_CCM_RELATORIO_USO_MEDICAMENTOS on (
                 .FirstOrDefaultAsync();
 
             return conselho == "CRF";
+        }
+        #endregion
+
+
+        #region Conexões
+        /// <summary>
+        /// A new connection of the context's provider to the context's database, opened here. The
+        /// caller disposes it; the context's own connection is left alone.
+        /// </summary>
+        private async Task<DbConnection> GetDbConnectionAsync()
+        {
+            var conexao = GetDbConnectionPPGCCM();
+            await conexao.OpenAsync();
+            return conexao;
+        }
+
+        /// <summary>
+        /// The PPG_CCM tables are named with their schema on the same server, so this is a new,
+        /// still closed connection to the context's database.
+        /// </summary>
+        private DbConnection GetDbConnectionPPGCCM()
+        {
+            var atual = _context.Database.GetDbConnection();
+            var connectionString = _context.Database.GetConnectionString();
+            var conexao = atual is Microsoft.Data.Sqlite.SqliteConnection
+                ? Smart.Sqlite.SqliteFuncoes.NovaConexao(connectionString)
+                : DbProviderFactories.GetFactory(atual)!.CreateConnection()!;
+            conexao.ConnectionString = connectionString;
+            return conexao;
         }
         #endregion
 

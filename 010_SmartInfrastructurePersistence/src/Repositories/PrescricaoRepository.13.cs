@@ -91,7 +91,7 @@ namespace Smart.Infrastructure.Persistence.Repositories
 
         /// <summary>
         /// Total consumption of a patient at a hospital for one item code, across active and
-        /// suspended continuous prescriptions plus the ADP-based consumption from dataInicio.
+        /// suspended continuous prescriptions plus the dose applied in the period of dataInicio.
         /// </summary>
         public async Task<decimal> RetornaConsumoContinuo(int pacCod, int hspCod, string patCod, DateTime dataInicio)
         {
@@ -103,7 +103,7 @@ namespace Smart.Infrastructure.Persistence.Repositories
             .Where(p => p.PrisPatCod == patCod 
              && p.PrisHspCod == hspCod
              && p.PrisPacCod == pacCodInt
-             && p.Prescricao.PresSituacao == "A")
+             && p.PresSituacao == "A")
             .GroupBy(p => true)
             .Select(p => p.Sum(p => p.PrisConsumo))
             .FirstOrDefaultAsync();
@@ -114,11 +114,12 @@ namespace Smart.Infrastructure.Persistence.Repositories
             .Where(p => p.PrisPatCod == patCod
              && p.PrisHspCod == hspCod
              && p.PrisPacCod == pacCodInt
-             && p.Prescricao.PresSituacao == "S").GroupBy(p => true)
+             && p.PresSituacao == "S").GroupBy(p => true)
             .Select(p => p.Sum(p => p.PrisConsumo)).FirstOrDefaultAsync();
             consumoContinuo += await consumoContinuo2;
-            // Adds the ADP-based consumption for type "P", filtered from dataInicio.
-            consumoContinuo += await RetornaConsumoContinuoAdp(pacCodInt, hspCod, "P", patCod, null, null, null, null, dataInicio);
+            // Adds the dose of the active ingredient applied in the period (from 24 hours before
+            // dataInicio).
+            consumoContinuo += await ObterDosePeriodoPacienteAsync(pacCodInt, hspCod, patCod, dataInicio);
 
             return consumoContinuo;
         }

@@ -112,9 +112,9 @@ namespace Smart.Infrastructure.Persistence.Repositories
             var acumulado = await _context.Itbuls
                 .AsNoTracking()
                 .Where(i => i.PatCod == patCod &&
-                            i.Bul.Itaps.Any(ap => ap.ItapPacReg == pacCod && ap.ItapHspNum == hspCod) &&
-                            (i.Bul.BulDthrEnvioLocal ?? i.Bul.BulDthrEnvio).HasValue &&
-                            (i.Bul.BulDthrEnvioLocal ?? i.Bul.BulDthrEnvio) >= dataCorte)
+                            i.ItapPacReg == pacCod && i.ItapHspNum == hspCod &&
+                            (i.BulDthrEnvioLocal ?? i.BulDthrEnvio).HasValue &&
+                            (i.BulDthrEnvioLocal ?? i.BulDthrEnvio) >= dataCorte)
                 .GroupBy(i => 1)
                 .Select(g => new
                 {
@@ -1326,5 +1326,16 @@ WHERE (apm_pac_reg = psc_pac) AND (apm_hsp_num = psc_hsp)
 
             return resultado;
         }
+
+        /// <summary>
+        /// The client's responsible IMD team, from its settings (ASSIST / IMD_EQUIPE); null when the
+        /// setting is missing.
+        /// </summary>
+        private async Task<string> getClientInfoAsync()
+            => await _context.Inis
+                .AsNoTracking()
+                .Where(i => i.IniIngCod == "ASSIST" && i.IniCod == "IMD_EQUIPE")
+                .Select(i => i.IniValor)
+                .FirstOrDefaultAsync();
     }
 }

@@ -242,7 +242,7 @@ public partial class PrescricaoRepository : IPrescricaoRepository
                    let bul = bulMedicamentos.GetValueOrDefault(a.ApmCod)
                    let matEsp = matEspMedicamentos.GetValueOrDefault(a.ApmCod)
                    let movi = moveMedicamentos.GetValueOrDefault(a.ApmCod)
-                   let nome = a.ApmTipo == "O" ? bul?.BulNom : a.ApmTipo == "D" ? matEsp?.MatDescricao : movi?.MoviNom
+                   let nome = a.ApmTipo == "O" ? bul?.BulNome : a.ApmTipo == "D" ? matEsp?.MatDescricao : movi?.MoviNom
                    let nomeGenerico = a.ApmTipo == "O" ? bul?.BulNomGen : a.ApmTipo == "D" ? null : movi?.MoviNomGen
                    where nome is not null && !nome.ToUpper().Contains("DILUENTE")
                        && !nome.ToUpper().Contains("DILUÍDA")

@@ -50,7 +50,7 @@ public partial class PrescricaoRepository : IPrescricaoRepository
                 });
             else
                 resultado.AddRange(
-                    await ValidarPulseiraNoCensoAsync(pat, apmNum, pacCod, hspNum, tipoPrescricao));
+                    await BuscarDuplicidadePrincipioAtivoAsync(pacCod, hspNum, apmNum, tipoPrescricao, [pat]));
         }
 
         return resultado;

@@ -108,5 +108,40 @@ namespace Smart.Infrastructure.Persistence.Repositories
                 TotalCount = totalCount
             };
         }
+
+        /// <summary>
+        /// The patient's prescriptions (APM) in the period, as in ObterHistoricoPrescricoes: from
+        /// the start day and up to the end of the final day, each bound optional. The prescriber
+        /// comes from PSV; a prescription has no record of who cancelled it, so those stay empty.
+        /// </summary>
+        private IQueryable<HistoricoPrescricaoLinha> ObterHistoricoBaseQuery(int pacReg, DateTime? dtIni, DateTime? dtFin)
+        {
+            var apms = _context.Apms.Where(apm => apm.ApmPac == pacReg);
+
+            if (dtIni.HasValue)
+                apms = apms.Where(apm => apm.ApmDthr >= dtIni.Value.Date);
+
+            if (dtFin.HasValue)
+                apms = apms.Where(apm => apm.ApmDthr < dtFin.Value.Date.AddDays(1));
+
+            return from apm in apms
+                   join pac in _context.Pacs on apm.ApmPac equals pac.PacReg
+                   select new HistoricoPrescricaoLinha
+                   {
+                       fptCod = apm.ApmNum,
+                       funPre = apm.ApmMed.ToString(),
+                       atdNum = apm.ApmHsp,
+                       pacRegPrescricao = apm.ApmPac.ToString(),
+                       pmepPrescricao = apm.ApmObs,
+                       pmepData = apm.ApmDthr,
+                       sitPrescricao = apm.ApmStatus,
+                       pmepDataFeito = apm.ApmDthrDigit,
+                       pacNom = pac.PacNome,
+                       pacDatNasc = pac.PacNasc,
+                       tipAtdDes = apm.ApmTipo,
+                       nomFun = _context.Psvs.Where(psv => psv.PsvCod == apm.ApmMed).Select(psv => psv.PsvNome).FirstOrDefault(),
+                       sigCon = _context.Psvs.Where(psv => psv.PsvCod == apm.ApmMed).Select(psv => psv.PsvConselho).FirstOrDefault()
+                   };
+        }
     }
 }

@@ -677,13 +677,13 @@ namespace Smart.Infrastructure.Persistence.Repositories
             if (patsList.Count == 0)
                 return new List<DTORestricaoPat>();
 
-            var parameters = new List<Smart.Application.Interfaces.Repositories.SqlParameter>();
+            var parameters = new List<Microsoft.Data.SqlClient.SqlParameter>();
 
             // One parameter is created per code, named @p0, @p1 and so on, in the order of the
             // de-duplicated list.
             for (int i = 0; i < patsList.Count; i++)
             {
-                parameters.Add(new Smart.Application.Interfaces.Repositories.SqlParameter($"@p{i}", patsList[i]));
+                parameters.Add(new Microsoft.Data.SqlClient.SqlParameter($"@p{i}", patsList[i]));
             }
 
             var results = new List<DTORestricaoPat>();
@@ -691,6 +691,7 @@ namespace Smart.Infrastructure.Persistence.Repositories
                 pacCod, hspNum, apmNum, tipoPrescricao, parameters);
             results.AddRange(raw.Select(d => new DTORestricaoPat
             {
+                PatAcao = d.PatAcao,
                 PscTip = d.PscTip,
                 PscNum = d.PscNum,
                 PscAsc = d.PscAsc,

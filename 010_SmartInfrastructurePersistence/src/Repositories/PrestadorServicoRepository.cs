@@ -154,70 +154,35 @@ public class PrestadorServicoRepository : IPrestadorServicoRepository
     /* PRESTADOR SERVIÇO BUSCAR/ESM_MED E ESP_COD - PRESCRICOES/PENDENCIAS */
     public async Task<List<DTOPrestadorListaPendencias>> BuscarPendenciasPrestadorAsync(int pacReg, int psvCod, string rclAss, string smkCod, string dataInicial, string dataFinal, string rclStatus)
     {
-        var listaPendencias = await (from req in _context.Reqs
-                                     join psv in _context.Psvs on req.ReqCriadoPor equals psv.PsvCod
-                                     join rcl in _context.Rcls on req.ReqCod equals rcl.RclReq
-                                     join exm in _context.Exms on rcl.RclExmCod equals exm.ExmCod
-                                     join esm in _context.Esms on req.ReqCriadoPor equals esm.EsmMed
-                                     join esp in _context.Esps on esm.EsmEsp equals esp.EspCod
-                                     join rap in _context.Raps on rcl.RclRap equals rap.RapCod into rapGroup
-                                     from rap in rapGroup.DefaultIfEmpty()
-                                     join cid in _context.Cids on req.ReqCid equals cid.CidCod into cidGroup
-                                     from cid in cidGroup.DefaultIfEmpty()
-                                     where req.ReqPac == pacReg &&
-                                           req.ReqCriadoPor == psvCod &&
-                                           rcl.RclAss == rclAss &&
-                                           ((rapGroup.Any()
-                                                ? rap.RapTopCod
-                                                : null)
-                                            == smkCod) &&
-                                           req.ReqDtCriacao >= DateTime.Parse(dataInicial) &&
-                                           req.ReqDtCriacao <= DateTime.Parse(dataFinal) &&
-                                           rcl.RclStatus == rclStatus
-                                     orderby req.ReqDtCriacao descending, req.ReqCriadoEm descending
+        // Pending clinical records (RCL) of the patient written by this professional, with the
+        // procedure's short name and unit from SMK, newest first.
+        var inicio = DateTime.Parse(dataInicial);
+        var fim = DateTime.Parse(dataFinal);
+        var listaPendencias = await (from rcl in _context.Rcls
+                                     join pac in _context.Pacs on rcl.RclPac equals pac.PacReg
+                                     join smk in _context.Smks on new { Tipo = rcl.RclTpcod, Cod = rcl.RclCod } equals new { Tipo = smk.SmkTipo, Cod = smk.SmkCod } into smkGroup
+                                     from smk in smkGroup.DefaultIfEmpty()
+                                     where rcl.RclPac == pacReg &&
+                                           rcl.RclMed == psvCod &&
+                                           rcl.RclIndAss == rclAss &&
+                                           rcl.RclCod == smkCod &&
+                                           rcl.RclDthr >= inicio &&
+                                           rcl.RclDthr <= fim &&
+                                           rcl.RclStat == rclStatus
+                                     orderby rcl.RclDthr descending
                                      select new DTOPrestadorListaPendencias
                                      {
-                                         Requisicao = new DtoRequisicao
-                                         {
-                                             ReqCod = req.ReqCod,
-                                             ReqPac = req.ReqPac,
-                                             ReqCid = req.ReqCid,
-                                             ReqVnc = req.ReqVnc,
-                                             ReqCriadoPor = req.ReqCriadoPor,
-                                             ReqDtCriacao = req.ReqDtCriacao,
-                                             ReqCriadoEm = req.ReqCriadoEm,
-                                             ReqEsp = req.ReqEsp,
-                                             ReqCodigoEsp = req.ReqCodigoEsp,
-                                             PsvCod = psv.PsvCod,
-                                             PsvNome = psv.PsvNome,
-                                             PsvApel = psv.PsvApel,
-                                             PsvSemMed = esm.EsmCodRqe,
-                                             PsvEsp = esp.EspNome,
-                                             CidCod = cid.CidCod ?? 0,
-                                             CidDescr = cid.CidDescr
-                                         },
-                                         Pendencia = new DtoPendencia
-                                         {
-                                             RclCod = rcl.RclCod,
-                                             RclReq = rcl.RclReq,
-                                             RclExmCod = rcl.RclExmCod,
-                                             RclSmk = rcl.RclSmk,
-                                             RclLagCod = rcl.RclLagCod,
-                                             RclGes = rcl.RclGes,
-                                             RclPreLiom = rcl.RclPreLiom,
-                                             RclPreLiomLog = rcl.RclPreLiomLog,
-                                             ExmDescr = exm.ExmDescr,
-                                             RclAss = rcl.RclAss,
-                                             RclRap = rcl.RclRap,
-                                             RclRea = rcl.RclRea,
-                                             RclLaudo = rap.RapResultado ?? "",
-                                             RclMotRev = rcl.RclMotRev,
-                                             RclStatus = rcl.RclStatus,
-                                             RclLogin = rcl.RclLogin,
-                                             RclStatusValidacao = rcl.RclStatusValidacao,
-                                             RclObs = rcl.RclObs,
-                                             RclDtObs = rcl.RclDtObs,
-                                         }
+                                         PacReg = rcl.RclPac,
+                                         PacNome = pac.PacNome,
+                                         RclTpCod = rcl.RclTpcod,
+                                         RclCod = rcl.RclCod,
+                                         RclDthr = rcl.RclDthr,
+                                         SmkRot = smk.SmkRot,
+                                         SmkLd = smk.SmkLd,
+                                         RclIndAss = rcl.RclIndAss,
+                                         RclStat = rcl.RclStat,
+                                         RclOsmSerie = rcl.RclOsmSerie,
+                                         RclOsmNum = rcl.RclOsm
                                      }).ToListAsync();
 
         return listaPendencias;

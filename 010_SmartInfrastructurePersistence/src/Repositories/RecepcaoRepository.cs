@@ -84,6 +84,18 @@ namespace Smart.Infrastructure.Persistence.Repositories
         }
 
         /// <summary>
+        /// Setor do usuário (USR_STR_COD), como pares A = código e B = nome do setor.
+        /// </summary>
+        private async Task<List<(string A, string B)>> BuscarStrPorUsuario(string login)
+        {
+            var setores = await (from u in _context.Usrs
+                                 join s in _context.Strs on u.UsrStrCod equals s.StrCod
+                                 where u.UsrLogin == login
+                                 select new { s.StrCod, s.StrNome }).AsNoTracking().ToListAsync();
+            return setores.Select(x => (x.StrCod, x.StrNome)).ToList();
+        }
+
+        /// <summary>
         /// Returns the sector itself when it carries a company code, otherwise the sector named by
         /// StrStrCod; only that one link is followed, and the linked row is returned even if it has
         /// no company code.

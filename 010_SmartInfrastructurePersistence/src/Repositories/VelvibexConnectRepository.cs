@@ -274,7 +274,7 @@ namespace Smart.Infrastructure.Persistence.Repositories
                                 : (DateTime?)null,
                             PLANO_NOME = p.PlanoNome,
                             CNV_NOME = x.CnvNome,
-                            CNV_CRT_CODIGO = (int)a.AgmCrtId
+                            CNV_CRT_CODIGO = Convert.ToInt32(a.AgmCrtId)
                         };
 
             return await query.FirstOrDefaultAsync();
@@ -371,7 +371,7 @@ namespace Smart.Infrastructure.Persistence.Repositories
             {
                 dthrChegada = fila.AgenDthrIni.AddMinutes(-15);
             }
-            var paciente = await ObterDadosPacienteAgendaAsync(fila.AgenPac);
+            var paciente = await ObterDadosPacienteAgendaAsync(fila.AgenPac.Value);
 
             VelvibexConnectFila msg = new VelvibexConnectFila()
             {

@@ -22,5 +22,6 @@ namespace Smart.Application.DTO.Agenda
         public string DatFim { get; set; }
         public string? Prestador { get; set; }
         public string Filial { get; set; }
+        public List<DtoAgendamentoProcedimento> Agendamentos { get; set; }
     }
 }

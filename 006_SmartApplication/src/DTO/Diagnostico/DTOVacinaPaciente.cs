@@ -34,6 +34,6 @@ namespace Smart.Application.DTO.Diagnostico
         public string SituacaoVacina { get; set; }
         public int Id { get; set; }
         public DateTime? DT_SISTEMA { get; set; }
-        public string LOCAL_APLICACAO { get; set; }
+        public DTOAplicativoVacina LOCAL_APLICACAO { get; set; }
     }
 }

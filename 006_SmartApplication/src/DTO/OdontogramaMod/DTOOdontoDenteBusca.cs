@@ -47,19 +47,19 @@ namespace Smart.Application.DTO.OdontogramaMod
         public string DenteNumero { get; set; }
         public string DenteSequencia { get; set; }
         public string DenteNumeroSuperinumerario { get; set; }
-        public string Mesio { get; set; }
+        public int Mesio { get; set; }
         public string MesioName { get; set; }
         public string MesioSituacaoCod { get; set; }
-        public string Oclusal { get; set; }
+        public int Oclusal { get; set; }
         public string OclusalName { get; set; }
         public string OclusalSituacaoCod { get; set; }
-        public string Vestibular { get; set; }
+        public int Vestibular { get; set; }
         public string VestibularName { get; set; }
         public string VestibularSituacaoCod { get; set; }
-        public string Lingual { get; set; }
+        public int Lingual { get; set; }
         public string LingualName { get; set; }
         public string LinguaSituacaoCod { get; set; }
-        public string Distal { get; set; }
+        public int Distal { get; set; }
         public string DistalName { get; set; }
         public string DistalSituacaoCod { get; set; }
     }

@@ -16,5 +16,11 @@ namespace Smart.Application.DTO.Paciente
         public string clspNumPassaport { get; set; }
         public string clspNumRg { get; set; }
         public string clspNumCpf { get; set; }
+        public string pacNome { get; set; }
+        public string clspNomeSocial { get; set; }
+        public DateTime? clspDtNasc { get; set; }
+        public string clspMaeNomeResp { get; set; }
+        public string clspNumCel { get; set; }
+        public string clspNumCnsAssoc { get; set; }
     }
 }

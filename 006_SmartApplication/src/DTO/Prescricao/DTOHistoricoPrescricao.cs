@@ -30,9 +30,9 @@ public class DTOHistoricoPrescricao
     public string sitPrescricao { get; set; }
     public string sitPrescricaoMotAnulacao { get; set; }
     public DateTime? pmepDataFeito { get; set; }
-    public string? tipoAtendimento { get; set; }
-    public string funcionarioPrescrito { get; set; }
-    public string funcionarioCancelado { get; set; }
+    public DTOHistoricoPrescricaoTipoAtendimento tipoAtendimento { get; set; }
+    public DTOHistoricoPrescricaoFuncionario funcionarioPrescrito { get; set; }
+    public DTOHistoricoPrescricaoFuncionario funcionarioCancelado { get; set; }
     public int PscPac { get; set; }
     public short PscHsp { get; set; }
     public short? PscApm { get; set; }

@@ -3,5 +3,5 @@ namespace Smart.Application.DTO.Prescricao;
 public class DTOHistoricoPrescricaoPaciente
 {
     public string pacNom { get; set; }
-    public string pacDatNasc { get; set; }
+    public DateTime? pacDatNasc { get; set; }
 }

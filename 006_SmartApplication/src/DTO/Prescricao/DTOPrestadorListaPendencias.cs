@@ -40,6 +40,4 @@ public class DTOPrestadorListaPendencias
 
     /// <summary>RCL_OSMNUM</summary>
     public int? RclOsmNum { get; set; }
-    public string Requisicao { get; set; }
-    public string Pendencia { get; set; }
 }
