@@ -10,6 +10,7 @@ using Microsoft.EntityFrameworkCore;
 using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.DependencyInjection;
 using Microsoft.IdentityModel.Tokens;
+using Smart.Api.Controllers;
 using Smart.BancoSqlite;
 using Smart.Infrastructure.Persistence.Context;
 using Smart.Token;
@@ -44,7 +45,8 @@ internal static class BancoDeTeste
 [CollectionDefinition("Programas", DisableParallelization = true)]
 public sealed class ProgramasCollection { }
 
-public sealed class SmartApiFactory : WebApplicationFactory<Program>
+/// <summary>Smart.Api (003) through its real Program (its entry assembly is found from a controller type: the stubs' tools have a Program too).</summary>
+public sealed class SmartApiFactory : WebApplicationFactory<VersaoController>
 {
     public SmartApiFactory()
     {
@@ -64,7 +66,7 @@ public class ApiTests : IClassFixture<SmartApiFactory>
     }
 
     public static IEnumerable<object[]> Controllers =>
-        typeof(Program).Assembly.GetTypes()
+        typeof(VersaoController).Assembly.GetTypes()
             .Where(t => typeof(ControllerBase).IsAssignableFrom(t) && !t.IsAbstract)
             .Select(t => new object[] { t.FullName });
 
@@ -73,7 +75,7 @@ public class ApiTests : IClassFixture<SmartApiFactory>
     public void Controller_ResolveDoContainer(string controller)
     {
         using var scope = _factory.Services.CreateScope();
-        var tipo = typeof(Program).Assembly.GetType(controller);
+        var tipo = typeof(VersaoController).Assembly.GetType(controller);
 
         Assert.NotNull(ActivatorUtilities.CreateInstance(scope.ServiceProvider, tipo));
     }

@@ -1,4 +1,5 @@
 using System.Data.Common;
+using Microsoft.Data.Sqlite;
 using Microsoft.EntityFrameworkCore;
 using Microsoft.EntityFrameworkCore.Infrastructure;
 using Microsoft.EntityFrameworkCore.Metadata;
@@ -18,11 +19,19 @@ namespace BackEnd.Tests;
 /// The database stand-in: the SQLite database made by stubs/BancoSqlite, with the services
 /// registered as the programs register them under the database type SQLITE.
 /// </summary>
-public class BancoSqliteTests
+public class BancoSqliteTests : IDisposable
 {
-    private static ServiceProvider Servicos()
+    private readonly string _arquivo = Path.Combine(Path.GetTempPath(), $"banco-{Guid.NewGuid():N}.db");
+
+    public void Dispose()
     {
-        var arquivo = BancoSqlite.Criar(Path.Combine(Path.GetTempPath(), $"banco-{Guid.NewGuid():N}.db"));
+        SqliteConnection.ClearAllPools();
+        File.Delete(_arquivo);
+    }
+
+    private ServiceProvider Servicos()
+    {
+        var arquivo = BancoSqlite.Criar(_arquivo);
         var conexao = $"Data Source={arquivo}";
 
         var services = new ServiceCollection();

@@ -87,8 +87,9 @@ public class LabApoioTests : IClassFixture<LabApoioFactory>
 
         var resposta = await (await ClienteAsync()).PostAsync("/LabApoio/importar-requisicao", Requisicao(dados, "880101", "PACIENTE IMPORTADO UM"));
 
-        Assert.Equal(HttpStatusCode.OK, resposta.StatusCode);
-        var retorno = JsonSerializer.Deserialize<DTORootRet>(await resposta.Content.ReadAsStringAsync());
+        var corpo = await resposta.Content.ReadAsStringAsync();
+        Assert.True(resposta.StatusCode == HttpStatusCode.OK, corpo);
+        var retorno = JsonSerializer.Deserialize<DTORootRet>(corpo);
         Assert.Equal(dados.Exames, retorno.Respostas.Solicitacao.Single().Exame.Select(e => e.Codigo));
 
         var serie = short.Parse(dados.Entidade);
@@ -113,7 +114,8 @@ public class LabApoioTests : IClassFixture<LabApoioFactory>
     {
         var dados = await DadosDoSeedAsync();
         var cliente = await ClienteAsync();
-        Assert.Equal(HttpStatusCode.OK, (await cliente.PostAsync("/LabApoio/importar-requisicao", Requisicao(dados, "880202", "PACIENTE IMPORTADO DOIS"))).StatusCode);
+        var importacao = await cliente.PostAsync("/LabApoio/importar-requisicao", Requisicao(dados, "880202", "PACIENTE IMPORTADO DOIS"));
+        Assert.True(importacao.StatusCode == HttpStatusCode.OK, await importacao.Content.ReadAsStringAsync());
         var pedido = new { codigo_lis = "880202", codigo_entidade = dados.Entidade };
 
         var antes = await cliente.PostAsJsonAsync("/Resultado", pedido);
@@ -134,8 +136,9 @@ public class LabApoioTests : IClassFixture<LabApoioFactory>
 
         var depois = await cliente.PostAsJsonAsync("/Resultado", pedido);
 
-        Assert.Equal(HttpStatusCode.OK, depois.StatusCode);
-        var resultado = JsonSerializer.Deserialize<DTOResultadoResponse>(await depois.Content.ReadAsStringAsync());
+        var corpo = await depois.Content.ReadAsStringAsync();
+        Assert.True(depois.StatusCode == HttpStatusCode.OK, corpo);
+        var resultado = JsonSerializer.Deserialize<DTOResultadoResponse>(corpo);
         Assert.Equal($"{serie}.880202", resultado.OrdemDeServico);
         var solicitacao = resultado.Solicitacoes.Single();
         Banco(db =>

@@ -114,7 +114,7 @@ public class TokenMiddleware
 
     private static bool IsEndpointBypass(Endpoint endpoint, HttpContext context)
     {
-        if (endpoint.DisplayName!.Contains("Smart.Api.Controllers.VersaoController.Index") || endpoint.DisplayName!.Contains("/metrics"))
+        if (endpoint.DisplayName!.Contains("Smart.Api.Controllers.VersaoController.Index") || endpoint.DisplayName!.Contains("Smart.Api.Controllers.WebhookController.ReceberWebhookDaai") || endpoint.DisplayName!.Contains("/metrics"))
         {
             context.Request.EnableBuffering();
             return true;

@@ -11,7 +11,7 @@ public static class AgrModelBuilderExtensions
     {
         modelBuilder.Entity<Agr>(entity =>
         {
-            entity.HasNoKey();
+            entity.HasKey(e => new { e.AgrTipo, e.AgrCod });
             entity.Property(e => e.AgrNome).HasColumnName("AGR_NOME");
             entity.Property(e => e.AgrMed).HasColumnName("AGR_MED");
             entity.Property(e => e.AgrCrtl).HasColumnName("AGR_CRTL");

@@ -54,12 +54,14 @@ namespace Smart.Infrastructure.Persistence.Repositories
         {
             // Membership counts only when the stored level, read as an integer, is at least the
             // required level and the current local time lies inside the validity window; a null
-            // start or end date makes the row fail to match.
-            return await _context.Usgs.AsNoTracking().Where(u => u.UsgUsrLogin == login
+            // start or end date makes the row fail to match. The level is compared once the rows
+            // are read, since not every provider translates Convert.ToInt32 of a column.
+            return (await _context.Usgs.AsNoTracking().Where(u => u.UsgUsrLogin == login
                                 && u.UsgGrpCod == grpCod
-                                && Convert.ToInt32(u.UsgNivel) >= Convert.ToInt32(acsNivel)
+                                && u.UsgNivel != null
                                 && DateTime.Now >= u.UsgDtIniVigencia
-                                && DateTime.Now <= u.UsgDtFimVigencia).FirstOrDefaultAsync();
+                                && DateTime.Now <= u.UsgDtFimVigencia).ToListAsync())
+                                .FirstOrDefault(u => Convert.ToInt32(u.UsgNivel) >= Convert.ToInt32(acsNivel));
 
         }
 

@@ -58,7 +58,7 @@ public class FilaEsperaRepository : IFilaEsperaRepository
         return await _context.Fles
             .AsNoTracking()
             .Where(f => f.FlePsvCod == flePsvCod && f.FleDthrChegada >= dthrIni && f.FleDthrChegada <= dthrFim)
-            .MaxAsync(f => f.FleOrdem);
+            .MaxAsync(f => (decimal?)f.FleOrdem);
     }
 
     public async Task<List<Fle>> GetListFleOrdenar(string? fleStrCod, int flePsvCod, DateTime fleDthrChegada, DateTime dthrFim, decimal novaOrdem)
@@ -193,8 +193,8 @@ public class FilaEsperaRepository : IFilaEsperaRepository
     }  
 
     /// <summary>
-    /// Lists the queue rows that arrived between DtInicio and DtFim, with the patient, provider,
-    /// schedule, procedure, insurance and sector joined in. Opcao and Setor accept '*' as a
+    /// Lists the queue rows that arrived between inicioPeriodo and fimPeriodo, with the patient, provider,
+    /// schedule, procedure, insurance and sector joined in. Opcao and setorCod accept '*' as a
     /// wildcard, and an empty value matches everything. Codigo greater than 0 limits the list to
     /// one patient.
     /// </summary>
@@ -219,8 +219,8 @@ public class FilaEsperaRepository : IFilaEsperaRepository
             // The schedule window runs to one day past DtFim, so a schedule on the last day is
             // found whatever its time. Both bounds are converted to UTC before the comparison.
             agmSubquery = _context.Agms
-                .Where(a => a.AgmDthr >= filtro.DtInicio.ToUniversalTime() &&
-                            a.AgmDthr <= filtro.DtFim.AddDays(1).ToUniversalTime())                               
+                .Where(a => a.AgmDthr >= filtro.inicioPeriodo.ToUniversalTime() &&
+                            a.AgmDthr <= filtro.fimPeriodo.AddDays(1).ToUniversalTime())                               
                 .OrderByDescending(a => a.AgmDthr);
                 
             hspSubquery = _context.Hsps
@@ -239,8 +239,8 @@ public class FilaEsperaRepository : IFilaEsperaRepository
                 .OrderBy(m => m.MflFleDthrCheg);
 
             agmSubquery = _context.Agms
-                .Where(a => a.AgmDthr >= filtro.DtInicio.ToUniversalTime() &&
-                            a.AgmDthr <= filtro.DtFim.AddDays(1).ToUniversalTime())                            
+                .Where(a => a.AgmDthr >= filtro.inicioPeriodo.ToUniversalTime() &&
+                            a.AgmDthr <= filtro.fimPeriodo.AddDays(1).ToUniversalTime())                            
                 .OrderBy(a => a.AgmDthr);
                 
             hspSubquery = _context.Hsps
@@ -256,20 +256,18 @@ public class FilaEsperaRepository : IFilaEsperaRepository
         // Query com LEFT JOIN condicional baseado no tipo de busca
         // Usar subqueries com priorização condicional
         var query = from fila in _context.Fles.AsNoTracking()
-                where fila.FleDthrChegada >= filtro.DtInicio 
-                      && fila.FleDthrChegada <= filtro.DtFim 
+                where fila.FleDthrChegada >= filtro.inicioPeriodo 
+                      && fila.FleDthrChegada <= filtro.fimPeriodo 
                       && fila.FleStatus != null 
                       && EF.Functions.Like(fila.FleStatus, !string.IsNullOrEmpty(filtro.Opcao) ? filtro.Opcao.Replace("*", "%") : "%")
-                      && EF.Functions.Like(fila.FleStrCod ?? "", !string.IsNullOrEmpty(filtro.Setor) ? filtro.Setor.Replace("*", "%") : "%")
+                      && EF.Functions.Like(fila.FleStrCod ?? "", !string.IsNullOrEmpty(filtro.setorCod) ? filtro.setorCod.Replace("*", "%") : "%")
                       && fila.FlePacReg == (filtro.Codigo > 0 ? filtro.Codigo : fila.FlePacReg)
-                join mfl in mflSubquery on fila.FlePacReg equals mfl.MflPacReg into mflGroup
-                from mfl in mflGroup.Take(1).DefaultIfEmpty()
+                from mfl in mflSubquery.Where(m => m.MflPacReg == fila.FlePacReg).Take(1).DefaultIfEmpty()
                 join psv in _context.Psvs on fila.FlePsvCod equals psv.PsvCod
                 into
                     psvGroup
                 from psv in psvGroup.DefaultIfEmpty()
-                join agm in agmSubquery on fila.FlePacReg equals agm.AgmPac into agmGroup
-                from agm in agmGroup.Take(1).DefaultIfEmpty()
+                from agm in agmSubquery.Where(a => a.AgmPac == fila.FlePacReg).Take(1).DefaultIfEmpty()
                 from agd in _context.Agds
                     .Where(d => d.AgdAgeNumero == agm.AgmAgeNumero)
                     .Take(1)
@@ -279,12 +277,8 @@ public class FilaEsperaRepository : IFilaEsperaRepository
                     usrGroup
                 from usr in usrGroup.DefaultIfEmpty()
                 join pac in _context.Pacs on fila.FlePacReg equals pac.PacReg
-                join smk in smkSubquery on new { Serie = agm.AgmOsmSerie, Num = agm.AgmOsmNum } equals new
-                    { Serie = smk.SmkOsmSerie, Num = smk.SmkOsmNum }
-                into smkGroup
-                from smk in smkGroup.Take(1).DefaultIfEmpty()
-                join hsp in hspSubquery on smk.SmkOsmHsp equals hsp.HspNum into hspGroup
-                from hsp in hspGroup.Take(1).DefaultIfEmpty()
+                from smk in smkSubquery.Where(s => s.SmkOsmSerie == agm.AgmOsmSerie && s.SmkOsmNum == agm.AgmOsmNum).Take(1).DefaultIfEmpty()
+                from hsp in hspSubquery.Where(h => h.HspNum == smk.SmkOsmHsp).Take(1).DefaultIfEmpty()
                 join conv in _context.Cnvs on pac.PacConv equals conv.CnvCod
                 into convGroup
                 from conv in convGroup.DefaultIfEmpty()
@@ -352,12 +346,7 @@ public class FilaEsperaRepository : IFilaEsperaRepository
                     }
                 };
 
-        // Paging is applied to the joined rows before the duplicates are removed, so a page can
-        // hold fewer than TamanhoPagina queue entries. Pagina starts at 1. Page 3 with a size of
-        // 20 skips 40 rows.
         var resultado = await query
-            .Skip((filtro.Pagina - 1) * filtro.TamanhoPagina)
-            .Take(filtro.TamanhoPagina)
             .ToListAsync();
 
         // This projection runs in memory after the query. QtdeChamada therefore sends one count
@@ -724,24 +713,18 @@ public class FilaEsperaRepository : IFilaEsperaRepository
 
     public async Task<DTOFlePacPsv?> GetFlePacPsv(DateTime fleDthrChegada, int pacReg, string? fleStrCod, int psvCod)
     {
+        // Tracked: the caller changes the queue row and commits.
         return await _context.Fles
-            .AsNoTracking()
             .Where(f => f.FleDthrChegada == fleDthrChegada
                         && f.FlePacReg == pacReg
                         && f.FleStrCod == fleStrCod
                         && f.FlePsvCod == psvCod)
-            .Select(f => new DTOFlePacPsv
+            .Join(_context.Pacs, f => f.FlePacReg, pa => pa.PacReg, (f, pa) => new { f, pa })
+            .Join(_context.Psvs, x => x.f.FlePsvCod, p => p.PsvCod, (x, p) => new DTOFlePacPsv
             {
-                PsvApel = _context.Psvs
-                    .Where(p => p.PsvCod == psvCod)
-                    .Select(p => p.PsvApel)
-                    .FirstOrDefault(),
-                PacApel = _context.Pacs
-                    .Where(pa => pa.PacReg == pacReg)
-                    .Select(pa => pa.PacApel)
-                    .FirstOrDefault(),
-                FleCor = f.FleCor,
-                FleAtdLocal = f.FleAtdLocal
+                fila = x.f,
+                pac = x.pa,
+                psv = p
             })
             .FirstOrDefaultAsync();
     }

@@ -85,7 +85,19 @@ namespace Smart.Infrastructure.Persistence.Repositories
             return mapaPermanentes.TryGetValue(DenteCod, out var permanente) ? permanente : 0;
         }
 
-        public async Task<List<DTOOdontoPlano>> BuscarPlanoAsync(int? odontogramaCod, int? planoCod, int? odontoDenteCod,
+        /// <summary>
+        /// The plans are written to odonto_plano (GravarPlanoAsync reads the saved plan back by its
+        /// code), so they are read from there; the plan procedures below (odonto_plano_proc) keep
+        /// their own name.
+        /// </summary>
+        public Task<List<DTOOdontoPlano>> BuscarPlanoAsync(int? odontogramaCod, int? planoCod, int? odontoDenteCod,
+                                                  int? odontoRaizCod, int? odontoArcadaCod,
+                                                  int? odontoHemiarcoCod, int? odontoSextanteCod, bool? outros,
+                                                  bool? procedimentoExterno)
+            => BuscarPlanoResumidoAsync(odontogramaCod, planoCod, odontoDenteCod, null, odontoRaizCod, odontoArcadaCod,
+                                        odontoHemiarcoCod, odontoSextanteCod, outros, procedimentoExterno);
+
+        public async Task<List<DTOOdontoPlano>> BuscarPlanoProcedimentosAsync(int? odontogramaCod, int? planoCod, int? odontoDenteCod,
                                                   int? odontoRaizCod, int? odontoArcadaCod,
                                                   int? odontoHemiarcoCod, int? odontoSextanteCod, bool? outros,
                                                   bool? procedimentoExterno)

@@ -539,6 +539,9 @@ namespace Smart.Infrastructure.Persistence.Repositories
             if (odontoCod != null)
                 query = query.Where(x => x.OdontoCod == odontoCod);
 
+            if (odontoRaizCod != null)
+                query = query.Where(x => x.OdontoRaizCod == odontoRaizCod);
+
             if (odontoArcadaCod != null)
                 query = query.Where(x => x.OdontoArcadaCod == odontoArcadaCod);
 

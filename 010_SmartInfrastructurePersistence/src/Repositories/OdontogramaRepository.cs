@@ -29,13 +29,11 @@ namespace Smart.Infrastructure.Persistence.Repositories
             var odonto = await _context.Odontos.AsNoTracking().FirstOrDefaultAsync(o => o.OdontoCod == odontoCod);
             if (odonto == null) return null;
 
-            return new DTOOdontogramaBusca
-            {
-                OdontoCod = odonto.OdontoCod,
-                Data = odonto.DtaAvaliacao,
-                ConvenioCod = odonto.ConvOdCod,
-                ConvenioSub = odonto.ConvOdSubCod
-            };
+            var cabecalho = await ObterOdontogramaBuscaAsync(odontoCod);
+            cabecalho.Data = odonto.DtaAvaliacao;
+            cabecalho.ConvenioCod = odonto.ConvOdCod;
+            cabecalho.ConvenioSub = odonto.ConvOdSubCod;
+            return cabecalho;
         }
 
         public async Task<List<DTOOdontoRaizBusca>> BuscarRaizesAsync(int odontoCod, int? raizSu)

@@ -206,7 +206,8 @@ namespace Smart.Infrastructure.Persistence.Repositories
             if (filtro.OsmNum.HasValue)
                 query = query.Where(o => o.osm.OsmNum == filtro.OsmNum);
 
-            query = query.Where(o => o.osm.OsmPac == filtro.OsmPac);
+            if (filtro.OsmPac != 0)
+                query = query.Where(o => o.osm.OsmPac == filtro.OsmPac);
 
             if (!string.IsNullOrWhiteSpace(filtro.OsmCnv))
             {

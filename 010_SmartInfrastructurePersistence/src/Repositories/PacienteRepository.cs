@@ -23,26 +23,26 @@ public class PacienteRepository : IPacienteRepository
         var query = _context.Pacs.AsNoTracking()
             .AsQueryable();
 
-        if (!string.IsNullOrWhiteSpace(paciente.Cpf))
+        if (!string.IsNullOrWhiteSpace(paciente.PacNumcpf))
         {
             // Only digits are kept, so "123.456.789-01" is matched as "12345678901"; input with no
             // digits adds no CPF filter.
-            var cpf = new string(paciente.Cpf.Where(char.IsDigit).ToArray());
+            var cpf = new string(paciente.PacNumcpf.Where(char.IsDigit).ToArray());
             if (!string.IsNullOrEmpty(cpf))
                 query = query.Where(p => p.PacNumcpf == cpf);
         }
 
-        if (!string.IsNullOrWhiteSpace(paciente.Paciente))
+        if (!string.IsNullOrWhiteSpace(paciente.PacNome))
         {
-            var nome = paciente.Paciente.Trim().ToLower();
+            var nome = paciente.PacNome.Trim().ToLower();
             // Both sides are lower-cased so the name match ignores case; the text is matched
             // anywhere in the name.
             query = query.Where(p => p.PacNome.ToLower().Contains(nome));
         }
 
-        if (paciente.Reg.HasValue)
+        if (paciente.PacReg.HasValue)
         {
-            query = query.Where(p => p.PacReg == paciente.Reg.Value);
+            query = query.Where(p => p.PacReg == paciente.PacReg.Value);
         }
 
         // Filters combine with AND; with no filter set, every patient is returned.

@@ -17,8 +17,6 @@ namespace Smart.Infrastructure.Persistence.Repositories
 
         public async Task<List<DTOItemBusca>> ObterAdpAsync()
         {
-            var buls = await ObterBulAsync();
-
             // Unlike the text search below, this list only accepts status "A", so a procedure with
             // a null status is left out.
             var query = _context.Adps
@@ -45,15 +43,7 @@ namespace Smart.Infrastructure.Persistence.Repositories
                     AdpRat = x.AdpRat
                 });
 
-            List<DTOItemBusca> adps = await query.AsNoTracking().ToListAsync();
-
-            var todos = new List<DTOItemBusca>();
-            // Catalogue entries come first, then procedures. No de-duplication is done across the
-            // two lists.
-            todos.AddRange(buls);
-            todos.AddRange(adps);
-
-            return todos;
+            return await query.AsNoTracking().ToListAsync();
         }
 
         public async Task<List<DTOItemBusca>> ObterBulAsync()

@@ -19,11 +19,6 @@ namespace Smart.Application.DTO.FilaDeEspera
         public bool ckIndividual { get; set; }
         public bool ckEmGrupo { get; set; }
         public int Codigo { get; set; }
-        public DateTime DtInicio { get; set; }
-        public DateTime DtFim { get; set; }
         public string Opcao { get; set; }
-        public string? Setor { get; set; }
-        public int Pagina { get; set; }
-        public int TamanhoPagina { get; set; }
     }
 }

@@ -10,9 +10,5 @@ namespace Smart.Application.DTO.FilaDeEspera
         public Fle fila { get; set; }
         public Pac pac { get; set; }
         public Psv psv { get; set; }
-        public string PsvApel { get; set; }
-        public string PacApel { get; set; }
-        public string FleCor { get; set; }
-        public string FleAtdLocal { get; set; }
     }
 }

@@ -23,8 +23,5 @@ namespace Smart.Application.DTO.Paciente
         /// Single free-text term, kept apart from the per-field filters above.
         /// </summary>
         public string? buscaGeral { get; set; }
-        public string Cpf { get; set; }
-        public string Paciente { get; set; }
-        public int? Reg { get; set; }
     }
 }

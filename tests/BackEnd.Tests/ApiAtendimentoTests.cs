@@ -1,0 +1,351 @@
+using System.Globalization;
+using System.Net;
+using System.Net.Http.Headers;
+using System.Net.Http.Json;
+using System.Text.Json;
+using Microsoft.EntityFrameworkCore;
+using Microsoft.Extensions.Configuration;
+using Microsoft.Extensions.DependencyInjection;
+using Smart.Domain.Entities;
+using Smart.Infrastructure.Persistence.Context;
+using Smart.Token;
+
+namespace BackEnd.Tests;
+
+/// <summary>
+/// Smart.Api jobs 1-4 (Paciente, Internacao, FilaDeEspera, Recepcao and Util) through the real
+/// program on the SQLite stand-in. Rows a job reads but does not create are added here through the
+/// program's own SmartDbContext; registers start at 7000 so they stay apart from the seed.
+/// </summary>
+[Collection("Programas")]
+public class ApiAtendimentoTests : IClassFixture<SmartApiFactory>
+{
+    private const string Setor = "001";
+    private const int Medico = 1;
+    private readonly SmartApiFactory _factory;
+
+    public ApiAtendimentoTests(SmartApiFactory factory)
+    {
+        _factory = factory;
+    }
+
+    // ---------- 1. Patient search and summary ----------
+
+    [Fact]
+    public async Task Paciente_BuscaPorNome_RespondeSoOsPacientesDoFiltro()
+    {
+        NovoPaciente(7001, "ANA BUSCA NOME", "11111111111");
+        NovoPaciente(7002, "BRUNO OUTRO NOME", "22222222222");
+
+        var resposta = await Cliente().PostAsJsonAsync("/Paciente", new { pacNome = "ana busca", buscaResumida = true });
+
+        Assert.Equal(HttpStatusCode.OK, resposta.StatusCode);
+        using var json = JsonDocument.Parse(await resposta.Content.ReadAsStringAsync());
+        var paciente = Assert.Single(json.RootElement.EnumerateArray());
+        Assert.Equal(7001, paciente.GetProperty("pacReg").GetInt32());
+        Assert.True(paciente.GetProperty("idade").GetInt32() > 0);
+    }
+
+    [Theory]
+    [InlineData("{\"pacNumcpf\":\"333.333.333-33\",\"buscaResumida\":true}", 7012)]
+    [InlineData("{\"pacReg\":7013,\"buscaResumida\":true}", 7013)]
+    public async Task Paciente_BuscaPorCpfOuRegistro_FiltraPeloCampoInformado(string filtro, int esperado)
+    {
+        NovoPaciente(7012, "CARLA CPF", "33333333333");
+        NovoPaciente(7013, "DANIEL REGISTRO", "44444444444");
+
+        var resposta = await Cliente().PostAsync("/Paciente", new StringContent(filtro, System.Text.Encoding.UTF8, "application/json"));
+
+        Assert.Equal(HttpStatusCode.OK, resposta.StatusCode);
+        using var json = JsonDocument.Parse(await resposta.Content.ReadAsStringAsync());
+        Assert.Equal(new[] { esperado }, json.RootElement.EnumerateArray().Select(p => p.GetProperty("pacReg").GetInt32()));
+    }
+
+    [Fact]
+    public async Task Paciente_BuscaSemFiltro_RespondeAviso490()
+    {
+        var resposta = await Cliente().PostAsJsonAsync("/Paciente", new { pacReg = 0, pacPront = 0, pacNome = "", buscaResumida = true });
+
+        Assert.Equal(490, (int)resposta.StatusCode);
+        Assert.Contains("necessário informar algum filtro", await resposta.Content.ReadAsStringAsync());
+    }
+
+    [Theory]
+    [InlineData(7021, true, "RECEPCAO")]
+    [InlineData(7022, false, "Setor não encontrado")]
+    public async Task Paciente_SetorAtual_RespondeOSetorDaInternacaoOuOAviso(int registro, bool internado, string esperado)
+    {
+        NovoPaciente(registro, "PACIENTE SETOR " + registro, null);
+        if (internado)
+            NovaInternacao(registro, 1, "A");
+
+        var resposta = await Cliente().GetAsync($"/Paciente/setor-atual?registro={registro}");
+
+        Assert.Equal(HttpStatusCode.OK, resposta.StatusCode);
+        using var json = JsonDocument.Parse(await resposta.Content.ReadAsStringAsync());
+        Assert.Equal(esperado, json.RootElement.GetProperty("setorAtual").GetString().Trim());
+    }
+
+    // ---------- 2. Inpatient stays ----------
+
+    [Fact]
+    public async Task Internacao_Ativa_RespondeSoAsInternacoesAtivasComOMedico()
+    {
+        NovoPaciente(7101, "ELIANA INTERNADA", null);
+        NovaInternacao(7101, 1, "A");
+        NovaInternacao(7101, 2, "E");
+
+        var resposta = await Cliente().GetAsync("/Internacao?pacReg=7101");
+
+        Assert.Equal(HttpStatusCode.OK, resposta.StatusCode);
+        using var json = JsonDocument.Parse(await resposta.Content.ReadAsStringAsync());
+        var internacao = Assert.Single(json.RootElement.EnumerateArray());
+        Assert.Equal(1, internacao.GetProperty("hspNum").GetInt32());
+        Assert.Equal("Ativa", internacao.GetProperty("nomeStatus").GetString());
+        Assert.Equal("MEDICO RESPONSAVEL", internacao.GetProperty("psvNome").GetString().Trim());
+    }
+
+    [Theory]
+    [InlineData("", 2)]
+    [InlineData("&ativo=true", 1)]
+    [InlineData("&hspNum=2", 1)]
+    public async Task Internacao_Buscar_SemAtivoTrazTodasEComNumeroSoAquela(string filtro, int quantidade)
+    {
+        NovoPaciente(7111, "FABIO BUSCAR", null);
+        NovaInternacao(7111, 1, "A");
+        NovaInternacao(7111, 2, "E");
+
+        var resposta = await Cliente().GetAsync("/Internacao/buscar?pacReg=7111" + filtro);
+
+        Assert.Equal(HttpStatusCode.OK, resposta.StatusCode);
+        using var json = JsonDocument.Parse(await resposta.Content.ReadAsStringAsync());
+        Assert.Equal(quantidade, json.RootElement.GetArrayLength());
+    }
+
+    [Fact]
+    public async Task Internacao_Alta_GravaAAltaEEncerraAFilaAbertaDoPaciente()
+    {
+        NovoPaciente(7121, "GABRIELA ALTA", null);
+        NovaInternacao(7121, 1, "A");
+        var chegada = DateTime.Today.AddHours(1);
+        Banco(db =>
+        {
+            db.Fles.Add(new Fle { FlePacReg = 7121, FleDthrChegada = chegada, FlePsvCod = Medico, FleStrCod = Setor, FleStatus = "A", FleOrdem = 1, FleUsrLogin = "ADMIN" });
+            return db.SaveChanges();
+        });
+        var alta = DateTime.Today.AddHours(12);
+
+        var resposta = await Cliente().PostAsJsonAsync("/Internacao", new { hspPac = 7121, hspNum = 1, hspStat = "E", hspTpa = "1", hspDthra = alta });
+
+        Assert.Equal(HttpStatusCode.OK, resposta.StatusCode);
+        var hsp = Banco(db => db.Hsps.AsNoTracking().Single(h => h.HspPac == 7121 && h.HspNum == 1));
+        Assert.Equal(("E", "1", "ADMIN", alta), (hsp.HspStat, hsp.HspTpa, hsp.HspUsrAlta?.Trim(), hsp.HspDthraAtual));
+        var fle = Banco(db => db.Fles.AsNoTracking().Single(f => f.FlePacReg == 7121));
+        Assert.Equal(("X", alta), (fle.FleStatus, fle.FleDthrFinal));
+    }
+
+    [Theory]
+    [InlineData(7131, 1, "E", null, "Informe um tipo de alta.")]
+    [InlineData(7131, 9, "E", "1", "Internação não encontrada.")]
+    public async Task Internacao_AltaInvalida_RespondeAviso490(int pacReg, int hspNum, string status, string tipoAlta, string aviso)
+    {
+        NovoPaciente(7131, "HELENA SEM TIPO", null);
+        NovaInternacao(7131, 1, "A");
+
+        var resposta = await Cliente().PostAsJsonAsync("/Internacao", new { hspPac = pacReg, hspNum, hspStat = status, hspTpa = tipoAlta, hspDthra = DateTime.Today });
+
+        Assert.Equal(490, (int)resposta.StatusCode);
+        Assert.Contains(aviso, await resposta.Content.ReadAsStringAsync());
+        Assert.Equal("A", Banco(db => db.Hsps.AsNoTracking().Single(h => h.HspPac == 7131 && h.HspNum == 1).HspStat));
+    }
+
+    [Fact]
+    public async Task Internacao_InternacoesDoPaciente_TrazOConvenioEOMotivo()
+    {
+        NovoPaciente(7141, "IVO CONVENIO", null);
+        NovaInternacao(7141, 1, "A");
+
+        var resposta = await Cliente().GetAsync("/Internacao/internacoes-paciente?pacReg=7141");
+
+        Assert.Equal(HttpStatusCode.OK, resposta.StatusCode);
+        using var json = JsonDocument.Parse(await resposta.Content.ReadAsStringAsync());
+        var internacao = Assert.Single(json.RootElement.EnumerateArray());
+        Assert.Equal("PARTICULAR", internacao.GetProperty("cnvNome").GetString().Trim());
+        Assert.Equal("MOTIVO 7141", internacao.GetProperty("motivoInternacao").GetString());
+    }
+
+    // ---------- 3. Waiting queue and attendance ----------
+
+    [Fact]
+    public async Task Fila_AdicionarChamarIniciarEEncerrar_PercorreOAtendimento()
+    {
+        NovoPaciente(7201, "JOAO FILA", null);
+        var cliente = Cliente();
+        var chegada = await HoraDaUnidade(cliente);
+
+        var adicionar = await cliente.PostAsJsonAsync("/FilaDeEspera/adicionar-transferir",
+            new { flePacReg = 7201, fleStrCod = Setor, flePsvCod = Medico, fleDthrChegada = chegada, fleStatus = "A", tipoOrdem = "F" });
+        Assert.Equal(HttpStatusCode.OK, adicionar.StatusCode);
+
+        var fila = await ListaDaFila(cliente, chegada);
+        var linha = Assert.Single(fila.Where(f => f.GetProperty("pacReg").GetInt32() == 7201));
+        Assert.Equal("JOAO FILA", linha.GetProperty("pacNome").GetString());
+
+        var chamar = await cliente.GetAsync($"/FilaDeEspera/chamar-paciente?pacReg=7201&dthrChegada={Data(chegada)}&setor={Setor}&psvCod={Medico}&local=SALA01");
+        Assert.Equal(HttpStatusCode.OK, chamar.StatusCode);
+        Assert.Contains("Entrar o paciente  JOAO FILA", Banco(db => db.Mfls.AsNoTracking().Where(m => m.MflPacReg == 7201).Select(m => m.MflTexto).Single()));
+
+        var chave = new { fleDthrChegada = chegada, pacReg = 7201, fleStrCod = Setor, psvCod = Medico };
+        var iniciar = await cliente.PutAsJsonAsync("/FilaDeEspera/iniciar-atendimento", chave);
+        Assert.Equal(HttpStatusCode.OK, iniciar.StatusCode);
+        Assert.Equal("E", StatusNaFila(7201));
+
+        var encerrar = await cliente.PostAsJsonAsync("/FilaDeEspera/encerrar-atendimento", chave);
+        Assert.Equal(HttpStatusCode.OK, encerrar.StatusCode);
+        Assert.Equal("X", StatusNaFila(7201));
+    }
+
+    [Fact]
+    public async Task Fila_AdicionarDuasVezes_RespondeAviso490()
+    {
+        NovoPaciente(7211, "KARLA DUPLICADA", null);
+        var cliente = Cliente();
+        var chegada = (await HoraDaUnidade(cliente)).AddMinutes(-5);
+        var pedido = new { flePacReg = 7211, fleStrCod = Setor, flePsvCod = Medico, fleDthrChegada = chegada, fleStatus = "A", tipoOrdem = "F" };
+
+        Assert.Equal(HttpStatusCode.OK, (await cliente.PostAsJsonAsync("/FilaDeEspera/adicionar-transferir", pedido)).StatusCode);
+        var segunda = await cliente.PostAsJsonAsync("/FilaDeEspera/adicionar-transferir", pedido);
+
+        Assert.Equal(490, (int)segunda.StatusCode);
+        Assert.Contains("já foi incluído na fila", await segunda.Content.ReadAsStringAsync());
+        Assert.Equal(1, Banco(db => db.Fles.Count(f => f.FlePacReg == 7211)));
+    }
+
+    [Fact]
+    public async Task Fila_EncerrarSemPermissao_Responde401EMantemOAtendimento()
+    {
+        NovoPaciente(7221, "LUCAS SEM PERMISSAO", null);
+        var chegada = DateTime.Today.AddHours(2);
+        Banco(db =>
+        {
+            db.Fles.Add(new Fle { FlePacReg = 7221, FleDthrChegada = chegada, FlePsvCod = Medico, FleStrCod = Setor, FleStatus = "E", FleOrdem = 1, FleUsrLogin = "ADMIN" });
+            db.Fncs.Add(new Fnc { FncCod = "FLE_FIM", FncDescr = "FINALIZAR ATENDIMENTO", FncBloq = "S" });
+            return db.SaveChanges();
+        });
+        try
+        {
+            var resposta = await Cliente().PostAsJsonAsync("/FilaDeEspera/encerrar-atendimento", new { fleDthrChegada = chegada, pacReg = 7221 });
+
+            Assert.Equal(HttpStatusCode.Unauthorized, resposta.StatusCode);
+            Assert.Equal("E", StatusNaFila(7221));
+        }
+        finally
+        {
+            Banco(db => db.Fncs.Where(f => f.FncCod == "FLE_FIM").ExecuteDelete());
+        }
+    }
+
+    // ---------- 4. Reception and unit utilities ----------
+
+    [Theory]
+    [InlineData("/Recepcao?busca=recep")]
+    [InlineData("/Recepcao/recepcao-usuario?login=ADMIN")]
+    public async Task Recepcao_RespondeOSetorDaBuscaEDoUsuario(string rota)
+    {
+        var resposta = await Cliente().GetAsync(rota);
+
+        Assert.Equal(HttpStatusCode.OK, resposta.StatusCode);
+        using var json = JsonDocument.Parse(await resposta.Content.ReadAsStringAsync());
+        Assert.Equal(new[] { Setor }, json.RootElement.EnumerateArray().Select(s => s.GetProperty("strCod").GetString().Trim()));
+    }
+
+    [Fact]
+    public async Task Util_Motivos_DeixaDeForaOsApagadosEOsCodigosLongosDoTipoMcm()
+    {
+        Banco(db =>
+        {
+            db.Mots.AddRange(
+                new Mot { MotTipo = "MCM", MotCod = "M1", MotDescr = "CURTO", MotDelLogica = "N" },
+                new Mot { MotTipo = "MCM", MotCod = "M1234", MotDescr = "LONGO", MotDelLogica = "N" },
+                new Mot { MotTipo = "MCM", MotCod = "M2", MotDescr = "APAGADO", MotDelLogica = "S" },
+                new Mot { MotTipo = "OUT", MotCod = "M3", MotDescr = "OUTRO TIPO", MotDelLogica = "N" });
+            return db.SaveChanges();
+        });
+
+        var resposta = await Cliente().GetAsync("/Util/motivos?motTipo=MCM");
+
+        Assert.Equal(HttpStatusCode.OK, resposta.StatusCode);
+        using var json = JsonDocument.Parse(await resposta.Content.ReadAsStringAsync());
+        Assert.Equal(new[] { "CURTO" }, json.RootElement.EnumerateArray().Select(m => m.GetProperty("motDescr").GetString()));
+    }
+
+    [Fact]
+    public async Task Util_ConfigImpressao_LeOsParametrosDoIni()
+    {
+        Banco(db =>
+        {
+            db.Inis.Add(new Smart.Domain.Entities.Ini { IniIngCod = "CONSULT", IniCod = "PED_EXAME_IMP_PED_INT", IniValor = "S" });
+            return db.SaveChanges();
+        });
+
+        var resposta = await Cliente().GetAsync("/Util/config-impressao?usrLogin=ADMIN");
+
+        Assert.Equal(HttpStatusCode.OK, resposta.StatusCode);
+        using var json = JsonDocument.Parse(await resposta.Content.ReadAsStringAsync());
+        Assert.Equal(("S", "N"), (json.RootElement.GetProperty("configPedInt").GetString(), json.RootElement.GetProperty("configPedExt").GetString()));
+    }
+
+    // ---------- helpers ----------
+
+    private async Task<List<JsonElement>> ListaDaFila(HttpClient cliente, DateTime chegada)
+    {
+        var resposta = await cliente.GetAsync($"/FilaDeEspera?psvCod={Medico}&inicioPeriodo={Data(chegada.Date)}&fimPeriodo={Data(chegada.Date.AddDays(1).AddSeconds(-1))}&setor={Setor}");
+        Assert.Equal(HttpStatusCode.OK, resposta.StatusCode);
+        using var json = JsonDocument.Parse(await resposta.Content.ReadAsStringAsync());
+        return json.RootElement.EnumerateArray().Select(e => e.Clone()).ToList();
+    }
+
+    private static async Task<DateTime> HoraDaUnidade(HttpClient cliente)
+    {
+        var hora = JsonSerializer.Deserialize<DateTime>(await cliente.GetStringAsync("/Util/horarioUnidade"));
+        return new DateTime(hora.Year, hora.Month, hora.Day, hora.Hour, hora.Minute, hora.Second);
+    }
+
+    private static string Data(DateTime data) => Uri.EscapeDataString(data.ToString("yyyy-MM-ddTHH:mm:ss", CultureInfo.InvariantCulture));
+
+    private string StatusNaFila(int pacReg) => Banco(db => db.Fles.AsNoTracking().Single(f => f.FlePacReg == pacReg).FleStatus);
+
+    private void NovoPaciente(int registro, string nome, string cpf) => Banco(db =>
+    {
+        if (db.Pacs.Any(p => p.PacReg == registro))
+            return 0;
+        db.Pacs.Add(new Pac { PacReg = registro, PacDreg = DateTime.Today, PacNome = nome, PacNumcpf = cpf, PacSexo = "F", PacNasc = new DateTime(1980, 5, 1), PacCnvCod = "PAR" });
+        return db.SaveChanges();
+    });
+
+    private void NovaInternacao(int pacReg, short hspNum, string status) => Banco(db =>
+    {
+        if (db.Hsps.Any(h => h.HspPac == pacReg && h.HspNum == hspNum))
+            return 0;
+        db.Hsps.Add(new Hsp
+        {
+            HspPac = pacReg, HspNum = hspNum, HspStat = status, HspTipo = "E", HspMde = Medico, HspCnv = "PAR", HspStrCod = Setor,
+            HspDthre = DateTime.Today.AddDays(-hspNum), HspDthreAtual = DateTime.Today.AddDays(-hspNum), HspMot = "MOTIVO " + pacReg
+        });
+        return db.SaveChanges();
+    });
+
+    private HttpClient Cliente()
+    {
+        var token = TokenSmart.Gerar(_factory.Services.GetRequiredService<IConfiguration>(), BancoDeTeste.Ambiente, "ADMIN", Setor);
+        var cliente = _factory.CreateClient();
+        cliente.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Bearer", token);
+        return cliente;
+    }
+
+    private T Banco<T>(Func<SmartDbContext, T> acao)
+    {
+        using var scope = _factory.Services.CreateScope();
+        return acao(scope.ServiceProvider.GetRequiredService<SmartDbContext>());
+    }
+}

@@ -1,0 +1,495 @@
+using System.Net;
+using System.Net.Http.Headers;
+using System.Net.Http.Json;
+using System.Text.Json;
+using Microsoft.EntityFrameworkCore;
+using Microsoft.Extensions.Configuration;
+using Microsoft.Extensions.DependencyInjection;
+using Smart.Domain.Entities;
+using Smart.Infrastructure.Persistence.Context;
+using Smart.Token;
+
+namespace BackEnd.Tests;
+
+/// <summary>
+/// Smart.Api jobs 11 (prices, catalogue, outside referrals), 12 (vital signs, fluid balance,
+/// weight), 16 (provider workspace, diagnosis codes) and 17 (users, access, settings, colours),
+/// through the real program on the SQLite stand-in. Rows no job creates are added through the
+/// program's own SmartDbContext; codes start with the job's number.
+/// </summary>
+[Collection("Programas")]
+public class ApiCadastrosTests : IClassFixture<SmartApiFactory>
+{
+    private const string Unidade = "001";
+    private const string Admin = "ADMIN";
+    private const string Medico = "MED16";
+    private readonly SmartApiFactory _factory;
+
+    public ApiCadastrosTests(SmartApiFactory factory)
+    {
+        _factory = factory;
+        // A second user, in the seed's group ADM (so it passes the API's access check) and linked
+        // to the seed's provider 1.
+        Garantir(db => db.Usrs.Any(u => u.UsrLogin == Medico), db => db.Usrs.Add(new Usr
+        {
+            UsrLogin = Medico, UsrCod = 16, UsrGrp = "ADM", UsrNome = "MEDICO 16", UsrNivel = "9",
+            UsrStatus = "A", UsrStrCod = Unidade, UsrPsv = 1, UsrAtivoSn = true
+        }));
+    }
+
+    // ---- 11 Prices, catalogue and outside referrals -------------------------------------------
+
+    [Fact]
+    public async Task TabelaDePreco_TabelaItemEPrecoDoConvenio_GravadosSaoLidosDeVolta()
+    {
+        var cliente = Cliente();
+
+        Assert.Equal(HttpStatusCode.NoContent, (await cliente.PostAsJsonAsync("/TabelaDePreco/tabela-precos",
+            new { tabCod = "T11", tabNome = "TABELA 11", tabIndBase = "N" })).StatusCode);
+        Assert.Equal(HttpStatusCode.NoContent, (await cliente.PostAsJsonAsync("/TabelaDePreco/itens",
+            new { preTabCod = "T11", preSmkTipo = "S", preSmkCod = "GLI", preUmoSigla = "R$", preVlrP1 = 33 })).StatusCode);
+        Assert.Equal(HttpStatusCode.NoContent, (await cliente.PostAsJsonAsync("/TabelaDePreco/convenio",
+            new { cnvCod = "PAR", smkTipo = "S", smkCod = "HEMO", preVlrP1 = 27 })).StatusCode);
+
+        using var tabela = await Json(await cliente.GetAsync("/TabelaDePreco/tabela-precos?tabCod=T11"));
+        Assert.Equal("TABELA 11", tabela.RootElement.GetProperty("precos")[0].GetProperty("tabNome").GetString());
+        Assert.Equal("N", tabela.RootElement.GetProperty("precos")[0].GetProperty("tabDelLogica").GetString());
+        using var item = await Json(await cliente.GetAsync("/TabelaDePreco/itens?tabCod=T11&smkTipo=S&smkCod=GLI"));
+        Assert.Equal(33m, item.RootElement.GetProperty("preVlrP1").GetDecimal());
+        using var preco = await Json(await cliente.GetAsync("/TabelaDePreco/convenio?cnvCod=PAR&smkTipo=S&smkCod=HEMO"));
+        Assert.Equal(27m, preco.RootElement.GetProperty("preVlrP1").GetDecimal());
+    }
+
+    [Theory]
+    [InlineData("/TabelaDePreco/tabela-precos", "{\"tabCod\":\"T11X\",\"tabNome\":\"SEM BASE\"}")]
+    [InlineData("/TabelaDePreco/itens", "{\"preTabCod\":\"TAB\",\"preSmkTipo\":\"S\",\"preSmkCod\":\"GLI\"}")]
+    [InlineData("/TabelaDePreco/convenio", "{\"cnvCod\":\"PAR\",\"smkTipo\":\"S\"}")]
+    public async Task TabelaDePreco_SemCampoObrigatorio_Responde400ENaoGrava(string url, string corpo)
+    {
+        var resposta = await Cliente().PostAsync(url, new StringContent(corpo, System.Text.Encoding.UTF8, "application/json"));
+
+        Assert.Equal(HttpStatusCode.BadRequest, resposta.StatusCode);
+        Assert.False(Banco(db => db.Tabs.Any(t => t.TabCod == "T11X")));
+    }
+
+    [Theory]
+    [InlineData("NAO11", "HEMO", 490, "Convênio não encontrado.")]
+    [InlineData("PAR", "NAO11", 490, "Serviço não encontrado.")]
+    [InlineData("PAR", "SEMPRECO11", 404, "Registro não encontrado. Use POST para inclusão.")]
+    public async Task TabelaDePreco_PrecoDoConvenioAusente_RespondeOMotivo(string convenio, string servico, int status, string mensagem)
+    {
+        Garantir(db => db.Smks.Any(s => s.SmkCod == "SEMPRECO11"), db => db.Smks.Add(new Smk { SmkTipo = "S", SmkCod = "SEMPRECO11", SmkNome = "SEM PRECO", SmkRot = "SEM PRECO" }));
+
+        var resposta = await Cliente().GetAsync($"/TabelaDePreco/convenio?cnvCod={convenio}&smkTipo=S&smkCod={servico}");
+
+        Assert.Equal(status, (int)resposta.StatusCode);
+        using var json = JsonDocument.Parse(await resposta.Content.ReadAsStringAsync());
+        Assert.Equal(mensagem, json.RootElement.GetProperty(status == 490 ? "aviso" : "mensagem").GetString());
+    }
+
+    /// <summary>
+    /// TabelaDePrecoService.ObterValorPadraoContrato: a patient's price for an item of the unit's
+    /// agreement (table TAB: P1 10, P4 200, P5 50) follows the contract of the patient's company
+    /// (own column, percentage discount, group coverage, expired contract back to the
+    /// classification's column) or, with no company, the community column; no classification is 0.
+    /// </summary>
+    [Theory]
+    [InlineData(1111, 10)]
+    [InlineData(1112, 170)]
+    [InlineData(1113, 0)]
+    [InlineData(1114, 200)]
+    [InlineData(1115, 50)]
+    [InlineData(1116, 0)]
+    public async Task ValorPadraoContrato_SegueOContratoDaEmpresaDoPaciente(int paciente, decimal valor)
+    {
+        Garantir(db => db.Smks.Any(s => s.SmkCod == "PRECO11"), db =>
+        {
+            db.Smks.Add(new Smk { SmkTipo = "S", SmkCod = "PRECO11", SmkNome = "PRECO 11", SmkRot = "PRECO 11" });
+            db.Pres.Add(new Pre { PreTabCod = "TAB", PreSmkTipo = "S", PreSmkCod = "PRECO11", PreUmoSigla = "R$", PreVlrP1 = 10, PreVlrP4 = 200, PreVlrP5 = 50 });
+            foreach (var (pac, tipo) in new[] { (1111, "001"), (1112, "001"), (1113, "001"), (1114, "001"), (1115, "002") })
+                db.ClsPacs.Add(new ClsPac { ClsPPacReg = pac, ClsPTpGrupo = "COM", ClsPTpCod = tipo, ClsPCatCod = "001", ClsPClsCod = "001" });
+            foreach (var (emp, servProc, cobBen, fim) in new[]
+            {
+                (1111, "A", null, DateTime.Today.AddYears(1)), (1112, null, "D", DateTime.Today.AddYears(1)),
+                (1113, null, "G", DateTime.Today.AddYears(1)), (1114, "A", null, DateTime.Today.AddDays(-1))
+            })
+            {
+                db.PacEmps.Add(new PacEmp { PacEPacReg = emp, PacEEmpCod = emp, PacEDtreg = DateTime.Today, PacEIndDelLogica = "S" });
+                db.CtrSss.Add(new CtrSs { CtrSEmpCod = emp, CtrSIndServProc = servProc, CtrSTipoCobBen = cobBen, CtrSTipoCobertura = "F", CtrSPercDesc = 15, CtrSDtVigIni = DateTime.Today.AddYears(-1), CtrSDtVigFim = fim });
+                db.CtrSsStrs.Add(new CtrSsStr { CtrSsEmpCod = emp, CtrSsStrCod = Unidade });
+            }
+        });
+
+        using var json = await Json(await Cliente().PostAsJsonAsync("/TabelaDePreco/valor-padrao-contrato",
+            new[] { new { pacReg = paciente, smkTpCod = "S", smkCod = "PRECO11", strCod = Unidade } }));
+
+        var resultado = Assert.Single(json.RootElement.EnumerateArray());
+        Assert.Equal(valor, resultado.GetProperty("valor").GetDecimal());
+        Assert.Equal(JsonValueKind.Null, resultado.GetProperty("msgErro").ValueKind);
+    }
+
+    [Fact]
+    public async Task Encaminhamento_CriaComContadorEAtualizaSoAcrescentandoServicosNovos()
+    {
+        var cliente = Cliente();
+        var pedido = new
+        {
+            strSolicitante = Unidade, strAtendente = Unidade, empCod = 1, prioridade = "N", status = "P",
+            descricao = "ENCAMINHAMENTO 11", psv = Medico,
+            servicos = new[] { new { smkCod = "HEMO", smkTipo = "S" } }
+        };
+
+        using var criado = await Json(await cliente.PostAsJsonAsync("/ServicoMaterialKit/encaminhamento-servicos-externos", pedido));
+        int id = criado.RootElement.GetProperty("encLeId").GetInt32();
+        // The user's login is turned into its provider's code before saving.
+        Assert.Equal(1, criado.RootElement.GetProperty("encLePsvCod").GetInt32());
+        Assert.Equal((int?)id, Banco(db => db.Cnts.AsNoTracking().Single(c => c.CntTipo == "ELE").CntNum));
+
+        var atualizacao = new
+        {
+            encId = id, strSolicitante = Unidade, strAtendente = Unidade, empCod = 1, prioridade = "U", status = "R",
+            descricao = "ENCAMINHAMENTO 11", psv = "1",
+            servicos = new[] { new { smkCod = "HEMO", smkTipo = "S" }, new { smkCod = "GLI", smkTipo = "S" } }
+        };
+        using var atualizado = await Json(await cliente.PostAsJsonAsync("/ServicoMaterialKit/encaminhamento-servicos-externos", atualizacao));
+
+        Assert.Equal(id, atualizado.RootElement.GetProperty("encLeId").GetInt32());
+        Assert.Equal("U", Banco(db => db.EncLabExts.AsNoTracking().Single(e => e.EncLeId == id).EncLePrioridade));
+        Assert.Equal(new[] { "GLI", "HEMO" },
+            Banco(db => db.EncLabExtSmks.AsNoTracking().Where(s => s.EncLesEncLeId == id).Select(s => s.EncLesSmkCod).OrderBy(c => c).ToList()));
+    }
+
+    [Theory]
+    [InlineData("\"prioridade\":\"\",\"status\":\"P\",\"empCod\":1", "É necessário informar a prioridade")]
+    [InlineData("\"prioridade\":\"N\",\"status\":\"\",\"empCod\":1", "É necessário informar o status")]
+    [InlineData("\"prioridade\":\"N\",\"status\":\"P\",\"empCod\":0", "É necessário informar a empresa")]
+    [InlineData("\"prioridade\":\"N\",\"status\":\"P\",\"empCod\":11999", "Empresa não encontrada.")]
+    public async Task Encaminhamento_DadoFaltandoOuEmpresaInexistente_Responde490(string campos, string aviso)
+    {
+        var antes = Banco(db => db.EncLabExts.Count());
+        var corpo = "{" + campos + ",\"strSolicitante\":\"001\",\"strAtendente\":\"001\",\"psv\":\"1\",\"servicos\":[{\"smkCod\":\"HEMO\",\"smkTipo\":\"S\"}]}";
+
+        var resposta = await Cliente().PostAsync("/ServicoMaterialKit/encaminhamento-servicos-externos",
+            new StringContent(corpo, System.Text.Encoding.UTF8, "application/json"));
+
+        Assert.Equal(490, (int)resposta.StatusCode);
+        using var json = await Json(resposta);
+        Assert.Equal(aviso, json.RootElement.GetProperty("aviso").GetString());
+        Assert.Equal(antes, Banco(db => db.EncLabExts.Count()));
+    }
+
+    [Fact]
+    public async Task ServicosAtivos_ExigeFiltroEListaSoOsAtivos()
+    {
+        Garantir(db => db.Smks.Any(s => s.SmkCod == "UREIA11"), db =>
+        {
+            db.Smks.Add(new Smk { SmkTipo = "S", SmkCod = "UREIA11", SmkNome = "UREIA", SmkRot = "UREIA", SmkStatus = "A" });
+            db.Smks.Add(new Smk { SmkTipo = "S", SmkCod = "UREIA11X", SmkNome = "UREIA ANTIGA", SmkRot = "UREIA", SmkStatus = "I" });
+        });
+        var cliente = Cliente();
+
+        var semFiltro = await cliente.GetAsync("/ServicoMaterialKit/servicos-ativos");
+        using var lista = await Json(await cliente.GetAsync("/ServicoMaterialKit/servicos-ativos?busca=ureia"));
+
+        Assert.Equal(490, (int)semFiltro.StatusCode);
+        Assert.Equal(new[] { "UREIA11" }, lista.RootElement.EnumerateArray().Select(s => s.GetProperty("smkCod").GetString()).ToArray());
+    }
+
+    [Fact]
+    public async Task Empresa_TercerizadaSoComContratoVigenteNaUnidade()
+    {
+        Garantir(db => db.Emps.Any(e => e.EmpCod == 1101), db =>
+        {
+            foreach (var (cod, fim) in new[] { (1101, DateTime.Today.AddYears(1)), (1102, DateTime.Today.AddDays(-1)) })
+            {
+                db.Emps.Add(new Emp { EmpCod = cod, EmpNomeFantasia = $"LAB {cod}", EmpRazSocExtendida = $"LABORATORIO {cod}", EmpStatus = "A" });
+                db.SmkEmpTercs.Add(new SmkEmpTerc { SmkEtEmpCod = cod, SmkEtSmkTipo = "S", SmkEtSmkCod = "HEMO", SmkEtStrCod = Unidade });
+                db.CtrSss.Add(new CtrSs { CtrSEmpCod = cod, CtrSDtVigIni = DateTime.Today.AddYears(-1), CtrSDtVigFim = fim });
+                db.CtrSsStrs.Add(new CtrSsStr { CtrSsEmpCod = cod, CtrSsStrCod = Unidade });
+            }
+        });
+
+        using var json = await Json(await Cliente().GetAsync($"/Empresa/empresas-smk-terc?busca=lab&setorSolic={Unidade}"));
+
+        Assert.Equal(new[] { 1101 }, json.RootElement.EnumerateArray().Select(e => e.GetProperty("empCod").GetInt32()).ToArray());
+    }
+
+    // ---- 12 Vital signs, fluid balance, weight -------------------------------------------------
+
+    [Fact]
+    public async Task SinaisVitais_IncluidoELidoDeVoltaComOUsuarioDoToken()
+    {
+        var cliente = Cliente();
+
+        var incluir = await cliente.PostAsJsonAsync("/ControleSinaisVitais/incluir-ctl",
+            new { paciente = 1201, internacao = 1, temperatura = 36.5, pulsoRadial = 80, dataHora = "2026-01-02T10:00:00" });
+        using var json = await Json(await cliente.GetAsync("/ControleSinaisVitais?paciente=1201&internacao=1"));
+
+        Assert.Equal(HttpStatusCode.OK, incluir.StatusCode);
+        var leitura = Assert.Single(json.RootElement.EnumerateArray());
+        Assert.Equal(36.5, leitura.GetProperty("temperatura").GetDouble());
+        Assert.Equal(Admin, leitura.GetProperty("usuarioResponsavelRegistro").GetString().Trim());
+        Assert.Equal("N", leitura.GetProperty("delecaoLogica").GetString());
+    }
+
+    [Theory]
+    [InlineData("temperatura", 46, "Temperatura deve estar entre 25 e 45 °C.")]
+    [InlineData("satO2", 101, "SatO2 deve estar entre 0 e 100 %.")]
+    [InlineData("dor", 11, "Escala de dor deve estar entre 0 e 10.")]
+    [InlineData("peso", 501, "Peso deve estar entre 0 e 500 kg.")]
+    public async Task SinaisVitais_ForaDaFaixa_Responde400ENaoGrava(string campo, double valor, string mensagem)
+    {
+        var corpo = $"{{\"paciente\":1202,\"internacao\":1,\"{campo}\":{valor}}}";
+
+        var resposta = await Cliente().PostAsync("/ControleSinaisVitais/incluir-ctl", new StringContent(corpo, System.Text.Encoding.UTF8, "application/json"));
+
+        Assert.Equal(HttpStatusCode.BadRequest, resposta.StatusCode);
+        Assert.Equal(mensagem, await resposta.Content.ReadAsStringAsync());
+        Assert.False(Banco(db => db.Ctls.Any(c => c.CtlPac == 1202)));
+    }
+
+    [Fact]
+    public async Task SinaisVitais_ExclusaoSoPeloAutorEUmaVez()
+    {
+        await Cliente().PostAsJsonAsync("/ControleSinaisVitais/incluir-ctl",
+            new { paciente = 1203, internacao = 1, temperatura = 37.0, dataHora = "2026-01-03T08:00:00" });
+        const string url = "/ControleSinaisVitais/excluir-ctl?pac=1203&hsp=1&dthr=2026-01-03T08:00:00&justificativa=ERRO";
+
+        var porOutro = await Cliente(Medico).PostAsync(url, null);
+        var peloAutor = await Cliente().PostAsync(url, null);
+        var denovo = await Cliente().PostAsync(url, null);
+
+        Assert.Equal("A exclusão só pode ser realizada pelo usuário que o fez.", await porOutro.Content.ReadAsStringAsync());
+        Assert.Equal(HttpStatusCode.OK, peloAutor.StatusCode);
+        Assert.Equal("Registro já excluído.", await denovo.Content.ReadAsStringAsync());
+        var ctl = Banco(db => db.Ctls.AsNoTracking().Single(c => c.CtlPac == 1203));
+        Assert.Equal(("S", "ERRO"), (ctl.CtlDelLogica, ctl.CtlMotivoDel));
+    }
+
+    [Fact]
+    public async Task BalancoHidrico_LancamentoEntraNaTabelaComEntradaMenosSaida()
+    {
+        Garantir(db => db.Liqs.Any(l => l.LiqCod == "L12"), db => db.Liqs.Add(new Liq { LiqCod = "L12", LiqDescr = "SORO 12", LiqTipo = "E" }));
+        var cliente = Cliente();
+
+        var gravar = await cliente.PostAsJsonAsync("/ControleSinaisVitais/gravar-bh",
+            new { pac = 1204, hsp = 1, liq = "L12", tipo = "E", @in = 250, @out = 40, dthr = "2026-01-04T09:00:00" });
+        using var json = await Json(await cliente.GetAsync("/ControleSinaisVitais/tabela?paciente=1204&internacao=1&dtIni=2026-01-04&dtFin=2026-01-05"));
+
+        Assert.Equal(HttpStatusCode.OK, gravar.StatusCode);
+        var linha = Assert.Single(json.RootElement.EnumerateArray());
+        Assert.Equal(210m, linha.GetProperty("qtde").GetDecimal());
+        Assert.Equal("SORO 12", linha.GetProperty("liqDescr").GetString());
+    }
+
+    [Fact]
+    public async Task Peso_NumeradoPorPacienteAtualizadoEExcluido()
+    {
+        var cliente = Cliente();
+
+        using var primeiro = await Json(await cliente.PostAsJsonAsync("/ControleSinaisVitais/peso",
+            new { paciente = 1205, dataHora = "2026-01-05T10:00:00", peso = 70.5, usuarioRegistro = "ADMIN" }));
+        using var segundo = await Json(await cliente.PostAsJsonAsync("/ControleSinaisVitais/peso",
+            new { paciente = 1205, dataHora = "2026-01-06T10:00:00", peso = 71.0, usuarioRegistro = "ADMIN" }));
+        var atualizar = await cliente.PutAsJsonAsync("/ControleSinaisVitais/peso/1205/2",
+            new { paciente = 1205, dataHora = "2026-01-06T10:00:00", peso = 69.0, usuarioRegistro = "ADMIN" });
+        var atualizarInexistente = await cliente.PutAsJsonAsync("/ControleSinaisVitais/peso/1205/9",
+            new { paciente = 1205, dataHora = "2026-01-06T10:00:00", peso = 69.0, usuarioRegistro = "ADMIN" });
+        var excluir = await cliente.DeleteAsync("/ControleSinaisVitais/peso/1205/1");
+        using var restantes = await Json(await cliente.GetAsync("/ControleSinaisVitais/peso?paciente=1205"));
+
+        Assert.Equal((1, 2), (primeiro.RootElement.GetProperty("id").GetInt32(), segundo.RootElement.GetProperty("id").GetInt32()));
+        Assert.Equal(HttpStatusCode.OK, atualizar.StatusCode);
+        Assert.Equal(HttpStatusCode.NotFound, atualizarInexistente.StatusCode);
+        Assert.Equal(HttpStatusCode.OK, excluir.StatusCode);
+        var peso = Assert.Single(restantes.RootElement.EnumerateArray());
+        Assert.Equal((2, 69.0m), (peso.GetProperty("id").GetInt32(), peso.GetProperty("peso").GetDecimal()));
+    }
+
+    // ---- 16 Provider workspace and diagnosis codes ---------------------------------------------
+
+    [Fact]
+    public async Task Prestador_ExameFavoritoAlternaEntreIncluirERemover()
+    {
+        Garantir(db => db.Exms.Any(e => e.ExmCod == 1601), db => db.Exms.Add(new Exm
+        {
+            ExmCod = 1601, ExmNome = "HEMOGRAMA COMPLETO", ExmTipo = "L", ExmRotina = "N", ExmPedInterno = "N", ExmOrdem = 1, ExmSmkTipo = "S", ExmSmkCod = "HEMO"
+        }));
+        var cliente = Cliente(Medico);
+
+        using var prestador = await Json(await cliente.GetAsync("/PrestadorServico?psvNome=medico"));
+        await cliente.PostAsJsonAsync("/PrestadorServico/exames-favoritos", new { exmCod = 1601 });
+        using var favoritos = await Json(await cliente.GetAsync("/PrestadorServico/exames-favoritos"));
+        await cliente.PostAsJsonAsync("/PrestadorServico/exames-favoritos", new { exmCod = 1601 });
+        var depois = await cliente.GetAsync("/PrestadorServico/exames-favoritos");
+
+        Assert.Equal(1, prestador.RootElement[0].GetProperty("psvCod").GetInt32());
+        Assert.Equal(1601m, Assert.Single(favoritos.RootElement.EnumerateArray()).GetProperty("exmCod").GetDecimal());
+        Assert.Equal(HttpStatusCode.NoContent, depois.StatusCode);
+    }
+
+    [Fact]
+    public async Task Cid_BuscaIgnoraExcluidosEExigeFiltro()
+    {
+        Garantir(db => db.Cids.Any(c => c.CidCod == "Z16"), db =>
+        {
+            db.Cids.Add(new Cid { CidCod = "Z16", CidTip = "C", CidNome = "DOENCA DEZESSEIS" });
+            db.Cids.Add(new Cid { CidCod = "Z161", CidTip = "C", CidNome = "DOENCA DEZESSEIS ANTIGA", CidDelLogica = "S" });
+            db.Cdfs.Add(new Cdf { CdfPsvCod = 1, CdfCidTip = "C", CdfCidCod = "Z16" });
+        });
+        var cliente = Cliente();
+
+        var semFiltro = await cliente.GetAsync("/Cid");
+        using var busca = await Json(await cliente.GetAsync("/Cid?busca=dezesseis"));
+        using var favoritos = await Json(await cliente.GetAsync("/Cid/favorito?psvCod=1"));
+
+        Assert.Equal(HttpStatusCode.NoContent, semFiltro.StatusCode);
+        Assert.Equal(new[] { "Z16" }, busca.RootElement.EnumerateArray().Select(c => c.GetProperty("cidCod").GetString()).ToArray());
+        Assert.Equal(new[] { "Z16" }, favoritos.RootElement.EnumerateArray().Select(c => c.GetProperty("cidCod").GetString()).ToArray());
+    }
+
+    // ---- 17 Users, access, settings, colours ---------------------------------------------------
+
+    [Fact]
+    public async Task Ini_ParametroGravadoELidoDeVoltaComPadraoParaOAusente()
+    {
+        var cliente = Cliente();
+
+        var gravar = await cliente.PostAsJsonAsync("/Ini", new[] { new { sessao = "T17", parametro = "COR", valor = "AZUL", descr = "COR 17" } });
+        using var lote = await Json(await cliente.PostAsJsonAsync("/Ini/BuscarLote", new[]
+        {
+            new { sessao = "T17", parametro = "COR", valorDefault = "X" },
+            new { sessao = "T17", parametro = "AUSENTE", valorDefault = "PADRAO" }
+        }));
+
+        Assert.Equal(HttpStatusCode.OK, gravar.StatusCode);
+        Assert.Equal(new[] { "AZUL", "PADRAO" }, lote.RootElement.EnumerateArray().Select(i => i.GetProperty("valor").GetString()).ToArray());
+    }
+
+    /// <summary>
+    /// ControleDeAcessoService.BuscaPermissaoAsync: CPG_AUT is open to all, the configuration
+    /// functions to group ADM, a function with no rules is open unless blocked, a group rule is met
+    /// through an extra group (USG) at the rule's level or the user's own group and level, and a
+    /// personal rule (UAF) denies or grants on top.
+    /// </summary>
+    [Theory]
+    [InlineData("NINGUEM17", "CPG_AUT", true)]
+    [InlineData("NINGUEM17", "F17LIVRE", false)]
+    [InlineData("ADMIN", "F17LIVRE", true)]
+    [InlineData("ADMIN", "F17BLOQ", false)]
+    [InlineData("ADMIN", "CFODONTO", true)]
+    [InlineData("U17B", "CFODONTO", false)]
+    [InlineData("U17A", "F17GRP", true)]
+    [InlineData("U17B", "F17GRP", false)]
+    [InlineData("U17C", "F17GRP", false)]
+    [InlineData("U17D", "F17GRP", true)]
+    public async Task ControleDeAcesso_RegrasDePermissao(string login, string funcao, bool autorizado)
+    {
+        Garantir(db => db.Grps.Any(g => g.GrpCod == "G17"), db =>
+        {
+            db.Grps.Add(new Grp { GrpCod = "G17", GrpDescr = "GRUPO 17", GrpDelLogica = "N" });
+            db.Grps.Add(new Grp { GrpCod = "G17X", GrpDescr = "OUTRO 17", GrpDelLogica = "N" });
+            db.Fncs.Add(new Fnc { FncCod = "F17BLOQ", FncDescr = "BLOQUEADA", FncBloq = "S" });
+            db.Fncs.Add(new Fnc { FncCod = "F17GRP", FncDescr = "POR GRUPO" });
+            db.Fncs.Add(new Fnc { FncCod = "CFODONTO", FncDescr = "CONFIGURACAO", FncBloq = "S" });
+            db.Acss.Add(new Acs { AcsFncCod = "F17GRP", AcsGrpCod = "G17", AcsNivel = "5" });
+            foreach (var (usuario, codigo, grupo, nivel) in new[] { ("U17A", 171, "G17X", "1"), ("U17B", 172, "G17X", "1"), ("U17C", 173, "G17", "5"), ("U17D", 174, "G17", "2") })
+                db.Usrs.Add(new Usr { UsrLogin = usuario, UsrCod = (short)codigo, UsrGrp = grupo, UsrNome = usuario, UsrNivel = nivel, UsrStatus = "A", UsrAtivoSn = true });
+            foreach (var (usuario, nivel) in new[] { ("U17A", "7"), ("U17B", "3") })
+                db.Usgs.Add(new Usg
+                {
+                    UsgUsrLogin = usuario, UsgGrpCod = "G17", UsgNivel = nivel, UsgDthrReg = DateTime.Now, UsgUsrLoginReg = "ADMIN",
+                    UsgDtIniVigencia = DateTime.Now.AddDays(-1), UsgDtFimVigencia = DateTime.Now.AddDays(1)
+                });
+            db.Uafs.Add(new Uaf { UafFncCod = "F17GRP", UafUsrLogin = "U17C", UafIndAcesso = "N" });
+            db.Uafs.Add(new Uaf { UafFncCod = "F17GRP", UafUsrLogin = "U17D", UafIndAcesso = "S" });
+        });
+
+        using var json = await Json(await Cliente().GetAsync($"/ControleDeAcesso?login={login}&fncCod={funcao}"));
+
+        Assert.Equal(autorizado, json.RootElement.GetProperty("autorizado").GetBoolean());
+    }
+
+    [Fact]
+    public async Task AtalhoMenu_SoUmGrupoPorVezESubstituiOsDoGrupo()
+    {
+        var cliente = Cliente();
+
+        var misturado = await cliente.PostAsJsonAsync("/Ini/atalho-menu", new[] { new { grpCod = "ADM", smkCod = "HEMO", smkTipo = "S" }, new { grpCod = "G17X", smkCod = "GLI", smkTipo = "S" } });
+        await cliente.PostAsJsonAsync("/Ini/atalho-menu", new[] { new { grpCod = "ADM", smkCod = "HEMO", smkTipo = "S" } });
+        await cliente.PostAsJsonAsync("/Ini/atalho-menu", new[] { new { grpCod = "ADM", smkCod = "GLI", smkTipo = "S" } });
+        using var atalhos = await Json(await cliente.GetAsync("/Ini/atalho-menu?grpCod=ADM"));
+
+        Assert.Equal(490, (int)misturado.StatusCode);
+        Assert.Equal(new[] { "GLICOSE" }, atalhos.RootElement.EnumerateArray().Select(a => a.GetProperty("smkRot").GetString()).ToArray());
+    }
+
+    [Fact]
+    public async Task Customizacao_CoresGravadasSubstituidasEInativadas()
+    {
+        var cliente = Cliente();
+
+        await cliente.PostAsJsonAsync("/Customizacao/gravar-cores", new { str = Unidade, dados = "{\"cor\":\"#fff\"}" });
+        await cliente.PostAsJsonAsync("/Customizacao/gravar-cores", new { str = Unidade, dados = "{\"cor\":\"#000\"}" });
+        using var cores = await Json(await cliente.GetAsync($"/Customizacao/consultar-cores?str={Unidade}"));
+        var inativar = await cliente.PatchAsync($"/Customizacao/inativar?str={Unidade}", null);
+        var inativarDenovo = await cliente.PatchAsync($"/Customizacao/inativar?str={Unidade}", null);
+        using var depois = await Json(await cliente.GetAsync($"/Customizacao/consultar-cores?str={Unidade}"));
+
+        Assert.Equal("{\"cor\":\"#000\"}", cores.RootElement.GetProperty("dados").GetString());
+        Assert.Equal(1, Banco(db => db.Lcs.Count(l => l.LcsStr == Unidade)));
+        Assert.Equal(HttpStatusCode.OK, inativar.StatusCode);
+        Assert.Equal(HttpStatusCode.BadRequest, inativarDenovo.StatusCode);
+        Assert.Equal(JsonValueKind.Null, depois.RootElement.GetProperty("dados").ValueKind);
+    }
+
+    [Fact]
+    public async Task Usuario_BuscaTrazONomeDoPrestadorEOGrupo()
+    {
+        var cliente = Cliente();
+
+        using var usuario = await Json(await cliente.GetAsync($"/Usuario?usrLogin={Medico}"));
+        using var grupos = await Json(await cliente.GetAsync($"/Usuario/grupos?usrLogin={Medico}"));
+
+        Assert.Equal("MEDICO RESPONSAVEL", Assert.Single(usuario.RootElement.EnumerateArray()).GetProperty("psvNome").GetString());
+        Assert.Equal("ADM", Assert.Single(grupos.RootElement.EnumerateArray()).GetProperty("grpCod").GetString().Trim());
+    }
+
+    // ---- helpers ----
+
+    private HttpClient Cliente(string usuario = null)
+    {
+        var token = TokenSmart.Gerar(_factory.Services.GetRequiredService<IConfiguration>(), BancoDeTeste.Ambiente, usuario ?? Admin, Unidade);
+        var cliente = _factory.CreateClient();
+        cliente.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Bearer", token);
+        return cliente;
+    }
+
+    private static async Task<JsonDocument> Json(HttpResponseMessage resposta)
+    {
+        var texto = await resposta.Content.ReadAsStringAsync();
+        Assert.True(resposta.IsSuccessStatusCode || (int)resposta.StatusCode == 490, $"{(int)resposta.StatusCode}: {texto}");
+        return JsonDocument.Parse(texto);
+    }
+
+    private T Banco<T>(Func<SmartDbContext, T> consulta)
+    {
+        using var scope = _factory.Services.CreateScope();
+        return consulta(scope.ServiceProvider.GetRequiredService<SmartDbContext>());
+    }
+
+    private static readonly object Trava = new();
+
+    /// <summary>Adds rows once per database: when <paramref name="existe"/> is false.</summary>
+    private void Garantir(Func<SmartDbContext, bool> existe, Action<SmartDbContext> incluir)
+    {
+        lock (Trava)
+        {
+            using var scope = _factory.Services.CreateScope();
+            var db = scope.ServiceProvider.GetRequiredService<SmartDbContext>();
+            if (existe(db)) return;
+            incluir(db);
+            db.SaveChanges();
+        }
+    }
+}

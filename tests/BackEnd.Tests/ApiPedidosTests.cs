@@ -1,0 +1,438 @@
+using System.Net;
+using System.Net.Http.Headers;
+using System.Net.Http.Json;
+using System.Text;
+using System.Text.Json;
+using Microsoft.EntityFrameworkCore;
+using Microsoft.Extensions.Configuration;
+using Microsoft.Extensions.DependencyInjection;
+using Smart.Domain.Entities;
+using Smart.Infrastructure.Persistence.Context;
+using Smart.Token;
+
+namespace BackEnd.Tests;
+
+/// <summary>
+/// Smart.Api jobs 7-10 (Prescricao with the e-prescription calls, PedidoExame, Os, Orcamento)
+/// through the real program on the SQLite stand-in. The catalogue rows a job reads but no job
+/// creates (patient, attending sector, drugs, exams) are added here through the program's own
+/// SmartDbContext; registers and codes start at 77 so they stay apart from the seed.
+/// </summary>
+[Collection("Programas")]
+public class ApiPedidosTests : IClassFixture<SmartApiFactory>
+{
+    private const string Setor = "001";
+    private const string SetorAtendimento = "771";
+    private const int Medico = 1;
+    private readonly SmartApiFactory _factory;
+
+    public ApiPedidosTests(SmartApiFactory factory)
+    {
+        _factory = factory;
+        Catalogo();
+    }
+
+    // ---------- 7. Prescriptions ----------
+
+    [Fact]
+    public async Task Prescricao_GravaReceitaEmNovaApm_EListaOsItensDaApm()
+    {
+        NovoPaciente(7701, "F");
+
+        var gravar = await Cliente().PostAsJsonAsync("/Prescricao", new
+        {
+            itens = new[] { new { pscPac = 7701, pscHsp = 0, pscMed = Medico, pscTip = "D", pscAdp = "DIETA77", pscQtd = "1" } },
+            aberturaApm = new { psvCodResp = Medico, psvCodAss = Medico, dtApm = DateTime.Today.AddHours(8), area = "M", tipo = "P", dias = 1 }
+        });
+
+        Assert.Equal(HttpStatusCode.OK, gravar.StatusCode);
+        Assert.True(await gravar.Content.ReadFromJsonAsync<bool>());
+        var apm = Banco(db => db.Apms.AsNoTracking().Single(a => a.ApmPac == 7701));
+        Assert.Equal("P", apm.ApmTipo);
+
+        var itens = await Cliente().GetAsync($"/Prescricao?apmPacReg=7701&apmHsp=0&apmNum={apm.ApmNum}");
+
+        Assert.Equal(HttpStatusCode.OK, itens.StatusCode);
+        using var json = JsonDocument.Parse(await itens.Content.ReadAsStringAsync());
+        var item = Assert.Single(json.RootElement.EnumerateArray());
+        Assert.Equal("D", item.GetProperty("pscTip").GetString());
+        Assert.Equal(1, item.GetProperty("pscNum").GetInt32());
+    }
+
+    /// <summary>The search joins drugs and procedures: each catalogue entry comes back once.</summary>
+    [Theory]
+    [InlineData("dipirona 77", "M", "DIPI77")]
+    [InlineData("dieta 77", "D", "DIETA77")]
+    public async Task Prescricao_BuscaMedicamentos_RespondeCadaItemDoCatalogoUmaVez(string filtro, string tipo, string codigo)
+    {
+        var resposta = await Cliente().GetAsync("/Prescricao/buscar-medicamentos?filtro=" + Uri.EscapeDataString(filtro));
+
+        Assert.Equal(HttpStatusCode.OK, resposta.StatusCode);
+        using var json = JsonDocument.Parse(await resposta.Content.ReadAsStringAsync());
+        var item = Assert.Single(json.RootElement.EnumerateArray());
+        Assert.Equal(tipo, item.GetProperty("tipoItem").GetString());
+        Assert.Equal(codigo, item.GetProperty("codigo").GetString());
+    }
+
+    [Theory]
+    [InlineData("sem-itens", 491, "Objeto de receita sem itens.")]
+    [InlineData("medicamento-sem-dose", 490, "Você precisa definir a dose do medicamento.")]
+    [InlineData("item-de-receita-mevo", 490, "Não é permitido criar itens vinculados a uma receita externa Mevo")]
+    public async Task Prescricao_ReceitaInvalida_RespondeOAviso(string caso, int status, string mensagem)
+    {
+        NovoPaciente(7702, "M");
+        object item = caso switch
+        {
+            "medicamento-sem-dose" => new { pscPac = 7702, pscHsp = 0, pscMed = Medico, pscTip = "M", pscCod = "DIPI77" },
+            _ => new { pscPac = 7702, pscHsp = 0, pscMed = Medico, pscTip = "M", pscCod = "DIPI77", pscCodIntegraNexodata = 99 }
+        };
+        var itens = caso == "sem-itens" ? Array.Empty<object>() : new[] { item };
+
+        var resposta = await Cliente().PostAsJsonAsync("/Prescricao", new { itens, aberturaApm = new { psvCodResp = Medico, psvCodAss = Medico, dtApm = DateTime.Today.AddHours(8) } });
+
+        Assert.Equal(status, (int)resposta.StatusCode);
+        Assert.StartsWith(mensagem, Aviso(await resposta.Content.ReadAsStringAsync()));
+    }
+
+    /// <summary>
+    /// The e-prescription service is called by the front end; the API stores what it returned: the
+    /// receipt, its PDF and its drugs, as a new APM of type "A" whose items carry the receipt id.
+    /// The record view then merges each drug's dosage from the stored receipt.
+    /// </summary>
+    [Fact]
+    public async Task Prescricao_MevoGravarReceita_GravaAApmExternaEOHistoricoTrazAPosologia()
+    {
+        NovoPaciente(7703, "F");
+        var receita = new
+        {
+            idPrescricao = 7703,
+            docCertDigital = false,
+            referenciaInterna = "REF-7703",
+            pdfBase64 = Convert.ToBase64String(Encoding.ASCII.GetBytes("%PDF-1.4 receita")),
+            urlModal = "http://127.0.0.1/receita",
+            pacReg = 7703,
+            psvCod = Medico,
+            hspNum = 0,
+            tipoDocumento = "RECEITA",
+            medicamentos = new[] { new { idPrescricaoMedicamento = 1, nome = "DIPIRONA", label = "DIPIRONA 500MG", posologia = "1 CP DE 6/6H", quantidade = 10, unidade = "CP" } }
+        };
+
+        var gravar = await Cliente().PostAsJsonAsync("/Prescricao/mevo-gravar-receita", receita);
+
+        Assert.Equal(HttpStatusCode.OK, gravar.StatusCode);
+        var apm = Banco(db => db.Apms.AsNoTracking().Single(a => a.ApmPac == 7703));
+        Assert.Equal("A", apm.ApmTipo);
+        Assert.Equal(7703, apm.ApmCodIntegraNexodata);
+        Assert.Equal(new[] { "I", "M" }, Banco(db => db.Pscs.AsNoTracking().Where(p => p.PscPac == 7703).OrderBy(p => p.PscNum).Select(p => p.PscTip).ToList()));
+
+        var detalhe = await Cliente().PostAsJsonAsync("/Prescricao/prescricao-paciente", new { apmNum = apm.ApmNum, apmPac = 7703, apmHsp = 0 });
+
+        Assert.Equal(HttpStatusCode.OK, detalhe.StatusCode);
+        using var json = JsonDocument.Parse(await detalhe.Content.ReadAsStringAsync());
+        var medicamento = json.RootElement.GetProperty("pscItem").EnumerateArray().Single(p => p.GetProperty("pscTip").GetString() == "M");
+        Assert.Equal("1 CP DE 6/6H", medicamento.GetProperty("pscMevoPosologia").GetString());
+    }
+
+    // ---------- 8. Exam orders ----------
+
+    /// <summary>
+    /// The save ends by reading the order back through the view VA_ITEM_EXAME, which the stand-in
+    /// database does not have (README), so the answer is not checked here: the rows it wrote are.
+    /// </summary>
+    [Fact]
+    public async Task PedidoExame_GravaPedido_ListaNoHistoricoECancela()
+    {
+        NovoPaciente(7801, "F");
+        var dthr = Segundos(DateTime.Today.AddDays(1).AddHours(9));
+
+        await Cliente().PostAsJsonAsync("/PedidoExame", new
+        {
+            pexPac = 7801, pexHsp = 0, pexMed = Medico, pexDthr = dthr, pexDthrAgenda = dthr, strCod = SetorAtendimento,
+            exss = new[] { new { exsExmCod = 771m, exsQtde = (decimal?)null, exsPedInt = "N" }, new { exsExmCod = 772m, exsQtde = (decimal?)2, exsPedInt = "N" } }
+        });
+
+        var itens = Banco(db => db.Exss.AsNoTracking().Where(e => e.ExsPexPac == 7801).OrderBy(e => e.ExsItemId).Select(e => new { e.ExsItemId, e.ExsExmCod, e.ExsQtde }).ToList());
+        Assert.Equal(new[] { (1, 771m, 1m), (2, 772m, 2m) }, itens.Select(i => (i.ExsItemId, i.ExsExmCod, i.ExsQtde ?? 0)));
+
+        var historico = await Cliente().PostAsJsonAsync("/PedidoExame/registros-pex-paciente", new { rclPac = 7801 });
+        Assert.Equal(HttpStatusCode.OK, historico.StatusCode);
+        using (var json = JsonDocument.Parse(await historico.Content.ReadAsStringAsync()))
+        {
+            var pedido = Assert.Single(json.RootElement.EnumerateArray());
+            Assert.Equal(new[] { "HEMOGRAMA 77", "GLICEMIA 77" }, pedido.GetProperty("pexItem").EnumerateArray().Select(i => i.GetProperty("exmNome").GetString()));
+            Assert.True(pedido.GetProperty("temExterno").GetBoolean());
+        }
+
+        var cancelar = await Cliente().PostAsJsonAsync("/PedidoExame/cancelarPedidoExame", new { pexPac = 7801, pexDthr = dthr, pexDelMotivo = "DESISTENCIA" });
+
+        Assert.Equal(HttpStatusCode.OK, cancelar.StatusCode);
+        var pex = Banco(db => db.Pexs.AsNoTracking().Single(p => p.PexPac == 7801));
+        Assert.Equal(("S", "DESISTENCIA", "ADMIN"), (pex.PexDelLogica, pex.PexDelMotivo, pex.PexDelUsrLogin));
+        Assert.All(Banco(db => db.Exss.AsNoTracking().Where(e => e.ExsPexPac == 7801).ToList()), e => Assert.Equal("S", e.ExsDelLogica));
+    }
+
+    [Theory]
+    [InlineData("GLICEMIA 77", 772)]
+    [InlineData("NAO EXISTE 77", 0)]
+    public async Task PedidoExame_BuscaExames_FiltraPeloNome(string nome, int esperado)
+    {
+        var resposta = await Cliente().GetAsync("/PedidoExame/exames?exmNome=" + Uri.EscapeDataString(nome));
+
+        if (esperado == 0)
+        {
+            Assert.Equal(HttpStatusCode.NoContent, resposta.StatusCode);
+            return;
+        }
+        Assert.Equal(HttpStatusCode.OK, resposta.StatusCode);
+        using var json = JsonDocument.Parse(await resposta.Content.ReadAsStringAsync());
+        Assert.Equal(esperado, Assert.Single(json.RootElement.EnumerateArray()).GetProperty("exmCod").GetInt32());
+    }
+
+    [Theory]
+    [InlineData("retroativo-sem-justificativa", 490, "Data retroativa exige uma justificativa.")]
+    [InlineData("cancelar-pedido-inexistente", 491, "O Pedido informado é inválido")]
+    public async Task PedidoExame_PedidoInvalido_RespondeOAviso(string caso, int status, string mensagem)
+    {
+        NovoPaciente(7802, "F");
+        var ontem = Segundos(DateTime.Today.AddDays(-2).AddHours(9));
+
+        var resposta = caso == "retroativo-sem-justificativa"
+            ? await Cliente().PostAsJsonAsync("/PedidoExame", new { pexPac = 7802, pexMed = Medico, pexDthr = ontem, pexDthrAgenda = ontem, exss = new[] { new { exsExmCod = 771m, exsPedInt = "N" } } })
+            : await Cliente().PostAsJsonAsync("/PedidoExame/cancelarPedidoExame", new { pexPac = 7802, pexDthr = ontem, pexDelMotivo = "X" });
+
+        Assert.Equal(status, (int)resposta.StatusCode);
+        Assert.StartsWith(mensagem, Aviso(await resposta.Content.ReadAsStringAsync()));
+        Assert.False(Banco(db => db.Pexs.AsNoTracking().Any(p => p.PexPac == 7802)));
+    }
+
+    // ---------- 9. Service orders ----------
+
+    [Fact]
+    public async Task Os_GravaOsComItem_AcrescentaItemEBuscaPeloNumero()
+    {
+        NovoPaciente(7901, "F");
+
+        var gravar = await Cliente().PostAsJsonAsync("/Os", NovaOs(7901, "HEMO"));
+
+        Assert.Equal(HttpStatusCode.OK, gravar.StatusCode);
+        using var os = JsonDocument.Parse(await gravar.Content.ReadAsStringAsync());
+        var serie = os.RootElement.GetProperty("osmSerie").GetInt32();
+        var numero = os.RootElement.GetProperty("osmNum").GetInt32();
+        Assert.Equal(DateTime.Now.Year - 1900, serie);
+        Assert.Equal("HEMOGRAMA", Assert.Single(os.RootElement.GetProperty("itens").EnumerateArray()).GetProperty("smkRot").GetString());
+
+        var item = await Cliente().PostAsJsonAsync("/Os/item", Item("GLI", 2, serie, numero));
+        Assert.Equal(HttpStatusCode.OK, item.StatusCode);
+        Assert.Equal(2, (await item.Content.ReadFromJsonAsync<JsonElement>()).GetProperty("smmNum").GetInt32());
+
+        var busca = await Cliente().GetAsync($"/Os?osmSerie={serie}&osmNum={numero}&mostrarItens=true");
+
+        Assert.Equal(HttpStatusCode.OK, busca.StatusCode);
+        using var json = JsonDocument.Parse(await busca.Content.ReadAsStringAsync());
+        var achada = Assert.Single(json.RootElement.EnumerateArray());
+        Assert.Equal("PACIENTE 7901", achada.GetProperty("nomePaciente").GetString());
+        Assert.Equal(new[] { "HEMO", "GLI" }, achada.GetProperty("itens").EnumerateArray().Select(i => i.GetProperty("smmCod").GetString()));
+    }
+
+    /// <summary>Each filter alone finds the order; the patient is not required.</summary>
+    [Theory]
+    [InlineData("pacReg=7902")]
+    [InlineData("dataInicio={0:yyyy-MM-dd}&dataFim={0:yyyy-MM-dd}")]
+    [InlineData("osmNum={1}")]
+    public async Task Os_BuscaPorUmFiltro_AchaAOs(string filtro)
+    {
+        NovoPaciente(7902, "F");
+        var dthr = new DateTime(2024, 3, 7, 10, 0, 0);
+        using var os = JsonDocument.Parse(await (await Cliente().PostAsJsonAsync("/Os", NovaOs(7902, "HEMO", dthr))).Content.ReadAsStringAsync());
+        var numero = os.RootElement.GetProperty("osmNum").GetInt32();
+
+        var resposta = await Cliente().GetAsync("/Os?" + string.Format(filtro, dthr, numero));
+
+        Assert.Equal(HttpStatusCode.OK, resposta.StatusCode);
+        using var json = JsonDocument.Parse(await resposta.Content.ReadAsStringAsync());
+        Assert.Contains(numero, json.RootElement.EnumerateArray().Select(o => o.GetProperty("osmNum").GetInt32()));
+        Assert.All(json.RootElement.EnumerateArray(), o => Assert.Equal(7902, o.GetProperty("osmPac").GetInt32()));
+    }
+
+    [Theory]
+    [InlineData("sem-filtro", 490, "Necessário informar algum filtro para a busca.")]
+    [InlineData("setor-que-nao-atende", 491, "Este setor não é um setor de atendimento.")]
+    [InlineData("item-de-outro-sexo", 490, "Este item é incompatível com o sexo do paciente.")]
+    [InlineData("quantidade-zero", 490, "A quantidade do item deve ser diferente de zero.")]
+    public async Task Os_PedidoInvalido_RespondeOAviso(string caso, int status, string mensagem)
+    {
+        NovoPaciente(7903, "F");
+        var cliente = Cliente();
+        HttpResponseMessage resposta;
+        if (caso == "sem-filtro")
+            resposta = await cliente.GetAsync("/Os");
+        else if (caso == "setor-que-nao-atende")
+            resposta = await cliente.PostAsJsonAsync("/Os", NovaOs(7903, "HEMO", setor: Setor));
+        else
+        {
+            using var os = JsonDocument.Parse(await (await cliente.PostAsJsonAsync("/Os", NovaOs(7903, "HEMO"))).Content.ReadAsStringAsync());
+            var serie = os.RootElement.GetProperty("osmSerie").GetInt32();
+            var numero = os.RootElement.GetProperty("osmNum").GetInt32();
+            resposta = await cliente.PostAsJsonAsync("/Os/item", caso == "quantidade-zero" ? Item("GLI", 0, serie, numero) : Item("PSA77", 1, serie, numero));
+        }
+
+        Assert.Equal(status, (int)resposta.StatusCode);
+        Assert.StartsWith(mensagem, Aviso(await resposta.Content.ReadAsStringAsync()));
+    }
+
+    // ---------- 10. Budgets ----------
+
+    [Fact]
+    public async Task Orcamento_SalvaBuscaECancela()
+    {
+        NovoPaciente(7951, "F");
+
+        var salvar = await Cliente().PostAsJsonAsync("/Orcamento", NovoOrcamento(7951));
+
+        Assert.Equal(HttpStatusCode.OK, salvar.StatusCode);
+        using var salvo = JsonDocument.Parse(await salvar.Content.ReadAsStringAsync());
+        var orpNum = salvo.RootElement.GetProperty("orpNum").GetInt32();
+        Assert.Equal("A", salvo.RootElement.GetProperty("orpStatus").GetString());
+        Assert.Equal(new[] { 1, 2 }, salvo.RootElement.GetProperty("dtoIops").EnumerateArray().Select(i => i.GetProperty("iopNum").GetInt32()));
+
+        var busca = await Cliente().GetAsync($"/Orcamento?pacReg=7951&buscaResumida=false");
+
+        Assert.Equal(HttpStatusCode.OK, busca.StatusCode);
+        using (var json = JsonDocument.Parse(await busca.Content.ReadAsStringAsync()))
+        {
+            var orcamento = Assert.Single(json.RootElement.EnumerateArray());
+            Assert.Equal(orpNum, orcamento.GetProperty("orpNum").GetInt32());
+            Assert.Equal(new[] { "HEMOGRAMA", "GLICOSE" }, orcamento.GetProperty("dtoIops").EnumerateArray().Select(i => i.GetProperty("smkNome").GetString()));
+        }
+
+        var cancelar = await Cliente().PostAsJsonAsync("/Orcamento/cancelar", new { orpNum, dtoIops = new[] { new { uniqueId = 1 }, new { uniqueId = 2 } } });
+
+        Assert.Equal(HttpStatusCode.OK, cancelar.StatusCode);
+        var orp = Banco(db => db.Orps.AsNoTracking().Single(o => o.OrpNum == orpNum));
+        Assert.Equal(("N", "ADMIN"), (orp.OrpStatus, orp.OrpLoginCanc));
+        Assert.All(Banco(db => db.Iops.AsNoTracking().Where(i => i.IopOrpNum == orpNum).ToList()), i => Assert.Equal("N", i.IopStatus));
+    }
+
+    /// <summary>Editing with editOpr keeps only the items sent and deletes the others.</summary>
+    [Fact]
+    public async Task Orcamento_EdicaoComEditOpr_RemoveOsItensQueNaoVieram()
+    {
+        NovoPaciente(7952, "F");
+        using var salvo = JsonDocument.Parse(await (await Cliente().PostAsJsonAsync("/Orcamento", NovoOrcamento(7952))).Content.ReadAsStringAsync());
+        var orpNum = salvo.RootElement.GetProperty("orpNum").GetInt32();
+
+        var editar = await Cliente().PostAsJsonAsync("/Orcamento", new { orpNum, orpPacReg = 7952, orpCnvCod = "PAR", editOpr = true, dtoIops = new[] { new { iopNum = 2 } } });
+
+        Assert.Equal(HttpStatusCode.OK, editar.StatusCode);
+        Assert.Equal(new[] { "GLI" }, Banco(db => db.Iops.AsNoTracking().Where(i => i.IopOrpNum == orpNum).Select(i => i.IopSmkCod).ToList()));
+    }
+
+    [Theory]
+    [InlineData(null, 490, "Orçamento aguardando aprovação.")]
+    [InlineData("N", 490, "Orçamento não aprovado.")]
+    [InlineData("P", 200, "")]
+    [InlineData("sem-orcamento", 490, "Plano de trabalho não orçado")]
+    public async Task Orcamento_ValidaAprovacao_SegueOStatus(string status, int esperado, string mensagem)
+    {
+        NovoPaciente(7953, "F");
+        using var salvo = JsonDocument.Parse(await (await Cliente().PostAsJsonAsync("/Orcamento", NovoOrcamento(7953))).Content.ReadAsStringAsync());
+        var orpNum = salvo.RootElement.GetProperty("orpNum").GetInt32();
+        if (status is "N" or "P")
+            await Cliente().PostAsJsonAsync("/Orcamento", new { orpNum, orpPacReg = 7953, orpCnvCod = "PAR", orpStatus = status, dtoIops = new[] { new { iopSmkTipo = "S", iopSmkCod = "HEMO", iopQtde = 1, iopValor = 25 } } });
+        if (status == "sem-orcamento")
+            orpNum += 1000;
+
+        var resposta = await Cliente().GetAsync($"/Orcamento/valida-aprovacao-orcamento?orpNum={orpNum}");
+
+        Assert.Equal(esperado, (int)resposta.StatusCode);
+        var corpo = await resposta.Content.ReadAsStringAsync();
+        Assert.StartsWith(mensagem, esperado == 200 ? JsonSerializer.Deserialize<string>(corpo) : Aviso(corpo));
+    }
+
+    [Fact]
+    public async Task Orcamento_SemPaciente_RespondeAviso490()
+    {
+        var resposta = await Cliente().PostAsJsonAsync("/Orcamento", new { orpPacReg = 0, dtoIops = new[] { new { iopSmkTipo = "S", iopSmkCod = "HEMO", iopQtde = 1, iopValor = 25 } } });
+
+        Assert.Equal(490, (int)resposta.StatusCode);
+        Assert.StartsWith("Código do paciente não informado.", Aviso(await resposta.Content.ReadAsStringAsync()));
+    }
+
+    // ---------- helpers ----------
+
+    private static object NovaOs(int pacReg, string smk, DateTime? dthr = null, string setor = SetorAtendimento) => new
+    {
+        osmPac = pacReg, osmDthr = dthr ?? Segundos(DateTime.Now), osmDtSolic = dthr ?? Segundos(DateTime.Now), osmCnv = "PAR", osmStr = setor, osmMreq = Medico,
+        itens = new[] { Item(smk, 1, 0, 0) }
+    };
+
+    /// <summary>An item as the front end sends it: the billing user (smmRep) is the signed-in user.</summary>
+    private static object Item(string smk, int quantidade, int serie, int numero) => new
+    {
+        smmOsmSerie = serie, smmOsm = numero, smmTpcod = "S", smmCod = smk, smmQt = quantidade, smmStr = SetorAtendimento, smmMed = Medico,
+        smmSfat = "N", smmIndUrg = "N", smmRep = "ADMIN"
+    };
+
+    private static object NovoOrcamento(int pacReg) => new
+    {
+        orpPacReg = pacReg, orpDthr = Segundos(DateTime.Now), orpCnvCod = "PAR", orpStrSolic = Setor,
+        dtoIops = new[]
+        {
+            new { iopSmkTipo = "S", iopSmkCod = "HEMO", iopQtde = 1, iopValor = 25 },
+            new { iopSmkTipo = "S", iopSmkCod = "GLI", iopQtde = 1, iopValor = 15 }
+        }
+    };
+
+    private static DateTime Segundos(DateTime data) => new(data.Year, data.Month, data.Day, data.Hour, data.Minute, data.Second);
+
+    private static string Aviso(string corpo)
+    {
+        using var json = JsonDocument.Parse(corpo);
+        return json.RootElement.GetProperty("aviso").GetString();
+    }
+
+    private HttpClient Cliente()
+    {
+        var token = TokenSmart.Gerar(_factory.Services.GetRequiredService<IConfiguration>(), BancoDeTeste.Ambiente, "ADMIN", Setor);
+        var cliente = _factory.CreateClient();
+        cliente.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Bearer", token);
+        cliente.DefaultRequestHeaders.Add("setorLogado", Setor);
+        return cliente;
+    }
+
+    private void NovoPaciente(int registro, string sexo) => Gravar(db =>
+    {
+        if (!db.Pacs.Any(p => p.PacReg == registro))
+            db.Pacs.Add(new Pac { PacReg = registro, PacDreg = DateTime.Today, PacNome = "PACIENTE " + registro, PacSexo = sexo, PacNasc = new DateTime(1990, 5, 10) });
+    });
+
+    /// <summary>
+    /// What the jobs read and no job creates: a sector that takes outpatients, a drug with its
+    /// units, a diet, two exams on the seeded services and a men-only service.
+    /// </summary>
+    private void Catalogo() => Gravar(db =>
+    {
+        if (db.Strs.Any(s => s.StrCod == SetorAtendimento))
+            return;
+        db.Strs.Add(new Str { StrCod = SetorAtendimento, StrNome = "AMBULATORIO 77", StrResp = Medico, StrEmpCod = 1, StrCodorg = SetorAtendimento, StrStatus = "A", StrTipoAtende = "A" });
+        db.Buls.Add(new Bul { BulMed = "DIPI77", BulNome = "DIPIRONA 77", BulStatus = "A" });
+        db.Adps.Add(new Adp { AdpTipo = "D", AdpCod = "DIETA77", AdpNome = "DIETA 77 LIVRE", AdpStatus = "A" });
+        db.Exms.Add(new Exm { ExmCod = 771, ExmNome = "HEMOGRAMA 77", ExmOrdem = 1, ExmSmkTipo = "S", ExmSmkCod = "HEMO" });
+        db.Exms.Add(new Exm { ExmCod = 772, ExmNome = "GLICEMIA 77", ExmOrdem = 2, ExmSmkTipo = "S", ExmSmkCod = "GLI" });
+        db.Smks.Add(new Smk { SmkTipo = "S", SmkCod = "PSA77", SmkNome = "PSA 77", SmkRot = "PSA", SmkStr = Setor, SmkSexo = "M", SmkIndPendDefault = "N" });
+    });
+
+    private void Gravar(Action<SmartDbContext> acao)
+    {
+        using var scope = _factory.Services.CreateScope();
+        var db = scope.ServiceProvider.GetRequiredService<SmartDbContext>();
+        acao(db);
+        db.SaveChanges();
+    }
+
+    private T Banco<T>(Func<SmartDbContext, T> consulta)
+    {
+        using var scope = _factory.Services.CreateScope();
+        return consulta(scope.ServiceProvider.GetRequiredService<SmartDbContext>());
+    }
+}
