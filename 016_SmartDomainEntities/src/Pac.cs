@@ -428,5 +428,4 @@ public partial class Pac
     public string PacApel { get; set; }
     public int? PacRioId { get; set; }
     public string PacGrupoProc { get; set; }
-    public string PacConv { get; set; }
 }

@@ -86,6 +86,33 @@ public class ApiAtendimentoTests : IClassFixture<SmartApiFactory>
         Assert.Equal(esperado, json.RootElement.GetProperty("setorAtual").GetString().Trim());
     }
 
+    [Theory]
+    [InlineData(7031, true)]
+    [InlineData(7032, false)]
+    public async Task Paciente_Imagem_RespondeAFotoEmBase64OuNada(int registro, bool comFoto)
+    {
+        var foto = new byte[] { 0x89, 0x50, 0x4E, 0x47, 7, 0, 3, 1 };
+        NovoPaciente(registro, "PACIENTE FOTO " + registro, null);
+        if (comFoto)
+            Banco(db =>
+            {
+                db.Imgs.Add(new Img { ImgCod = registro, ImgNome = "FOTO", ImgImagem = foto });
+                db.Pacs.Single(p => p.PacReg == registro).PacImgCodFoto = registro;
+                return db.SaveChanges();
+            });
+
+        var resposta = await Cliente().GetAsync($"/Paciente/imagem?registro={registro}");
+
+        if (!comFoto)
+        {
+            Assert.Equal(HttpStatusCode.NoContent, resposta.StatusCode);
+            return;
+        }
+        Assert.Equal(HttpStatusCode.OK, resposta.StatusCode);
+        using var json = JsonDocument.Parse(await resposta.Content.ReadAsStringAsync());
+        Assert.Equal(Convert.ToBase64String(foto), json.RootElement.GetProperty("imgImagem").GetString());
+    }
+
     // ---------- 2. Inpatient stays ----------
 
     [Fact]
@@ -189,7 +216,10 @@ public class ApiAtendimentoTests : IClassFixture<SmartApiFactory>
 
         var fila = await ListaDaFila(cliente, chegada);
         var linha = Assert.Single(fila.Where(f => f.GetProperty("pacReg").GetInt32() == 7201));
-        Assert.Equal("JOAO FILA", linha.GetProperty("pacNome").GetString());
+        Assert.Equal(("JOAO FILA", "PARTICULAR"), (linha.GetProperty("pacNome").GetString(), linha.GetProperty("convNome").GetString().Trim()));
+        // Added at the end ("F"): one after the highest order of the provider's queue.
+        var outras = fila.Where(f => f.GetProperty("pacReg").GetInt32() != 7201).Select(f => f.GetProperty("fleOrdem").GetDecimal()).DefaultIfEmpty(0).Max();
+        Assert.Equal(outras + 1, linha.GetProperty("fleOrdem").GetDecimal());
 
         var chamar = await cliente.GetAsync($"/FilaDeEspera/chamar-paciente?pacReg=7201&dthrChegada={Data(chegada)}&setor={Setor}&psvCod={Medico}&local=SALA01");
         Assert.Equal(HttpStatusCode.OK, chamar.StatusCode);
@@ -206,29 +236,53 @@ public class ApiAtendimentoTests : IClassFixture<SmartApiFactory>
     }
 
     [Fact]
-    public async Task Fila_AdicionarDuasVezes_RespondeAviso490()
+    public async Task Fila_AdicionarNaFilaVaziaEDuasVezes_PrimeiraOrdemEDepoisAviso490()
     {
         NovoPaciente(7211, "KARLA DUPLICADA", null);
+        NovoPrestador(7211);
         var cliente = Cliente();
         var chegada = (await HoraDaUnidade(cliente)).AddMinutes(-5);
-        var pedido = new { flePacReg = 7211, fleStrCod = Setor, flePsvCod = Medico, fleDthrChegada = chegada, fleStatus = "A", tipoOrdem = "F" };
+        var pedido = new { flePacReg = 7211, fleStrCod = Setor, flePsvCod = 7211, fleDthrChegada = chegada, fleStatus = "A", tipoOrdem = "F" };
 
         Assert.Equal(HttpStatusCode.OK, (await cliente.PostAsJsonAsync("/FilaDeEspera/adicionar-transferir", pedido)).StatusCode);
         var segunda = await cliente.PostAsJsonAsync("/FilaDeEspera/adicionar-transferir", pedido);
 
         Assert.Equal(490, (int)segunda.StatusCode);
         Assert.Contains("já foi incluído na fila", await segunda.Content.ReadAsStringAsync());
-        Assert.Equal(1, Banco(db => db.Fles.Count(f => f.FlePacReg == 7211)));
+        Assert.Equal(1m, Banco(db => db.Fles.Single(f => f.FlePacReg == 7211).FleOrdem));
+    }
+
+    [Fact]
+    public async Task Fila_ChamarComOutroPacienteEmAtendimento_RespondeAviso490()
+    {
+        NovoPaciente(7231, "MARCOS EM ATENDIMENTO", null);
+        NovoPaciente(7232, "NADIA ESPERANDO", null);
+        NovoPrestador(7231);
+        var cliente = Cliente();
+        var agora = await HoraDaUnidade(cliente);
+        Banco(db =>
+        {
+            db.Fles.Add(new Fle { FlePacReg = 7231, FleDthrChegada = agora.AddMinutes(-20), FlePsvCod = 7231, FleStrCod = Setor, FleStatus = "E", FleOrdem = 1, FleUsrLogin = "ADMIN" });
+            db.Fles.Add(new Fle { FlePacReg = 7232, FleDthrChegada = agora.AddMinutes(-10), FlePsvCod = 7231, FleStrCod = Setor, FleStatus = "A", FleOrdem = 2, FleUsrLogin = "ADMIN" });
+            return db.SaveChanges();
+        });
+
+        var resposta = await cliente.GetAsync($"/FilaDeEspera/chamar-paciente?pacReg=7232&dthrChegada={Data(agora.AddMinutes(-10))}&setor={Setor}&psvCod=7231&local=SALA01");
+
+        Assert.Equal(490, (int)resposta.StatusCode);
+        Assert.Contains("encerrar o atendimento do paciente anterior (MARCOS EM ATENDIMENTO)", await resposta.Content.ReadAsStringAsync());
+        Assert.Equal(0, Banco(db => db.Mfls.Count(m => m.MflPacReg == 7232)));
     }
 
     [Fact]
     public async Task Fila_EncerrarSemPermissao_Responde401EMantemOAtendimento()
     {
         NovoPaciente(7221, "LUCAS SEM PERMISSAO", null);
+        NovoPrestador(7221);
         var chegada = DateTime.Today.AddHours(2);
         Banco(db =>
         {
-            db.Fles.Add(new Fle { FlePacReg = 7221, FleDthrChegada = chegada, FlePsvCod = Medico, FleStrCod = Setor, FleStatus = "E", FleOrdem = 1, FleUsrLogin = "ADMIN" });
+            db.Fles.Add(new Fle { FlePacReg = 7221, FleDthrChegada = chegada, FlePsvCod = 7221, FleStrCod = Setor, FleStatus = "E", FleOrdem = 1, FleUsrLogin = "ADMIN" });
             db.Fncs.Add(new Fnc { FncCod = "FLE_FIM", FncDescr = "FINALIZAR ATENDIMENTO", FncBloq = "S" });
             return db.SaveChanges();
         });
@@ -319,7 +373,13 @@ public class ApiAtendimentoTests : IClassFixture<SmartApiFactory>
     {
         if (db.Pacs.Any(p => p.PacReg == registro))
             return 0;
-        db.Pacs.Add(new Pac { PacReg = registro, PacDreg = DateTime.Today, PacNome = nome, PacNumcpf = cpf, PacSexo = "F", PacNasc = new DateTime(1980, 5, 1), PacCnvCod = "PAR" });
+        db.Pacs.Add(new Pac { PacReg = registro, PacDreg = DateTime.Today, PacNome = nome, PacNumcpf = cpf, PacSexo = "F", PacNasc = new DateTime(1980, 5, 1), PacCnv = "PAR", PacCnvCod = "PAR" });
+        return db.SaveChanges();
+    });
+
+    private void NovoPrestador(int codigo) => Banco(db =>
+    {
+        db.Psvs.Add(new Psv { PsvCod = codigo, PsvNome = "PRESTADOR " + codigo, PsvApel = "DR " + codigo, PsvTipo = "M" });
         return db.SaveChanges();
     });
 

@@ -5,6 +5,7 @@ using System.Text.Json;
 using Microsoft.EntityFrameworkCore;
 using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.DependencyInjection;
+using netDumbster.smtp;
 using Smart.Domain.Entities;
 using Smart.Infrastructure.Persistence.Context;
 using Smart.Token;
@@ -108,7 +109,7 @@ public class ApiCadastrosTests : IClassFixture<SmartApiFactory>
             db.Pres.Add(new Pre { PreTabCod = "TAB", PreSmkTipo = "S", PreSmkCod = "PRECO11", PreUmoSigla = "R$", PreVlrP1 = 10, PreVlrP4 = 200, PreVlrP5 = 50 });
             foreach (var (pac, tipo) in new[] { (1111, "001"), (1112, "001"), (1113, "001"), (1114, "001"), (1115, "002") })
                 db.ClsPacs.Add(new ClsPac { ClsPPacReg = pac, ClsPTpGrupo = "COM", ClsPTpCod = tipo, ClsPCatCod = "001", ClsPClsCod = "001" });
-            foreach (var (emp, servProc, cobBen, fim) in new[]
+            foreach (var (emp, servProc, cobBen, fim) in new (int, string, string, DateTime)[]
             {
                 (1111, "A", null, DateTime.Today.AddYears(1)), (1112, null, "D", DateTime.Today.AddYears(1)),
                 (1113, null, "G", DateTime.Today.AddYears(1)), (1114, "A", null, DateTime.Today.AddDays(-1))
@@ -157,6 +158,35 @@ public class ApiCadastrosTests : IClassFixture<SmartApiFactory>
         Assert.Equal("U", Banco(db => db.EncLabExts.AsNoTracking().Single(e => e.EncLeId == id).EncLePrioridade));
         Assert.Equal(new[] { "GLI", "HEMO" },
             Banco(db => db.EncLabExtSmks.AsNoTracking().Where(s => s.EncLesEncLeId == id).Select(s => s.EncLesSmkCod).OrderBy(c => c).ToList()));
+    }
+
+    [Fact]
+    public async Task Encaminhamento_EmpresaComEmail_RecebeOAvisoMontadoDoModelo()
+    {
+        using var smtp = SimpleSmtpServer.Start(PortaLivre());
+        Garantir(db => db.Emps.Any(e => e.EmpCod == 1103), db => db.Emps.Add(new Emp { EmpCod = 1103, EmpNomeFantasia = "LAB <1103>", EmpEmail = "lab1103@teste.local", EmpStatus = "A" }));
+        Garantir(db => db.Inis.Any(i => i.IniIngCod == "SMART" && i.IniCod == "SMTP_HOST"), db =>
+        {
+            foreach (var (parametro, valor) in new[]
+            {
+                ("SMTP_HOST", "127.0.0.1"), ("SMTP_PORT", smtp.Configuration.Port.ToString()), ("SMTP_SSL", "N"), ("SMTP_FROM", "smart@teste.local"),
+                ("EMAIL_ENC", "<p>Pedido $solicitacao</p><p>$solicitante</p><p>$empresa</p><p>$descricao</p>")
+            })
+                db.Inis.Add(new Ini { IniIngCod = "SMART", IniCod = parametro, IniValor = valor });
+        });
+
+        using var criado = await Json(await Cliente().PostAsJsonAsync("/ServicoMaterialKit/encaminhamento-servicos-externos", new
+        {
+            strSolicitante = Unidade, strAtendente = Unidade, empCod = 1103, prioridade = "N", status = "P", descricao = "A & B", psv = "1",
+            servicos = new[] { new { smkCod = "HEMO", smkTipo = "S" } }
+        }));
+
+        var email = Assert.Single(smtp.ReceivedEmail);
+        Assert.Equal("lab1103@teste.local", email.ToAddresses.Single().Address);
+        Assert.Equal("Encaminhamento de Solicitação de Serviço", email.Subject);
+        var corpo = string.Concat(email.MessageParts.Select(p => p.BodyData));
+        foreach (var trecho in new[] { $"Pedido {criado.RootElement.GetProperty("encLeId").GetInt32()}<", "MEDICO RESPONSAVEL", "LAB &lt;1103&gt;", "A &amp; B" })
+            Assert.Contains(trecho, corpo);
     }
 
     [Theory]
@@ -283,6 +313,48 @@ public class ApiCadastrosTests : IClassFixture<SmartApiFactory>
     }
 
     [Fact]
+    public async Task BalancoHidrico_LancamentoLidoDoRegistroExcluidoSoPeloAutor()
+    {
+        Garantir(db => db.Liqs.Any(l => l.LiqCod == "L12"), db => db.Liqs.Add(new Liq { LiqCod = "L12", LiqDescr = "SORO 12", LiqTipo = "E" }));
+        await Cliente().PostAsJsonAsync("/ControleSinaisVitais/gravar-bh", new { pac = 1207, hsp = 1, liq = "L12", tipo = "E", @in = 80, dthr = "2026-01-07T09:00:00" });
+        using var registros = await Json(await Cliente().GetAsync("/ControleSinaisVitais/registro?paciente=1207&internacao=1"));
+        var linha = Assert.Single(registros.RootElement.EnumerateArray()).GetRawText();
+
+        var porOutro = await Cliente(Medico).PostAsync("/ControleSinaisVitais/delete-bh", new StringContent(linha, System.Text.Encoding.UTF8, "application/json"));
+        var peloAutor = await Cliente().PostAsync("/ControleSinaisVitais/delete-bh", new StringContent(linha, System.Text.Encoding.UTF8, "application/json"));
+
+        Assert.Equal("A exclusão só pode ser realizada pelo usuário que criou o registro.", await porOutro.Content.ReadAsStringAsync());
+        Assert.Equal(HttpStatusCode.OK, peloAutor.StatusCode);
+        Assert.Equal("S", Banco(db => db.Bhds.AsNoTracking().Single(b => b.BhdPac == 1207).BhdDelLogica));
+    }
+
+    /// <summary>
+    /// FecharBalancoAsync: a total closing keeps today's in and out and accumulates earlier days'
+    /// balance into the total; it shows among the entries as "FT" and is reopened only with a reason.
+    /// </summary>
+    [Fact]
+    public async Task BalancoHidrico_FechamentoAcumulaOsDiasAnterioresEReabreComMotivo()
+    {
+        Garantir(db => db.Liqs.Any(l => l.LiqCod == "L12"), db => db.Liqs.Add(new Liq { LiqCod = "L12", LiqDescr = "SORO 12", LiqTipo = "E" }));
+        var cliente = Cliente();
+        await cliente.PostAsJsonAsync("/ControleSinaisVitais/gravar-bh", new { pac = 1206, hsp = 1, liq = "L12", tipo = "S", @out = 30, dthr = DateTime.Today.AddDays(-1).AddHours(9) });
+        await cliente.PostAsJsonAsync("/ControleSinaisVitais/gravar-bh", new { pac = 1206, hsp = 1, liq = "L12", tipo = "E", @in = 100, dthr = DateTime.Today });
+
+        var fechar = await cliente.PostAsJsonAsync("/ControleSinaisVitais/fechar-balanco", new { pac = 1206, hsp = 1, liq = "T", usuario = Admin });
+        using var registros = await Json(await cliente.GetAsync("/ControleSinaisVitais/registro?paciente=1206&internacao=1"));
+        var fechamento = registros.RootElement.EnumerateArray().Single(r => r.GetProperty("liq").GetString() == "FT");
+        var dthr = fechamento.GetProperty("dthr").GetString();
+        var semMotivo = await cliente.PostAsJsonAsync("/ControleSinaisVitais/reabrir-balanco", new { pac = 1206, hsp = 1, dthr, usuario = Admin });
+        var comMotivo = await cliente.PostAsJsonAsync("/ControleSinaisVitais/reabrir-balanco", new { pac = 1206, hsp = 1, dthr, usuario = Admin, obs = "LANCAMENTO ESQUECIDO" });
+
+        Assert.Equal(HttpStatusCode.OK, fechar.StatusCode);
+        Assert.Equal((100m, 0m, 70m), (fechamento.GetProperty("in").GetDecimal(), fechamento.GetProperty("out").GetDecimal(), fechamento.GetProperty("tot").GetDecimal()));
+        Assert.Equal("Para realizar a reabertura do fechamento, deve ser informado o motivo!", await semMotivo.Content.ReadAsStringAsync());
+        Assert.Equal(HttpStatusCode.OK, comMotivo.StatusCode);
+        Assert.Equal(Admin, Banco(db => db.BhdFeches.AsNoTracking().Single(f => f.BhdFechPac == 1206).BhdFechUsrCanFech).Trim());
+    }
+
+    [Fact]
     public async Task Peso_NumeradoPorPacienteAtualizadoEExcluido()
     {
         var cliente = Cliente();
@@ -326,6 +398,24 @@ public class ApiCadastrosTests : IClassFixture<SmartApiFactory>
         Assert.Equal(1, prestador.RootElement[0].GetProperty("psvCod").GetInt32());
         Assert.Equal(1601m, Assert.Single(favoritos.RootElement.EnumerateArray()).GetProperty("exmCod").GetDecimal());
         Assert.Equal(HttpStatusCode.NoContent, depois.StatusCode);
+    }
+
+    [Fact]
+    public async Task Prestador_PendenciasDoPacienteNoPeriodoEStatus()
+    {
+        Garantir(db => db.Pacs.Any(p => p.PacReg == 1602), db =>
+        {
+            db.Pacs.Add(new Pac { PacReg = 1602, PacNome = "PACIENTE 16", PacDreg = DateTime.Today });
+            foreach (var (dthr, status) in new[] { (new DateTime(2026, 1, 10, 8, 0, 0), "P"), (new DateTime(2026, 1, 11, 8, 0, 0), "F"), (new DateTime(2026, 3, 1, 8, 0, 0), "P") })
+                db.Rcls.Add(new Rcl { RclPac = 1602, RclTpcod = "S", RclCod = "HEMO", RclDthr = dthr, RclMed = 1, RclIndAss = "N", RclStat = status });
+        });
+
+        using var json = await Json(await Cliente().GetAsync(
+            "/PrestadorServico/minhas-pendencias?pacReg=1602&psvCod=1&rclAss=N&smkCod=HEMO&dataInicial=2026-01-01&dataFinal=2026-01-31&rclStatus=P"));
+
+        var pendencia = Assert.Single(json.RootElement.EnumerateArray());
+        Assert.Equal(("PACIENTE 16", "HEMOGRAMA"), (pendencia.GetProperty("pacNome").GetString(), pendencia.GetProperty("smkRot").GetString()));
+        Assert.Equal(new DateTime(2026, 1, 10, 8, 0, 0), pendencia.GetProperty("rclDthr").GetDateTime());
     }
 
     [Fact]
@@ -476,6 +566,15 @@ public class ApiCadastrosTests : IClassFixture<SmartApiFactory>
     {
         using var scope = _factory.Services.CreateScope();
         return consulta(scope.ServiceProvider.GetRequiredService<SmartDbContext>());
+    }
+
+    private static int PortaLivre()
+    {
+        var ouvinte = new System.Net.Sockets.TcpListener(IPAddress.Loopback, 0);
+        ouvinte.Start();
+        var porta = ((IPEndPoint)ouvinte.LocalEndpoint).Port;
+        ouvinte.Stop();
+        return porta;
     }
 
     private static readonly object Trava = new();

@@ -346,7 +346,7 @@ public class ApiPedidosTests : IClassFixture<SmartApiFactory>
 
         Assert.Equal(esperado, (int)resposta.StatusCode);
         var corpo = await resposta.Content.ReadAsStringAsync();
-        Assert.StartsWith(mensagem, esperado == 200 ? JsonSerializer.Deserialize<string>(corpo) : Aviso(corpo));
+        Assert.StartsWith(mensagem, esperado == 200 ? corpo : Aviso(corpo));
     }
 
     [Fact]

@@ -28,7 +28,7 @@ internal static class BancoDeTeste
     public const string Ambiente = "TESTE";
     public const string Versao = "1.0.0-teste";
 
-    public static void Preparar()
+    public static string Preparar()
     {
         var arquivo = BancoSqlite.Criar(Path.Combine(Path.GetTempPath(), $"smart-teste-{Guid.NewGuid():N}.db"));
 
@@ -38,6 +38,7 @@ internal static class BancoDeTeste
         Environment.SetEnvironmentVariable("SMART_VERSAO_ORACLE", "19");
         Environment.SetEnvironmentVariable("VERSAO", Versao);
         Environment.SetEnvironmentVariable("Jwt__Secret", "chave-de-teste-dos-programas-smart-0123456789");
+        return arquivo;
     }
 }
 
@@ -48,10 +49,18 @@ public sealed class ProgramasCollection { }
 /// <summary>Smart.Api (003) through its real Program (its entry assembly is found from a controller type: the stubs' tools have a Program too).</summary>
 public sealed class SmartApiFactory : WebApplicationFactory<VersaoController>
 {
+    private readonly string _banco;
+
     public SmartApiFactory()
     {
-        BancoDeTeste.Preparar();
+        _banco = BancoDeTeste.Preparar();
         _ = Services;
+    }
+
+    protected override void Dispose(bool disposing)
+    {
+        base.Dispose(disposing);
+        File.Delete(_banco);
     }
 }
 

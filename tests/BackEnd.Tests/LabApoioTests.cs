@@ -18,10 +18,18 @@ namespace BackEnd.Tests;
 /// <summary>SmartLabApoio (004) through its real Program (its entry assembly is found from a controller type).</summary>
 public sealed class LabApoioFactory : WebApplicationFactory<HealthCheckController>
 {
+    private readonly string _banco;
+
     public LabApoioFactory()
     {
-        BancoDeTeste.Preparar();
+        _banco = BancoDeTeste.Preparar();
         _ = Services;
+    }
+
+    protected override void Dispose(bool disposing)
+    {
+        base.Dispose(disposing);
+        File.Delete(_banco);
     }
 }
 

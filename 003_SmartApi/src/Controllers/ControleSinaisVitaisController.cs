@@ -196,7 +196,7 @@ public class ControleSinaisVitaisController : ControllerBase
     {
         try
         {
-            var resultado = await _controleSinaisVitaisService.DeletarBalancoHidrico(dto.Pac, (int)dto.Hsp, dto.Liq, dto.DthrReg);
+            var resultado = await _controleSinaisVitaisService.DeletarBalancoHidrico(dto.Pac, (int)dto.Hsp, dto.Liq, dto.Dthr);
             if (!resultado)
                 return BadRequest("Erro ao deletar balanço hídrico.");
 

@@ -35,7 +35,6 @@ public static class PacModelBuilderExtensions
             // key clustered as well would make the model invalid for SQL Server and would fail
             // when the schema is created or migrated.
             entity.HasKey(e => e.PacReg).HasName("PK_pac").IsClustered(false);
-            entity.Property(e => e.PacConv).HasColumnName("PAC_CONV");
             entity.Property(e => e.PacGrupoProc).HasColumnName("PAC_GRUPO_PROC");
             entity.Property(e => e.PacApel).HasColumnName("PAC_APEL");
             entity.Property(e => e.PacRioId).HasColumnName("PAC_RIO_ID");

@@ -262,24 +262,30 @@ public class FilaEsperaRepository : IFilaEsperaRepository
                       && EF.Functions.Like(fila.FleStatus, !string.IsNullOrEmpty(filtro.Opcao) ? filtro.Opcao.Replace("*", "%") : "%")
                       && EF.Functions.Like(fila.FleStrCod ?? "", !string.IsNullOrEmpty(filtro.setorCod) ? filtro.setorCod.Replace("*", "%") : "%")
                       && fila.FlePacReg == (filtro.Codigo > 0 ? filtro.Codigo : fila.FlePacReg)
-                from mfl in mflSubquery.Where(m => m.MflPacReg == fila.FlePacReg).Take(1).DefaultIfEmpty()
+                join mfl in mflSubquery on fila.FlePacReg equals mfl.MflPacReg into mflGroup
+                from mfl in mflGroup.DefaultIfEmpty()
                 join psv in _context.Psvs on fila.FlePsvCod equals psv.PsvCod
                 into
                     psvGroup
                 from psv in psvGroup.DefaultIfEmpty()
-                from agm in agmSubquery.Where(a => a.AgmPac == fila.FlePacReg).Take(1).DefaultIfEmpty()
-                from agd in _context.Agds
-                    .Where(d => d.AgdAgeNumero == agm.AgmAgeNumero)
-                    .Take(1)
-                    .DefaultIfEmpty()
+                join agm in agmSubquery on fila.FlePacReg equals agm.AgmPac into agmGroup
+                from agm in agmGroup.DefaultIfEmpty()
+                join agd in _context.Agds on agm.AgmAgeNumero equals agd.AgdAgeNumero into agdGroup
+                from agd in agdGroup.DefaultIfEmpty()
                 join usr in _context.Usrs on agm.AgmUsrIns equals usr.UsrLogin
                 into
                     usrGroup
                 from usr in usrGroup.DefaultIfEmpty()
                 join pac in _context.Pacs on fila.FlePacReg equals pac.PacReg
-                from smk in smkSubquery.Where(s => s.SmkOsmSerie == agm.AgmOsmSerie && s.SmkOsmNum == agm.AgmOsmNum).Take(1).DefaultIfEmpty()
-                from hsp in hspSubquery.Where(h => h.HspNum == smk.SmkOsmHsp).Take(1).DefaultIfEmpty()
-                join conv in _context.Cnvs on pac.PacConv equals conv.CnvCod
+                join smk in smkSubquery on new { Serie = agm.AgmOsmSerie, Num = agm.AgmOsmNum } equals new
+                    { Serie = smk.SmkOsmSerie, Num = smk.SmkOsmNum }
+                into smkGroup
+                // Items without a service order never belong to the schedule (the key match above
+                // would pair a row without a schedule with each of them).
+                from smk in smkGroup.Where(s => s.SmkOsmNum != null).DefaultIfEmpty()
+                join hsp in hspSubquery on smk.SmkOsmHsp equals hsp.HspNum into hspGroup
+                from hsp in hspGroup.DefaultIfEmpty()
+                join conv in _context.Cnvs on pac.PacCnv equals conv.CnvCod
                 into convGroup
                 from conv in convGroup.DefaultIfEmpty()
                 join str in _context.Strs on fila.FleStrCod equals str.StrCod

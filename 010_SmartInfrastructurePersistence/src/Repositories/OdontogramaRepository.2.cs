@@ -168,7 +168,15 @@ namespace Smart.Infrastructure.Persistence.Repositories
             }).ToListAsync();
         }
 
-        public async Task<DTOSituacaoDenteFaces> BuscarSituacaoDenteAsync(int odontogramaCod, int denteCod)
+        /// <summary>
+        /// The face situations are written to odonto_dente_face (GravarInfoDenteAsync) and read back
+        /// as LEFTI..FUNDO, as GetSituacaoDenteFacesAsync does; the procedure siglas by tooth below
+        /// (dente_proc) keep their own name.
+        /// </summary>
+        public Task<DTOSituacaoDenteFaces> BuscarSituacaoDenteAsync(int odontogramaCod, int denteCod)
+            => GetSituacaoDenteFacesAsync(odontogramaCod, denteCod);
+
+        public async Task<DTOSituacaoDenteFaces> BuscarSituacaoDenteProcAsync(int odontogramaCod, int denteCod)
         {
             // This filters by tooth code only.
             var situacoes = await _context.DenteProcs

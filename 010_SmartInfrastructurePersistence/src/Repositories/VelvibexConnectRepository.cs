@@ -1178,6 +1178,10 @@ namespace Smart.Infrastructure.Persistence.Repositories
             // The billing flag is 1 only when OrpCsCod is exactly "C".
             detalhe.OrpFaturarPlano = orcamento.OrpCsCod == "C" ? 1 : 0;
             detalhe.OrpFilaEspera = orcamento.OrpRestEsperaCod;
+            detalhe.orcamento = orcamento;
+            detalhe.prestador = await _context.Psvs.AsNoTracking().FirstOrDefaultAsync(p => p.PsvCod == orcamento.OrpPsvSolic);
+            detalhe.unidade = await _context.Strs.AsNoTracking().FirstOrDefaultAsync(s => s.StrCod == orcamento.OrpStrSolic);
+            detalhe.tdcMtv = await _context.TdcMtvs.AsNoTracking().FirstOrDefaultAsync(t => t.TdcMtvCod == orcamento.OrpTdcMtvCod);
 
             // Orcamento Cabecalio
 
@@ -1301,6 +1305,7 @@ namespace Smart.Infrastructure.Persistence.Repositories
                 .Where(x => x.IopOrpNum == orpNum)
                 .Select(oi => new DTOOrcamentoItemVelvibexConnect
                 {
+                    iop = oi,
                     CodigoSmk = oi.IopSmkCod,
                     DescricaoProc = oi.IopSmkCod,
                     TabelaProc = oi.IopPctCod,
@@ -1324,6 +1329,9 @@ namespace Smart.Infrastructure.Persistence.Repositories
                 })
                 .OrderBy(oi => oi.DescricaoProc)
                 .ToListAsync();
+
+            foreach (var item in itensOrcamento)
+                item.smk = await _context.Smks.AsNoTracking().FirstOrDefaultAsync(s => s.SmkTipo == item.SmkTipo && s.SmkCod == item.SmkCod);
 
             return itensOrcamento;
         }

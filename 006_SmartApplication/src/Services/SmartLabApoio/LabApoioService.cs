@@ -534,8 +534,7 @@ namespace Smart.Application.Services.SmartLabApoio
         {
             var filtro = new DTOPacienteFiltro
             {
-                PacReg = pacReg,
-                PacNome = "%"
+                PacReg = pacReg
             };
 
             return ((List<DTOPaciente>)await _pacienteService.BuscaAsync(filtro)).FirstOrDefault();

@@ -1,0 +1,91 @@
+// Stand-in for the VelvibexConnect integration server (the SIGOP side) that Smart.Api sends approved
+// budgets to: VelvibexConnectService.EnviaOrcamentoSigop posts the budget as JSON to
+// ini WEB/PXCON_URL + WEB/PXCON_ORP with Basic authentication (WEB/PXUSR, WEB/PXPWD) and only reads
+// the status code. This server checks the credentials (401 otherwise), reads the budget (400 when it
+// has no code or no items) and keeps the last one received for each budget code.
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
+using System.Text.Json;
+
+namespace Smart.VelvibexConnect;
+
+public sealed class ServidorVelvibexConnect : IDisposable
+{
+    private readonly HttpListener _listener = new();
+    private readonly string _autorizacao;
+    private readonly string _caminhoOrcamento;
+    private readonly Dictionary<string, JsonElement> _orcamentos = new();
+
+    public string Endereco { get; }
+
+    /// <param name="caminhoOrcamento">The budget endpoint, as set in WEB/PXCON_ORP.</param>
+    /// <param name="porta">0 takes a free port.</param>
+    public ServidorVelvibexConnect(string usuario, string senha, string caminhoOrcamento, int porta = 0)
+    {
+        _autorizacao = "Basic " + Convert.ToBase64String(Encoding.UTF8.GetBytes(usuario + ":" + senha));
+        _caminhoOrcamento = caminhoOrcamento;
+        if (porta == 0)
+        {
+            var livre = new TcpListener(IPAddress.Loopback, 0);
+            livre.Start();
+            porta = ((IPEndPoint)livre.LocalEndpoint).Port;
+            livre.Stop();
+        }
+        Endereco = $"http://127.0.0.1:{porta}";
+        _listener.Prefixes.Add(Endereco + "/");
+        _listener.Start();
+        _ = Task.Run(AtenderAsync);
+    }
+
+    /// <summary>The budgets received, by orcamentoCodigo.</summary>
+    public IReadOnlyDictionary<string, JsonElement> Orcamentos
+    {
+        get { lock (_orcamentos) return new Dictionary<string, JsonElement>(_orcamentos); }
+    }
+
+    private async Task AtenderAsync()
+    {
+        while (_listener.IsListening)
+        {
+            HttpListenerContext contexto;
+            try { contexto = await _listener.GetContextAsync(); }
+            catch (Exception) { return; }
+
+            var (status, mensagem) = await ReceberAsync(contexto.Request);
+            var resposta = Encoding.UTF8.GetBytes(JsonSerializer.Serialize(new { mensagem }));
+            contexto.Response.StatusCode = (int)status;
+            contexto.Response.ContentType = "application/json";
+            await contexto.Response.OutputStream.WriteAsync(resposta);
+            contexto.Response.Close();
+        }
+    }
+
+    private async Task<(HttpStatusCode, string)> ReceberAsync(HttpListenerRequest pedido)
+    {
+        if (pedido.HttpMethod != "POST" || pedido.Url!.AbsolutePath != _caminhoOrcamento)
+            return (HttpStatusCode.NotFound, "Endpoint não encontrado.");
+        if (pedido.Headers["Authorization"] != _autorizacao)
+            return (HttpStatusCode.Unauthorized, "Usuário ou senha inválidos.");
+
+        using var leitor = new StreamReader(pedido.InputStream, Encoding.UTF8);
+        JsonElement orcamento;
+        try { orcamento = JsonDocument.Parse(await leitor.ReadToEndAsync()).RootElement.Clone(); }
+        catch (JsonException) { return (HttpStatusCode.BadRequest, "Corpo inválido."); }
+
+        var codigo = orcamento.TryGetProperty("orcamentoCodigo", out var c) && c.ValueKind == JsonValueKind.String ? c.GetString() : null;
+        if (string.IsNullOrWhiteSpace(codigo))
+            return (HttpStatusCode.BadRequest, "Orçamento sem código.");
+        if (!orcamento.TryGetProperty("itens", out var itens) || itens.ValueKind != JsonValueKind.Array || itens.GetArrayLength() == 0)
+            return (HttpStatusCode.BadRequest, "Orçamento sem itens.");
+
+        lock (_orcamentos) _orcamentos[codigo] = orcamento;
+        return (HttpStatusCode.OK, "Orçamento " + codigo + " recebido.");
+    }
+
+    public void Dispose()
+    {
+        _listener.Stop();
+        _listener.Close();
+    }
+}

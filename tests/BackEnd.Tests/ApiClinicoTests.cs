@@ -1,0 +1,360 @@
+using System.Globalization;
+using System.Net;
+using System.Net.Http.Headers;
+using System.Net.Http.Json;
+using System.Text.Json;
+using Microsoft.EntityFrameworkCore;
+using Microsoft.Extensions.Configuration;
+using Microsoft.Extensions.DependencyInjection;
+using Smart.Domain.Entities;
+using Smart.Infrastructure.Persistence.Context;
+using Smart.Token;
+
+namespace BackEnd.Tests;
+
+/// <summary>
+/// Smart.Api jobs 5 (RegistroClinico, Descritor) and 6 (Odontograma, Dente) through the real
+/// program on the SQLite stand-in. The records and charts are made through the API; what the jobs
+/// only read (a dentist with his user and qualification, services, teeth, procedure groups, the
+/// report model) is added here through the program's SmartDbContext. Codes start with 5 or 6.
+/// </summary>
+[Collection("Programas")]
+public class ApiClinicoTests : IClassFixture<SmartApiFactory>
+{
+    private const string Setor = "001";
+    private const string Dentista = "CLINICO5";
+    private const int PsvDentista = 5001;
+    private const string CpfDentista = "55500055500";
+    private readonly SmartApiFactory _factory;
+
+    public ApiClinicoTests(SmartApiFactory factory)
+    {
+        _factory = factory;
+        PrepararCadastros();
+    }
+
+    // ---------- 5. Clinical records and reports ----------
+
+    [Fact]
+    public async Task RegistroClinico_GravaEBusca_OLaudoSaiDoModeloComOsDadosDoRegistro()
+    {
+        NovoPaciente(5101, "JOANA LAUDO", "F", 30);
+        var cliente = Cliente(Dentista);
+
+        var gravar = await cliente.PostAsJsonAsync("/RegistroClinico/registro-clinico",
+            new { rclPac = 5101, rclTpcod = "S", rclCod = "LDO5", rclDthr = "2025-06-02T08:00:00", rclStat = "D" });
+        Assert.Equal(HttpStatusCode.OK, gravar.StatusCode);
+
+        var resposta = await cliente.GetAsync("/RegistroClinico?rclPac=5101&rclTpcod=S&rclCod=LDO5&rclDthr=2025-06-02T08:00:00");
+
+        Assert.Equal(HttpStatusCode.OK, resposta.StatusCode);
+        using var json = JsonDocument.Parse(await resposta.Content.ReadAsStringAsync());
+        var registro = Assert.Single(json.RootElement.EnumerateArray());
+        Assert.Equal(PsvDentista, registro.GetProperty("rclMed").GetInt32());
+        var laudo = registro.GetProperty("rclLaudoRtf").GetString();
+        Assert.Contains("Exame: LAUDO ODONTO", laudo);
+        Assert.Contains("JOANA LAUDO", laudo);
+        Assert.DoesNotContain("@EXAME", laudo);
+    }
+
+    [Theory]
+    [InlineData("paciente-zero", "Paciente não identificado")]
+    [InlineData("sexo-do-item", "incompatível com o sexo do paciente")]
+    [InlineData("sem-habilitacao", "Você não possui habilitação")]
+    [InlineData("data-futura", "não pode ser superior que a atual")]
+    public async Task RegistroClinico_Gravar_RecusaComAviso(string caso, string aviso)
+    {
+        NovoPaciente(5111, "PEDRO RECUSA", "M", 40);
+        var corpo = caso switch
+        {
+            "paciente-zero" => new { rclPac = 0, rclTpcod = "S", rclCod = "EVO5", rclDthr = "2025-06-02T08:00:00" },
+            "sexo-do-item" => new { rclPac = 5111, rclTpcod = "S", rclCod = "FEM5", rclDthr = "2025-06-02T08:00:00" },
+            "sem-habilitacao" => new { rclPac = 5111, rclTpcod = "S", rclCod = "OUT5", rclDthr = "2025-06-02T08:00:00" },
+            _ => new { rclPac = 5111, rclTpcod = "S", rclCod = "EVO5", rclDthr = Data(DateTime.UtcNow.AddDays(2)) }
+        };
+
+        var resposta = await Cliente(Dentista).PostAsJsonAsync("/RegistroClinico/registro-clinico", corpo);
+
+        Assert.Equal(490, (int)resposta.StatusCode);
+        Assert.Contains(aviso, await resposta.Content.ReadAsStringAsync());
+        Assert.False(Banco(db => db.Rcls.Any(r => r.RclPac == 5111)));
+    }
+
+    [Fact]
+    public async Task RegistroClinico_LaudoBloqueado_SoOMedicoResponsavelBloqueiaEAbre()
+    {
+        NovoPaciente(5121, "LUCAS BLOQUEIO", "M", 50);
+        var medico = Cliente(Dentista);
+        var outro = Cliente("ADMIN");
+        var chave = new { rclPac = 5121, rclTpCod = "S", rclCod = "EVO5", rclDthr = "2025-06-02T08:00:00" };
+        Assert.Equal(HttpStatusCode.OK, (await medico.PostAsJsonAsync("/RegistroClinico/registro-clinico",
+            new { rclPac = 5121, rclTpcod = "S", rclCod = "EVO5", rclDthr = "2025-06-02T08:00:00", rclTxt = "Sem queixas" })).StatusCode);
+
+        var recusa = await outro.PostAsJsonAsync("/RegistroClinico/bloquear-laudo", chave);
+        Assert.Equal(490, (int)recusa.StatusCode);
+        Assert.Contains("Apenas o médico responsável", await recusa.Content.ReadAsStringAsync());
+
+        Assert.True(await (await medico.PostAsJsonAsync("/RegistroClinico/bloquear-laudo", chave)).Content.ReadFromJsonAsync<bool>());
+        Assert.Equal("S", Banco(db => db.Rcls.AsNoTracking().Single(r => r.RclPac == 5121).RclBloqueio));
+        Assert.True(await (await medico.PostAsJsonAsync("/RegistroClinico/acesso-laudo-bloqueado", chave)).Content.ReadFromJsonAsync<bool>());
+        Assert.False(await (await outro.PostAsJsonAsync("/RegistroClinico/acesso-laudo-bloqueado", chave)).Content.ReadFromJsonAsync<bool>());
+    }
+
+    [Theory]
+    [InlineData("SUBTR", "args=10&args=4", 6)]
+    [InlineData("DIV", "args=1&args=0", 0)]
+    [InlineData("NAO_CADASTRADA", "args=1&args=2", 0)]
+    public async Task Descritor_Formula_CalculaAFormulaPreCadastrada(string formula, string argumentos, double esperado)
+    {
+        var resposta = await Cliente(Dentista).GetAsync($"/Descritor/formula?formula={formula}&{argumentos}");
+
+        Assert.Equal(HttpStatusCode.OK, resposta.StatusCode);
+        Assert.Equal(esperado, await resposta.Content.ReadFromJsonAsync<double>());
+    }
+
+    // ---------- 6. Odontogram and dental plans ----------
+
+    [Fact]
+    public async Task Odontograma_AbreOOdontogramaEPlanejaUmProcedimentoNoDente()
+    {
+        NovoPaciente(6101, "MARIA ODONTO", "F", 35);
+        var cliente = Cliente(Dentista);
+
+        var odonto = await AbrirOdontograma(cliente, 6101);
+        Assert.Equal(6101, odonto.GetProperty("odontoPac").GetInt32());
+        Assert.Equal("A", odonto.GetProperty("odontoStatus").GetString());
+        Assert.Equal("DENTISTA CLINICO", odonto.GetProperty("psvNome").GetString());
+        var odontoCod = odonto.GetProperty("odontoCod").GetInt32();
+
+        var plano = await GravarPlano(cliente, odontoCod, 11);
+        Assert.Equal("A", plano.GetProperty("planoStatus").GetString());
+        Assert.Equal("RESTAURACAO", plano.GetProperty("smkRot").GetString());
+
+        var resposta = await cliente.GetAsync($"/Odontograma?odontoCod={odontoCod}");
+        Assert.Equal(HttpStatusCode.OK, resposta.StatusCode);
+        using var json = JsonDocument.Parse(await resposta.Content.ReadAsStringAsync());
+        var dente = Assert.Single(json.RootElement.GetProperty("odontoDentes").EnumerateArray());
+        Assert.Equal(11, dente.GetProperty("denteCod").GetInt32());
+        Assert.Equal(plano.GetProperty("planoCod").GetInt32(),
+            Assert.Single(dente.GetProperty("procedimentos").EnumerateArray()).GetProperty("planoCod").GetInt32());
+    }
+
+    [Fact]
+    public async Task Odontograma_GravarInfoDente_RespondeAsSituacoesGravadasNasFaces()
+    {
+        NovoPaciente(6105, "TIAGO FACES", "M", 35);
+        var cliente = Cliente(Dentista);
+        var odontoCod = (await AbrirOdontograma(cliente, 6105)).GetProperty("odontoCod").GetInt32();
+
+        var resposta = await cliente.PostAsJsonAsync("/Odontograma/dente", new[]
+        {
+            new { odontoCod, denteCod = 11, ausente = false, situacaoL = "CA", situacaoC = "RE" }
+        });
+
+        Assert.Equal(HttpStatusCode.OK, resposta.StatusCode);
+        using var json = JsonDocument.Parse(await resposta.Content.ReadAsStringAsync());
+        var dente = Assert.Single(json.RootElement.EnumerateArray());
+        Assert.Equal("CA", dente.GetProperty("situacaoL").GetString());
+        Assert.Equal("RE", dente.GetProperty("situacaoC").GetString());
+        Assert.Equal("", dente.GetProperty("situacaoR").GetString());
+    }
+
+    /// <summary>ODONTO/IDADE_DECIDUO (12 by default) is inclusive: a 12-year-old gets the deciduous chart.</summary>
+    [Theory]
+    [InlineData(6111, 12, true)]
+    [InlineData(6112, 13, false)]
+    public async Task Odontograma_Abrir_DenticaoDeciduaAteAIdadeDoIni(int pacReg, int idade, bool deciduo)
+    {
+        NovoPaciente(pacReg, "CRIANCA " + idade, "M", idade);
+
+        var odonto = await AbrirOdontograma(Cliente(Dentista), pacReg);
+
+        Assert.Equal(deciduo, odonto.GetProperty("deciduo").GetBoolean());
+    }
+
+    [Fact]
+    public async Task Odontograma_SegundoOdontogramaAtivoDoPaciente_RespondeAviso()
+    {
+        NovoPaciente(6121, "RAFAEL DUPLO", "M", 40);
+        var cliente = Cliente(Dentista);
+        await AbrirOdontograma(cliente, 6121);
+
+        var resposta = await cliente.PostAsJsonAsync("/Odontograma", new { odontoPsvCod = PsvDentista, odontoStatus = "A", odontoPac = 6121 });
+
+        Assert.Equal(490, (int)resposta.StatusCode);
+        Assert.Contains("Já existe um registro de odontograma", await resposta.Content.ReadAsStringAsync());
+    }
+
+    [Theory]
+    [InlineData(6131, "sem-grupo", "Informe um Grupo de procedimento")]
+    [InlineData(6132, "prestador-inexistente", "Prestador de serviço não encontrado")]
+    [InlineData(6133, "paciente-e-o-prestador", "mesmo cadastro do prestador de serviço")]
+    public async Task Odontograma_GravarPlano_RecusaComAviso(int pacReg, string caso, string aviso)
+    {
+        NovoPaciente(pacReg, "PLANO RECUSADO " + pacReg, "M", 40, caso == "paciente-e-o-prestador" ? CpfDentista : null);
+        var cliente = Cliente(Dentista);
+        var odontoCod = (await AbrirOdontograma(cliente, pacReg)).GetProperty("odontoCod").GetInt32();
+
+        var resposta = await cliente.PostAsJsonAsync("/Odontograma/plano", new[]
+        {
+            new
+            {
+                planoCod = 0, planoDthr = "2025-06-02T09:00:00", planoStatus = "A", odontoCod,
+                psvCod = caso == "prestador-inexistente" ? 5999 : PsvDentista,
+                denteCod = 11, ogpCod = caso == "sem-grupo" ? 0 : 6, smkTipo = "S", smkCod = "REST6"
+            }
+        });
+
+        Assert.Equal(490, (int)resposta.StatusCode);
+        Assert.Contains(aviso, await resposta.Content.ReadAsStringAsync());
+        Assert.False(Banco(db => db.OdontoPlanos.Any(p => p.OdontoCod == odontoCod)));
+    }
+
+    /// <summary>Only an open plan ("A") may be deleted; an executed one ("E") stays.</summary>
+    [Theory]
+    [InlineData(6141, "A", 200)]
+    [InlineData(6142, "E", 490)]
+    public async Task Odontograma_DeletarPlano_SoOPlanoEmAberto(int pacReg, string status, int esperado)
+    {
+        NovoPaciente(pacReg, "PLANO DELETAR " + pacReg, "F", 40);
+        var cliente = Cliente(Dentista);
+        var odontoCod = (await AbrirOdontograma(cliente, pacReg)).GetProperty("odontoCod").GetInt32();
+        var planoCod = (await GravarPlano(cliente, odontoCod, 11)).GetProperty("planoCod").GetInt32();
+        Banco(db => db.OdontoPlanos.Where(p => p.PlanoCod == planoCod).ExecuteUpdate(s => s.SetProperty(p => p.PlanoStatus, status)));
+
+        var resposta = await cliente.PostAsJsonAsync("/Odontograma/plano/deletar", planoCod);
+
+        Assert.Equal(esperado, (int)resposta.StatusCode);
+        Assert.Equal(esperado != 200, Banco(db => db.OdontoPlanos.Any(p => p.PlanoCod == planoCod)));
+    }
+
+    [Fact]
+    public async Task Odontograma_Cancelar_CancelaOsPlanosDeTratamento()
+    {
+        NovoPaciente(6151, "BEATRIZ CANCELA", "F", 40);
+        var cliente = Cliente(Dentista);
+        var odontoCod = (await AbrirOdontograma(cliente, 6151)).GetProperty("odontoCod").GetInt32();
+        await GravarPlano(cliente, odontoCod, 11);
+
+        var resposta = await cliente.PutAsJsonAsync("/Odontograma", new { odontoCod, odontoPac = 6151, odontoPsvCod = PsvDentista, odontoStatus = "C" });
+
+        Assert.Equal(HttpStatusCode.OK, resposta.StatusCode);
+        Assert.Equal(new[] { "C" }, Banco(db => db.OdontoPlanos.Where(p => p.OdontoCod == odontoCod).Select(p => p.PlanoStatus).ToList()));
+    }
+
+    [Theory]
+    [InlineData(true, 51)]
+    [InlineData(false, 11)]
+    public async Task Dente_ListaDente_TrazADenticaoPedida(bool deciduo, int dente)
+    {
+        var resposta = await Cliente(Dentista).GetAsync($"/Dente/listadente?deciduo={deciduo}");
+
+        Assert.Equal(HttpStatusCode.OK, resposta.StatusCode);
+        using var json = JsonDocument.Parse(await resposta.Content.ReadAsStringAsync());
+        Assert.Equal(new[] { dente }, json.RootElement.EnumerateArray().Select(d => d.GetProperty("denteCod").GetInt32()));
+    }
+
+    [Fact]
+    public async Task Dente_FacesSemDente_RespondeAviso()
+    {
+        var resposta = await Cliente(Dentista).GetAsync("/Dente/faces?denteCod=0");
+
+        Assert.Equal(490, (int)resposta.StatusCode);
+        Assert.Contains("Dente não informado.", await resposta.Content.ReadAsStringAsync());
+    }
+
+    // ---------- helpers ----------
+
+    private static async Task<JsonElement> AbrirOdontograma(HttpClient cliente, int pacReg)
+    {
+        var resposta = await cliente.PostAsJsonAsync("/Odontograma", new { odontoPsvCod = PsvDentista, odontoStatus = "A", odontoPac = pacReg });
+        Assert.Equal(HttpStatusCode.OK, resposta.StatusCode);
+        return JsonDocument.Parse(await resposta.Content.ReadAsStringAsync()).RootElement.Clone();
+    }
+
+    private static async Task<JsonElement> GravarPlano(HttpClient cliente, int odontoCod, int denteCod)
+    {
+        var resposta = await cliente.PostAsJsonAsync("/Odontograma/plano", new[]
+        {
+            new { planoCod = 0, planoDthr = "2025-06-02T09:00:00", planoStatus = "A", odontoCod, psvCod = PsvDentista, denteCod, ogpCod = 6, smkTipo = "S", smkCod = "REST6" }
+        });
+        Assert.Equal(HttpStatusCode.OK, resposta.StatusCode);
+        return JsonDocument.Parse(await resposta.Content.ReadAsStringAsync()).RootElement[0].Clone();
+    }
+
+    private static string Data(DateTime data) => data.ToString("yyyy-MM-ddTHH:mm:ss", CultureInfo.InvariantCulture);
+
+    private void NovoPaciente(int registro, string nome, string sexo, int idade, string cpf = null) => Banco(db =>
+    {
+        if (!db.Pacs.Any(p => p.PacReg == registro))
+        {
+            db.Pacs.Add(new Pac
+            {
+                PacReg = registro, PacNome = nome, PacSexo = sexo, PacNumcpf = cpf, PacCnv = "PAR", PacDreg = DateTime.Today,
+                PacNasc = DateTime.Today.AddYears(-idade).AddDays(-10), PacProntStatus = "A", PacUsrLoginCad = "ADMIN"
+            });
+            db.SaveChanges();
+        }
+        return 0;
+    });
+
+    /// <summary>
+    /// The dentist (a provider with his own user, qualified for classification C5), the services
+    /// he records (EVO5 free text, LDO5 with the simple report model "01", FEM5 for women only,
+    /// OUT5 of another classification, REST6 the dental procedure), the report model, the sector
+    /// asked for a record with no stay (ATENDE/SETOR_SOLIC), two teeth and a procedure group.
+    /// </summary>
+    private void PrepararCadastros() => Banco(db =>
+    {
+        if (db.Usrs.Any(u => u.UsrLogin == Dentista))
+            return 0;
+
+        db.Psvs.Add(new Psv { PsvCod = PsvDentista, PsvNome = "DENTISTA CLINICO", PsvApel = "DENTISTA", PsvTipo = "D", PsvCrm = 5001, PsvUf = "SP", PsvCpf = CpfDentista });
+        db.Usrs.Add(new Usr
+        {
+            UsrLogin = Dentista, UsrCod = 5001, UsrGrp = "ADM", UsrNome = "DENTISTA CLINICO", UsrSenha = "-", UsrNivel = "9",
+            UsrStatus = "A", UsrStrCod = Setor, UsrPsv = PsvDentista, UsrAtivoSn = true
+        });
+        db.Habs.Add(new Hab { HabMed = PsvDentista, HabTpctf = "S", HabCtf = "C5" });
+        foreach (var (cod, nome, ctf, ld, sexo) in new (string, string, string, string, string)[]
+        {
+            ("EVO5", "EVOLUCAO", "C5", null, null), ("LDO5", "LAUDO ODONTO", "C5", "01", null), ("FEM5", "CONSULTA GINECOLOGICA", "C5", null, "F"),
+            ("OUT5", "OUTRA CLASSIFICACAO", "X5", null, null), ("REST6", "RESTAURACAO", "C5", null, null)
+        })
+            db.Smks.Add(new Smk { SmkTipo = "S", SmkCod = cod, SmkNome = nome, SmkRot = nome, SmkStr = Setor, SmkCtf = ctf, SmkLd = ld, SmkSexo = sexo, SmkIndPendDefault = "N" });
+        db.Cabs.Add(new Cab
+        {
+            CabTipo = "LAB", CabStrCod = "999", CabNome = "LAUDO CLINICO", CabBanda = "D", CabDthrUltAlter = DateTime.Now,
+            CabTexto = @"{\rtf1\ansi\deff0{\fonttbl{\f0 Arial;}}\pard\f0\fs22 Exame: @EXAME\par " +
+                       @"Paciente: {\field{\*\fldinst{ FORMTEXT}{\formfield{\fftype0\fftypetxt0{\ffname PACIENTE}}}}{\fldrslt{\f0\fs22 PACIENTE}}}\par}"
+        });
+        db.Inis.Add(new Ini { IniIngCod = "ATENDE", IniCod = "SETOR_SOLIC", IniDescr = "Setor solicitante", IniValor = Setor });
+
+        for (var face = 1; face <= 6; face++)
+            db.Faces.Add(new Face { FaceCod = face, FaceNome = "FACE " + face });
+        db.DenteGrupos.Add(new DenteGrupo { DenteGrupoCod = 1, DenteGrupoNome = "INCISIVOS" });
+        db.DenteSextantes.Add(new DenteSextante { DenteSextanteCod = 1, DenteSextanteNome = "SEXTANTE 1" });
+        foreach (var (cod, nome, deciduo) in new[] { (11, "INCISIVO CENTRAL SUPERIOR DIREITO", "N"), (51, "INCISIVO CENTRAL DECIDUO", "S") })
+            db.Dentes.Add(new Dente
+            {
+                DenteCod = cod, DenteNome = nome, DenteDeciduo = deciduo, DenteHemiarco = 1, DenteArcada = 1, DenteGrupoCod = 1, DenteSextanteCod = 1,
+                DenteFaceLeft = 1, DenteFaceRight = 2, DenteFaceTop = 3, DenteFaceLow = 4, DenteFaceCenter = 5, DenteFaceFundo = 6
+            });
+        db.Ogps.Add(new Ogp { OgpId = 6, OgpDescr = "RESTAURACAO", OgpStatus = "A" });
+        return db.SaveChanges();
+    });
+
+    private HttpClient Cliente(string usuario)
+    {
+        var token = TokenSmart.Gerar(_factory.Services.GetRequiredService<IConfiguration>(), BancoDeTeste.Ambiente, usuario, Setor);
+        var cliente = _factory.CreateClient();
+        cliente.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Bearer", token);
+        return cliente;
+    }
+
+    private T Banco<T>(Func<SmartDbContext, T> acao)
+    {
+        using var scope = _factory.Services.CreateScope();
+        return acao(scope.ServiceProvider.GetRequiredService<SmartDbContext>());
+    }
+}

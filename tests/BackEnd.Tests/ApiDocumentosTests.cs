@@ -1,0 +1,298 @@
+using System.Net;
+using System.Net.Http.Headers;
+using System.Net.Sockets;
+using System.Text;
+using System.Text.Json;
+using Microsoft.EntityFrameworkCore;
+using Microsoft.Extensions.Configuration;
+using Microsoft.Extensions.DependencyInjection;
+using netDumbster.smtp;
+using Smart.DaaiLicenca;
+using Smart.Domain.Entities;
+using Smart.Infrastructure.Persistence.Context;
+using Smart.Token;
+using UglyToad.PdfPig;
+
+namespace BackEnd.Tests;
+
+/// <summary>
+/// Smart.Api jobs 13 (printing, e-mail, text templates), 14 (digital signature) and 15 (dictation
+/// licence and webhook), through the real program on the SQLite stand-in.
+/// </summary>
+[Collection("Programas")]
+public class ApiDocumentosTests : IClassFixture<SmartApiFactory>
+{
+    private const int Paciente = 1301;
+    private const int Orcamento = 1301;
+    private const int PrestadorDitado = 1501;
+    private const string CpfDitado = "12345678909";
+
+    private readonly SmartApiFactory _factory;
+
+    public ApiDocumentosTests(SmartApiFactory factory)
+    {
+        _factory = factory;
+        Banco(db =>
+        {
+            if (db.Pacs.Any(p => p.PacReg == Paciente))
+                return 0;
+            db.Pacs.Add(new Pac { PacReg = Paciente, PacNome = "MARIA TESTE", PacSexo = "F", PacNasc = new DateTime(1980, 5, 1), PacDreg = new DateTime(2025, 1, 1), PacEmail = "maria@teste.local" });
+            return db.SaveChanges();
+        });
+    }
+
+    // ---- 13. Printing, e-mail, text templates ----
+
+    [Fact]
+    public async Task Impressao_Orcamento_GeraPdfComItensESubtotalMenosDesconto()
+    {
+        Banco(db =>
+        {
+            db.Orps.Add(new Orp { OrpNum = Orcamento, OrpPacReg = Paciente, OrpDthr = new DateTime(2026, 1, 10, 9, 0, 0), OrpIdade = 45, OrpCnvCod = "PAR", OrpUsrLogin = "ADMIN", OrpPsvSolic = 1, OrpValDesc = 10 });
+            db.Iops.Add(new Iop { IopOrpNum = Orcamento, IopNum = 1, IopSmkTipo = "S", IopSmkCod = "HEMO", IopQtde = 2, IopValor = 25 });
+            db.Iops.Add(new Iop { IopOrpNum = Orcamento, IopNum = 2, IopSmkTipo = "S", IopSmkCod = "GLI", IopQtde = 1, IopValor = 15 });
+            return db.SaveChanges();
+        });
+
+        var resposta = await Cliente().PostAsync("/Impressao", Json(new { tipoRegistro = "ORP", orpNum = Orcamento, strCod = "001" }));
+
+        Assert.Equal(HttpStatusCode.OK, resposta.StatusCode);
+        using var json = JsonDocument.Parse(await resposta.Content.ReadAsStringAsync());
+        var texto = TextoDoPdf(json.RootElement.GetProperty("base64").GetString());
+        Assert.Contains("MARIA TESTE", texto);
+        Assert.Contains("HEMOGRAMA", texto);
+        Assert.Contains("GLICOSE", texto);
+        Assert.Contains(65m.ToString("N2"), texto);
+        Assert.Contains(55m.ToString("N2"), texto);
+    }
+
+    [Theory]
+    [InlineData("XYZ", 200, "ERRO - Documento não encontrado")]
+    [InlineData("ORP", 491, "Orçamento especificado não foi encontrado")]
+    public async Task Impressao_DocumentoInexistente(string tipo, int status, string mensagem)
+    {
+        var resposta = await Cliente().PostAsync("/Impressao", Json(new { tipoRegistro = tipo, orpNum = 999999, strCod = "001" }));
+
+        Assert.Equal(status, (int)resposta.StatusCode);
+        Assert.Contains(mensagem, await resposta.Content.ReadAsStringAsync());
+    }
+
+    [Fact]
+    public async Task Textos_ListaSemCorpoEObtemOTextoComOsDadosDoPaciente()
+    {
+        Banco(db =>
+        {
+            db.Cabs.Add(new Cab { CabTipo = "L", CabStrCod = "001", CabBanda = "C", CabNome = "ATESTADO 13", CabTexto = "{\\rtf1\\ansi Paciente: " + CampoRtf("PACIENTE") + "\\par}" });
+            db.Cabs.Add(new Cab { CabTipo = "R", CabStrCod = "001", CabBanda = "C", CabNome = "OUTRO 13", CabTexto = "{\\rtf1\\ansi outro}" });
+            return db.SaveChanges();
+        });
+        var cliente = Cliente();
+
+        var lista = await cliente.GetAsync("/Textos?tipo=L&setor=001");
+        var texto = await cliente.GetAsync("/Textos/obtertextopaciente?tipo=L&setor=001&CabNome=ATESTADO%2013&pacReg=" + Paciente);
+
+        Assert.Equal(HttpStatusCode.OK, lista.StatusCode);
+        using var jsonLista = JsonDocument.Parse(await lista.Content.ReadAsStringAsync());
+        var item = Assert.Single(jsonLista.RootElement.EnumerateArray());
+        Assert.Equal("ATESTADO 13", item.GetProperty("cabNome").GetString());
+        Assert.Equal("", item.GetProperty("cabTexto").GetString());
+
+        Assert.Equal(HttpStatusCode.OK, texto.StatusCode);
+        using var jsonTexto = JsonDocument.Parse(await texto.Content.ReadAsStringAsync());
+        var sfdt = jsonTexto.RootElement.GetProperty("cabTexto").GetString();
+        Assert.Contains("MARIA TESTE", sfdt);
+        Assert.Contains("\"sections\"", sfdt);
+    }
+
+    [Theory]
+    [InlineData("NAO EXISTE", Paciente, "Texto não encontrado.")]
+    [InlineData("ATESTADO 13B", 999999, "Paciente não encontrado.")]
+    public async Task Textos_ObterTextoSemTextoOuPaciente_Responde490(string nome, int pacReg, string mensagem)
+    {
+        Banco(db =>
+        {
+            if (!db.Cabs.Any(c => c.CabNome == "ATESTADO 13B"))
+                db.Cabs.Add(new Cab { CabTipo = "A", CabStrCod = "001", CabBanda = "C", CabNome = "ATESTADO 13B", CabTexto = "{\\rtf1\\ansi x}" });
+            return db.SaveChanges();
+        });
+
+        var resposta = await Cliente().GetAsync($"/Textos/obtertextopaciente?tipo=A&setor=001&CabNome={Uri.EscapeDataString(nome)}&pacReg={pacReg}");
+
+        Assert.Equal(490, (int)resposta.StatusCode);
+        Assert.Contains(mensagem, await resposta.Content.ReadAsStringAsync());
+    }
+
+    [Fact]
+    public async Task Email_EnviaODocumentoAoEmailDoPacientePeloSmtpEGuardaORegistro()
+    {
+        using var smtp = SimpleSmtpServer.Start(PortaLivre());
+        ConfigurarSmtp(smtp.Configuration.Port.ToString());
+        var pdf = Convert.ToBase64String(Encoding.ASCII.GetBytes("%PDF-1.4 documento de teste"));
+
+        var resposta = await Cliente().PostAsync($"/Email?paciente={Paciente}", Json(new { tipoRegistro = "ORP", orpNum = 7, strCod = "001", pdfBase64 = pdf }));
+
+        Assert.Equal(HttpStatusCode.OK, resposta.StatusCode);
+        Assert.Equal("true", await resposta.Content.ReadAsStringAsync());
+        var email = Assert.Single(smtp.ReceivedEmail);
+        Assert.Equal("maria@teste.local", email.ToAddresses.Single().Address);
+        Assert.Equal("Proposta Orçamentária", email.Subject);
+        Assert.Contains(email.MessageParts, p => p.BodyData.Contains("proposta orçamentária nº7", StringComparison.OrdinalIgnoreCase));
+        var registro = Banco(db => db.EnvEmails.AsNoTracking().Single(e => e.EnvEmailRclPac == Paciente));
+        Assert.Equal("EN", registro.EnvEmailStatus);
+        Assert.Equal("maria@teste.local", registro.EnvEmailTo);
+        Assert.Equal(pdf, registro.EnvEmailLaudo);
+    }
+
+    /// <summary>A send that can't go out leaves no log row.</summary>
+    [Theory]
+    [InlineData(0, "x@teste.local", "2525", 490, "Paciente não informado")]
+    [InlineData(999999, "", "2525", 490, "Nenhum e-mail válido")]
+    [InlineData(Paciente, "x@teste.local", "", 491, "SMART/SMTP_PORT")]
+    public async Task Email_SemPacienteDestinatarioOuPortaSmtp_RecusaSemGravar(int paciente, string email, string porta, int status, string mensagem)
+    {
+        ConfigurarSmtp(porta);
+        int antes = Banco(db => db.EnvEmails.Count());
+
+        var resposta = await Cliente().PostAsync($"/Email?paciente={paciente}&email={Uri.EscapeDataString(email)}",
+            Json(new { tipoRegistro = "REC", strCod = "001", pdfBase64 = "JVBERg==" }));
+
+        Assert.Equal(status, (int)resposta.StatusCode);
+        Assert.Contains(mensagem, await resposta.Content.ReadAsStringAsync());
+        Assert.Equal(antes, Banco(db => db.EnvEmails.Count()));
+    }
+
+    // ---- 15. Dictation licence and webhook ----
+
+    [Fact]
+    public async Task Daai_LicencaRecusadaPeloServidor_PendenciasSeguemGuardadas()
+    {
+        using var servidor = new ServidorLicencaDaai(PortaLivre());
+        ConfigurarDaai(servidor.Endereco);
+        var cliente = Cliente();
+
+        var configuracao = await cliente.GetAsync("/Daai/verificar-configuracao");
+        var pendencia = await cliente.PostAsync($"/Daai/adicionar-pendencia?cpf={CpfDitado}&idConexao=77&procedimento=CONSULTA&duracao=30&status=OK", null);
+        var licenca = await cliente.PostAsync($"/Daai/validar-licenca?cpf={CpfDitado}", null);
+
+        using var jsonConfiguracao = JsonDocument.Parse(await configuracao.Content.ReadAsStringAsync());
+        Assert.True(jsonConfiguracao.RootElement.GetProperty("configurado").GetBoolean());
+        Assert.Equal(CpfDitado, jsonConfiguracao.RootElement.GetProperty("cpfProfissional").GetString());
+        Assert.Equal(HttpStatusCode.OK, pendencia.StatusCode);
+        Assert.Equal(HttpStatusCode.OK, licenca.StatusCode);
+        using var jsonLicenca = JsonDocument.Parse(await licenca.Content.ReadAsStringAsync());
+        Assert.False(jsonLicenca.RootElement.GetProperty("sucesso").GetBoolean());
+        Assert.Contains("Licença recusada", jsonLicenca.RootElement.GetProperty("mensagemErro").GetString());
+        var (caminho, corpo) = Assert.Single(servidor.Recebidos);
+        Assert.Equal("/auth", caminho);
+        Assert.Contains(CpfDitado, corpo);
+        Assert.Contains("CONSULTA", corpo);
+        Assert.Equal(77, Banco(db => db.DaaiPnds.AsNoTracking().Single(p => p.DaaiPndPsvCpf == CpfDitado).DaaiPndApiId));
+    }
+
+    [Theory]
+    [InlineData("registrar-uso", "&procedimento=CONSULTA&profissional=X&duracao=30&status=OK")]
+    [InlineData("liberar-licenca", "")]
+    public async Task Daai_UsoRecusadoPeloServidor_Responde490(string rota, string parametros)
+    {
+        using var servidor = new ServidorLicencaDaai(PortaLivre());
+        ConfigurarDaai(servidor.Endereco);
+
+        var resposta = await Cliente().PostAsync($"/Daai/{rota}?cpf={CpfDitado}&idConexao=5&token=t{parametros}", null);
+
+        Assert.Equal(490, (int)resposta.StatusCode);
+        Assert.Contains("Erro ao registrar uso DAAI", await resposta.Content.ReadAsStringAsync());
+        Assert.Equal("/reg", Assert.Single(servidor.Recebidos).Caminho);
+    }
+
+    [Fact]
+    public async Task Webhook_SemToken_GuardaORelatorioNaTranscricao()
+    {
+        Banco(db =>
+        {
+            db.Rdas.Add(new Rda { RdaId = 1501, RdaRclPac = Paciente, RdaTranscrId = "consulta-1501", RdaReportProcessado = "S" });
+            return db.SaveChanges();
+        });
+        var corpo = "{\"data\":{\"id\":\"consulta-1501\",\"report\":\"texto ditado\"}}";
+
+        var resposta = await _factory.CreateClient().PostAsync("/Webhook", new StringContent(corpo, Encoding.UTF8, "application/json"));
+
+        Assert.Equal(HttpStatusCode.OK, resposta.StatusCode);
+        var rda = Banco(db => db.Rdas.AsNoTracking().Single(r => r.RdaId == 1501));
+        Assert.Equal(corpo, rda.RdaReport);
+        Assert.Equal("N", rda.RdaReportProcessado);
+    }
+
+    [Theory]
+    [InlineData("{\"data\":{}}", "campo data.id não encontrado")]
+    [InlineData("{\"data\":{\"id\":\"\"}}", "data.id vazio")]
+    [InlineData("{\"data\":{\"id\":\"desconhecida\"}}", "Transcrição não encontrada")]
+    public async Task Webhook_SemTranscricaoValida_Responde490(string corpo, string mensagem)
+    {
+        var resposta = await _factory.CreateClient().PostAsync("/Webhook", new StringContent(corpo, Encoding.UTF8, "application/json"));
+
+        Assert.Equal(490, (int)resposta.StatusCode);
+        Assert.Contains(mensagem, await resposta.Content.ReadAsStringAsync());
+    }
+
+    // ---- helpers ----
+
+    private void ConfigurarSmtp(string porta)
+    {
+        Banco(db =>
+        {
+            db.Inis.RemoveRange(db.Inis.Where(i => i.IniIngCod == "SMART" && i.IniCod.StartsWith("SMTP_")));
+            db.SaveChanges();
+            foreach (var (cod, valor) in new[] { ("SMTP_HOST", "127.0.0.1"), ("SMTP_PORT", porta), ("SMTP_SSL", "N"), ("SMTP_FROM", "clinica@teste.local") })
+                db.Inis.Add(new Ini { IniIngCod = "SMART", IniCod = cod, IniValor = valor });
+            return db.SaveChanges();
+        });
+    }
+
+    private void ConfigurarDaai(string endereco)
+    {
+        Banco(db =>
+        {
+            db.DaaiCfgs.RemoveRange(db.DaaiCfgs);
+            db.DaaiCfgs.Add(new DaaiCfg { DaaiCfgApikey = "chave-15", DaaiCfgUrla = endereco + "auth", DaaiCfgUrlr = endereco + "reg" });
+            if (!db.Psvs.Any(p => p.PsvCod == PrestadorDitado))
+                db.Psvs.Add(new Psv { PsvCod = PrestadorDitado, PsvNome = "DR DITADO", PsvCpf = CpfDitado });
+            db.Usrs.Single(u => u.UsrLogin == "ADMIN").UsrPsv = PrestadorDitado;
+            db.SaveChanges();
+            return db.Database.ExecuteSqlInterpolated($"UPDATE cfg SET cfg_clt_cod_mw20 = {15}");
+        });
+    }
+
+    private static string CampoRtf(string nome) =>
+        "{\\field{\\*\\fldinst{ FORMTEXT}{\\formfield{\\fftype0\\fftypetxt0{\\ffname " + nome + "}}}}{\\fldrslt " + nome + "}}";
+
+    private static string TextoDoPdf(string base64)
+    {
+        using var pdf = PdfDocument.Open(Convert.FromBase64String(base64));
+        return string.Join("\n", pdf.GetPages().Select(p => string.Join(" ", p.GetWords().Select(w => w.Text))));
+    }
+
+    private static int PortaLivre()
+    {
+        var escuta = new TcpListener(IPAddress.Loopback, 0);
+        escuta.Start();
+        int porta = ((IPEndPoint)escuta.LocalEndpoint).Port;
+        escuta.Stop();
+        return porta;
+    }
+
+    private static StringContent Json(object corpo) => new(JsonSerializer.Serialize(corpo), Encoding.UTF8, "application/json");
+
+    private HttpClient Cliente()
+    {
+        var token = TokenSmart.Gerar(_factory.Services.GetRequiredService<IConfiguration>(), BancoDeTeste.Ambiente, "ADMIN", "001");
+        var cliente = _factory.CreateClient();
+        cliente.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Bearer", token);
+        return cliente;
+    }
+
+    private T Banco<T>(Func<SmartDbContext, T> acao)
+    {
+        using var scope = _factory.Services.CreateScope();
+        return acao(scope.ServiceProvider.GetRequiredService<SmartDbContext>());
+    }
+}
