@@ -425,7 +425,6 @@ public partial class Pac
     public virtual ICollection<Rcl> Rcls { get; set; } = new List<Rcl>();
 
     public virtual ICollection<Smm> Smms { get; set; } = new List<Smm>();
-    public string PacApel { get; set; }
     public int? PacRioId { get; set; }
     public string PacGrupoProc { get; set; }
 }

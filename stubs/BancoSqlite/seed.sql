@@ -22,7 +22,7 @@ INSERT INTO usr (USR_LOGIN, USR_COD, USR_GRP, USR_NOME, USR_SENHA, USR_NIVEL, US
 VALUES ('ADMIN', 1, 'ADM', 'ADMINISTRADOR', '.4C66UTV', '9', 'A', '001', 0, 1);
 -- The lab partner signs its orders as a user of its own (the items keep it in SMM_REP).
 INSERT INTO usr (USR_LOGIN, USR_COD, USR_GRP, USR_NOME, USR_SENHA, USR_NIVEL, USR_STATUS, USR_STR_COD, USR_LOGIN_FAIL_COUNT, USR_ATIVO_SN)
-VALUES ('LABAPOIO', 2, 'ADM', 'LABORATORIO PARCEIRO', '', '1', 'A', '001', 0, 1);
+VALUES ('LABAPOIO', 90, 'ADM', 'LABORATORIO PARCEIRO', '', '1', 'A', '001', 0, 1);
 
 -- The lab partner's user for SmartLabApoio's sign-in (password LAB123, kept as the sign-in compares it).
 INSERT INTO usi (USI_LOGIN, USI_SENHA, USI_NOME, USI_STATUS, USI_DTHR_REG, USI_ACESSOS, USI_USR_LOGIN)

@@ -32,17 +32,23 @@ public class ApiAtendimentoTests : IClassFixture<SmartApiFactory>
     // ---------- 1. Patient search and summary ----------
 
     [Fact]
-    public async Task Paciente_BuscaPorNome_RespondeSoOsPacientesDoFiltro()
+    public async Task Paciente_BuscaPorNome_RespondeOsPacientesDoFiltroComOResumoClinico()
     {
         NovoPaciente(7001, "ANA BUSCA NOME", "11111111111");
         NovoPaciente(7002, "BRUNO OUTRO NOME", "22222222222");
+        Banco(db =>
+        {
+            var pac = db.Pacs.Single(p => p.PacReg == 7001);
+            (pac.PacPeso, pac.PacAlt) = (70m, 1.75m);
+            return db.SaveChanges();
+        });
 
-        var resposta = await Cliente().PostAsJsonAsync("/Paciente", new { pacNome = "ana busca", buscaResumida = true });
+        var resposta = await Cliente().PostAsJsonAsync("/Paciente", new { pacNome = "ana busca" });
 
         Assert.Equal(HttpStatusCode.OK, resposta.StatusCode);
         using var json = JsonDocument.Parse(await resposta.Content.ReadAsStringAsync());
         var paciente = Assert.Single(json.RootElement.EnumerateArray());
-        Assert.Equal(7001, paciente.GetProperty("pacReg").GetInt32());
+        Assert.Equal((7001, "PARTICULAR", 22.86m), (paciente.GetProperty("pacReg").GetInt32(), paciente.GetProperty("pacCnvNome").GetString().Trim(), paciente.GetProperty("pacImc").GetDecimal()));
         Assert.True(paciente.GetProperty("idade").GetInt32() > 0);
     }
 
@@ -217,8 +223,9 @@ public class ApiAtendimentoTests : IClassFixture<SmartApiFactory>
         var fila = await ListaDaFila(cliente, chegada);
         var linha = Assert.Single(fila.Where(f => f.GetProperty("pacReg").GetInt32() == 7201));
         Assert.Equal(("JOAO FILA", "PARTICULAR"), (linha.GetProperty("pacNome").GetString(), linha.GetProperty("convNome").GetString().Trim()));
-        // Added at the end ("F"): one after the highest order of the provider's queue.
-        var outras = fila.Where(f => f.GetProperty("pacReg").GetInt32() != 7201).Select(f => f.GetProperty("fleOrdem").GetDecimal()).DefaultIfEmpty(0).Max();
+        // Added at the end ("F"): one after the highest order of the provider's queue that day, finished entries included.
+        var outras = Banco(db => db.Fles.AsNoTracking().Where(f => f.FlePsvCod == Medico && f.FlePacReg != 7201 && f.FleDthrChegada.Date == chegada.Date)
+            .Select(f => (decimal?)f.FleOrdem).Max()) ?? 0;
         Assert.Equal(outras + 1, linha.GetProperty("fleOrdem").GetDecimal());
 
         var chamar = await cliente.GetAsync($"/FilaDeEspera/chamar-paciente?pacReg=7201&dthrChegada={Data(chegada)}&setor={Setor}&psvCod={Medico}&local=SALA01");
@@ -272,6 +279,49 @@ public class ApiAtendimentoTests : IClassFixture<SmartApiFactory>
         Assert.Equal(490, (int)resposta.StatusCode);
         Assert.Contains("encerrar o atendimento do paciente anterior (MARCOS EM ATENDIMENTO)", await resposta.Content.ReadAsStringAsync());
         Assert.Equal(0, Banco(db => db.Mfls.Count(m => m.MflPacReg == 7232)));
+    }
+
+    [Fact]
+    public async Task Fila_Editar_GravaOStatusEMarcaOInicioDoAtendimentoSoNaPrimeiraVez()
+    {
+        NovoPaciente(7251, "OLGA EDITADA", null);
+        NovoPrestador(7251);
+        var chegada = DateTime.Today.AddHours(3);
+        Banco(db =>
+        {
+            db.Fles.Add(new Fle { FlePacReg = 7251, FleDthrChegada = chegada, FlePsvCod = 7251, FleStrCod = Setor, FleStatus = "A", FleOrdem = 1, FleUsrLogin = "ADMIN", FlePreferencial = "S" });
+            return db.SaveChanges();
+        });
+        var cliente = Cliente();
+        var edicao = new { fleDthrChegada = chegada, pacReg = 7251, fleStrCod = Setor, psvCod = 7251, fleStatus = "E", fleObs = "RETORNO", flePreferencial = "X" };
+
+        Assert.Equal(HttpStatusCode.OK, (await cliente.PostAsJsonAsync("/FilaDeEspera/editar-fila", edicao)).StatusCode);
+        var primeira = Banco(db => db.Fles.AsNoTracking().Single(f => f.FlePacReg == 7251));
+        Assert.Equal(HttpStatusCode.OK, (await cliente.PostAsJsonAsync("/FilaDeEspera/editar-fila", edicao)).StatusCode);
+        var segunda = Banco(db => db.Fles.AsNoTracking().Single(f => f.FlePacReg == 7251));
+
+        Assert.Equal(("E", "RETORNO", "N"), (primeira.FleStatus, primeira.FleObs, primeira.FlePreferencial));
+        Assert.NotNull(primeira.FleDthrAtendimento);
+        Assert.Equal(primeira.FleDthrAtendimento, segunda.FleDthrAtendimento);
+    }
+
+    [Fact]
+    public async Task Fila_ListarPrestadores_SoOsDeEscopoPublicoQueAtendem()
+    {
+        Banco(db =>
+        {
+            db.Psvs.AddRange(
+                new Psv { PsvCod = 7241, PsvNome = "PRESTADOR LISTA 7241", PsvApel = "DR A", PsvTipo = "M", PsvFilaEscopo = "P" },
+                new Psv { PsvCod = 7242, PsvNome = "PRESTADOR LISTA 7242", PsvApel = "DR B", PsvTipo = "R", PsvFilaEscopo = "P" },
+                new Psv { PsvCod = 7243, PsvNome = "PRESTADOR LISTA 7243", PsvApel = "DR C", PsvTipo = "M" });
+            return db.SaveChanges();
+        });
+
+        var resposta = await Cliente().GetAsync("/FilaDeEspera/listar-psv?busca=PRESTADOR LISTA");
+
+        Assert.Equal(HttpStatusCode.OK, resposta.StatusCode);
+        using var json = JsonDocument.Parse(await resposta.Content.ReadAsStringAsync());
+        Assert.Equal(new[] { 7241 }, json.RootElement.EnumerateArray().Select(p => p.GetProperty("psvCod").GetInt32()));
     }
 
     [Fact]

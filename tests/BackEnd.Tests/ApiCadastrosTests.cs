@@ -441,19 +441,23 @@ public class ApiCadastrosTests : IClassFixture<SmartApiFactory>
     // ---- 17 Users, access, settings, colours ---------------------------------------------------
 
     [Fact]
-    public async Task Ini_ParametroGravadoELidoDeVoltaComPadraoParaOAusente()
+    public async Task Ini_ParametroGravadoSubstituidoELidoDeVoltaComPadraoParaOAusente()
     {
         var cliente = Cliente();
 
         var gravar = await cliente.PostAsJsonAsync("/Ini", new[] { new { sessao = "T17", parametro = "COR", valor = "AZUL", descr = "COR 17" } });
+        var substituir = await cliente.PostAsJsonAsync("/Ini", new[] { new { sessao = "T17", parametro = "COR", valor = "VERDE", descr = "COR 17" } });
+        var semDescricao = await cliente.PostAsJsonAsync("/Ini", new[] { new { sessao = "T17", parametro = "COR", valor = "ROXO" } });
         using var lote = await Json(await cliente.PostAsJsonAsync("/Ini/BuscarLote", new[]
         {
             new { sessao = "T17", parametro = "COR", valorDefault = "X" },
             new { sessao = "T17", parametro = "AUSENTE", valorDefault = "PADRAO" }
         }));
 
-        Assert.Equal(HttpStatusCode.OK, gravar.StatusCode);
-        Assert.Equal(new[] { "AZUL", "PADRAO" }, lote.RootElement.EnumerateArray().Select(i => i.GetProperty("valor").GetString()).ToArray());
+        Assert.Equal((HttpStatusCode.OK, HttpStatusCode.OK), (gravar.StatusCode, substituir.StatusCode));
+        Assert.Equal(490, (int)semDescricao.StatusCode);
+        Assert.Equal(new[] { "VERDE", "PADRAO" }, lote.RootElement.EnumerateArray().Select(i => i.GetProperty("valor").GetString()).ToArray());
+        Assert.Equal(1, Banco(db => db.Inis.Count(i => i.IniIngCod == "T17" && i.IniCod == "COR")));
     }
 
     /// <summary>

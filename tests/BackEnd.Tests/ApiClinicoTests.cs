@@ -100,6 +100,24 @@ public class ApiClinicoTests : IClassFixture<SmartApiFactory>
         Assert.False(await (await outro.PostAsJsonAsync("/RegistroClinico/acesso-laudo-bloqueado", chave)).Content.ReadFromJsonAsync<bool>());
     }
 
+    /// <summary>Only the responsible doctor cancels a record, and a printed one ("I") is not cancelled.</summary>
+    [Theory]
+    [InlineData(5131, Dentista, "D", 200, "C")]
+    [InlineData(5132, "ADMIN", "D", 490, "D")]
+    [InlineData(5133, Dentista, "I", 490, "I")]
+    public async Task RegistroClinico_Cancelar_SoOMedicoResponsavelEAntesDeImpresso(int pacReg, string usuario, string status, int esperado, string statusFinal)
+    {
+        NovoPaciente(pacReg, "CANCELA " + pacReg, "F", 45);
+        Assert.Equal(HttpStatusCode.OK, (await Cliente(Dentista).PostAsJsonAsync("/RegistroClinico/registro-clinico",
+            new { rclPac = pacReg, rclTpcod = "S", rclCod = "EVO5", rclDthr = "2025-06-02T08:00:00", rclTxt = "Retorno", rclStat = status })).StatusCode);
+
+        var resposta = await Cliente(usuario).PostAsJsonAsync("/RegistroClinico/cancelar-registro-clinico",
+            new { rclPac = pacReg, rclTpCod = "S", rclCod = "EVO5", rclDthr = "2025-06-02T08:00:00", motivoCancelamento = "Lançado no paciente errado" });
+
+        Assert.Equal(esperado, (int)resposta.StatusCode);
+        Assert.Equal(statusFinal, Banco(db => db.Rcls.AsNoTracking().Single(r => r.RclPac == pacReg).RclStat));
+    }
+
     [Theory]
     [InlineData("SUBTR", "args=10&args=4", 6)]
     [InlineData("DIV", "args=1&args=0", 0)]
@@ -159,6 +177,33 @@ public class ApiClinicoTests : IClassFixture<SmartApiFactory>
         Assert.Equal("", dente.GetProperty("situacaoR").GetString());
     }
 
+    /// <summary>
+    /// Executing a plan opens a service order in the signed-in sector (the seed's reception, which
+    /// takes every kind of attendance) with the procedure as its item, and a clinical record on that item, linked to the plan.
+    /// </summary>
+    [Fact]
+    public async Task Odontograma_ExecutarPlano_AbreAOsEORegistroClinicoDoProcedimento()
+    {
+        NovoPaciente(6161, "HELENA EXECUTA", "F", 35);
+        var cliente = Cliente(Dentista);
+        cliente.DefaultRequestHeaders.Add("setorLogado", Setor);
+        var odontoCod = (await AbrirOdontograma(cliente, 6161)).GetProperty("odontoCod").GetInt32();
+        var plano = await GravarPlano(cliente, odontoCod, 11);
+
+        var resposta = await cliente.PostAsync("/Odontograma/executarplano",
+            new StringContent(plano.GetRawText(), System.Text.Encoding.UTF8, "application/json"));
+
+        Assert.Equal(HttpStatusCode.OK, resposta.StatusCode);
+        using var json = JsonDocument.Parse(await resposta.Content.ReadAsStringAsync());
+        var osmNum = json.RootElement.GetProperty("ordemServico").GetProperty("osmNum").GetInt32();
+        var registro = json.RootElement.GetProperty("registroClinico");
+        Assert.Equal(6161, registro.GetProperty("rclPac").GetInt32());
+        Assert.Equal("REST6", registro.GetProperty("rclCod").GetString());
+        Assert.Equal(osmNum, registro.GetProperty("rclOsm").GetInt32());
+        Assert.Equal(osmNum, json.RootElement.GetProperty("odontoPlano").GetProperty("osmNum").GetInt32());
+        Assert.True(Banco(db => db.OdontoPlanoRcls.Any(l => l.PlanoCod == plano.GetProperty("planoCod").GetInt32() && l.RclPac == 6161)));
+    }
+
     /// <summary>ODONTO/IDADE_DECIDUO (12 by default) is inclusive: a 12-year-old gets the deciduous chart.</summary>
     [Theory]
     [InlineData(6111, 12, true)]
@@ -170,6 +215,20 @@ public class ApiClinicoTests : IClassFixture<SmartApiFactory>
         var odonto = await AbrirOdontograma(Cliente(Dentista), pacReg);
 
         Assert.Equal(deciduo, odonto.GetProperty("deciduo").GetBoolean());
+    }
+
+    /// <summary>The procedures offered for a tooth, narrowed by the agreement (convênio) of their group when one is given.</summary>
+    [Theory]
+    [InlineData("", new[] { 601 })]
+    [InlineData("&psvCod=7", new[] { 601 })]
+    [InlineData("&psvCod=8", new int[0])]
+    public async Task Odontograma_ProcedimentosDoDente_FiltraPeloConvenioDoGrupo(string filtro, int[] esperados)
+    {
+        var resposta = await Cliente(Dentista).GetAsync("/Odontograma/procedimentos?grupoId=6&denteCod=11" + filtro);
+
+        Assert.Equal(HttpStatusCode.OK, resposta.StatusCode);
+        using var json = JsonDocument.Parse(await resposta.Content.ReadAsStringAsync());
+        Assert.Equal(esperados, json.RootElement.EnumerateArray().Select(p => p.GetProperty("odontoProcedimentoCod").GetInt32()));
     }
 
     [Fact]
@@ -240,6 +299,16 @@ public class ApiClinicoTests : IClassFixture<SmartApiFactory>
 
         Assert.Equal(HttpStatusCode.OK, resposta.StatusCode);
         Assert.Equal(new[] { "C" }, Banco(db => db.OdontoPlanos.Where(p => p.OdontoCod == odontoCod).Select(p => p.PlanoStatus).ToList()));
+    }
+
+    /// <summary>The odontogram asks for the access function PEPSMART, which group ADM holds and group RECEP6 does not.</summary>
+    [Fact]
+    public async Task Odontograma_UsuarioSemAFuncaoPepSmart_Responde401()
+    {
+        var resposta = await Cliente("RECEP6").GetAsync("/Odontograma/dentes-padrao");
+
+        Assert.Equal(HttpStatusCode.Unauthorized, resposta.StatusCode);
+        Assert.Contains("Função: PEPSMART", await resposta.Content.ReadAsStringAsync());
     }
 
     [Theory]
@@ -316,6 +385,12 @@ public class ApiClinicoTests : IClassFixture<SmartApiFactory>
             UsrStatus = "A", UsrStrCod = Setor, UsrPsv = PsvDentista, UsrAtivoSn = true
         });
         db.Habs.Add(new Hab { HabMed = PsvDentista, HabTpctf = "S", HabCtf = "C5" });
+        db.Grps.Add(new Grp { GrpCod = "RECEP6", GrpDescr = "RECEPCAO", GrpDelLogica = "N" });
+        db.Usrs.Add(new Usr
+        {
+            UsrLogin = "RECEP6", UsrCod = 6001, UsrGrp = "RECEP6", UsrNome = "RECEPCIONISTA", UsrSenha = "-", UsrNivel = "9",
+            UsrStatus = "A", UsrStrCod = Setor, UsrAtivoSn = true
+        });
         foreach (var (cod, nome, ctf, ld, sexo) in new (string, string, string, string, string)[]
         {
             ("EVO5", "EVOLUCAO", "C5", null, null), ("LDO5", "LAUDO ODONTO", "C5", "01", null), ("FEM5", "CONSULTA GINECOLOGICA", "C5", null, "F"),
@@ -340,7 +415,9 @@ public class ApiClinicoTests : IClassFixture<SmartApiFactory>
                 DenteCod = cod, DenteNome = nome, DenteDeciduo = deciduo, DenteHemiarco = 1, DenteArcada = 1, DenteGrupoCod = 1, DenteSextanteCod = 1,
                 DenteFaceLeft = 1, DenteFaceRight = 2, DenteFaceTop = 3, DenteFaceLow = 4, DenteFaceCenter = 5, DenteFaceFundo = 6
             });
-        db.Ogps.Add(new Ogp { OgpId = 6, OgpDescr = "RESTAURACAO", OgpStatus = "A" });
+        db.Ogps.Add(new Ogp { OgpId = 6, OgpDescr = "RESTAURACAO", OgpStatus = "A", OdontoGrupoProcedimentoCod = "G6", ConvenioCod = 7 });
+        db.OgpSmks.Add(new OgpSmk { OgpId = 6, OgpSmkTipo = "S", OgpSmkCod = "REST6", OgpSmkStatus = "S", OdontoProcedimentoCod = 601, OdontoGrupoProcedimentoCod = "G6" });
+        db.Database.ExecuteSql($"INSERT INTO odonto_procedimento (odonto_procedimento_cod, odonto_procedimento_descricao, odonto_procedimento_dente_su, odonto_procedimento_status) VALUES ({601}, {"RESTAURACAO EM RESINA"}, {11}, {"A"})");
         return db.SaveChanges();
     });
 

@@ -1,12 +1,18 @@
 using System.Net;
 using System.Net.Http.Headers;
 using System.Net.Sockets;
+using System.Security.Cryptography;
+using System.Security.Cryptography.X509Certificates;
 using System.Text;
 using System.Text.Json;
 using Microsoft.EntityFrameworkCore;
 using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.DependencyInjection;
 using netDumbster.smtp;
+using Smart.Application.DTO.AssinaturaDigital;
+using Smart.Application.Services.Clinico;
+using Smart.Application.UTIL;
+using Smart.Certillion;
 using Smart.DaaiLicenca;
 using Smart.Domain.Entities;
 using Smart.Infrastructure.Persistence.Context;
@@ -77,6 +83,61 @@ public class ApiDocumentosTests : IClassFixture<SmartApiFactory>
         Assert.Contains(mensagem, await resposta.Content.ReadAsStringAsync());
     }
 
+    /// <summary>The exam order's print option picks the internal ("I", with the exam code) or the external ("E") items.</summary>
+    [Theory]
+    [InlineData("I", "HEMO - 1 HEMOGRAMA COMPLETO", "RAIO X")]
+    [InlineData("E", "RAIO X", "HEMOGRAMA COMPLETO")]
+    public async Task Impressao_PedidoDeExame_ImprimeOsItensDaOpcao(string opcao, string impresso, string omitido)
+    {
+        var dthr = new DateTime(2026, 1, 11, 10, 0, 0);
+        Banco(db =>
+        {
+            if (db.Pexs.Any(p => p.PexPac == Paciente && p.PexDthr == dthr))
+                return 0;
+            db.Pexs.Add(new Pex { PexPac = Paciente, PexDthr = dthr, PexDthrAgenda = dthr });
+            db.Exms.Add(new Exm { ExmCod = 1301, ExmOrdem = 1, ExmNome = "HEMOGRAMA COMPLETO", ExmSmkCod = "HEMO", ExmTipo = "L" });
+            db.Exms.Add(new Exm { ExmCod = 1302, ExmOrdem = 2, ExmNome = "RAIO X", ExmSmkCod = "RX", ExmTipo = "I" });
+            db.Exss.Add(new Exs { ExsPexPac = Paciente, ExsPexDthr = dthr, ExsExmCod = 1301, ExsItemId = 1, ExsPedInt = "S", ExsQtde = 1 });
+            db.Exss.Add(new Exs { ExsPexPac = Paciente, ExsPexDthr = dthr, ExsExmCod = 1302, ExsItemId = 2, ExsPedInt = "N", ExsQtde = 1 });
+            return db.SaveChanges();
+        });
+
+        var resposta = await Cliente().PostAsync("/Impressao", Json(new { tipoRegistro = "PEX", pexPac = Paciente, pexDthr = dthr, strCod = "001", opcoes = new { tipoImpressaoPedido = opcao } }));
+
+        Assert.Equal(HttpStatusCode.OK, resposta.StatusCode);
+        using var json = JsonDocument.Parse(await resposta.Content.ReadAsStringAsync());
+        var texto = TextoDoPdf(json.RootElement.GetProperty("base64").GetString());
+        Assert.Contains(impresso, texto);
+        Assert.DoesNotContain(omitido, texto);
+    }
+
+    /// <summary>
+    /// The report's margins come from the paper of the sector's header (sector 999 without an
+    /// order); the certificate service (CONSULT/SMK_ATEST) keeps the document's own.
+    /// </summary>
+    [Fact]
+    public async Task Impressao_Margens_DoPapelDoCabecalhoDoSetorOuDoProprioAtestado()
+    {
+        Banco(db =>
+        {
+            db.Ppls.Add(new Ppl { PplId = 1301, PplLargura = 14800, PplAltura = 21000, PplMEsq = 500, PplMDir = 600, PplMSup = 700, PplMInf = 800 });
+            db.Cabs.Add(new Cab { CabTipo = "LDO", CabStrCod = "999", CabBanda = "C", CabNome = "CABECALHO 13", CabTexto = "{\\rtf1\\ansi cabecalho}", CabPplId = 1301 });
+            db.Inis.Add(new Ini { IniIngCod = "CONSULT", IniCod = "SMK_ATEST", IniValor = "ATEST13" });
+            return db.SaveChanges();
+        });
+        var cliente = Cliente();
+
+        using var papel = JsonDocument.Parse(await cliente.GetStringAsync("/Impressao/margens?rclCod=HEMO&tipoLaudo=03"));
+        using var atestado = JsonDocument.Parse(await cliente.GetStringAsync("/Impressao/margens?rclCod=ATEST13&tipoLaudo=03"));
+
+        Assert.Equal("PPL", papel.RootElement.GetProperty("origem").GetString());
+        Assert.Equal(500, papel.RootElement.GetProperty("margemEsquerda").GetInt32());
+        Assert.Equal(800, papel.RootElement.GetProperty("margemInferior").GetInt32());
+        Assert.Equal(14800, papel.RootElement.GetProperty("larguraPapel").GetInt32());
+        Assert.Equal("DOCUMENTO", atestado.RootElement.GetProperty("origem").GetString());
+        Assert.True(atestado.RootElement.GetProperty("preservarDoDocumento").GetBoolean());
+    }
+
     [Fact]
     public async Task Textos_ListaSemCorpoEObtemOTextoComOsDadosDoPaciente()
     {
@@ -105,9 +166,9 @@ public class ApiDocumentosTests : IClassFixture<SmartApiFactory>
     }
 
     [Theory]
-    [InlineData("NAO EXISTE", Paciente, "Texto não encontrado.")]
-    [InlineData("ATESTADO 13B", 999999, "Paciente não encontrado.")]
-    public async Task Textos_ObterTextoSemTextoOuPaciente_Responde490(string nome, int pacReg, string mensagem)
+    [InlineData("NAO EXISTE", Paciente, 491, "Texto não encontrado.")]
+    [InlineData("ATESTADO 13B", 999999, 490, "Paciente não encontrado.")]
+    public async Task Textos_ObterTextoSemTextoOuPaciente_Recusa(string nome, int pacReg, int status, string mensagem)
     {
         Banco(db =>
         {
@@ -118,7 +179,7 @@ public class ApiDocumentosTests : IClassFixture<SmartApiFactory>
 
         var resposta = await Cliente().GetAsync($"/Textos/obtertextopaciente?tipo=A&setor=001&CabNome={Uri.EscapeDataString(nome)}&pacReg={pacReg}");
 
-        Assert.Equal(490, (int)resposta.StatusCode);
+        Assert.Equal(status, (int)resposta.StatusCode);
         Assert.Contains(mensagem, await resposta.Content.ReadAsStringAsync());
     }
 
@@ -137,10 +198,33 @@ public class ApiDocumentosTests : IClassFixture<SmartApiFactory>
         Assert.Equal("maria@teste.local", email.ToAddresses.Single().Address);
         Assert.Equal("Proposta Orçamentária", email.Subject);
         Assert.Contains(email.MessageParts, p => p.BodyData.Contains("proposta orçamentária nº7", StringComparison.OrdinalIgnoreCase));
-        var registro = Banco(db => db.EnvEmails.AsNoTracking().Single(e => e.EnvEmailRclPac == Paciente));
+        var registro = Banco(db => db.EnvEmails.AsNoTracking().Single(e => e.EnvEmailRclPac == Paciente && e.EnvEmailSubject == "Proposta Orçamentária"));
         Assert.Equal("EN", registro.EnvEmailStatus);
         Assert.Equal("maria@teste.local", registro.EnvEmailTo);
         Assert.Equal(pdf, registro.EnvEmailLaudo);
+    }
+
+    /// <summary>A stored attachment replaces the document: its own extension names the file and its document type the subject.</summary>
+    [Fact]
+    public async Task Email_ComAnexoGuardado_EnviaOArquivoAosEnderecosInformados()
+    {
+        using var smtp = SimpleSmtpServer.Start(PortaLivre());
+        ConfigurarSmtp(smtp.Configuration.Port.ToString());
+        var arquivo = Encoding.ASCII.GetBytes("imagem do exame");
+        Banco(db =>
+        {
+            db.Tdps.Add(new Tdp { TdpCod = "LX13", TdpDescr = "LAUDO EXTERNO" });
+            db.Imgs.Add(new Img { ImgCod = 1301, ImgNome = "exame", ImgImagem = arquivo, ImgExtensao = "jpg", ImgTipoDoc = "LX13", ImgUsrLoginReg = "ADMIN" });
+            return db.SaveChanges();
+        });
+
+        var resposta = await Cliente().PostAsync($"/Email?paciente={Paciente}&email=a@teste.local&email=b@teste.local&imgCod=1301", Json(new { tipoRegistro = "REC", strCod = "001" }));
+
+        Assert.Equal(HttpStatusCode.OK, resposta.StatusCode);
+        var email = Assert.Single(smtp.ReceivedEmail);
+        Assert.Equal(new[] { "a@teste.local", "b@teste.local" }, email.ToAddresses.Select(a => a.Address).OrderBy(a => a));
+        Assert.Equal("Anexo - LAUDO EXTERNO", email.Subject);
+        Assert.Contains(email.MessageParts, p => p.HeaderData.Contains("anexo.jpg"));
     }
 
     /// <summary>A send that can't go out leaves no log row.</summary>
@@ -159,6 +243,104 @@ public class ApiDocumentosTests : IClassFixture<SmartApiFactory>
         Assert.Equal(status, (int)resposta.StatusCode);
         Assert.Contains(mensagem, await resposta.Content.ReadAsStringAsync());
         Assert.Equal(antes, Banco(db => db.EnvEmails.Count()));
+    }
+
+    // ---- 14. Digital signature ----
+
+    /// <summary>A record counts as signed only when it links a signed document (series and number above 0).</summary>
+    [Theory]
+    [InlineData(1, null, null, false)]
+    [InlineData(2, 126, 0, false)]
+    [InlineData(3, 126, 3, true)]
+    public async Task CertificarDigital_VerificaAssinaturaDoRegistro(int minuto, int? serie, int? numero, bool assinado)
+    {
+        var dthr = new DateTime(2026, 2, 1, 10, minuto, 0);
+        Banco(db =>
+        {
+            db.Rcls.Add(new Rcl { RclPac = Paciente, RclTpcod = "S", RclCod = "HEMO", RclDthr = dthr, RclMed = 1, RclCdgSerie = serie, RclCdgNum = numero });
+            return db.SaveChanges();
+        });
+
+        var resposta = await Cliente().PostAsync("/CertificarDigital/verificar-assinatura", Json(new { rclPac = Paciente, rclTpcod = "S", rclCod = "HEMO", rclDthr = dthr }));
+
+        Assert.Equal(HttpStatusCode.OK, resposta.StatusCode);
+        Assert.Equal(assinado ? "true" : "false", await resposta.Content.ReadAsStringAsync());
+    }
+
+    /// <summary>
+    /// assinar-laudo: the token is checked at Certillion first (a wrong one is refused); once
+    /// released, the prescription is printed and signed with the provider's A1 certificate, stored
+    /// as a CDG document and the prescription marked as signed.
+    /// </summary>
+    [Fact]
+    public async Task CertificarDigital_AssinaReceitaComCertificadoA1AposLiberarOToken()
+    {
+        const int prestador = 1403;
+        const string cpf = "52998224725";
+        using var certillion = new ServidorCertillion(PortaLivre(), new Dictionary<string, string> { [cpf] = "654321" });
+        using var chave = RSA.Create(2048);
+        using var certificado = new CertificateRequest("CN=DR A1:" + cpf, chave, HashAlgorithmName.SHA256, RSASignaturePadding.Pkcs1)
+            .CreateSelfSigned(DateTimeOffset.Now.AddDays(-1), DateTimeOffset.Now.AddYears(1));
+        Banco(db =>
+        {
+            db.Psvs.Add(new Psv { PsvCod = prestador, PsvNome = "DR A1", PsvCpf = cpf });
+            db.CertPsvs.Add(new CertPsv { CertPsvPsvCod = prestador, CertPsvCertId = 4, CertPsvAtivo = "S" });
+            db.CertA1s.Add(new CertA1
+            {
+                CertA1Id = prestador, CertA1PsvCod = prestador, CertA1NomeArquivo = "a1", CertA1ExtensaoArquivo = "pfx", CertA1Identificador = cpf,
+                CertA1Arquivo = CertA1Crypto.EncryptBytes(certificado.Export(X509ContentType.Pfx, "senha-a1")),
+                CertA1Senha = CertA1Crypto.EncryptTexto("senha-a1")
+            });
+            db.Apms.Add(new Apm { ApmPac = Paciente, ApmHsp = 1, ApmNum = 14, ApmMed = prestador, ApmDthr = new DateTime(2026, 3, 1, 8, 0, 0) });
+            db.Inis.RemoveRange(db.Inis.Where(i => i.IniIngCod == "OCUP" && i.IniCod.StartsWith("CERT_")));
+            db.Inis.Add(new Ini { IniIngCod = "OCUP", IniCod = "CERT_WS", IniValor = certillion.Endereco });
+            db.Inis.Add(new Ini { IniIngCod = "OCUP", IniCod = "CERT_REST", IniValor = certillion.Endereco + "rest" });
+            db.Inis.Add(new Ini { IniIngCod = "OCUP", IniCod = "CERT_APPID", IniValor = "smart" });
+            return db.SaveChanges();
+        });
+        var receita = new { tipoRegistro = "REC", apmPac = Paciente, apmHsp = 1, apmNum = 14, apmDthr = new DateTime(2026, 3, 1, 8, 0, 0), strCod = "001" };
+        string rota = $"/CertificarDigital/assinar-laudo?psvCod={prestador}&usrLogin=ADMIN&rclTipo=REC&token=";
+
+        var recusada = await Cliente().PostAsync(rota + "000000", Json(receita));
+        var assinada = await Cliente().PostAsync(rota + "654321", Json(receita));
+
+        Assert.Equal(490, (int)recusada.StatusCode);
+        Assert.Contains("Senha incorreta", await recusada.Content.ReadAsStringAsync());
+        Assert.Equal(HttpStatusCode.OK, assinada.StatusCode);
+        using var json = JsonDocument.Parse(await assinada.Content.ReadAsStringAsync());
+        int numero = json.RootElement.GetProperty("cdgNum").GetInt32();
+        var cdg = Banco(db => db.Cdgs.AsNoTracking().Single(c => c.CdgNum == numero && c.CdgTitulo == "PRESCRICAO"));
+        Assert.Equal("[Certificado Digital A1]", cdg.CdgAssInfo);
+        Assert.Equal(Paciente, cdg.CdgPacReg);
+        Assert.Equal(DTOValidacaoAssinatura.StatusValida, new AssinarDocService(null, null, null).ValidarAssinatura(Convert.FromBase64String(cdg.CdgTexto), new HashSet<string>()).Status);
+        var apm = Banco(db => db.Apms.AsNoTracking().Single(a => a.ApmPac == Paciente && a.ApmNum == 14));
+        Assert.Equal("S", apm.ApmIndAss);
+        Assert.Equal((cdg.CdgSerie, cdg.CdgNum), (apm.ApmCdgSerie, apm.ApmCdgNum));
+    }
+
+    /// <summary>Certillion's token check needs its addresses and the provider's CPF before any call goes out.</summary>
+    [Theory]
+    [InlineData(false, "12345678909", "Parâmetros de assinatura do Certillion não configurados")]
+    [InlineData(true, null, "CPF do prestador não cadastrado")]
+    public async Task CertificarDigital_ValidarTokenSemConfiguracaoOuCpf_Responde490(bool configurado, string cpf, string mensagem)
+    {
+        int prestador = configurado ? 1402 : 1401;
+        Banco(db =>
+        {
+            db.Psvs.Add(new Psv { PsvCod = prestador, PsvNome = "DR ASSINA", PsvCpf = cpf });
+            db.Inis.RemoveRange(db.Inis.Where(i => i.IniIngCod == "OCUP" && i.IniCod.StartsWith("CERT_")));
+            if (configurado)
+                foreach (var cod in new[] { "CERT_WS", "CERT_REST", "CERT_APPID" })
+                    db.Inis.Add(new Ini { IniIngCod = "OCUP", IniCod = cod, IniValor = "http://127.0.0.1:9/" + cod });
+            return db.SaveChanges();
+        });
+        var cliente = Cliente();
+        cliente.DefaultRequestHeaders.Add("usrLogin", "ADMIN");
+
+        var resposta = await cliente.PostAsync("/CertificarDigital/validar-token", Json(new { psvCod = prestador }));
+
+        Assert.Equal(490, (int)resposta.StatusCode);
+        Assert.Contains(mensagem, await resposta.Content.ReadAsStringAsync());
     }
 
     // ---- 15. Dictation licence and webhook ----

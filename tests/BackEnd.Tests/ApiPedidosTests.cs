@@ -9,6 +9,7 @@ using Microsoft.Extensions.DependencyInjection;
 using Smart.Domain.Entities;
 using Smart.Infrastructure.Persistence.Context;
 using Smart.Token;
+using Smart.VelvibexConnect;
 
 namespace BackEnd.Tests;
 
@@ -23,7 +24,9 @@ public class ApiPedidosTests : IClassFixture<SmartApiFactory>
 {
     private const string Setor = "001";
     private const string SetorAtendimento = "771";
+    private const string SetorSemAtendimento = "772";
     private const int Medico = 1;
+    private const int PrescritorSemUf = 77;
     private readonly SmartApiFactory _factory;
 
     public ApiPedidosTests(SmartApiFactory factory)
@@ -57,6 +60,29 @@ public class ApiPedidosTests : IClassFixture<SmartApiFactory>
         var item = Assert.Single(json.RootElement.EnumerateArray());
         Assert.Equal("D", item.GetProperty("pscTip").GetString());
         Assert.Equal(1, item.GetProperty("pscNum").GetInt32());
+    }
+
+    /// <summary>Items the front end discarded come in itensExcluidos: they are deleted, and so is their APM once empty.</summary>
+    [Fact]
+    public async Task Prescricao_SoItensExcluidos_RemoveOsItensEAApmVazia()
+    {
+        NovoPaciente(7704, "F");
+        await Cliente().PostAsJsonAsync("/Prescricao", new
+        {
+            itens = new[] { new { pscPac = 7704, pscHsp = 0, pscMed = Medico, pscTip = "D", pscAdp = "DIETA77", pscQtd = "1" } },
+            aberturaApm = new { psvCodResp = Medico, psvCodAss = Medico, dtApm = DateTime.Today.AddHours(8), area = "M", tipo = "P", dias = 1 }
+        });
+        var psc = Banco(db => db.Pscs.AsNoTracking().Single(p => p.PscPac == 7704));
+
+        var resposta = await Cliente().PostAsJsonAsync("/Prescricao", new
+        {
+            itens = Array.Empty<object>(),
+            itensExcluidos = new[] { new { pscPac = 7704, pscHsp = psc.PscHsp, pscNum = psc.PscNum, pscAsc = psc.PscAsc } }
+        });
+
+        Assert.Equal(HttpStatusCode.OK, resposta.StatusCode);
+        Assert.False(Banco(db => db.Pscs.AsNoTracking().Any(p => p.PscPac == 7704)));
+        Assert.False(Banco(db => db.Apms.AsNoTracking().Any(a => a.ApmPac == 7704)));
     }
 
     /// <summary>The search joins drugs and procedures: each catalogue entry comes back once.</summary>
@@ -131,6 +157,32 @@ public class ApiPedidosTests : IClassFixture<SmartApiFactory>
         using var json = JsonDocument.Parse(await detalhe.Content.ReadAsStringAsync());
         var medicamento = json.RootElement.GetProperty("pscItem").EnumerateArray().Single(p => p.GetProperty("pscTip").GetString() == "M");
         Assert.Equal("1 CP DE 6/6H", medicamento.GetProperty("pscMevoPosologia").GetString());
+    }
+
+    /// <summary>
+    /// The opening request for the e-prescription service: patient, prescriber and the logged unit's
+    /// establishment; the prescriber's state is required.
+    /// </summary>
+    [Theory]
+    [InlineData(Medico, 200, null)]
+    [InlineData(PrescritorSemUf, 490, "O campo UF do prestador precisa ser informado para usar a integração Mevo.")]
+    public async Task Prescricao_MevoRequestInicial_MontaOPedidoDoPrescritorComUf(int psvCod, int status, string mensagem)
+    {
+        NovoPaciente(7705, "F");
+
+        var resposta = await Cliente().GetAsync($"/Prescricao/mevo-obter-request-inicial?apmPacReg=7705&psvCod={psvCod}");
+
+        Assert.Equal(status, (int)resposta.StatusCode);
+        var corpo = await resposta.Content.ReadAsStringAsync();
+        if (mensagem != null)
+        {
+            Assert.Equal(mensagem, Aviso(corpo));
+            return;
+        }
+        using var json = JsonDocument.Parse(corpo);
+        Assert.Equal("7705", json.RootElement.GetProperty("Paciente").GetProperty("ReferenciaExterna").GetString());
+        Assert.Equal("SP", json.RootElement.GetProperty("Medico").GetProperty("RegistroProfissional").GetProperty("UF").GetString());
+        Assert.Equal("CLINICA SMART", json.RootElement.GetProperty("Estabelecimento").GetProperty("Nome").GetString());
     }
 
     // ---------- 8. Exam orders ----------
@@ -267,7 +319,7 @@ public class ApiPedidosTests : IClassFixture<SmartApiFactory>
         if (caso == "sem-filtro")
             resposta = await cliente.GetAsync("/Os");
         else if (caso == "setor-que-nao-atende")
-            resposta = await cliente.PostAsJsonAsync("/Os", NovaOs(7903, "HEMO", setor: Setor));
+            resposta = await cliente.PostAsJsonAsync("/Os", NovaOs(7903, "HEMO", setor: SetorSemAtendimento));
         else
         {
             using var os = JsonDocument.Parse(await (await cliente.PostAsJsonAsync("/Os", NovaOs(7903, "HEMO"))).Content.ReadAsStringAsync());
@@ -349,6 +401,47 @@ public class ApiPedidosTests : IClassFixture<SmartApiFactory>
         Assert.StartsWith(mensagem, esperado == 200 ? corpo : Aviso(corpo));
     }
 
+    /// <summary>
+    /// An approved budget goes to the SIGOP integration server (stand-in stubs/VelvibexConnect at the
+    /// WEB/PXCON_* settings) with its items, and is marked synchronized only when the server takes it.
+    /// </summary>
+    [Theory]
+    [InlineData("aprovado", "segredo", 200, "S", null)]
+    [InlineData("aprovado", "senha-errada", 490, "N", "Erro ao sincronizar com VelvibexConnect. Código: Unauthorized")]
+    [InlineData("aguardando", "segredo", 490, null, "Orçamento não aprovado")]
+    public async Task Orcamento_SincronizaComOSigop_SoQuandoAprovadoEAceito(string situacao, string senha, int status, string sincronizado, string mensagem)
+    {
+        using var sigop = new ServidorVelvibexConnect("smart", "segredo", "/api/orcamento");
+        Ini("WEB", "PXCON_URL", sigop.Endereco);
+        Ini("WEB", "PXCON_ORP", "/api/orcamento");
+        Ini("WEB", "PXUSR", "smart");
+        Ini("WEB", "PXPWD", senha);
+        NovoPaciente(7954, "F");
+        Gravar(db =>
+        {
+            if (!db.ClsPacs.Any(c => c.ClsPPacReg == 7954))
+                db.ClsPacs.Add(new ClsPac { ClsPPacReg = 7954 });
+        });
+        using var salvo = JsonDocument.Parse(await (await Cliente().PostAsJsonAsync("/Orcamento", NovoOrcamento(7954))).Content.ReadAsStringAsync());
+        var orpNum = salvo.RootElement.GetProperty("orpNum").GetInt32();
+        if (situacao == "aprovado")
+            await Cliente().PostAsJsonAsync("/Orcamento", new { orpNum, orpPacReg = 7954, orpCnvCod = "PAR", orpStatus = "P", dtoIops = new[] { new { iopSmkTipo = "S", iopSmkCod = "HEMO", iopQtde = 1, iopValor = 25 } } });
+
+        var resposta = await Cliente().PostAsJsonAsync("/Orcamento/sincronizar-pixeonconnect", orpNum);
+
+        Assert.Equal(status, (int)resposta.StatusCode);
+        Assert.Equal(sincronizado, Banco(db => db.Orps.AsNoTracking().Single(o => o.OrpNum == orpNum).SincronizadoSigop));
+        if (mensagem != null)
+        {
+            Assert.StartsWith(mensagem, Aviso(await resposta.Content.ReadAsStringAsync()));
+            Assert.DoesNotContain(orpNum.ToString(), sigop.Orcamentos.Keys);
+            return;
+        }
+        var recebido = sigop.Orcamentos[orpNum.ToString()];
+        Assert.Equal(("1", "MEDICO RESPONSAVEL", 40m), (recebido.GetProperty("prestadorCodigo").GetString(), recebido.GetProperty("prestadorNome").GetString(), recebido.GetProperty("valorBruto").GetDecimal()));
+        Assert.Equal(new[] { "GLI", "HEMO" }, recebido.GetProperty("itens").EnumerateArray().Select(i => i.GetProperty("itemServicoCodigo").GetString()));
+    }
+
     [Fact]
     public async Task Orcamento_SemPaciente_RespondeAviso490()
     {
@@ -375,13 +468,22 @@ public class ApiPedidosTests : IClassFixture<SmartApiFactory>
 
     private static object NovoOrcamento(int pacReg) => new
     {
-        orpPacReg = pacReg, orpDthr = Segundos(DateTime.Now), orpCnvCod = "PAR", orpStrSolic = Setor,
+        orpPacReg = pacReg, orpDthr = Segundos(DateTime.Now), orpCnvCod = "PAR", orpStrSolic = Setor, orpPsvSolic = Medico,
         dtoIops = new[]
         {
             new { iopSmkTipo = "S", iopSmkCod = "HEMO", iopQtde = 1, iopValor = 25 },
             new { iopSmkTipo = "S", iopSmkCod = "GLI", iopQtde = 1, iopValor = 15 }
         }
     };
+
+    private void Ini(string secao, string chave, string valor) => Gravar(db =>
+    {
+        var ini = db.Inis.FirstOrDefault(i => i.IniIngCod == secao && i.IniCod == chave);
+        if (ini == null)
+            db.Inis.Add(new Smart.Domain.Entities.Ini { IniIngCod = secao, IniCod = chave, IniValor = valor });
+        else
+            ini.IniValor = valor;
+    });
 
     private static DateTime Segundos(DateTime data) => new(data.Year, data.Month, data.Day, data.Hour, data.Minute, data.Second);
 
@@ -407,14 +509,17 @@ public class ApiPedidosTests : IClassFixture<SmartApiFactory>
     });
 
     /// <summary>
-    /// What the jobs read and no job creates: a sector that takes outpatients, a drug with its
-    /// units, a diet, two exams on the seeded services and a men-only service.
+    /// What the jobs read and no job creates: a sector that takes outpatients and one that takes
+    /// no attendance, a prescriber without a state, a drug, a diet, two exams on the seeded services
+    /// and a men-only service.
     /// </summary>
     private void Catalogo() => Gravar(db =>
     {
         if (db.Strs.Any(s => s.StrCod == SetorAtendimento))
             return;
         db.Strs.Add(new Str { StrCod = SetorAtendimento, StrNome = "AMBULATORIO 77", StrResp = Medico, StrEmpCod = 1, StrCodorg = SetorAtendimento, StrStatus = "A", StrTipoAtende = "A" });
+        db.Strs.Add(new Str { StrCod = SetorSemAtendimento, StrNome = "ADMINISTRACAO 77", StrResp = Medico, StrEmpCod = 1, StrCodorg = SetorSemAtendimento, StrStatus = "A", StrTipoAtende = "N" });
+        db.Psvs.Add(new Psv { PsvCod = PrescritorSemUf, PsvNome = "PRESCRITOR 77", PsvApel = "PRESCRITOR", PsvTipo = "M" });
         db.Buls.Add(new Bul { BulMed = "DIPI77", BulNome = "DIPIRONA 77", BulStatus = "A" });
         db.Adps.Add(new Adp { AdpTipo = "D", AdpCod = "DIETA77", AdpNome = "DIETA 77 LIVRE", AdpStatus = "A" });
         db.Exms.Add(new Exm { ExmCod = 771, ExmNome = "HEMOGRAMA 77", ExmOrdem = 1, ExmSmkTipo = "S", ExmSmkCod = "HEMO" });

@@ -99,7 +99,7 @@ public class BancoSqliteTests : IDisposable
                 var conexao = context.Database.GetDbConnection();
                 conexao.Open();
                 var mapeadas = context.GetService<IDesignTimeModel>().Model.GetEntityTypes()
-                    .Where(e => ((IConventionEntityType)e).GetTableNameConfigurationSource() == ConfigurationSource.Explicit);
+                    .Where(e => e.GetTableName() != null && ((IConventionEntityType)e).GetTableNameConfigurationSource() == ConfigurationSource.Explicit);
                 foreach (var entity in mapeadas)
                 {
                     var tabela = StoreObjectIdentifier.Table(entity.GetTableName()!, entity.GetSchema());

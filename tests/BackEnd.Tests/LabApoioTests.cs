@@ -9,6 +9,7 @@ using Microsoft.Extensions.DependencyInjection;
 using Smart.Application.DTO.Laboratorio;
 using Smart.Application.DTO.SmartLabApoio;
 using Smart.Application.Interfaces.Repositories;
+using Smart.Domain.Entities;
 using Smart.Domain.Entities.Api;
 using Smart.Infrastructure.Persistence.Context;
 using SmartLabApoio.Api.Controllers;
@@ -58,6 +59,7 @@ public class LabApoioTests : IClassFixture<LabApoioFactory>
     public async Task Login_ComParceiroDoSeed_DevolveTokenDoUsuario()
     {
         var (login, senha) = ParceiroDoSeed();
+        var sessoesAntes = Banco(db => db.Grw.Count(g => g.GrwUsrLogin == login && g.GrwApp == "SmartLabApoio.Api"));
 
         var resposta = await _factory.CreateClient().PostAsJsonAsync("/api/Auth/login", new AuthRequestDto { Usuario = login, Senha = senha });
 
@@ -65,6 +67,8 @@ public class LabApoioTests : IClassFixture<LabApoioFactory>
         var corpo = await resposta.Content.ReadFromJsonAsync<DTOAuthResponse>();
         var jwt = new JwtSecurityTokenHandler().ReadJwtToken(corpo.Token);
         Assert.Equal(login, jwt.Claims.Single(c => c.Type == "Usuario").Value);
+        // the sign-in keeps its session row (grw)
+        Assert.Equal(sessoesAntes + 1, Banco(db => db.Grw.Count(g => g.GrwUsrLogin == login && g.GrwApp == "SmartLabApoio.Api")));
     }
 
     [Theory]
@@ -162,6 +166,121 @@ public class LabApoioTests : IClassFixture<LabApoioFactory>
         });
     }
 
+    /// <summary>
+    /// Each stage is refused with its own message: an entity with no agreement, a birth date in
+    /// none of the accepted formats, an exam that is not an active service.
+    /// </summary>
+    [Theory]
+    [InlineData("999", null, null, "Convênio não encontrado")]
+    [InlineData(null, "15-03-1985", null, "Data inválida: 15-03-1985")]
+    [InlineData(null, null, "NAOEXISTE", "Serviço inválido: NAOEXISTE")]
+    public async Task ImportarRequisicao_ComDadoInvalido_RecusaComAMensagemDaEtapa(string entidade, string dataNasc, string exame, string mensagem)
+    {
+        var dados = await DadosDoSeedAsync();
+        dados = dados with { Entidade = entidade ?? dados.Entidade, Exames = exame == null ? dados.Exames : [exame] };
+
+        var resposta = await (await ClienteAsync()).PostAsync("/LabApoio/importar-requisicao", Requisicao(dados, "880404", "PACIENTE RECUSADO", dataNasc: dataNasc ?? "1985-03-15"));
+
+        Assert.Equal(HttpStatusCode.BadRequest, resposta.StatusCode);
+        Assert.Contains(mensagem, (await resposta.Content.ReadFromJsonAsync<BaseRet<string>>()).Mensagem);
+        Assert.False(Banco(db => db.Osms.Any(o => o.OsmNum == 880404)));
+    }
+
+    /// <summary>
+    /// A second order for the same partner patient (external record, slot 1) and the same CRM
+    /// updates that patient and reuses that doctor instead of registering them again.
+    /// </summary>
+    [Fact]
+    public async Task ImportarRequisicao_MesmoPacienteEMedico_ReaproveitaOsCadastros()
+    {
+        var dados = await DadosDoSeedAsync();
+        var cliente = await ClienteAsync();
+
+        foreach (var (codigoLis, coleta) in new[] { ("880501", "2025-01-10 09:30:00"), ("880502", "2025-02-10 09:30:00") })
+        {
+            var resposta = await cliente.PostAsync("/LabApoio/importar-requisicao", Requisicao(dados, codigoLis, "PACIENTE REPETIDO", codigoPaciente: "1880500", dataColeta: coleta));
+            Assert.True(resposta.StatusCode == HttpStatusCode.OK, await resposta.Content.ReadAsStringAsync());
+        }
+
+        var serie = short.Parse(dados.Entidade);
+        Banco(db =>
+        {
+            var ordens = db.Osms.AsNoTracking().Where(o => o.OsmSerie == serie && (o.OsmNum == 880501 || o.OsmNum == 880502)).ToList();
+            Assert.Equal(2, ordens.Count);
+            Assert.Single(ordens.Select(o => o.OsmPac).Distinct());
+            Assert.Single(ordens.Select(o => o.OsmMreq).Distinct());
+            Assert.Single(db.Pacs.AsNoTracking().Where(p => p.PacRegExterno1 == 1880500));
+            Assert.Single(db.Psvs.AsNoTracking().Where(p => p.PsvCrm == 771234));
+            return 0;
+        });
+    }
+
+    [Theory]
+    [InlineData("", "001", "codigo_lis é obrigatório")]
+    [InlineData("880101", "", "codigo_entidade é obrigatório")]
+    [InlineData("880101", "ABC", "codigo_entidade inválido")]
+    [InlineData("880101", "777", "Setor inválido")]
+    public async Task Resultado_PedidoInvalido_RecusaComAMensagem(string codigoLis, string entidade, string mensagem)
+    {
+        var resposta = await (await ClienteAsync()).PostAsJsonAsync("/Resultado", new { codigo_lis = codigoLis, codigo_entidade = entidade });
+
+        Assert.Equal(HttpStatusCode.BadRequest, resposta.StatusCode);
+        Assert.Equal(mensagem, (await resposta.Content.ReadFromJsonAsync<BaseRet<string>>()).Mensagem);
+    }
+
+    /// <summary>
+    /// The released record's text holds the attribute's value (numbers kept times 1000); the
+    /// answer gives it in the attribute's format, with the method named in the text ("@MET;")
+    /// or else the attribute's own, the method's unit, and the signed report (cdg) as the PDF.
+    /// </summary>
+    [Theory]
+    [InlineData("880601", "@#4001@1%4500@", "AUTOMATIZADO", "10^6/uL")]
+    [InlineData("880602", "@#4001@1%4500@MET;0009@", "MANUAL", "milhoes/mm3")]
+    public async Task Resultado_ComValorNoRegistro_DevolveResultadoFormatadoMetodoEPdf(string codigoLis, string texto, string metodo, string unidade)
+    {
+        var dados = await DadosDoSeedAsync();
+        var exame = dados.Exames[0];
+        var cliente = await ClienteAsync();
+        var importacao = await cliente.PostAsync("/LabApoio/importar-requisicao", Requisicao(dados, codigoLis, "PACIENTE RESULTADO " + codigoLis));
+        Assert.True(importacao.StatusCode == HttpStatusCode.OK, await importacao.Content.ReadAsStringAsync());
+
+        var serie = short.Parse(dados.Entidade);
+        var numero = int.Parse(codigoLis);
+        Banco(db =>
+        {
+            if (!db.Dscs.Any(d => d.DscCod == 4001))
+            {
+                db.Dscs.Add(new Dsc { DscCod = 4001, DscTipo = "S", DscRot = "SERIE VERMELHA" });
+                db.Atrs.Add(new Atr { AtrDsc = 4001, AtrNum = 1, AtrRot = "HEMACIAS", AtrTipo = "V", AtrForm = "0,00", AtrUnid = "milhoes/mm3", AtrMetCod = 7 });
+                db.Mets.Add(new Met { MetDscCod = 4001, MetAtrNum = 1, MetCod = 7, MetDescr = "AUTOMATIZADO", MetStatus = "A", MetUnid = "10^6/uL" });
+                db.Mets.Add(new Met { MetDscCod = 4001, MetAtrNum = 1, MetCod = 9, MetDescr = "MANUAL", MetStatus = "A", MetUnid = null });
+                db.Dics.Add(new Dic { DicTpsmk = "S", DicSmk = exame, DicDsc = 4001, DicN1 = 1 });
+            }
+            db.Cdgs.Add(new Cdg { CdgSerie = serie, CdgNum = numero, CdgUsrLogin = "LABAPOIO", CdgDthrReg = DateTime.Now, CdgIndCompact = "N", CdgTexto = "JVBERi0xLjQ=" });
+            foreach (var rcl in db.Rcls.Where(r => r.RclOsmSerie == serie && r.RclOsm == numero))
+            {
+                rcl.RclStat = "L";
+                rcl.RclDthrLib = DateTime.Now;
+                if (rcl.RclCod.Trim() == exame)
+                {
+                    rcl.RclTxt = texto;
+                    rcl.RclCdgSerie = serie;
+                    rcl.RclCdgNum = numero;
+                }
+            }
+            return db.SaveChanges();
+        });
+
+        var resposta = await cliente.PostAsJsonAsync("/Resultado", new { codigo_lis = codigoLis, codigo_entidade = dados.Entidade });
+
+        var corpo = await resposta.Content.ReadAsStringAsync();
+        Assert.True(resposta.StatusCode == HttpStatusCode.OK, corpo);
+        var exameResposta = JsonSerializer.Deserialize<DTOResultadoResponse>(corpo).Solicitacoes.Single().Exames.Single(e => e.Codigo.Trim() == exame);
+        var linha = Assert.Single(exameResposta.Resultados);
+        Assert.Equal(("HEMACIAS", "4001001", "4,50", metodo, unidade), (linha.Atributo, linha.LinhaResultado, linha.Resultado, linha.Metodo, linha.Unidade));
+        Assert.Equal("JVBERi0xLjQ=", exameResposta.Pdf);
+    }
+
     private sealed record DadosSeed(string Entidade, List<string> Exames, string Material);
 
     /// <summary>
@@ -196,12 +315,13 @@ public class LabApoioTests : IClassFixture<LabApoioFactory>
         return new DadosSeed(entidade, exames, db.Amos.AsNoTracking().Select(a => a.AmoCod.Trim()).FirstOrDefault());
     }
 
-    private static StringContent Requisicao(DadosSeed dados, string codigoLis, string nomePaciente)
+    private static StringContent Requisicao(DadosSeed dados, string codigoLis, string nomePaciente, string codigoPaciente = null, string dataNasc = "1985-03-15", string dataColeta = "2025-01-10 09:30:00")
     {
+        codigoPaciente ??= "44" + codigoLis;
         var solicitacoes = dados.Exames.Select((exame, i) => new Dictionary<string, object>
         {
             ["codigo_lis"] = codigoLis,
-            ["codigo_paciente"] = "44" + codigoLis,
+            ["codigo_paciente"] = codigoPaciente,
             ["crm"] = Crm,
             ["data"] = "2025-01-10 10:00:00",
             ["amostra"] = new Dictionary<string, object>
@@ -212,7 +332,7 @@ public class LabApoioTests : IClassFixture<LabApoioFactory>
                 {
                     ["codigo"] = exame,
                     ["num_item"] = (i + 1).ToString(),
-                    ["data_coleta"] = "2025-01-10 09:30:00"
+                    ["data_coleta"] = dataColeta
                 }
             }
         }).ToList();
@@ -222,7 +342,7 @@ public class LabApoioTests : IClassFixture<LabApoioFactory>
             ["entidade"] = new Dictionary<string, object>
             {
                 ["codigo"] = dados.Entidade,
-                ["pacientes"] = new { paciente = new Dictionary<string, object> { ["codigo_lis"] = "44" + codigoLis, ["nome"] = nomePaciente, ["sexo"] = "F", ["data_nasc"] = "1985-03-15" } },
+                ["pacientes"] = new { paciente = new Dictionary<string, object> { ["codigo_lis"] = codigoPaciente, ["nome"] = nomePaciente, ["sexo"] = "F", ["data_nasc"] = dataNasc } },
                 ["medicos"] = new { medico = new { crm = Crm, nome = "MEDICA REQUISITANTE TESTE" } },
                 ["solicitacao"] = solicitacoes
             }

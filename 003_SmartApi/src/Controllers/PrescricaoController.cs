@@ -43,7 +43,7 @@ public class PrescricaoController : ControllerBase
     {
         // The service result is returned as the body even when false, so a failed save still
         // answers 200.
-        bool retorno = await _prescricaoService.GravarReceitaAsync(request.Itens, request.ApmNumExistente, request.AberturaApm);
+        bool retorno = await _prescricaoService.GravarReceitaAsync(request.Itens, request.ApmNumExistente, request.AberturaApm, request.IgnorarAvisos, request.ItensExcluidos);
 
         return Ok(retorno);
     }

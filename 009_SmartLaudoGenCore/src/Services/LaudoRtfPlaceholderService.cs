@@ -713,6 +713,8 @@ public class LaudoRtfPlaceholderService : ILaudoRtfPlaceholderService
                         }else
                             valor = "X_X_X";
                     }
+                    else
+                        valor = "X_X_X";
                     break;
             }
 

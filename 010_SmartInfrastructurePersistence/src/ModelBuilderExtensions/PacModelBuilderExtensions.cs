@@ -36,7 +36,6 @@ public static class PacModelBuilderExtensions
             // when the schema is created or migrated.
             entity.HasKey(e => e.PacReg).HasName("PK_pac").IsClustered(false);
             entity.Property(e => e.PacGrupoProc).HasColumnName("PAC_GRUPO_PROC");
-            entity.Property(e => e.PacApel).HasColumnName("PAC_APEL");
             entity.Property(e => e.PacRioId).HasColumnName("PAC_RIO_ID");
             entity.ToTable("PAC");
             // None of the lookup indexes is marked unique, so the database accepts duplicate

@@ -39,6 +39,11 @@ public class AlergiaRepository : IAlergiaRepository
     public async Task<List<DTOAlergiaDetalhe>> ObterAlergiasDetalhadasAsync(
         int pacReg, int hspNum = 0)
     {
+        // SQLite (the stand-in database) runs no table functions: there the patient's allergy alerts
+        // come from APP, as AlertaRepository lists them.
+        if (_context.Database.IsSqlite())
+            return await new Clinico.AlertaRepository(_context).ListarPorPacienteAsync(pacReg, hspNum, false);
+
         // hspNum defaults to 0 and is always passed to dbo.ObterAlergias. The function itself
         // decides what 0 means. HspNum is read from the result but not copied into the detail DTO.
         return await _context.Set<DTOAlergiaBrutoResult>()

@@ -91,6 +91,7 @@ namespace Smart.Infrastructure.Persistence.Repositories
                         // Campos da tabela grupo
                         OdontoGrupoProcedimentoDescricao = grupo.OdontoGrupoProcedimentoDescricao,
                         OdontoGrupoProcedimentoStatus = grupo.OdontoGrupoProcedimentoStatus,
+                        ConvenioCod = grupo.ConvenioCod,
                         NomeConvenio = grupo.NomeConvenio
                     });
 
@@ -153,6 +154,7 @@ namespace Smart.Infrastructure.Persistence.Repositories
                         // Campos da tabela grupo
                         OdontoGrupoProcedimentoDescricao = grupo.OdontoGrupoProcedimentoDescricao,
                         OdontoGrupoProcedimentoStatus = grupo.OdontoGrupoProcedimentoStatus,
+                        ConvenioCod = grupo.ConvenioCod,
                         NomeConvenio = grupo.NomeConvenio
                     });
 
@@ -214,6 +216,7 @@ namespace Smart.Infrastructure.Persistence.Repositories
                         // Campos da tabela grupo
                         OdontoGrupoProcedimentoDescricao = grupo.OdontoGrupoProcedimentoDescricao,
                         OdontoGrupoProcedimentoStatus = grupo.OdontoGrupoProcedimentoStatus,
+                        ConvenioCod = grupo.ConvenioCod,
                         NomeConvenio = grupo.NomeConvenio
                     });
 
@@ -275,6 +278,7 @@ namespace Smart.Infrastructure.Persistence.Repositories
                         // Campos da tabela grupo
                         OdontoGrupoProcedimentoDescricao = grupo.OdontoGrupoProcedimentoDescricao,
                         OdontoGrupoProcedimentoStatus = grupo.OdontoGrupoProcedimentoStatus,
+                        ConvenioCod = grupo.ConvenioCod,
                         NomeConvenio = grupo.NomeConvenio
                     });
 
@@ -352,6 +356,7 @@ namespace Smart.Infrastructure.Persistence.Repositories
                         // Campos da tabela grupo
                         OdontoGrupoProcedimentoDescricao = grupo.OdontoGrupoProcedimentoDescricao,
                         OdontoGrupoProcedimentoStatus = grupo.OdontoGrupoProcedimentoStatus,
+                        ConvenioCod = grupo.ConvenioCod,
                         NomeConvenio = grupo.NomeConvenio
                     });
 

@@ -113,12 +113,13 @@ public class AuthService
                 GrwStatus = "A",
             };
 
-            using (_unitOfWork.BeginTransactionAsync())
+            await using (var transacao = await _unitOfWork.BeginTransactionAsync())
             {
                 try
                 {
                     await _authRepository.AddAsync(grw, ct);
                     await _unitOfWork.CommitAsync();
+                    await transacao.CommitAsync();
                     return new(token, null, null);
                 }
                 catch
