@@ -399,6 +399,48 @@ public class ApiAtendimentoTests : IClassFixture<SmartApiFactory>
         Assert.Equal(("S", "N"), (json.RootElement.GetProperty("configPedInt").GetString(), json.RootElement.GetProperty("configPedExt").GetString()));
     }
 
+    // Calling the next patient of a provider with totem prefixes: the preferential entry that
+    // arrived first, ahead of an earlier non-preferential one; with no preferential entry nobody
+    // is picked (patient 0) and the call answers 491.
+    [Theory]
+    [InlineData("NSS", 7262)]
+    [InlineData("NNN", null)]
+    public async Task Fila_ChamarProximoComTotens_ChamaOPreferencialQueChegouPrimeiro(string preferenciais, int? chamado)
+    {
+        var psvCod = 7261 + (chamado == null ? 10 : 0);
+        NovoPrestador(psvCod);
+        var cliente = Cliente();
+        var agora = await HoraDaUnidade(cliente);
+        Banco(db =>
+        {
+            db.PsvTotems.Add(new PsvTotem { PsvTPsvCod = psvCod, PsvTPrefixo = "N", PsvTOrdem = 1, PsvTQdt = 2, PsvTCnt = 0 });
+            db.PsvTotems.Add(new PsvTotem { PsvTPsvCod = psvCod, PsvTPrefixo = "P", PsvTOrdem = 2, PsvTQdt = 1, PsvTCnt = 0 });
+            for (var i = 0; i < 3; i++)
+            {
+                var pacReg = psvCod + i;
+                NovoPaciente(pacReg, "PACIENTE TOTEM " + pacReg, null);
+                db.Fles.Add(new Fle { FlePacReg = pacReg, FleDthrChegada = agora.AddMinutes(-30 + 10 * i), FlePsvCod = psvCod, FleStrCod = Setor, FleStatus = "A", FleOrdem = i + 1,
+                    FleUsrLogin = "ADMIN", FlePreferencial = preferenciais[i].ToString(), FlePsvTPrefixo = i == 1 ? "P" : "N" });
+            }
+            return db.SaveChanges();
+        });
+
+        var resposta = await cliente.GetAsync($"/FilaDeEspera/chamar-paciente?pacReg=0&dthrChegada={Data(agora)}&dthrIni={Data(agora.AddHours(-1))}&dthrFim={Data(agora.AddHours(1))}&setor={Setor}&psvCod={psvCod}&local=SALA01&chamarproximo=true");
+
+        var chamados = Banco(db => db.Mfls.AsNoTracking().Where(m => m.MflFlePsvCod == psvCod).Select(m => m.MflPacReg).ToList());
+        if (chamado == null)
+        {
+            Assert.Equal(491, (int)resposta.StatusCode);
+            Assert.Contains("Registro na fila de espera não encontrado.", await resposta.Content.ReadAsStringAsync());
+            Assert.Empty(chamados);
+        }
+        else
+        {
+            Assert.Equal(HttpStatusCode.OK, resposta.StatusCode);
+            Assert.Equal(new decimal?[] { chamado }, chamados);
+        }
+    }
+
     // ---------- helpers ----------
 
     private async Task<List<JsonElement>> ListaDaFila(HttpClient cliente, DateTime chegada)

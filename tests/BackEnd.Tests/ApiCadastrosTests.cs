@@ -1,14 +1,11 @@
 using System.Net;
-using System.Net.Http.Headers;
 using System.Net.Http.Json;
 using System.Text.Json;
 using Microsoft.EntityFrameworkCore;
-using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.DependencyInjection;
 using netDumbster.smtp;
 using Smart.Domain.Entities;
 using Smart.Infrastructure.Persistence.Context;
-using Smart.Token;
 
 namespace BackEnd.Tests;
 
@@ -551,13 +548,7 @@ public class ApiCadastrosTests : IClassFixture<SmartApiFactory>
 
     // ---- helpers ----
 
-    private HttpClient Cliente(string usuario = null)
-    {
-        var token = TokenSmart.Gerar(_factory.Services.GetRequiredService<IConfiguration>(), BancoDeTeste.Ambiente, usuario ?? Admin, Unidade);
-        var cliente = _factory.CreateClient();
-        cliente.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Bearer", token);
-        return cliente;
-    }
+    private HttpClient Cliente(string usuario = null) => _factory.Cliente(usuario ?? Admin, Unidade);
 
     private static async Task<JsonDocument> Json(HttpResponseMessage resposta)
     {
@@ -566,11 +557,7 @@ public class ApiCadastrosTests : IClassFixture<SmartApiFactory>
         return JsonDocument.Parse(texto);
     }
 
-    private T Banco<T>(Func<SmartDbContext, T> consulta)
-    {
-        using var scope = _factory.Services.CreateScope();
-        return consulta(scope.ServiceProvider.GetRequiredService<SmartDbContext>());
-    }
+    private T Banco<T>(Func<SmartDbContext, T> consulta) => _factory.Banco(consulta);
 
     private static int PortaLivre()
     {

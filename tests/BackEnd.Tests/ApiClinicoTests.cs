@@ -1,14 +1,10 @@
 using System.Globalization;
 using System.Net;
-using System.Net.Http.Headers;
 using System.Net.Http.Json;
 using System.Text.Json;
 using Microsoft.EntityFrameworkCore;
-using Microsoft.Extensions.Configuration;
-using Microsoft.Extensions.DependencyInjection;
 using Smart.Domain.Entities;
 using Smart.Infrastructure.Persistence.Context;
-using Smart.Token;
 
 namespace BackEnd.Tests;
 
@@ -421,17 +417,7 @@ public class ApiClinicoTests : IClassFixture<SmartApiFactory>
         return db.SaveChanges();
     });
 
-    private HttpClient Cliente(string usuario)
-    {
-        var token = TokenSmart.Gerar(_factory.Services.GetRequiredService<IConfiguration>(), BancoDeTeste.Ambiente, usuario, Setor);
-        var cliente = _factory.CreateClient();
-        cliente.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Bearer", token);
-        return cliente;
-    }
+    private HttpClient Cliente(string usuario) => _factory.Cliente(usuario, Setor);
 
-    private T Banco<T>(Func<SmartDbContext, T> acao)
-    {
-        using var scope = _factory.Services.CreateScope();
-        return acao(scope.ServiceProvider.GetRequiredService<SmartDbContext>());
-    }
+    private T Banco<T>(Func<SmartDbContext, T> consulta) => _factory.Banco(consulta);
 }

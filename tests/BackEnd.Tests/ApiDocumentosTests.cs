@@ -1,13 +1,10 @@
 using System.Net;
-using System.Net.Http.Headers;
 using System.Net.Sockets;
 using System.Security.Cryptography;
 using System.Security.Cryptography.X509Certificates;
 using System.Text;
 using System.Text.Json;
 using Microsoft.EntityFrameworkCore;
-using Microsoft.Extensions.Configuration;
-using Microsoft.Extensions.DependencyInjection;
 using netDumbster.smtp;
 using Smart.Application.DTO.AssinaturaDigital;
 using Smart.Application.Services.Clinico;
@@ -16,7 +13,6 @@ using Smart.Certillion;
 using Smart.DaaiLicenca;
 using Smart.Domain.Entities;
 using Smart.Infrastructure.Persistence.Context;
-using Smart.Token;
 using UglyToad.PdfPig;
 
 namespace BackEnd.Tests;
@@ -464,17 +460,7 @@ public class ApiDocumentosTests : IClassFixture<SmartApiFactory>
 
     private static StringContent Json(object corpo) => new(JsonSerializer.Serialize(corpo), Encoding.UTF8, "application/json");
 
-    private HttpClient Cliente()
-    {
-        var token = TokenSmart.Gerar(_factory.Services.GetRequiredService<IConfiguration>(), BancoDeTeste.Ambiente, "ADMIN", "001");
-        var cliente = _factory.CreateClient();
-        cliente.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Bearer", token);
-        return cliente;
-    }
+    private HttpClient Cliente() => _factory.Cliente("ADMIN", "001");
 
-    private T Banco<T>(Func<SmartDbContext, T> acao)
-    {
-        using var scope = _factory.Services.CreateScope();
-        return acao(scope.ServiceProvider.GetRequiredService<SmartDbContext>());
-    }
+    private T Banco<T>(Func<SmartDbContext, T> consulta) => _factory.Banco(consulta);
 }

@@ -1,14 +1,11 @@
 using System.Net;
-using System.Net.Http.Headers;
 using System.Net.Http.Json;
 using System.Text;
 using System.Text.Json;
 using Microsoft.EntityFrameworkCore;
-using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.DependencyInjection;
 using Smart.Domain.Entities;
 using Smart.Infrastructure.Persistence.Context;
-using Smart.Token;
 using Smart.VelvibexConnect;
 
 namespace BackEnd.Tests;
@@ -495,9 +492,7 @@ public class ApiPedidosTests : IClassFixture<SmartApiFactory>
 
     private HttpClient Cliente()
     {
-        var token = TokenSmart.Gerar(_factory.Services.GetRequiredService<IConfiguration>(), BancoDeTeste.Ambiente, "ADMIN", Setor);
-        var cliente = _factory.CreateClient();
-        cliente.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Bearer", token);
+        var cliente = _factory.Cliente("ADMIN", Setor);
         cliente.DefaultRequestHeaders.Add("setorLogado", Setor);
         return cliente;
     }
@@ -535,9 +530,5 @@ public class ApiPedidosTests : IClassFixture<SmartApiFactory>
         db.SaveChanges();
     }
 
-    private T Banco<T>(Func<SmartDbContext, T> consulta)
-    {
-        using var scope = _factory.Services.CreateScope();
-        return consulta(scope.ServiceProvider.GetRequiredService<SmartDbContext>());
-    }
+    private T Banco<T>(Func<SmartDbContext, T> consulta) => _factory.Banco(consulta);
 }

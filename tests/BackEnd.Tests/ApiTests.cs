@@ -46,21 +46,44 @@ internal static class BancoDeTeste
 [CollectionDefinition("Programas", DisableParallelization = true)]
 public sealed class ProgramasCollection { }
 
-/// <summary>Smart.Api (003) through its real Program (its entry assembly is found from a controller type: the stubs' tools have a Program too).</summary>
-public sealed class SmartApiFactory : WebApplicationFactory<VersaoController>
+/// <summary>
+/// A program on its own seeded SQLite stand-in (its entry assembly is found from a controller
+/// type: the stubs' tools have a Program too).
+/// </summary>
+public abstract class ProgramaFactory<TControlador> : WebApplicationFactory<TControlador> where TControlador : class
 {
     private readonly string _banco;
 
-    public SmartApiFactory()
+    protected ProgramaFactory()
     {
         _banco = BancoDeTeste.Preparar();
         _ = Services;
+    }
+
+    /// <summary>Runs the query on the program's own SmartDbContext, in a scope of its own.</summary>
+    public T Banco<T>(Func<SmartDbContext, T> consulta)
+    {
+        using var scope = Services.CreateScope();
+        return consulta(scope.ServiceProvider.GetRequiredService<SmartDbContext>());
     }
 
     protected override void Dispose(bool disposing)
     {
         base.Dispose(disposing);
         File.Delete(_banco);
+    }
+}
+
+/// <summary>Smart.Api (003) through its real Program.</summary>
+public sealed class SmartApiFactory : ProgramaFactory<VersaoController>
+{
+    /// <summary>A client with the sign-in stand-in's token of the user in the sector.</summary>
+    public HttpClient Cliente(string usuario, string setor)
+    {
+        var token = TokenSmart.Gerar(Services.GetRequiredService<IConfiguration>(), BancoDeTeste.Ambiente, usuario, setor);
+        var cliente = CreateClient();
+        cliente.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Bearer", token);
+        return cliente;
     }
 }
 
@@ -189,23 +212,13 @@ public class ApiTests : IClassFixture<SmartApiFactory>
         Assert.StartsWith(inicio, json.RootElement.GetProperty(campo).GetString());
     }
 
-    private HttpClient Cliente()
-    {
-        var token = TokenSmart.Gerar(_factory.Services.GetRequiredService<IConfiguration>(), BancoDeTeste.Ambiente, UsuarioDoSeed(), UnidadeDoSeed());
-        var cliente = _factory.CreateClient();
-        cliente.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Bearer", token);
-        return cliente;
-    }
+    private HttpClient Cliente() => _factory.Cliente(UsuarioDoSeed(), UnidadeDoSeed());
 
     private string UsuarioDoSeed() => Banco(db => db.Usrs.AsNoTracking().Select(u => u.UsrLogin.Trim()).First());
 
     private string UnidadeDoSeed() => Banco(db => db.Strs.AsNoTracking().Select(s => s.StrCod.Trim()).First());
 
-    private T Banco<T>(Func<SmartDbContext, T> consulta)
-    {
-        using var scope = _factory.Services.CreateScope();
-        return consulta(scope.ServiceProvider.GetRequiredService<SmartDbContext>());
-    }
+    private T Banco<T>(Func<SmartDbContext, T> consulta) => _factory.Banco(consulta);
 
     private static async Task<List<string>> CodigosDeConvenio(HttpResponseMessage resposta)
     {

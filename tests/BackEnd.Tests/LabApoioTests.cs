@@ -3,7 +3,6 @@ using System.Net;
 using System.Net.Http.Headers;
 using System.Net.Http.Json;
 using System.Text.Json;
-using Microsoft.AspNetCore.Mvc.Testing;
 using Microsoft.EntityFrameworkCore;
 using Microsoft.Extensions.DependencyInjection;
 using Smart.Application.DTO.Laboratorio;
@@ -16,23 +15,8 @@ using SmartLabApoio.Api.Controllers;
 
 namespace BackEnd.Tests;
 
-/// <summary>SmartLabApoio (004) through its real Program (its entry assembly is found from a controller type).</summary>
-public sealed class LabApoioFactory : WebApplicationFactory<HealthCheckController>
-{
-    private readonly string _banco;
-
-    public LabApoioFactory()
-    {
-        _banco = BancoDeTeste.Preparar();
-        _ = Services;
-    }
-
-    protected override void Dispose(bool disposing)
-    {
-        base.Dispose(disposing);
-        File.Delete(_banco);
-    }
-}
+/// <summary>SmartLabApoio (004) through its real Program.</summary>
+public sealed class LabApoioFactory : ProgramaFactory<HealthCheckController> { }
 
 [Collection("Programas")]
 public class LabApoioTests : IClassFixture<LabApoioFactory>
@@ -365,9 +349,5 @@ public class LabApoioTests : IClassFixture<LabApoioFactory>
         return cliente;
     }
 
-    private T Banco<T>(Func<SmartDbContext, T> consulta)
-    {
-        using var scope = _factory.Services.CreateScope();
-        return consulta(scope.ServiceProvider.GetRequiredService<SmartDbContext>());
-    }
+    private T Banco<T>(Func<SmartDbContext, T> consulta) => _factory.Banco(consulta);
 }

@@ -387,20 +387,19 @@ public static class RtfUtil
             return "";
         }
 
-        int inicio = rtf.IndexOf("{\\fldrslt", indice, StringComparison.Ordinal);
-        if (inicio < 0)
-        {
-            return "";
-        }
+        string conteudo = ConteudoFldrslt(rtf, indice);
+        return conteudo == null ? "" : ObterValorCampo(conteudo);
+    }
 
+    /// <summary>
+    /// What the first result group ("{\fldrslt ...}") at or after desde holds, without its braces;
+    /// null when there is none or it never closes.
+    /// </summary>
+    private static string? ConteudoFldrslt(string rtf, int desde)
+    {
+        int inicio = rtf.IndexOf("{\\fldrslt", desde, StringComparison.Ordinal);
         int fim = FimDoGrupo(rtf, inicio);
-        if (fim < 0)
-        {
-            return "";
-        }
-
-        string conteudo = rtf.Substring(inicio + "{\\fldrslt".Length, fim - inicio - "{\\fldrslt".Length - 1);
-        return ObterValorCampo(conteudo);
+        return fim < 0 ? null : rtf.Substring(inicio + "{\\fldrslt".Length, fim - inicio - "{\\fldrslt".Length - 1);
     }
 
     /// <summary>
@@ -774,20 +773,8 @@ public static class RtfUtil
                 return grupo;
             }
 
-            int inicio = grupo.IndexOf("{\\fldrslt", StringComparison.Ordinal);
-            if (inicio < 0)
-            {
-                return "";
-            }
-
-            int fim = FimDoGrupo(grupo, inicio);
-            if (fim < 0)
-            {
-                return "";
-            }
-
-            string resultado = grupo.Substring(inicio + "{\\fldrslt".Length, fim - inicio - "{\\fldrslt".Length - 1);
-            return SubstituirGrupos(resultado, "{\\*\\formfield", _ => "");
+            string resultado = ConteudoFldrslt(grupo, 0);
+            return resultado == null ? "" : SubstituirGrupos(resultado, "{\\*\\formfield", _ => "");
         });
     }
 

@@ -861,11 +861,25 @@ public class FilaEsperaRepository : IFilaEsperaRepository
     }
 
     /// <summary>
+    /// The preferential ("S") waiting entry of the provider in this sector and period that
+    /// arrived first; null when there is none.
+    /// </summary>
+    public async Task<ResultadoFila?> ObterProximoPreferencialAsync(string strCod, int psvCod, DateTime dthrIni, DateTime dthrFim)
+    {
+        return await _context.Fles
+            .AsNoTracking()
+            .Where(f => f.FlePreferencial == "S" && f.FleStatus == "A" && f.FlePsvCod == psvCod && f.FleStrCod == strCod && f.FleDthrChegada >= dthrIni && f.FleDthrChegada <= dthrFim)
+            .OrderBy(f => f.FleDthrChegada)            // <- critério de desempate
+            .Select(f => new ResultadoFila { pacReg = f.FlePacReg, dthrChegada = f.FleDthrChegada })
+            .FirstOrDefaultAsync();
+    }
+
+    /// <summary>
     /// Picks the totem prefix to call next for the provider. Only totems that have waiting rows
     /// (status A) in this sector and period are considered, in PsvTOrdem order. With none, it
     /// returns null.
     /// </summary>
-    public async Task<ResultadoFila?> ObterProximoPorPrefixoAsync(string? strCod, int psvCod, DateTime dthrIni, DateTime dthrFim)
+    public async Task<ResultadoPrefixo?> ObterProximoPorPrefixoAsync(string? strCod, int psvCod, DateTime dthrIni, DateTime dthrFim)
     {
         // Consulta de todos os prestadores ordenados pela ordem de exibição
         var listaTotens = await _context.PsvTotems
@@ -999,7 +1013,7 @@ public class FilaEsperaRepository : IFilaEsperaRepository
 
         // The result is always the first totem in PsvTOrdem order, whichever index was chosen
         // above.
-        return new ResultadoFila
+        return new ResultadoPrefixo
         {
             Prefixo = listaTotens.FirstOrDefault()?.PsvTPrefixo,
             PsvTotem = listaTotens.FirstOrDefault()?.PsvTPsvCod ?? 0

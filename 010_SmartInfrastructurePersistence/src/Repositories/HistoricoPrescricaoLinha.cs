@@ -1,20 +1,13 @@
+using Smart.Application.DTO.Prescricao;
+
 namespace Smart.Infrastructure.Persistence.Repositories
 {
     /// <summary>
     /// One row of the prescription history that PrescricaoRepository's history methods project
-    /// into DTOHistoricoPrescricao.
+    /// into DTOHistoricoPrescricao: the DTO's own fields, and flat the ones it nests.
     /// </summary>
-    public class HistoricoPrescricaoLinha
+    public class HistoricoPrescricaoLinha : DTOHistoricoPrescricao
     {
-        public int? fptCod { get; set; }
-        public string funPre { get; set; }
-        public int? atdNum { get; set; }
-        public string pacRegPrescricao { get; set; }
-        public string pmepPrescricao { get; set; }
-        public DateTime? pmepData { get; set; }
-        public string sitPrescricao { get; set; }
-        public string sitPrescricaoMotAnulacao { get; set; }
-        public DateTime? pmepDataFeito { get; set; }
         public string pacNom { get; set; }
         public DateTime? pacDatNasc { get; set; }
         public string tipAtdDes { get; set; }

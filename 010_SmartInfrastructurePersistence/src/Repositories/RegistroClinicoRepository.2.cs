@@ -5,6 +5,7 @@ using Smart.Application.DTO.RegistroClinico;
 using Smart.Application.Interfaces.Repositories;
 using Smart.Domain.Entities;
 using Smart.Infrastructure.Persistence.Context;
+using Smart.Infrastructure.Persistence.Repositories.Clinico;
 
 namespace Smart.Infrastructure.Persistence.Repositories
 {
@@ -125,18 +126,7 @@ namespace Smart.Infrastructure.Persistence.Repositories
                 .FirstOrDefaultAsync(x => x.UsrLogin == usrLogin);
         }
 
-        /// <summary>
-        /// Provider linked to the login through Usr.UsrPsv, or null.
-        /// </summary>
-        public async Task<Psv?> BuscarPrestadorPorUsuarioAsync(string usrLogin)
-        {
-            return await (from u in _context.Usrs
-                          join p in _context.Psvs on u.UsrPsv equals p.PsvCod
-                          where u.UsrLogin == usrLogin
-                          select p)
-                          .AsNoTracking()
-                          .FirstOrDefaultAsync();
-        }
+        public async Task<Psv?> BuscarPrestadorPorUsuarioAsync(string usrLogin) => await GetPsvByUsuarioAsync(usrLogin);
 
         public async Task<Psv?> BuscarPrestadorAtualAsync(string usrLogin) => await BuscarPrestadorPorUsuarioAsync(usrLogin);
 
@@ -454,36 +444,7 @@ namespace Smart.Infrastructure.Persistence.Repositories
 
         public async Task AdicionarIniUsrAsync(IniUsr iniUsr) => await _context.IniUsrs.AddAsync(iniUsr);
 
-        /// <summary>
-        /// The latest patient version at or before the date, then the earliest after it, then the
-        /// earliest overall; null when the patient has no version row.
-        /// </summary>
-        public async Task<int?> ObterPacVersaoPorDataAsync(int pacReg, DateTime data)
-        {
-            var pacVersao = await _context.Tbhs
-                .Where(x => x.PacReg == pacReg && x.PacVersaoDtHr <= data)
-                .OrderByDescending(x => x.PacVersaoDtHr)
-                .Select(x => (int?)x.PacVersao)
-                .FirstOrDefaultAsync();
-
-            if (pacVersao != null)
-                return pacVersao;
-
-            pacVersao = await _context.Tbhs
-                .Where(x => x.PacReg == pacReg && x.PacVersaoDtHr >= data)
-                .OrderBy(x => x.PacVersaoDtHr)
-                .Select(x => (int?)x.PacVersao)
-                .FirstOrDefaultAsync();
-
-            if (pacVersao != null)
-                return pacVersao;
-
-            return await _context.Tbhs
-                .Where(x => x.PacReg == pacReg)
-                .OrderBy(x => x.PacVersaoDtHr)
-                .Select(x => (int?)x.PacVersao)
-                .FirstOrDefaultAsync();
-        }
+        public async Task<int?> ObterPacVersaoPorDataAsync(int pacReg, DateTime data) => await new DiagnosticoRepository(_context).ObterPacVersaoPorDataAsync(pacReg, data);
 
         /// <summary>
         /// Layouts of the form that are not deleted, each with its converted web layout when one
@@ -511,29 +472,10 @@ namespace Smart.Infrastructure.Persistence.Repositories
 
         public async Task AtualizarLdwAsync(Ldw ldw) => _context.Ldws.Update(ldw);
 
-        public async Task<SscSmkFree?> BuscarSmkFreeAsync(string smkCod, string smkTipo)
-        {
-            return await _context.SscSmkFrees
-                .AsNoTracking()
-                .Where(x => x.SmkCod == smkCod && x.SmkTipo == smkTipo)
-                .FirstOrDefaultAsync();
-        }
+        public async Task<SscSmkFree?> BuscarSmkFreeAsync(string smkCod, string smkTipo) => await new GratuidadeRepository(_context).BuscarSmkFreeAsync(smkCod, smkTipo);
 
-        /// <summary>
-        /// Counts the patient's undeleted uses of the service registered from dtInicio up to the
-        /// end of dtFimConsulta's day.
-        /// </summary>
         public async Task<int> ContarGratuidadeServico(string smkCod, string smkTipo, int pacReg, DateTime dtInicio, DateTime dtFimConsulta)
-        {
-            return await _context.Ssc
-                .Where(x => x.PacReg == pacReg
-                         && x.SscDtReg >= dtInicio
-                         && x.SscDtReg < dtFimConsulta.Date.AddDays(1)
-                         && x.SscCod == smkCod
-                         && x.SscTipo == smkTipo
-                         && x.SscDelLogica == "N")
-                .CountAsync();
-        }
+            => await new GratuidadeRepository(_context).ContarGratuidadeServico(smkCod, smkTipo, pacReg, dtInicio, dtFimConsulta);
 
         /// <summary>
         /// The patient's stored descriptor values (Vdf); the entity has no timestamp, so the row of

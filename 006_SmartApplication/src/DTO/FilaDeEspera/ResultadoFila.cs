@@ -9,7 +9,5 @@ namespace Smart.Application.DTO.FilaDeEspera
     {
         public int pacReg { get; set; }
         public DateTime? dthrChegada { get; set; }
-        public string Prefixo { get; set; }
-        public int PsvTotem { get; set; }
     }
 }

@@ -64,7 +64,8 @@ namespace Smart.Application.Interfaces.Repositories
         /// </summary>
         Task<(int pacReg, DateTime dthrChegada)> ObterProximoAsync(string strCod, int psvCod, DateTime dthrIni, DateTime dthrFim, DateTime dthrChegadaAtual, int pacRegAtual);
         Task<ResultadoPrefixo?> ObterProximoPrefixoAsync(int psvCod, DateTime dthrIni, DateTime dthrFim);
-        Task<ResultadoFila?> ObterProximoPorPrefixoAsync(string strCod, int psvCod, DateTime dthrIni, DateTime dthrFim);
+        Task<ResultadoPrefixo?> ObterProximoPorPrefixoAsync(string strCod, int psvCod, DateTime dthrIni, DateTime dthrFim);
+        Task<ResultadoFila?> ObterProximoPreferencialAsync(string strCod, int psvCod, DateTime dthrIni, DateTime dthrFim);
         /// <summary>
         /// Returns the queue period for a sector from a given range; the one-argument overload at
         /// the end derives it from the sector alone.

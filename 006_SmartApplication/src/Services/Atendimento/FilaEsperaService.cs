@@ -591,7 +591,21 @@ public sealed class FilaEsperaService
 
     public async Task<ResultadoFila> ObterProximoPorPrefixoAsync(string strCod, int psvCod, DateTime dthrIni, DateTime dthrFim)
     {
-        return await _filaEsperaRepository.ObterProximoPorPrefixoAsync(strCod, psvCod, dthrIni, dthrFim);
+        // The first preferential entry of the sector; else of the sector cut at '='; else patient
+        // 0 with no arrival, so the caller keeps its own.
+        var FleNra = await _filaEsperaRepository.ObterProximoPreferencialAsync(strCod, psvCod, dthrIni, dthrFim);
+        if (FleNra != null)
+        {
+            return FleNra;
+        }
+
+        int posIgual = strCod.IndexOf('=');
+        if (posIgual <= 0)
+            posIgual = strCod.Length;
+        strCod = strCod[..posIgual];
+
+        return await _filaEsperaRepository.ObterProximoPreferencialAsync(strCod, psvCod, dthrIni, dthrFim)
+            ?? new ResultadoFila { pacReg = 0, dthrChegada = default };
     }
 
     public async Task<ResultadoPrefixo> ObterProximoPrefixoAsync( int psvCod, DateTime dthrIni, DateTime dthrFim)
