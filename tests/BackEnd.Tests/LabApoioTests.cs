@@ -3,6 +3,7 @@ using System.Net;
 using System.Net.Http.Headers;
 using System.Net.Http.Json;
 using System.Text.Json;
+using System.Text.Json.Nodes;
 using Microsoft.EntityFrameworkCore;
 using Microsoft.Extensions.DependencyInjection;
 using Smart.Application.DTO.Laboratorio;
@@ -263,6 +264,116 @@ public class LabApoioTests : IClassFixture<LabApoioFactory>
         var linha = Assert.Single(exameResposta.Resultados);
         Assert.Equal(("HEMACIAS", "4001001", "4,50", metodo, unidade), (linha.Atributo, linha.LinhaResultado, linha.Resultado, linha.Metodo, linha.Unidade));
         Assert.Equal("JVBERi0xLjQ=", exameResposta.Pdf);
+    }
+
+    /// <summary>
+    /// A returning patient whose external code starts with 2 to 9 is found again: the code is
+    /// written where the search looks (slot 3 for "3…", an npp row for "7…").
+    /// </summary>
+    [Theory]
+    [InlineData("3880700", "880701", "880702")]
+    [InlineData("7880710", "880711", "880712")]
+    public async Task ImportarRequisicao_PacienteQueVolta_ComCodigoDe2a9_ReaproveitaOCadastro(string codigoPaciente, string primeiraLis, string segundaLis)
+    {
+        var dados = await DadosDoSeedAsync();
+        var cliente = await ClienteAsync();
+
+        foreach (var (codigoLis, coleta) in new[] { (primeiraLis, "2025-01-10 09:30:00"), (segundaLis, "2025-02-10 09:30:00") })
+        {
+            var resposta = await cliente.PostAsync("/LabApoio/importar-requisicao", Requisicao(dados, codigoLis, "PACIENTE QUE VOLTA " + codigoPaciente, codigoPaciente: codigoPaciente, dataColeta: coleta));
+            Assert.True(resposta.StatusCode == HttpStatusCode.OK, await resposta.Content.ReadAsStringAsync());
+        }
+
+        var numeros = new[] { int.Parse(primeiraLis), int.Parse(segundaLis) };
+        Assert.Single(Banco(db => db.Osms.AsNoTracking().Where(o => numeros.Contains(o.OsmNum)).Select(o => o.OsmPac).Distinct().ToList()));
+        Assert.Single(Banco(db => db.Pacs.AsNoTracking().Where(p => p.PacNome == "PACIENTE QUE VOLTA " + codigoPaciente).ToList()));
+    }
+
+    /// <summary>
+    /// Two requisitions (two codigo_lis, each numbering its item 1) in one POST make two orders,
+    /// each with its own exam and record.
+    /// </summary>
+    [Fact]
+    public async Task ImportarRequisicao_DuasRequisicoes_CriaUmaOsParaCada()
+    {
+        var dados = await DadosDoSeedAsync();
+        var corpo = JsonNode.Parse(await Requisicao(dados, "880801", "PACIENTE DUAS REQUISICOES").ReadAsStringAsync());
+        var segunda = corpo["entidade"]["solicitacao"][1];
+        segunda["codigo_lis"] = "880802";
+        segunda["amostra"]["exame"]["num_item"] = "1";
+
+        var resposta = await (await ClienteAsync()).PostAsync("/LabApoio/importar-requisicao", new StringContent(corpo.ToJsonString(), System.Text.Encoding.UTF8, "application/json"));
+
+        Assert.True(resposta.StatusCode == HttpStatusCode.OK, await resposta.Content.ReadAsStringAsync());
+        var serie = short.Parse(dados.Entidade);
+        Banco(db =>
+        {
+            foreach (var (numero, exame) in new[] { (880801, dados.Exames[0]), (880802, dados.Exames[1]) })
+            {
+                Assert.True(db.Osms.Any(o => o.OsmSerie == serie && o.OsmNum == numero));
+                Assert.Equal(exame, db.Smms.AsNoTracking().Single(s => s.SmmOsmSerie == serie && s.SmmOsm == numero).SmmCod.Trim());
+                Assert.Equal(exame, db.Rcls.AsNoTracking().Single(r => r.RclOsmSerie == serie && r.RclOsm == numero).RclCod.Trim());
+            }
+            return 0;
+        });
+    }
+
+    /// <summary>
+    /// Each exam of the order is read with its own attributes, so every exam returns its value.
+    /// </summary>
+    [Fact]
+    public async Task Resultado_OsComDoisExames_DevolveOValorDeCadaExame()
+    {
+        var dados = await DadosDoSeedAsync();
+        var cliente = await ClienteAsync();
+        var importacao = await cliente.PostAsync("/LabApoio/importar-requisicao", Requisicao(dados, "880901", "PACIENTE DOIS RESULTADOS"));
+        Assert.True(importacao.StatusCode == HttpStatusCode.OK, await importacao.Content.ReadAsStringAsync());
+
+        var serie = short.Parse(dados.Entidade);
+        var atributos = new[] { (4011, "GLICOSE", dados.Exames[0], "@#4011@1%4500@"), (4012, "UREIA", dados.Exames[1], "@#4012@1%12000@") };
+        Banco(db =>
+        {
+            foreach (var (dsc, rotulo, exame, texto) in atributos)
+            {
+                db.Dscs.Add(new Dsc { DscCod = dsc, DscTipo = "S", DscRot = rotulo });
+                db.Atrs.Add(new Atr { AtrDsc = dsc, AtrNum = 1, AtrRot = rotulo, AtrTipo = "V", AtrForm = "0,00" });
+                db.Dics.Add(new Dic { DicTpsmk = "S", DicSmk = exame, DicDsc = dsc, DicN1 = 1 });
+                foreach (var rcl in db.Rcls.Where(r => r.RclOsmSerie == serie && r.RclOsm == 880901 && r.RclCod == exame))
+                {
+                    rcl.RclStat = "L";
+                    rcl.RclDthrLib = DateTime.Now;
+                    rcl.RclTxt = texto;
+                }
+            }
+            return db.SaveChanges();
+        });
+
+        var resposta = await cliente.PostAsJsonAsync("/Resultado", new { codigo_lis = "880901", codigo_entidade = dados.Entidade });
+
+        var corpo = await resposta.Content.ReadAsStringAsync();
+        Assert.True(resposta.StatusCode == HttpStatusCode.OK, corpo);
+        var exames = JsonSerializer.Deserialize<DTOResultadoResponse>(corpo).Solicitacoes.Single().Exames;
+        Assert.Equal(("GLICOSE", "4,50"), exames.Where(e => e.Codigo.Trim() == dados.Exames[0]).Select(e => Assert.Single(e.Resultados)).Select(r => (r.Atributo, r.Resultado)).Single());
+        Assert.Equal(("UREIA", "12,00"), exames.Where(e => e.Codigo.Trim() == dados.Exames[1]).Select(e => Assert.Single(e.Resultados)).Select(r => (r.Atributo, r.Resultado)).Single());
+    }
+
+    /// <summary>
+    /// A login typed in lower case signs in, its token carries the stored login, and an import
+    /// made with that token is saved.
+    /// </summary>
+    [Fact]
+    public async Task Login_EmMinusculas_TokenLevaOLoginGuardadoEImportaRequisicao()
+    {
+        var (login, senha) = ParceiroDoSeed();
+        var cliente = _factory.CreateClient();
+        var entrada = await cliente.PostAsJsonAsync("/api/Auth/login", new AuthRequestDto { Usuario = login.ToLowerInvariant(), Senha = senha });
+        var token = (await entrada.Content.ReadFromJsonAsync<DTOAuthResponse>()).Token;
+        Assert.Equal(login, new JwtSecurityTokenHandler().ReadJwtToken(token).Claims.Single(c => c.Type == "Usuario").Value);
+        cliente.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Bearer", token);
+
+        var resposta = await cliente.PostAsync("/LabApoio/importar-requisicao", Requisicao(await DadosDoSeedAsync(), "881001", "PACIENTE LOGIN MINUSCULO"));
+
+        Assert.True(resposta.StatusCode == HttpStatusCode.OK, await resposta.Content.ReadAsStringAsync());
     }
 
     private sealed record DadosSeed(string Entidade, List<string> Exames, string Material);

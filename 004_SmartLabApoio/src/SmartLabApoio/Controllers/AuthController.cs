@@ -46,8 +46,8 @@ namespace SmartLabApoio.Controllers
                     });
                 }
 
-                // Gere o token JWT
-                var jwt = _authService.GerarJwtToken(request.Usuario);
+                // Gere o token JWT, with the login as the sign-in looked it up (and stored it)
+                var jwt = _authService.GerarJwtToken(request.Usuario.Trim().ToUpperInvariant());
 
                 return Ok(new DTOAuthResponse
                 {

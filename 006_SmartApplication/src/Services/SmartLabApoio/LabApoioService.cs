@@ -248,28 +248,31 @@ namespace Smart.Application.Services.SmartLabApoio
             List<DTOPaciente> pac,
             Dictionary<string, DTOPrestador> medicosDict)
         {
-            var solicitacao = request.Entidade?.Solicitacao;
-            // Without a single Solicitacao nothing is ordered, even when the Solicitacoes list
-            // holds exams.
-            if (solicitacao == null) return;
-
-            try
+            // Entries with the same codigo_lis are one requisition: each requisition is ordered on
+            // its own, as a request holding only its entries.
+            foreach (var grupo in (request.Entidade?.Solicitacoes ?? new()).GroupBy(s => s.CodigoLis))
             {
-                DTONovaOs novaOs = await MontarNovaOsAsync(request, pac, medicosDict);
+                var requisicao = new DTOSolicitacoesRequest { Entidade = new DTOEntidade { Codigo = request.Entidade.Codigo, Solicitacoes = grupo.ToList() } };
+                var solicitacao = requisicao.Entidade.Solicitacao;
 
-                var itensOs = await MontarItensAsync(request, novaOs, medicosDict);
-                novaOs.itens = itensOs;
-            
-                // GravarAsync has to run before the clinical entries are created, because they
-                // copy the order series, number and item numbers that it sets.
-                await _osService.GravarAsync(novaOs, false, "O");
+                try
+                {
+                    DTONovaOs novaOs = await MontarNovaOsAsync(requisicao, pac, medicosDict);
 
-                await CriarRegistrosClinicosPorItensAsync(novaOs);
-            }
-            catch (Exception ex)
-            {
-                throw new SmartErrorException(
-                    $"Erro ao processar OS {solicitacao.CodigoLis}: {ex.Message}");
+                    var itensOs = await MontarItensAsync(requisicao, novaOs, medicosDict);
+                    novaOs.itens = itensOs;
+
+                    // GravarAsync has to run before the clinical entries are created, because they
+                    // copy the order series, number and item numbers that it sets.
+                    await _osService.GravarAsync(novaOs, false, "O");
+
+                    await CriarRegistrosClinicosPorItensAsync(novaOs);
+                }
+                catch (Exception ex)
+                {
+                    throw new SmartErrorException(
+                        $"Erro ao processar OS {solicitacao.CodigoLis}: {ex.Message}");
+                }
             }
         }
         
@@ -831,7 +834,12 @@ namespace Smart.Application.Services.SmartLabApoio
                     PacSexo = sexo,
                     PacNasc = dataNascimento,
                     PacCnv = convenio,
-                    PacRegExterno1 = registroOrigem,
+                    // The code is written where the search above looks for it: slot 1 to 4 by its
+                    // first digit, else an npp row (below).
+                    PacRegExterno1 = prontAlfa == "1" ? registroOrigem : null,
+                    PacRegExterno2 = prontAlfa == "2" ? registroOrigem : null,
+                    PacRegExterno3 = prontAlfa == "3" ? registroOrigem : null,
+                    PacRegExterno4 = prontAlfa == "4" ? registroOrigem : null,
                     PacDreg = DateTime.Now,
                     PacNumcpf = p.PacNumcpf,
                     PacFone = p.PacFone,
@@ -851,6 +859,8 @@ namespace Smart.Application.Services.SmartLabApoio
                 try
                 {
                     await _labApoioRepository.Insert(pacNovo);
+                    if (registroOrigem.HasValue && prontAlfa is not ("1" or "2" or "3" or "4"))
+                        await _labApoioRepository.InsertNpp(new Npp { NppPacReg = novoPacReg, NppPront = registroOrigem.Value, NppStrCod = "STR", NppProntAlfa = prontStrParaParse });
                     await _unitOfWork.CommitAsync();
 
                     return await BuscarPorRegistroAsync(novoPacReg)
@@ -921,8 +931,7 @@ namespace Smart.Application.Services.SmartLabApoio
         
         /// <summary>
         /// Returns the released results for one order, keyed by the entity-code series and the
-        /// digits of the LIS code. Attribute definitions are loaded from the first result's exam
-        /// only and are applied to every exam.
+        /// digits of the LIS code. Each exam is read with its own attribute definitions.
         /// </summary>
         public async Task<DTOResultadoResponse> BuscarResultadoOsAsync(
             DTOSolicitacaoResultadoRequest request)
@@ -950,18 +959,6 @@ namespace Smart.Application.Services.SmartLabApoio
 
             if (resultados == null || !resultados.Any())
                 throw new SmartErrorException("Nenhuma ordem de serviço liberada foi encontrada para os dados informados.");
-
-            var codExame = resultados.FirstOrDefault()?.RclCod;
-            
-            List<DTOAtributoResultado> atributos;
-            if (codExame != null)
-            {
-                atributos = await _labApoioRepository.BuscarAtributosAsync(codExame);
-            }
-            else
-            {
-                atributos = new List<DTOAtributoResultado>();
-            }
 
             var paciente = await BuscarPorRegistroAsync(resultados.FirstOrDefault().RclPac);
 
@@ -992,7 +989,7 @@ namespace Smart.Application.Services.SmartLabApoio
 
             foreach (var item in resultados)
             {
-                var exame = await MontarExame(item, atributos);
+                var exame = await MontarExame(item, await _labApoioRepository.BuscarAtributosAsync(item.RclCod));
                 examesResponse.Add(exame);
             }
             
