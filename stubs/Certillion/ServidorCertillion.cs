@@ -2,7 +2,7 @@
 // CertificadoDigitalService's token check calls it: ExecuteTokenCmd (TOKEN_STATUS) answers whether
 // the user's token was released, and SimpleSignature releases it when the OTP matches the one the
 // stand-in was given for that CPF (StatusCode 100), else refuses it as a wrong password (223).
-// Any other operation is answered 501.
+// Any other operation is answered 501. Each request is printed with its answer.
 using System.Net;
 using System.Text;
 using System.Xml.Linq;
@@ -39,6 +39,7 @@ public sealed class ServidorCertillion : IDisposable
                 corpo = await leitor.ReadToEndAsync();
 
             var (status, resposta) = Responder(corpo);
+            Console.WriteLine($"{contexto.Request.HttpMethod} {contexto.Request.Url!.AbsolutePath} → {status} {resposta}");
             var bytes = Encoding.UTF8.GetBytes(resposta);
             contexto.Response.StatusCode = status;
             contexto.Response.ContentType = "text/xml; charset=utf-8";

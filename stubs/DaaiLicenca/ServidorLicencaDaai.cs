@@ -1,6 +1,6 @@
 // Stand-in for the dictation (DAAI) licence server that DaaiLicencaService calls at DAAI_CFG's
 // authentication (daai_cfg_urla) and usage (daai_cfg_urlr) addresses. A licence server's stand-in
-// always refuses: every request is kept (path and body) and answered 403 with success=false.
+// always refuses: every request is kept and printed (path and body) and answered 403 with success=false.
 using System.Net;
 using System.Text;
 
@@ -38,6 +38,7 @@ public sealed class ServidorLicencaDaai : IDisposable
             {
                 var corpo = await leitor.ReadToEndAsync();
                 lock (_recebidos) _recebidos.Add((contexto.Request.Url!.AbsolutePath, corpo));
+                Console.WriteLine($"{contexto.Request.HttpMethod} {contexto.Request.Url.AbsolutePath} → 403 {corpo}");
             }
 
             var resposta = Encoding.UTF8.GetBytes("{\"success\":false,\"message\":\"Licença recusada.\"}");

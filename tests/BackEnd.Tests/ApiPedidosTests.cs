@@ -6,7 +6,7 @@ using Microsoft.EntityFrameworkCore;
 using Microsoft.Extensions.DependencyInjection;
 using Smart.Domain.Entities;
 using Smart.Infrastructure.Persistence.Context;
-using Smart.VelvibexConnect;
+using Smart.ServidorIntegracao;
 
 namespace BackEnd.Tests;
 
@@ -399,7 +399,7 @@ public class ApiPedidosTests : IClassFixture<SmartApiFactory>
     }
 
     /// <summary>
-    /// An approved budget goes to the SIGOP integration server (stand-in stubs/VelvibexConnect at the
+    /// An approved budget goes to the SIGOP integration server (stand-in stubs/ServidorIntegracao at the
     /// WEB/PXCON_* settings) with its items, and is marked synchronized only when the server takes it.
     /// </summary>
     [Theory]
@@ -408,7 +408,7 @@ public class ApiPedidosTests : IClassFixture<SmartApiFactory>
     [InlineData("aguardando", "segredo", 490, null, "Orçamento não aprovado")]
     public async Task Orcamento_SincronizaComOSigop_SoQuandoAprovadoEAceito(string situacao, string senha, int status, string sincronizado, string mensagem)
     {
-        using var sigop = new ServidorVelvibexConnect("smart", "segredo", "/api/orcamento");
+        using var sigop = new ServidorIntegracao("smart", "segredo", "/api/orcamento");
         Ini("WEB", "PXCON_URL", sigop.Endereco);
         Ini("WEB", "PXCON_ORP", "/api/orcamento");
         Ini("WEB", "PXUSR", "smart");

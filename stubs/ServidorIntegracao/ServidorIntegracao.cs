@@ -1,16 +1,16 @@
-// Stand-in for the VelvibexConnect integration server (the SIGOP side) that Smart.Api sends approved
-// budgets to: VelvibexConnectService.EnviaOrcamentoSigop posts the budget as JSON to
+// Stand-in for the integration server that Smart.Api sends approved budgets to: the budget sync
+// (OrcamentoController's sincronizar route) posts the budget as JSON to
 // ini WEB/PXCON_URL + WEB/PXCON_ORP with Basic authentication (WEB/PXUSR, WEB/PXPWD) and only reads
 // the status code. This server checks the credentials (401 otherwise), reads the budget (400 when it
-// has no code or no items) and keeps the last one received for each budget code.
+// has no code or no items), keeps the last one received for each budget code and prints each request.
 using System.Net;
 using System.Net.Sockets;
 using System.Text;
 using System.Text.Json;
 
-namespace Smart.VelvibexConnect;
+namespace Smart.ServidorIntegracao;
 
-public sealed class ServidorVelvibexConnect : IDisposable
+public sealed class ServidorIntegracao : IDisposable
 {
     private readonly HttpListener _listener = new();
     private readonly string _autorizacao;
@@ -21,7 +21,7 @@ public sealed class ServidorVelvibexConnect : IDisposable
 
     /// <param name="caminhoOrcamento">The budget endpoint, as set in WEB/PXCON_ORP.</param>
     /// <param name="porta">0 takes a free port.</param>
-    public ServidorVelvibexConnect(string usuario, string senha, string caminhoOrcamento, int porta = 0)
+    public ServidorIntegracao(string usuario, string senha, string caminhoOrcamento, int porta = 0)
     {
         _autorizacao = "Basic " + Convert.ToBase64String(Encoding.UTF8.GetBytes(usuario + ":" + senha));
         _caminhoOrcamento = caminhoOrcamento;
@@ -53,6 +53,7 @@ public sealed class ServidorVelvibexConnect : IDisposable
             catch (Exception) { return; }
 
             var (status, mensagem) = await ReceberAsync(contexto.Request);
+            Console.WriteLine($"{contexto.Request.HttpMethod} {contexto.Request.Url!.AbsolutePath} → {(int)status} {mensagem}");
             var resposta = Encoding.UTF8.GetBytes(JsonSerializer.Serialize(new { mensagem }));
             contexto.Response.StatusCode = (int)status;
             contexto.Response.ContentType = "application/json";
