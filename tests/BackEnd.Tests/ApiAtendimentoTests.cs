@@ -67,13 +67,47 @@ public class ApiAtendimentoTests : IClassFixture<SmartApiFactory>
         Assert.Equal(new[] { esperado }, json.RootElement.EnumerateArray().Select(p => p.GetProperty("pacReg").GetInt32()));
     }
 
-    [Fact]
-    public async Task Paciente_BuscaSemFiltro_RespondeAviso490()
+    [Theory]
+    [InlineData("{\"pacReg\":0,\"pacPront\":0,\"pacNome\":\"\",\"buscaResumida\":true}")]
+    [InlineData("{}")]
+    public async Task Paciente_BuscaSemFiltro_RespondeAviso490(string filtro)
     {
-        var resposta = await Cliente().PostAsJsonAsync("/Paciente", new { pacReg = 0, pacPront = 0, pacNome = "", buscaResumida = true });
+        var resposta = await Cliente().PostAsync("/Paciente", new StringContent(filtro, System.Text.Encoding.UTF8, "application/json"));
 
         Assert.Equal(490, (int)resposta.StatusCode);
         Assert.Contains("necessário informar algum filtro", await resposta.Content.ReadAsStringAsync());
+    }
+
+    [Fact]
+    public async Task Paciente_Busca_ResumoTrazASubstanciaDaAlergia()
+    {
+        NovoPaciente(7041, "ELISA ALERGICA", null);
+        Banco(db =>
+        {
+            if (db.Apps.Any(a => a.AppId == 7041))
+                return 0;
+            db.Taps.Add(new Tap { TapCod = "T41", TapDescr = "ALERGIA 41", TapTipo = "A", TapDelLogica = "N", TapIndDefinitivo = "S", TapAcao = "N", TapUtc = "-03:00", TapIndVerao = "N", TapSexo = "A" });
+            db.Pats.Add(new Pat { PatCod = "P41", PatNome = "DIPIRONA 41", PatIndAntib = "N", PatIndDisp = "S" });
+            db.Apps.Add(new App { AppId = 7041, AppPacReg = 7041, AppHspNum = 0, AppTipoReg = "TAP", AppTipo = "A", AppTapCod = "T41", AppPatCod = "P41", AppChvInt = 7041, AppChv = "7041", AppInativo = "N", AppRegDthr = DateTime.Today, AppRegUsrLogin = "ADMIN" });
+            return db.SaveChanges();
+        });
+
+        var resposta = await Cliente().PostAsJsonAsync("/Paciente", new { pacReg = 7041 });
+
+        Assert.Equal(HttpStatusCode.OK, resposta.StatusCode);
+        using var json = JsonDocument.Parse(await resposta.Content.ReadAsStringAsync());
+        Assert.Equal("DIPIRONA 41", Assert.Single(json.RootElement.EnumerateArray()).GetProperty("alergiasAtivasTexto").GetString());
+    }
+
+    // The diagnoses of /Paciente/diagnostico are rows without a table of their own, read through
+    // SQL that needs SQL Server's dbo.ObterPaciente; here only the program's model is looked at.
+    [Fact]
+    public void Paciente_Diagnostico_OModeloTemAsLinhasSemChave()
+    {
+        var tipos = Banco(db => new[] { typeof(Smart.Application.DTO.Clinico.DTODiagnosticoDetalhe), typeof(Smart.Application.DTO.Clinico.DTODpdDetalhe) }
+            .Select(t => db.Model.FindEntityType(t)).ToList());
+
+        Assert.All(tipos, t => Assert.True(t != null && t.FindPrimaryKey() == null && t.GetTableName() == null));
     }
 
     [Theory]
@@ -305,6 +339,34 @@ public class ApiAtendimentoTests : IClassFixture<SmartApiFactory>
         Assert.Equal(primeira.FleDthrAtendimento, segunda.FleDthrAtendimento);
     }
 
+    // The list holds the chosen provider's entries only, finished ones ("X") only when asked for,
+    // and only the named patient's when one is named.
+    [Theory]
+    [InlineData("", new[] { 7281 })]
+    [InlineData("&ckPacienteAtendido=true", new[] { 7281, 7282 })]
+    [InlineData("&ckPacienteAtendido=true&paciente=encerrada 7282", new[] { 7282 })]
+    public async Task Fila_Lista_SoOPrestadorOPacienteEOsAtendidosPedidos(string filtro, int[] esperados)
+    {
+        Banco(db =>
+        {
+            if (db.Psvs.Any(p => p.PsvCod == 7281))
+                return 0;
+            db.Psvs.AddRange(new Psv { PsvCod = 7281, PsvNome = "PRESTADOR 7281", PsvApel = "DR 7281", PsvTipo = "M" }, new Psv { PsvCod = 7282, PsvNome = "PRESTADOR 7282", PsvApel = "DR 7282", PsvTipo = "M" });
+            foreach (var (pacReg, psvCod, status) in new[] { (7281, 7281, "A"), (7282, 7281, "X"), (7283, 7282, "A") })
+            {
+                NovoPaciente(pacReg, (status == "X" ? "LIVIA ENCERRADA " : "LIVIA FILA ") + pacReg, null);
+                db.Fles.Add(new Fle { FlePacReg = pacReg, FleDthrChegada = DateTime.Today.AddHours(4), FlePsvCod = psvCod, FleStrCod = Setor, FleStatus = status, FleOrdem = 1, FleUsrLogin = "ADMIN" });
+            }
+            return db.SaveChanges();
+        });
+
+        var resposta = await Cliente().GetAsync($"/FilaDeEspera?psvCod=7281&inicioPeriodo={Data(DateTime.Today)}&fimPeriodo={Data(DateTime.Today.AddDays(1).AddSeconds(-1))}&setor={Setor}{filtro}");
+
+        Assert.Equal(HttpStatusCode.OK, resposta.StatusCode);
+        using var json = JsonDocument.Parse(await resposta.Content.ReadAsStringAsync());
+        Assert.Equal(esperados, json.RootElement.EnumerateArray().Select(f => f.GetProperty("pacReg").GetInt32()).Order());
+    }
+
     [Fact]
     public async Task Fila_ListarPrestadores_SoOsDeEscopoPublicoQueAtendem()
     {
@@ -397,6 +459,19 @@ public class ApiAtendimentoTests : IClassFixture<SmartApiFactory>
         Assert.Equal(HttpStatusCode.OK, resposta.StatusCode);
         using var json = JsonDocument.Parse(await resposta.Content.ReadAsStringAsync());
         Assert.Equal(("S", "N"), (json.RootElement.GetProperty("configPedInt").GetString(), json.RootElement.GetProperty("configPedExt").GetString()));
+    }
+
+    [Fact]
+    public async Task Util_AtualizaConfigImpressao_GravaOQueAConsultaLeDeVolta()
+    {
+        var cliente = Cliente();
+
+        var gravar = await cliente.PostAsJsonAsync("/Util/atualiza-config-impressao", new { configSeparaIntExt = "S", configPedInt = "S", configPedExt = "N", configSeparaTipo = "S" });
+        var resposta = await cliente.GetAsync("/Util/config-impressao?usrLogin=ADMIN");
+
+        Assert.Equal((HttpStatusCode.OK, HttpStatusCode.OK), (gravar.StatusCode, resposta.StatusCode));
+        using var json = JsonDocument.Parse(await resposta.Content.ReadAsStringAsync());
+        Assert.Equal(new[] { "S", "S", "N", "S" }, new[] { "configSeparaIntExt", "configPedInt", "configPedExt", "configSeparaTipo" }.Select(c => json.RootElement.GetProperty(c).GetString()));
     }
 
     // Calling the next patient of a provider with totem prefixes: the preferential entry that

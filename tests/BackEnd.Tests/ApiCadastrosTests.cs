@@ -435,6 +435,16 @@ public class ApiCadastrosTests : IClassFixture<SmartApiFactory>
         Assert.Equal(new[] { "Z16" }, favoritos.RootElement.EnumerateArray().Select(c => c.GetProperty("cidCod").GetString()).ToArray());
     }
 
+    [Fact]
+    public async Task Cid_BuscaTrazOTipoDoCodigo()
+    {
+        Garantir(db => db.Cids.Any(c => c.CidCod == "Y16"), db => db.Cids.Add(new Cid { CidCod = "Y16", CidTip = "S", CidNome = "MOLESTIA TIPADA" }));
+
+        using var busca = await Json(await Cliente().GetAsync("/Cid?busca=molestia tipada"));
+
+        Assert.Equal("S", Assert.Single(busca.RootElement.EnumerateArray()).GetProperty("cidTip").GetString()?.Trim());
+    }
+
     // ---- 17 Users, access, settings, colours ---------------------------------------------------
 
     [Fact]
@@ -532,6 +542,21 @@ public class ApiCadastrosTests : IClassFixture<SmartApiFactory>
         Assert.Equal(HttpStatusCode.OK, inativar.StatusCode);
         Assert.Equal(HttpStatusCode.BadRequest, inativarDenovo.StatusCode);
         Assert.Equal(JsonValueKind.Null, depois.RootElement.GetProperty("dados").ValueKind);
+    }
+
+    [Fact]
+    public async Task Customizacao_CoresGravadasDepoisDeInativadasVoltamAtivas()
+    {
+        var cliente = Cliente();
+
+        await cliente.PostAsJsonAsync("/Customizacao/gravar-cores", new { str = "C17", dados = "{\"cor\":\"#fff\"}" });
+        await cliente.PatchAsync("/Customizacao/inativar?str=C17", null);
+        var gravar = await cliente.PostAsJsonAsync("/Customizacao/gravar-cores", new { str = "C17", dados = "{\"cor\":\"#123\"}" });
+        using var cores = await Json(await cliente.GetAsync("/Customizacao/consultar-cores?str=C17"));
+
+        Assert.Equal(HttpStatusCode.OK, gravar.StatusCode);
+        Assert.Equal("{\"cor\":\"#123\"}", cores.RootElement.GetProperty("dados").GetString());
+        Assert.Equal(1, Banco(db => db.Lcs.Count(l => l.LcsStr == "C17")));
     }
 
     [Fact]

@@ -136,7 +136,8 @@ namespace Smart.Api.Shared.Extensoes
                 Ambiente = claimsSmart["environment"],
                 Usuario = claimsSmart["usr"],
                 Unidade = claimsSmart["unidade"],
-                Senha = UtilFormatarDados.Encrypt(claimsSmart["usr_senha"])
+                Senha = UtilFormatarDados.Encrypt(claimsSmart["usr_senha"]),
+                Host = context.Request.Host.Host
             };
 
             // Verifica se a chave 'grsesid' existe no dicionário
@@ -227,7 +228,7 @@ namespace Smart.Api.Shared.Extensoes
             IEnumerable<Claim>? claims = (controller.HttpContext.User.Identity as ClaimsIdentity).Claims;
 
 
-            var claimsSmart = new ClaimsSmart();
+            var claimsSmart = new ClaimsSmart { Host = controller.HttpContext.Request.Host.Host };
 
             var json = claims?.FirstOrDefault(c => c.Type == "dados")?.Value;
             try

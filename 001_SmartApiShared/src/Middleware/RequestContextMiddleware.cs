@@ -58,7 +58,9 @@ public sealed class RequestContextMiddleware
                         Unidade = unidade,
                         Usuario = usuario,
                         Senha = usr_senha,
-                        Setor = setor
+                        Setor = setor,
+                        // O servidor a que a requisição se dirige, que escolhe as linhas de ini_host.
+                        Host = context.Request.Host.Host
                     };
 
                     // A hora da unidade (FusoHorario.ObterHoraUnidade) vem do fuso do setor logado.

@@ -818,9 +818,12 @@ namespace Smart.Infrastructure.Persistence.Context
                 }
             }
 
-            // Rows of the allergy table function that AlergiaRepository reads with FromSqlRaw: no
-            // table of their own, so they come after the passes that rename tables.
+            // Rows of the allergy table function and of the diagnoses that AlergiaRepository reads
+            // with FromSqlRaw: no table of their own, so they come after the passes that rename
+            // tables.
             modelBuilder.Entity<Smart.Application.DTO.Clinico.DTOAlergiaBrutoResult>().HasNoKey().ToTable((string)null);
+            modelBuilder.Entity<Smart.Application.DTO.Clinico.DTODiagnosticoDetalhe>().HasNoKey().ToTable((string)null);
+            modelBuilder.Entity<Smart.Application.DTO.Clinico.DTODpdDetalhe>().HasNoKey().ToTable((string)null);
         }
 
         protected override void ConfigureConventions(ModelConfigurationBuilder configurationBuilder)

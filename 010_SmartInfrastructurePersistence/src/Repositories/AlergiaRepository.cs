@@ -40,9 +40,14 @@ public class AlergiaRepository : IAlergiaRepository
         int pacReg, int hspNum = 0)
     {
         // SQLite (the stand-in database) runs no table functions: there the patient's allergy alerts
-        // come from APP, as AlertaRepository lists them.
+        // come from APP, as AlertaRepository lists them, with the substance's name where the
+        // patient summary reads it.
         if (_context.Database.IsSqlite())
-            return await new Clinico.AlertaRepository(_context).ListarPorPacienteAsync(pacReg, hspNum, false);
+        {
+            var alertas = await new Clinico.AlertaRepository(_context).ListarPorPacienteAsync(pacReg, hspNum, false);
+            alertas.ForEach(a => a.Substancia = a.SubstanciaDescricao);
+            return alertas;
+        }
 
         // hspNum defaults to 0 and is always passed to dbo.ObterAlergias. The function itself
         // decides what 0 means. HspNum is read from the result but not copied into the detail DTO.

@@ -43,12 +43,12 @@ namespace Smart.Infrastructure.Persistence.Repositories
         }
 
         /// <summary>
-        /// Loads every active licence for the facility into memory and keeps the first.
+        /// Loads the sector's colour row, active or not (the sector is its key), for saving.
         /// </summary>
         public async Task<Lcs?> BuscarLcsPorStrEAtivoComToListAsync(string str)
         {
             var lcs = (await _context.Lcs
-                .Where(x => x.LcsStr.Equals(str) && x.LcsAtivo.Equals("S"))
+                .Where(x => x.LcsStr.Equals(str))
                 .ToListAsync()).FirstOrDefault();
 
             return lcs;

@@ -193,10 +193,11 @@ public class FilaEsperaRepository : IFilaEsperaRepository
     }  
 
     /// <summary>
-    /// Lists the queue rows that arrived between inicioPeriodo and fimPeriodo, with the patient, provider,
-    /// schedule, procedure, insurance and sector joined in. Opcao and setorCod accept '*' as a
-    /// wildcard, and an empty value matches everything. Codigo greater than 0 limits the list to
-    /// one patient.
+    /// Lists the queue rows of the providers in psvCod that arrived between inicioPeriodo and
+    /// fimPeriodo, with the patient, provider, schedule, procedure, insurance and sector joined in.
+    /// setorCod accepts '*' as a wildcard, and an empty value matches everything. A paciente (the
+    /// register or part of the name) limits the list to that patient; finished entries ("X") come
+    /// only with ckPacientesAtendidos.
     /// </summary>
     public async Task<List<DTOFilaDeEsperaListaFila>> BuscaFilaAsync(DTOFilaDeEsperaFiltroFila filtro)
     {
@@ -210,7 +211,7 @@ public class FilaEsperaRepository : IFilaEsperaRepository
 
         // Se filtro por paciente específico: buscar últimos registros (DESC)
         // Se filtro por data: buscar registros mais antigos (ASC)
-        if (filtro.Codigo > 0)
+        if (!string.IsNullOrEmpty(filtro.paciente))
         {
             // Filtro por paciente específico: priorizar últimos atendimentos
             mflSubquery = mflSubquery
@@ -259,9 +260,9 @@ public class FilaEsperaRepository : IFilaEsperaRepository
                 where fila.FleDthrChegada >= filtro.inicioPeriodo 
                       && fila.FleDthrChegada <= filtro.fimPeriodo 
                       && fila.FleStatus != null 
-                      && EF.Functions.Like(fila.FleStatus, !string.IsNullOrEmpty(filtro.Opcao) ? filtro.Opcao.Replace("*", "%") : "%")
+                      && (filtro.ckPacientesAtendidos || fila.FleStatus != "X")
                       && EF.Functions.Like(fila.FleStrCod ?? "", !string.IsNullOrEmpty(filtro.setorCod) ? filtro.setorCod.Replace("*", "%") : "%")
-                      && fila.FlePacReg == (filtro.Codigo > 0 ? filtro.Codigo : fila.FlePacReg)
+                      && filtro.psvCod.Contains(fila.FlePsvCod)
                 join mfl in mflSubquery on fila.FlePacReg equals mfl.MflPacReg into mflGroup
                 from mfl in mflGroup.DefaultIfEmpty()
                 join psv in _context.Psvs on fila.FlePsvCod equals psv.PsvCod
@@ -277,6 +278,7 @@ public class FilaEsperaRepository : IFilaEsperaRepository
                     usrGroup
                 from usr in usrGroup.DefaultIfEmpty()
                 join pac in _context.Pacs on fila.FlePacReg equals pac.PacReg
+                where string.IsNullOrEmpty(filtro.paciente) || fila.FlePacReg.ToString() == filtro.paciente || EF.Functions.Like(pac.PacNome, "%" + filtro.paciente + "%")
                 join smk in smkSubquery on new { Serie = agm.AgmOsmSerie, Num = agm.AgmOsmNum } equals new
                     { Serie = smk.SmkOsmSerie, Num = smk.SmkOsmNum }
                 into smkGroup

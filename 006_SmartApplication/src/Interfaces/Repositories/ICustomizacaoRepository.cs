@@ -10,7 +10,7 @@ public interface ICustomizacaoRepository
 	Task<List<Str>> BuscarStrsAtivosAsync(string str);
 	Task<Lcs?> BuscarLcsPorStrEAtivoAsync(string str);
 	/// <summary>
-	/// Variant of the lookup above that materialises the result as a list before picking the item.
+	/// The sector's row whether active or not, materialised as a list before picking the item.
 	/// </summary>
 	Task<Lcs?> BuscarLcsPorStrEAtivoComToListAsync(string str);
 	/// <summary>

@@ -16,6 +16,7 @@ namespace Smart.Application.Mapper.Cids
             return new DTOCid
             {
                 CidCod  = entity.CidCod,
+                CidTip  = entity.CidTip,
                 CidNome = entity.CidNome
             };
         }

@@ -529,7 +529,9 @@ public sealed class FilaEsperaService
             psvCod = [ fila.FlePsvCod ],
             setorCod = fila.FleStrCod,
             inicioPeriodo = fila.FleDthrChegada,
-            fimPeriodo = fila.FleDthrChegada
+            fimPeriodo = fila.FleDthrChegada,
+            // A finished entry may be called again.
+            ckPacientesAtendidos = true
         });
 
         // The queue must return at least one row; the first row decides below whether this is a

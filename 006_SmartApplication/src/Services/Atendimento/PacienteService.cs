@@ -47,7 +47,7 @@ namespace Smart.Application.Services.Atendimento
 
             // At least one of register, name, chart number, CPF or general text must be given; RG
             // alone does not count, so a search by RG only is refused here.
-            if (paciente.PacReg == 0 && string.IsNullOrEmpty(paciente.PacNome) && paciente.PacPront == 0 && string.IsNullOrEmpty(paciente.PacNumcpf) && string.IsNullOrEmpty(paciente.buscaGeral))
+            if ((paciente.PacReg ?? 0) == 0 && string.IsNullOrEmpty(paciente.PacNome) && (paciente.PacPront ?? 0) == 0 && string.IsNullOrEmpty(paciente.PacNumcpf) && string.IsNullOrEmpty(paciente.buscaGeral))
             {
                 throw new SmartWarningException("É necessário informar algum filtro na busca de pacientes");
             }

@@ -88,14 +88,15 @@ namespace Smart.Application.Services.Cadastros
                 {
                     entLcs = new Domain.Entities.Lcs();
                     entLcs.LcsStr = dtoCustomizacao.Str;
-                    // New records are always created active; only the JSON is replaced on an
-                    // existing record.
+                    // New records are always created active; an existing record, also one that was
+                    // deactivated, gets the JSON and is active again.
                     entLcs.LcsAtivo = "S";
                     entLcs.LcsCustomizacaoJson = dtoCustomizacao.Dados == null ? null : Encoding.UTF8.GetBytes(dtoCustomizacao.Dados);
                     await _repository.AdicionarLcsAsync(entLcs);
                 }
                 else
                 {
+                    entLcs.LcsAtivo = "S";
                     entLcs.LcsCustomizacaoJson = dtoCustomizacao.Dados == null ? null : Encoding.UTF8.GetBytes(dtoCustomizacao.Dados);
                     await _repository.AtualizarLcsAsync(entLcs);
                 }
