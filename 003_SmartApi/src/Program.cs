@@ -31,6 +31,9 @@ using Smart.LaudoGen.Core.Extensions;
 using Smart.Util;
 using System.Text;
 
+// Code pages (windows-1252) for the signature keys and the RTF, once for the whole program.
+Encoding.RegisterProvider(CodePagesEncodingProvider.Instance);
+
 var builder = WebApplication.CreateBuilder(args);
 
 builder.Services.AddControllers();

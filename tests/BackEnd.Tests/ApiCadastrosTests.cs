@@ -351,6 +351,22 @@ public class ApiCadastrosTests : IClassFixture<SmartApiFactory>
         Assert.Equal(Admin, Banco(db => db.BhdFeches.AsNoTracking().Single(f => f.BhdFechPac == 1206).BhdFechUsrCanFech).Trim());
     }
 
+    /// <summary>A line with only intake or only output counts the missing side as 0, in both tables.</summary>
+    [Theory]
+    [InlineData("tabela", 1208)]
+    [InlineData("sinais-bh", 1209)]
+    public async Task BalancoHidrico_LinhaSoDeEntradaOuSoDeSaida_ContaOLadoAusenteComoZero(string rota, int paciente)
+    {
+        Garantir(db => db.Liqs.Any(l => l.LiqCod == "L12"), db => db.Liqs.Add(new Liq { LiqCod = "L12", LiqDescr = "SORO 12", LiqTipo = "E" }));
+        var cliente = Cliente();
+        await cliente.PostAsJsonAsync("/ControleSinaisVitais/gravar-bh", new { pac = paciente, hsp = 1, liq = "L12", tipo = "E", @in = 80, dthr = "2026-01-08T09:00:00" });
+        await cliente.PostAsJsonAsync("/ControleSinaisVitais/gravar-bh", new { pac = paciente, hsp = 1, liq = "L12", tipo = "S", @out = 30, dthr = "2026-01-08T10:00:00" });
+
+        using var json = await Json(await cliente.GetAsync($"/ControleSinaisVitais/{rota}?paciente={paciente}&internacao=1&dtIni=2026-01-08&dtFin=2026-01-09"));
+
+        Assert.Equal(new[] { -30m, 80m }, json.RootElement.EnumerateArray().Select(l => l.GetProperty("qtde").GetDecimal()).OrderBy(q => q));
+    }
+
     [Fact]
     public async Task Peso_NumeradoPorPacienteAtualizadoEExcluido()
     {

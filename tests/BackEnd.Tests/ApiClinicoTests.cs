@@ -126,6 +126,53 @@ public class ApiClinicoTests : IClassFixture<SmartApiFactory>
         Assert.Equal(esperado, await resposta.Content.ReadFromJsonAsync<double>());
     }
 
+    /// <summary>
+    /// Replicating a record copies its text onto the target and writes the text's form fields
+    /// ("@#12@3&POS": descriptor 12, attribute 3) as the target's own field rows (rcd).
+    /// </summary>
+    [Fact]
+    public async Task RegistroClinico_ReplicarRegistro_GravaOsCamposDoTextoNoDestino()
+    {
+        NovoPaciente(5141, "ANA REPLICA", "F", 30);
+        var cliente = Cliente(Dentista);
+        Assert.Equal(HttpStatusCode.OK, (await cliente.PostAsJsonAsync("/RegistroClinico/registro-clinico",
+            new { rclPac = 5141, rclTpcod = "S", rclCod = "EVO5", rclDthr = "2025-06-02T08:00:00", rclTxt = "@#12@3&POS" })).StatusCode);
+        Assert.Equal(HttpStatusCode.OK, (await cliente.PostAsJsonAsync("/RegistroClinico/registro-clinico",
+            new { rclPac = 5141, rclTpcod = "S", rclCod = "EVO5", rclDthr = "2025-06-02T09:00:00" })).StatusCode);
+
+        var resposta = await cliente.PostAsJsonAsync("/RegistroClinico/replicar-registro", new
+        {
+            registroClinico = new { pacReg = 5141, rclTpcod = "S", rclCod = "EVO5", rclDthr = "2025-06-02T08:00:00" },
+            registrosReplicar = new[] { new { dataGrupo = "2025-06-02T09:00:00", paciente = 5141, tpCod = "S", cod = "EVO5", data = "2025-06-02T09:00:00" } }
+        });
+
+        Assert.Equal(HttpStatusCode.OK, resposta.StatusCode);
+        var destino = new DateTime(2025, 6, 2, 9, 0, 0);
+        var campo = Assert.Single(Banco(db => db.Rcds.AsNoTracking().Where(r => r.RcdRclPac == 5141 && r.RcdRclDthr == destino).ToList()));
+        Assert.Equal((12, (short)3, "POS"), (campo.RcdDscCod, campo.RcdAtrNum, campo.RcdValor));
+    }
+
+    /// <summary>
+    /// NewLdDiversos answers no body; it reads the service's report format (ldf) and the patient's
+    /// values, so a format without text stops at the format's reader.
+    /// </summary>
+    [Fact]
+    public async Task RegistroClinico_NewLdDiversos_LeOFormatoDoLaudoDoServico()
+    {
+        Banco(db =>
+        {
+            if (!db.Ldfs.Any(l => l.LdfSmk == "DIV5"))
+                db.Ldfs.Add(new Ldf { LdfSmk = "DIV5", LdfTxt = "", LdfTipo = "03" });
+            return db.SaveChanges();
+        });
+
+        var resposta = await Cliente(Dentista).PostAsJsonAsync("/RegistroClinico/NewLdDiversos",
+            new { rclPac = 5151, rclTpCod = "S", rclCod = "DIV5", rclDthr = "2025-06-02T08:00:00" });
+
+        Assert.Equal(491, (int)resposta.StatusCode);
+        Assert.Contains("SplitAtr", await resposta.Content.ReadAsStringAsync());
+    }
+
     // ---------- 6. Odontogram and dental plans ----------
 
     [Fact]

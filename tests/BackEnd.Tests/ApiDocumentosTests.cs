@@ -339,6 +339,55 @@ public class ApiDocumentosTests : IClassFixture<SmartApiFactory>
         Assert.Contains(mensagem, await resposta.Content.ReadAsStringAsync());
     }
 
+    /// <summary>
+    /// The first signing after a start writes the document's key in code page 1252, which the
+    /// program registers at its start; with a certifier whose signing is not implemented (CertSign)
+    /// the call then ends at that certifier's own answer. The registration is process-wide and
+    /// earlier tests here make it on the way, so this runs the program in a process of its own, on
+    /// this fixture's database.
+    /// </summary>
+    [Fact]
+    public async Task CertificarDigital_PrimeiraAssinaturaAposIniciar_GeraAChaveDoDocumento()
+    {
+        const int prestador = 1404;
+        const string cpf = "11144477735";
+        using var certillion = new ServidorCertillion(PortaLivre(), new Dictionary<string, string> { [cpf] = "112233" });
+        Banco(db =>
+        {
+            db.Psvs.Add(new Psv { PsvCod = prestador, PsvNome = "DR PRIMEIRA", PsvCpf = cpf });
+            db.CertPsvs.Add(new CertPsv { CertPsvPsvCod = prestador, CertPsvCertId = 2, CertPsvAtivo = "S" });
+            db.Apms.Add(new Apm { ApmPac = Paciente, ApmHsp = 1, ApmNum = 15, ApmMed = prestador, ApmDthr = new DateTime(2026, 3, 2, 8, 0, 0) });
+            db.Inis.RemoveRange(db.Inis.Where(i => i.IniIngCod == "OCUP" && i.IniCod.StartsWith("CERT_")));
+            foreach (var (cod, valor) in new[] { ("CERT_WS", certillion.Endereco), ("CERT_REST", certillion.Endereco + "rest"), ("CERT_APPID", "smart") })
+                db.Inis.Add(new Ini { IniIngCod = "OCUP", IniCod = cod, IniValor = valor });
+            return db.SaveChanges();
+        });
+        var endereco = $"http://127.0.0.1:{PortaLivre()}";
+        var inicio = new System.Diagnostics.ProcessStartInfo("dotnet") { RedirectStandardOutput = true, WorkingDirectory = PastaDaApi() };
+        foreach (var argumento in new[] { Path.Combine(AppContext.BaseDirectory, "Smart.Api.dll"), "--urls", endereco })
+            inicio.ArgumentList.Add(argumento);
+        inicio.Environment["SMART_CONEXAO"] = Banco(db => db.Database.GetConnectionString());
+        using var programa = System.Diagnostics.Process.Start(inicio);
+        programa.BeginOutputReadLine();
+        try
+        {
+            using var cliente = new HttpClient { BaseAddress = new Uri(endereco) };
+            cliente.DefaultRequestHeaders.Authorization = Cliente().DefaultRequestHeaders.Authorization;
+            await Iniciado(cliente, programa);
+
+            var resposta = await cliente.PostAsync($"/CertificarDigital/assinar-laudo?psvCod={prestador}&usrLogin=ADMIN&rclTipo=REC&token=112233",
+                Json(new { tipoRegistro = "REC", apmPac = Paciente, apmHsp = 1, apmNum = 15, apmDthr = new DateTime(2026, 3, 2, 8, 0, 0), strCod = "001" }));
+
+            Assert.Equal(490, (int)resposta.StatusCode);
+            Assert.Contains("Assinatura via CertSign ainda n", await resposta.Content.ReadAsStringAsync());
+        }
+        finally
+        {
+            programa.Kill(true);
+            programa.WaitForExit();
+        }
+    }
+
     // ---- 15. Dictation licence and webhook ----
 
     [Fact]
@@ -447,6 +496,34 @@ public class ApiDocumentosTests : IClassFixture<SmartApiFactory>
     {
         using var pdf = PdfDocument.Open(Convert.FromBase64String(base64));
         return string.Join("\n", pdf.GetPages().Select(p => string.Join(" ", p.GetWords().Select(w => w.Text))));
+    }
+
+    /// <summary>Smart.Api's project folder, whose appsettings.json the program reads from its working folder.</summary>
+    private static string PastaDaApi()
+    {
+        var pasta = new DirectoryInfo(AppContext.BaseDirectory);
+        while (!Directory.Exists(Path.Combine(pasta.FullName, "003_SmartApi")))
+            pasta = pasta.Parent;
+        return Path.Combine(pasta.FullName, "003_SmartApi");
+    }
+
+    /// <summary>Waits until the started program answers /Versao.</summary>
+    private static async Task Iniciado(HttpClient cliente, System.Diagnostics.Process programa)
+    {
+        for (var tentativa = 0; tentativa < 240; tentativa++)
+        {
+            Assert.False(programa.HasExited, "Smart.Api parou ao iniciar.");
+            try
+            {
+                if ((await cliente.GetAsync("/Versao")).IsSuccessStatusCode)
+                    return;
+            }
+            catch (HttpRequestException)
+            {
+            }
+            await Task.Delay(250);
+        }
+        Assert.Fail("Smart.Api não respondeu em 60 s.");
     }
 
     private static int PortaLivre()

@@ -182,6 +182,87 @@ public class ApiPedidosTests : IClassFixture<SmartApiFactory>
         Assert.Equal("CLINICA SMART", json.RootElement.GetProperty("Estabelecimento").GetProperty("Nome").GetString());
     }
 
+    /// <summary>
+    /// A drug with a numeric dose goes through the clinical checks (allergy, daily dose limit,
+    /// restriction by diagnosis) and is saved: no limit or restriction is registered for it here.
+    /// </summary>
+    [Fact]
+    public async Task Prescricao_MedicamentoComDoseNumerica_Grava()
+    {
+        NovoPaciente(7706, "F");
+
+        await GravarReceita(7706, new { pscPac = 7706, pscHsp = 0, pscMed = Medico, pscTip = "M", pscCod = "DIPI77", pscDose = "500", pscUnid = "MG", pscVia = "VO", pscUso = "6/6H" });
+
+        Assert.Equal("500", Banco(db => db.Pscs.AsNoTracking().Single(p => p.PscPac == 7706).PscDose));
+    }
+
+    /// <summary>A procedure item keeps its code in PscAdp: the APM's items show that code and its catalogue label.</summary>
+    [Fact]
+    public async Task Prescricao_ItemDeProcedimento_TrazCodigoENomeDoCatalogo()
+    {
+        NovoPaciente(7707, "F");
+        Gravar(db =>
+        {
+            if (!db.Adps.Any(a => a.AdpCod == "CURA77"))
+                db.Adps.Add(new Adp { AdpTipo = "P", AdpCod = "CURA77", AdpNome = "CURATIVO 77", AdpRotulo = "CURATIVO SIMPLES 77", AdpStatus = "A" });
+        });
+        var apmNum = await GravarReceita(7707, new { pscPac = 7707, pscHsp = 0, pscMed = Medico, pscTip = "P", pscAdp = "CURA77", pscQtd = "1" });
+
+        var resposta = await Cliente().GetAsync($"/Prescricao?apmPacReg=7707&apmHsp=0&apmNum={apmNum}");
+
+        using var json = JsonDocument.Parse(await resposta.Content.ReadAsStringAsync());
+        var item = Assert.Single(json.RootElement.EnumerateArray());
+        Assert.Equal(("CURA77", "CURATIVO SIMPLES 77"), (item.GetProperty("codigo").GetString(), item.GetProperty("nome").GetString()));
+    }
+
+    /// <summary>
+    /// The save stores the prescriber in ApmMed: the patient's prescriptions show his name and the
+    /// prescriber filter keeps only his; the single prescription also shows the date its signed
+    /// document (cdg) was registered.
+    /// </summary>
+    [Fact]
+    public async Task Prescricao_RegistrosDoPaciente_TrazemOPrescritorEADataDaAssinatura()
+    {
+        NovoPaciente(7708, "F");
+        var apmNum = await GravarReceita(7708, new { pscPac = 7708, pscHsp = 0, pscMed = Medico, pscTip = "D", pscAdp = "DIETA77", pscQtd = "1" });
+        var assinada = new DateTime(2026, 4, 1, 10, 30, 0);
+        Gravar(db =>
+        {
+            db.Cdgs.Add(new Cdg { CdgSerie = 77, CdgNum = 7708, CdgUsrLogin = "ADMIN", CdgDthrReg = assinada, CdgIndCompact = "N" });
+            var apm = db.Apms.Single(a => a.ApmPac == 7708);
+            (apm.ApmCdgSerie, apm.ApmCdgNum) = (77, 7708);
+        });
+
+        var doMedico = await Cliente().PostAsJsonAsync("/Prescricao/registros-psc-paciente", new { rclPac = 7708, prestador = new[] { new { codigo = Medico } } });
+        var deOutro = await Cliente().PostAsJsonAsync("/Prescricao/registros-psc-paciente", new { rclPac = 7708, prestador = new[] { new { codigo = PrescritorSemUf } } });
+        var detalhe = await Cliente().PostAsJsonAsync("/Prescricao/prescricao-paciente", new { apmNum, apmPac = 7708, apmHsp = 0 });
+
+        using var lista = JsonDocument.Parse(await doMedico.Content.ReadAsStringAsync());
+        Assert.Equal("MEDICO RESPONSAVEL", Assert.Single(lista.RootElement.EnumerateArray()).GetProperty("psvNome").GetString());
+        Assert.Equal("[]", await deOutro.Content.ReadAsStringAsync());
+        using var receita = JsonDocument.Parse(await detalhe.Content.ReadAsStringAsync());
+        Assert.Contains("MEDICO RESPONSAVEL", receita.RootElement.GetProperty("psvNome").GetString());
+        Assert.Equal(assinada, receita.RootElement.GetProperty("apmCdgDthr").GetDateTime());
+    }
+
+    /// <summary>An outpatient prescription (stay 0, no admission row) is in the patient's history.</summary>
+    [Fact]
+    public async Task Prescricao_Historico_TrazAReceitaAmbulatorial()
+    {
+        NovoPaciente(7709, "M");
+        Gravar(db =>
+        {
+            db.Apms.Add(new Apm { ApmPac = 7709, ApmHsp = 0, ApmNum = 1, ApmMed = Medico, ApmDthr = DateTime.Today.AddHours(8) });
+            db.Pscs.Add(new Psc { PscPac = 7709, PscHsp = 0, PscNum = 1, PscApm = 1, PscTip = "M", PscCod = "DIPI77", PscMed = Medico, PscDhini = DateTime.Today.AddHours(8) });
+        });
+
+        var resposta = await Cliente().GetAsync("/Prescricao/historico?pacReg=7709");
+
+        Assert.Equal(HttpStatusCode.OK, resposta.StatusCode);
+        using var json = JsonDocument.Parse(await resposta.Content.ReadAsStringAsync());
+        Assert.Contains(json.RootElement.EnumerateArray(), l => l.GetProperty("pscCod").GetString() == "DIPI77");
+    }
+
     // ---------- 8. Exam orders ----------
 
     /// <summary>
@@ -472,6 +553,18 @@ public class ApiPedidosTests : IClassFixture<SmartApiFactory>
             new { iopSmkTipo = "S", iopSmkCod = "GLI", iopQtde = 1, iopValor = 15 }
         }
     };
+
+    /// <summary>Saves the item as a new APM of the patient (as the front end does) and gives its number.</summary>
+    private async Task<short> GravarReceita(int pacReg, object item)
+    {
+        var resposta = await Cliente().PostAsJsonAsync("/Prescricao", new
+        {
+            itens = new[] { item },
+            aberturaApm = new { psvCodResp = Medico, psvCodAss = Medico, dtApm = DateTime.Today.AddHours(8), area = "M", tipo = "P", dias = 1 }
+        });
+        Assert.True(resposta.IsSuccessStatusCode, await resposta.Content.ReadAsStringAsync());
+        return Banco(db => db.Apms.AsNoTracking().Single(a => a.ApmPac == pacReg).ApmNum);
+    }
 
     private void Ini(string secao, string chave, string valor) => Gravar(db =>
     {

@@ -277,7 +277,7 @@ WHERE (apm_pac_reg = psc_pac) AND (apm_hsp_num = psc_hsp)
             BuscarLimitesDvdAsync(string pscCod)
         {
             var rows = await _context.Database
-                .SqlQuery<(string Cod, string Med, decimal DoseMaxAlert, decimal LimiteInf, decimal LimiteSup)>(
+                .SqlQuery<LimiteDvdRow>(
                     $@"SELECT DISTINCT
                             t2.psc_cod AS ""Cod"",
                             acaibaadm_bul.bul_med AS ""Med"",
@@ -368,14 +368,14 @@ WHERE (apm_pac_reg = psc_pac) AND (apm_hsp_num = psc_hsp)
                 )
                 .ToListAsync();
 
-            return rows;
+            return rows.Select(r => (r.Cod, r.Med, r.DoseMaxAlert, r.LimiteInf, r.LimiteSup)).ToList();
         }
 
         public async Task<IEnumerable<(string PatCidPatNome, string PatCidCod, string PatCidTip, string RestEspecie, string PatCidAcao, string PatCidDescricao)>>
             BuscarPatCidRestricaoAsync(string bulMed)
         {
-            return await _context.Database
-                .SqlQuery<(string Pat, string Cid, string RestSexo, string RestEspecie, string Alerta, string MsgSysDiag)>(
+            var rows = await _context.Database
+                .SqlQuery<PatCidRestricaoRow>(
                     $@"SELECT apcid.apcid_pat AS ""Pat"",
                               apcid.apcid_cid AS ""Cid"",
                               apcid.apcid_rest_sexo AS ""RestSexo"",
@@ -390,6 +390,8 @@ WHERE (apm_pac_reg = psc_pac) AND (apm_hsp_num = psc_hsp)
                      ORDER BY apat.pat_cod, apcid.apcid_cid"
                 )
                 .ToListAsync();
+
+            return rows.Select(r => (r.Pat, r.Cid, r.RestSexo, r.RestEspecie, r.Alerta, r.MsgSysDiag)).ToList();
         }
 
         public async Task<IEnumerable<Esq>> BuscarEsquemaItensAsync(string tipo, string codigo)

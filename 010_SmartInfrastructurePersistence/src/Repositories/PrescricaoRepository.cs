@@ -117,8 +117,9 @@ namespace Smart.Infrastructure.Persistence.Repositories
                 query = query.Where(p => p.PscDth <= dtFin.Value);
 
             // The catalogue and procedure joins are left joins, so a prescription with no matching
-            // entry is still returned. The attendance and stay joins are inner joins, so a
-            // prescription with no matching attendance or stay is dropped.
+            // entry is still returned. The attendance join is an inner join, so a prescription with
+            // no matching attendance is dropped; the stay join is a left join on patient and stay
+            // number, so an outpatient prescription (no stay) is kept.
             var q = from psc in query
                     join bul in _context.Buls
                         on psc.PscCod equals bul.BulMed into bulGroup
@@ -129,7 +130,8 @@ namespace Smart.Infrastructure.Persistence.Repositories
                     join apm in _context.Apms
                         on new { Pac = (int?)psc.PscPac, Hsp = (int?)psc.PscHsp, Apm = (int?)psc.PscApm } equals new { Pac = (int?)apm.ApmPac, Hsp = (int?)apm.ApmHsp, Apm = (int?)apm.ApmNum }
                     join med in _context.Hsps
-                        on apm.ApmHsp equals med.HspNum
+                        on new { Pac = apm.ApmPac, Hsp = apm.ApmHsp } equals new { Pac = med.HspPac, Hsp = med.HspNum } into medGroup
+                    from med in medGroup.DefaultIfEmpty()
                     select new DTOHistoricoPrescricao
                     {
                         PscPac = psc.PscPac,
@@ -275,19 +277,23 @@ namespace Smart.Infrastructure.Persistence.Repositories
         public async Task<(Apm? Apm, string? UsuNom, string? PsvNom, string? ApmAssinante, DateTime? ApmCdgDthr)>
             BuscarApmComPsvPorIdAsync(short? apmNum, int? apmPac, short? apmHsp)
         {
-            // The date comes back as a separate tuple member. When no attendance matches, the
-            // whole tuple is default, with every member null.
+            // The signing date of the prescription's signed document (cdg) comes back as a separate
+            // tuple member, null when unsigned. When no attendance matches, the whole tuple is
+            // default, with every member null.
             var apm = await (
                 from a in _context.Apms
                 where a.ApmNum == apmNum && a.ApmPac == apmPac && (int)a.ApmHsp == apmHsp
-                join psv in _context.Psvs on a.ApmPsv equals psv.PsvCod into psvG
+                join psv in _context.Psvs on a.ApmMed equals psv.PsvCod into psvG
                 from p in psvG.DefaultIfEmpty()
                 select new
                 {
                     Apm = a,
                     Nome = p != null ? p.PsvNome.Trim() : null,
                     BmoCod = a.ApmBmo,
-                    Dth = a.ApmDthr
+                    CdgDthr = _context.Cdgs
+                        .Where(cdg => cdg.CdgSerie == a.ApmCdgSerie && cdg.CdgNum == a.ApmCdgNum)
+                        .Select(cdg => (DateTime?)cdg.CdgDthrReg)
+                        .FirstOrDefault()
                 }).AsNoTracking().FirstOrDefaultAsync();
 
             if (apm == null) return default;
@@ -303,10 +309,10 @@ namespace Smart.Infrastructure.Persistence.Repositories
                     .Where(b => b.BmoCod == apm.BmoCod)
                     .Select(b => b.BmoNomeAssin).FirstOrDefaultAsync();
 
-            return (apm.Apm, apm.Nome, cnvNome, bmoNome, apm.Dth);
+            return (apm.Apm, apm.Nome, cnvNome, bmoNome, apm.CdgDthr);
         }
 
-        public async Task<List<(Apm Apm, string? Nome, string? BmoCod, int Qtd, string? Usuario)>>
+        public async Task<List<(Apm Apm, string? PsvNom, string? UsuNom, int PsvTipCod, string? PsvEspTrb)>>
             BuscarApmsComPsvAsync(int pacReg, DateTime? dthrInicio, DateTime? dthrFim)
         {
             return await (
@@ -315,18 +321,18 @@ namespace Smart.Infrastructure.Persistence.Repositories
                       && (dthrInicio == null || a.ApmDthr >= dthrInicio)
                       && (dthrFim == null || a.ApmDthr < dthrFim)
                 orderby a.ApmDthr descending
-                join psv in _context.Psvs on a.ApmPsv equals psv.PsvCod into psvG
+                join psv in _context.Psvs on a.ApmMed equals psv.PsvCod into psvG
                 from p in psvG.DefaultIfEmpty()
                 select new
                 {
                     Apm = a,
                     Nome = p != null ? p.PsvNome.Trim() : null,
-                    BmoCod = a.ApmBmo,
-                    Qtd = a.ApmPcr ?? 0,
-                    Usuario = a.ApmUsu
+                    Trat = p != null ? p.PsvTrat : null,
+                    Cod = a.ApmMed,
+                    Tipo = p != null ? p.PsvTipo : null
                 })
                 .AsNoTracking()
-                .Select(x => ValueTuple.Create(x.Apm, x.Nome, x.BmoCod, x.Qtd, x.Usuario))
+                .Select(x => ValueTuple.Create(x.Apm, x.Nome, x.Trat, x.Cod, x.Tipo))
                 .ToListAsync();
         }
 
@@ -346,7 +352,7 @@ namespace Smart.Infrastructure.Persistence.Repositories
                     join bul in _context.Buls on psc.PscCod equals bul.BulMed into bulG
                     from bul in bulG.DefaultIfEmpty()
                     join adp in _context.Adps
-                        on new { Cod = psc.PscCod, Tipo = psc.PscTip } equals new { Cod = adp.AdpCod, Tipo = adp.AdpTipo } into adpG
+                        on new { Cod = psc.PscAdp, Tipo = psc.PscTip } equals new { Cod = adp.AdpCod, Tipo = adp.AdpTipo } into adpG
                     from adp in adpG.DefaultIfEmpty()
                     join agr in _context.Agrs
                         on new { Cod = psc.PscCod, Tipo = psc.PscTip } equals new { Cod = agr.AgrCod, Tipo = agr.AgrTipo } into agrG
@@ -357,10 +363,10 @@ namespace Smart.Infrastructure.Persistence.Repositories
                         PscNum = psc.PscNum,
                         PscAsc = psc.PscAsc,
                         PscTip = psc.PscTip,
-                        Codigo = psc.PscCod,
+                        Codigo = psc.PscCod ?? psc.PscAdp,
                         Nome = bul != null
                                   ? (string.IsNullOrEmpty(bul.BulRotulo) ? bul.BulMed : bul.BulRotulo)
-                                  : (adp != null && !string.IsNullOrEmpty(adp.AdpRotulo) ? adp.AdpRotulo : psc.PscCod),
+                                  : (adp != null && !string.IsNullOrEmpty(adp.AdpRotulo) ? adp.AdpRotulo : psc.PscCod ?? psc.PscAdp),
                         Conc = psc.PscConc ?? bul.BulConc,
                         Unconc = psc.PscUnconc ?? bul.BulUnconc,
                         Dose = psc.PscDose,

@@ -169,10 +169,10 @@ public interface IPrescricaoRepository
     // ===== Listagem de Prescrições com nome do prestador =====
 
     /// <summary>
-    /// Busca APMs (cabeçalhos de prescrição) de um paciente com nome e PSN do prestador.
-    /// Retorna tupla: (Apm, PsvNome, PsvPsn).
+    /// Busca APMs (cabeçalhos de prescrição) de um paciente com o prestador (ApmMed).
+    /// Retorna tupla: (Apm, nome, tratamento, código e tipo do prestador).
     /// </summary>
-    Task<List<(Apm Apm, string? Nome, string? BmoCod, int Qtd, string? Usuario)>> BuscarApmsComPsvAsync(
+    Task<List<(Apm Apm, string? PsvNom, string? UsuNom, int PsvTipCod, string? PsvEspTrb)>> BuscarApmsComPsvAsync(
         int pacReg, DateTime? dthrInicio, DateTime? dthrFim);
 
     /// <summary>

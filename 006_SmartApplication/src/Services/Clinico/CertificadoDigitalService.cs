@@ -397,7 +397,7 @@ namespace Smart.Application.Services.Clinico
             // For example, patient 42, type "L", code "ABC" and no date give "42#L#ABC#".
             var blobToken = $"{p_nRcl_pac}#{p_sRcl_TpCod}#{p_sRcl_Cod}#{dataFormatada}";
             // Code page 1252 is not built into .NET 8. It is available only after
-            // CodePagesEncodingProvider has been registered; otherwise this call throws.
+            // CodePagesEncodingProvider has been registered, which the program does at its start.
             var bytes = Encoding.GetEncoding("windows-1252").GetBytes(blobToken);
 
             return Convert.ToBase64String(bytes);

@@ -160,10 +160,10 @@ public class RegistroClinicoService
     /// <summary>
     /// This and the next two Async methods share the same key: patient, type code, code and
     /// timestamp. The non-Async-named variants further down delegate to distinct query methods with
-    /// the same key.
+    /// the same key, except GetNewRclLdDiversos, whose fuller query this one calls too.
     /// </summary>
     public Task<string> GetNewRclLdDiversosAsync(int rclPac, string rclTpCod, string rclCod, DateTime rclDthr)
-        => _consulta.GetNewRclLdDiversosAsync(rclPac, rclTpCod, rclCod, rclDthr);
+        => _consulta.GetNewRclLdDiversos(rclPac, rclTpCod, rclCod, rclDthr);
 
     public Task<string> GetRclTxtLaudoFormularioAsync(int rclPac, string rclTpCod, string rclCod, DateTime rclDthr)
         => _consulta.GetRclTxtLaudoFormularioAsync(rclPac, rclTpCod, rclCod, rclDthr);
@@ -284,8 +284,7 @@ public class RegistroClinicoService
     public Task<string?> VerificaIdadeExame(int pacReg, string smkCod, string smkTipo, short? hspNum, string? retornoVerifIdadeExame = "")
         => _verificaIdadeExame.VerificaIdadeExameAsync(pacReg, smkCod, smkTipo, hspNum, retornoVerifIdadeExame);
     /// <summary>
-    /// Not an alias of GetNewRclLdDiversosAsync: it delegates to a separate query method,
-    /// GetNewRclLdDiversos.
+    /// Delegates to the query method GetNewRclLdDiversos, as GetNewRclLdDiversosAsync does.
     /// </summary>
     public Task<string> GetNewRclLdDiversos(int rclPac, string rclTpCod, string rclCod, DateTime rclDthr) => _consulta.GetNewRclLdDiversos(rclPac, rclTpCod, rclCod, rclDthr);
     /// <summary>

@@ -825,7 +825,7 @@ public sealed class RegistroClinicoGravacaoComandoService
 
             campos.Add(new
             {
-                name = nomeCampo,
+                campo = nomeCampo,
                 antes = "",
                 depois = valor
             });
