@@ -9,8 +9,8 @@ using netDumbster.smtp;
 using Smart.Application.DTO.AssinaturaDigital;
 using Smart.Application.Services.Clinico;
 using Smart.Application.UTIL;
-using Smart.Certillion;
-using Smart.DaaiLicenca;
+using Smart.CertificadoNuvem;
+using Smart.LicencaDitado;
 using Smart.Domain.Entities;
 using Smart.Infrastructure.Persistence.Context;
 using UglyToad.PdfPig;
@@ -264,7 +264,7 @@ public class ApiDocumentosTests : IClassFixture<SmartApiFactory>
     }
 
     /// <summary>
-    /// assinar-laudo: the token is checked at Certillion first (a wrong one is refused); once
+    /// assinar-laudo: the token is checked at the cloud-certificate service first (a wrong one is refused); once
     /// released, the prescription is printed and signed with the provider's A1 certificate, stored
     /// as a CDG document and the prescription marked as signed.
     /// </summary>
@@ -273,7 +273,7 @@ public class ApiDocumentosTests : IClassFixture<SmartApiFactory>
     {
         const int prestador = 1403;
         const string cpf = "52998224725";
-        using var certillion = new ServidorCertillion(PortaLivre(), new Dictionary<string, string> { [cpf] = "654321" });
+        using var servidorCertificado = new ServidorCertificadoNuvem(PortaLivre(), new Dictionary<string, string> { [cpf] = "654321" });
         using var chave = RSA.Create(2048);
         using var certificado = new CertificateRequest("CN=DR A1:" + cpf, chave, HashAlgorithmName.SHA256, RSASignaturePadding.Pkcs1)
             .CreateSelfSigned(DateTimeOffset.Now.AddDays(-1), DateTimeOffset.Now.AddYears(1));
@@ -289,8 +289,8 @@ public class ApiDocumentosTests : IClassFixture<SmartApiFactory>
             });
             db.Apms.Add(new Apm { ApmPac = Paciente, ApmHsp = 1, ApmNum = 14, ApmMed = prestador, ApmDthr = new DateTime(2026, 3, 1, 8, 0, 0) });
             db.Inis.RemoveRange(db.Inis.Where(i => i.IniIngCod == "OCUP" && i.IniCod.StartsWith("CERT_")));
-            db.Inis.Add(new Ini { IniIngCod = "OCUP", IniCod = "CERT_WS", IniValor = certillion.Endereco });
-            db.Inis.Add(new Ini { IniIngCod = "OCUP", IniCod = "CERT_REST", IniValor = certillion.Endereco + "rest" });
+            db.Inis.Add(new Ini { IniIngCod = "OCUP", IniCod = "CERT_WS", IniValor = servidorCertificado.Endereco });
+            db.Inis.Add(new Ini { IniIngCod = "OCUP", IniCod = "CERT_REST", IniValor = servidorCertificado.Endereco + "rest" });
             db.Inis.Add(new Ini { IniIngCod = "OCUP", IniCod = "CERT_APPID", IniValor = "smart" });
             return db.SaveChanges();
         });
@@ -314,7 +314,7 @@ public class ApiDocumentosTests : IClassFixture<SmartApiFactory>
         Assert.Equal((cdg.CdgSerie, cdg.CdgNum), (apm.ApmCdgSerie, apm.ApmCdgNum));
     }
 
-    /// <summary>Certillion's token check needs its addresses and the provider's CPF before any call goes out.</summary>
+    /// <summary>The cloud-certificate token check needs its addresses and the provider's CPF before any call goes out.</summary>
     [Theory]
     [InlineData(false, "12345678909", "Parâmetros de assinatura do Certillion não configurados")]
     [InlineData(true, null, "CPF do prestador não cadastrado")]
@@ -351,14 +351,14 @@ public class ApiDocumentosTests : IClassFixture<SmartApiFactory>
     {
         const int prestador = 1404;
         const string cpf = "11144477735";
-        using var certillion = new ServidorCertillion(PortaLivre(), new Dictionary<string, string> { [cpf] = "112233" });
+        using var servidorCertificado = new ServidorCertificadoNuvem(PortaLivre(), new Dictionary<string, string> { [cpf] = "112233" });
         Banco(db =>
         {
             db.Psvs.Add(new Psv { PsvCod = prestador, PsvNome = "DR PRIMEIRA", PsvCpf = cpf });
             db.CertPsvs.Add(new CertPsv { CertPsvPsvCod = prestador, CertPsvCertId = 2, CertPsvAtivo = "S" });
             db.Apms.Add(new Apm { ApmPac = Paciente, ApmHsp = 1, ApmNum = 15, ApmMed = prestador, ApmDthr = new DateTime(2026, 3, 2, 8, 0, 0) });
             db.Inis.RemoveRange(db.Inis.Where(i => i.IniIngCod == "OCUP" && i.IniCod.StartsWith("CERT_")));
-            foreach (var (cod, valor) in new[] { ("CERT_WS", certillion.Endereco), ("CERT_REST", certillion.Endereco + "rest"), ("CERT_APPID", "smart") })
+            foreach (var (cod, valor) in new[] { ("CERT_WS", servidorCertificado.Endereco), ("CERT_REST", servidorCertificado.Endereco + "rest"), ("CERT_APPID", "smart") })
                 db.Inis.Add(new Ini { IniIngCod = "OCUP", IniCod = cod, IniValor = valor });
             return db.SaveChanges();
         });
@@ -393,7 +393,7 @@ public class ApiDocumentosTests : IClassFixture<SmartApiFactory>
     [Fact]
     public async Task Daai_LicencaRecusadaPeloServidor_PendenciasSeguemGuardadas()
     {
-        using var servidor = new ServidorLicencaDaai(PortaLivre());
+        using var servidor = new ServidorLicencaDitado(PortaLivre());
         ConfigurarDaai(servidor.Endereco);
         var cliente = Cliente();
 
@@ -421,7 +421,7 @@ public class ApiDocumentosTests : IClassFixture<SmartApiFactory>
     [InlineData("liberar-licenca", "")]
     public async Task Daai_UsoRecusadoPeloServidor_Responde490(string rota, string parametros)
     {
-        using var servidor = new ServidorLicencaDaai(PortaLivre());
+        using var servidor = new ServidorLicencaDitado(PortaLivre());
         ConfigurarDaai(servidor.Endereco);
 
         var resposta = await Cliente().PostAsync($"/Daai/{rota}?cpf={CpfDitado}&idConexao=5&token=t{parametros}", null);

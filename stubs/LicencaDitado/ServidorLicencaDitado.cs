@@ -4,16 +4,16 @@
 using System.Net;
 using System.Text;
 
-namespace Smart.DaaiLicenca;
+namespace Smart.LicencaDitado;
 
-public sealed class ServidorLicencaDaai : IDisposable
+public sealed class ServidorLicencaDitado : IDisposable
 {
     private readonly HttpListener _listener = new();
     private readonly List<(string Caminho, string Corpo)> _recebidos = new();
 
     public string Endereco { get; }
 
-    public ServidorLicencaDaai(int porta)
+    public ServidorLicencaDitado(int porta)
     {
         Endereco = $"http://127.0.0.1:{porta}/";
         _listener.Prefixes.Add(Endereco);

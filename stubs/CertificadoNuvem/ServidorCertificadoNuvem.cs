@@ -1,4 +1,4 @@
-// Stand-in for the Certillion cloud-certificate SOAP service (OCUP/CERT_WS) as far as
+// Stand-in for the cloud-certificate SOAP service (OCUP/CERT_WS) as far as
 // CertificadoDigitalService's token check calls it: ExecuteTokenCmd (TOKEN_STATUS) answers whether
 // the user's token was released, and SimpleSignature releases it when the OTP matches the one the
 // stand-in was given for that CPF (StatusCode 100), else refuses it as a wrong password (223).
@@ -7,9 +7,9 @@ using System.Net;
 using System.Text;
 using System.Xml.Linq;
 
-namespace Smart.Certillion;
+namespace Smart.CertificadoNuvem;
 
-public sealed class ServidorCertillion : IDisposable
+public sealed class ServidorCertificadoNuvem : IDisposable
 {
     private readonly HttpListener _listener = new();
     private readonly Dictionary<string, string> _otpPorCpf;
@@ -17,7 +17,7 @@ public sealed class ServidorCertillion : IDisposable
 
     public string Endereco { get; }
 
-    public ServidorCertillion(int porta, Dictionary<string, string> otpPorCpf)
+    public ServidorCertificadoNuvem(int porta, Dictionary<string, string> otpPorCpf)
     {
         _otpPorCpf = otpPorCpf;
         Endereco = $"http://127.0.0.1:{porta}/";

@@ -1,11 +1,11 @@
 // Starts the dictation licence server's stand-in on 127.0.0.1 and prints each request it refuses.
-// usage: DaaiLicenca PORTA
+// usage: LicencaDitado PORTA
 if (args.Length != 1)
 {
-    Console.Error.WriteLine("uso: DaaiLicenca PORTA");
+    Console.Error.WriteLine("uso: LicencaDitado PORTA");
     return 1;
 }
-using var servidor = new Smart.DaaiLicenca.ServidorLicencaDaai(int.Parse(args[0]));
+using var servidor = new Smart.LicencaDitado.ServidorLicencaDitado(int.Parse(args[0]));
 Console.WriteLine("Servidor de licença do ditado em " + servidor.Endereco);
 await Task.Delay(Timeout.Infinite);
 return 0;
