@@ -1,7 +1,8 @@
 // Stand-in for the database server's schema and data (SQL Server or Oracle, not at hand): makes a
 // SQLite database file from SmartDbContext's model, which maps every table, through the SQLITE
-// options the programs use, and loads seed.sql beside it: the rows the programs need to start and
-// that no job of theirs creates.
+// options the programs use, adds objetos.sql beside it (the objects outside the model that the given
+// SQL reads) and loads seed.sql: the rows the programs need to start and that no job of theirs
+// creates.
 using Microsoft.EntityFrameworkCore;
 using Microsoft.Extensions.DependencyInjection;
 using Smart.Infrastructure;
@@ -35,8 +36,11 @@ public static class BancoSqlite
         using var banco = SqliteFuncoes.NovaConexao(conexao);
         banco.Open();
         using var comando = banco.CreateCommand();
-        comando.CommandText = File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "seed.sql"));
-        comando.ExecuteNonQuery();
+        foreach (var script in new[] { "objetos.sql", "seed.sql" })
+        {
+            comando.CommandText = File.ReadAllText(Path.Combine(AppContext.BaseDirectory, script));
+            comando.ExecuteNonQuery();
+        }
 
         return arquivo;
     }

@@ -4,6 +4,8 @@
 -- The unit (company 1) and its sector 001, which is also the lab partner's entity code.
 INSERT INTO emp (emp_cod, emp_raz_soc, emp_nome_fantasia, emp_status, emp_cnv_cod, emp_pensao_emp_cod, emp_utc) VALUES (1, 'CLINICA SMART', 'CLINICA SMART', 'A', 'PAR', 0, '-3');
 INSERT INTO psv (PSV_COD, PSV_NOME, PSV_APEL, PSV_TIPO, PSV_CRM, PSV_UF) VALUES (1, 'MEDICO RESPONSAVEL', 'MEDICO', 'M', 1000, 'SP');
+-- Provider 0, which the records of a user who is no provider name (rcl_med = 0).
+INSERT INTO psv (PSV_COD, PSV_NOME, PSV_APEL, PSV_TIPO) VALUES (0, 'SEM PRESTADOR', 'SEM PRESTADOR', 'M');
 INSERT INTO str (STR_COD, STR_NOME, STR_RESP, STR_EMP_COD, STR_CODORG, STR_STATUS, STR_IND_MSTR, STR_PADRAO_PRECO, STR_CML_CNV_COD, STR_PSV_DEF, STR_TIPO_ATENDE)
 VALUES ('001', 'RECEPCAO', 1, 1, '001', 'A', 'S', 1, 'PAR', 1, 'T');
 INSERT INTO SETORES_CACHE (utc, empCod, strCod, strNome) VALUES (-3, 1, '001', 'RECEPCAO');

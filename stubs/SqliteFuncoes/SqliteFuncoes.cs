@@ -1,14 +1,18 @@
 // Stand-in for the database server (SQL Server or Oracle) that the given SQL was written for: adds
 // to each SQLite connection, when it opens, what that SQL calls and SQLite lacks (the functions
-// NVL, TO_DATE, TO_CHAR, TRUNC, GETDATE, TRANSLATE, the DUAL table and the collation
-// Latin1_General_CI_AS; SQLite parses ISNULL( as an operator, so that one can't be added). EF
-// contexts get it as a connection interceptor on the connections they create (so it holds too when
-// Dapper opens a context's connection); connections made by hand come from NovaConexao.
+// NVL, TO_DATE, TO_CHAR, TRUNC, GETDATE, TRANSLATE, git_grupo_estrito, the DUAL table and the
+// collation Latin1_General_CI_AS), and rewrites the text of each command into SQLite's dialect
+// before it runs (ConexaoSqlite). EF contexts get it as a connection interceptor that hands them a
+// ConexaoSqlite in place of the connection they create (so it holds too for Dapper on a context's
+// connection); connections made by hand come from NovaConexao.
 using System.Data;
 using System.Data.Common;
 using System.Globalization;
+using System.Reflection;
 using Microsoft.Data.Sqlite;
 using Microsoft.EntityFrameworkCore.Diagnostics;
+using Microsoft.EntityFrameworkCore.Infrastructure;
+using Microsoft.EntityFrameworkCore.Storage;
 
 namespace Smart.Sqlite;
 
@@ -17,13 +21,22 @@ public class SqliteFuncoes : DbConnectionInterceptor
     // Dates are written as EF Core's SQLite provider writes DateTime, so they compare with its columns.
     private const string FormatoData = "yyyy-MM-dd HH:mm:ss.FFFFFFF";
 
+    /// <summary>
+    /// EF's connection is replaced by a ConexaoSqlite with the same settings, which gets the set-up
+    /// that EF's SQLite provider gives the connections it makes (its decimal functions and collation).
+    /// </summary>
     public override DbConnection ConnectionCreated(ConnectionCreatedEventData eventData, DbConnection result)
-        => Preparar((SqliteConnection)result);
+    {
+        var conexao = NovaConexao(result.ConnectionString);
+        var relacional = eventData.Context!.GetService<IRelationalConnection>();
+        relacional.GetType().GetMethod("InitializeDbConnection", BindingFlags.Instance | BindingFlags.NonPublic)!.Invoke(relacional, new object[] { conexao });
+        return conexao;
+    }
 
     /// <summary>
-    /// A connection not yet open that gets the functions each time it opens.
+    /// A connection not yet open that gets the functions each time it opens and rewrites its commands.
     /// </summary>
-    public static SqliteConnection NovaConexao(string connectionString) => Preparar(new SqliteConnection(connectionString));
+    public static SqliteConnection NovaConexao(string connectionString) => Preparar(new ConexaoSqlite(connectionString));
 
     private static SqliteConnection Preparar(SqliteConnection conexao)
     {
@@ -52,6 +65,8 @@ public class SqliteFuncoes : DbConnectionInterceptor
             _ => LerData(Convert.ToString(valor, CultureInfo.InvariantCulture), null).Date.ToString(FormatoData, CultureInfo.InvariantCulture)
         }, isDeterministic: true);
         conexao.CreateFunction("TRANSLATE", (string texto, string de, string para) => texto == null ? null : Traduzir(texto, de, para), isDeterministic: true);
+        // 'S' when the group is one of the list's items separated by dots ('1.2'), otherwise 'N'.
+        conexao.CreateFunction("git_grupo_estrito", (string lista, string grupo) => grupo != null && lista.Split('.').Contains(grupo.Trim()) ? "S" : "N", isDeterministic: true);
 
         using var comando = conexao.CreateCommand();
         comando.CommandText = "CREATE TEMP VIEW IF NOT EXISTS DUAL AS SELECT 'X' AS DUMMY";

@@ -157,6 +157,31 @@ public class ApiCadastrosTests : IClassFixture<SmartApiFactory>
             Banco(db => db.EncLabExtSmks.AsNoTracking().Where(s => s.EncLesEncLeId == id).Select(s => s.EncLesSmkCod).OrderBy(c => c).ToList()));
     }
 
+    /// <summary>
+    /// The outside referrals and companies' services come from tables outside the model
+    /// (res0114, lis0010, res0110, res0055, res0058), which the stand-in database makes.
+    /// </summary>
+    [Fact]
+    public async Task Encaminhamento_ListasDasTabelasExternas_RespondemAsLinhasGravadas()
+    {
+        Garantir(db => db.Database.SqlQueryRaw<int>("SELECT COUNT(*) AS Value FROM res0110 WHERE emp_cod = 1104").Single() > 0, db => db.Database.ExecuteSqlRaw("""
+            INSERT INTO res0114 (enc_le_id, enc_le_pac_reg, enc_le_psv_cod, enc_le_enc_num, enc_le_status, enc_le_dt_hr_validade) VALUES (1104, 1104, 1, 1104, 'P', '2030-01-01 00:00:00');
+            INSERT INTO lis0010 (apt_tpl, apt_pac_reg, apt_situacao_interno) VALUES (1104, 1104, 'L');
+            INSERT INTO res0110 (emp_cod, emp_rescod, emp_com_servico) VALUES (1104, 1104, 'MOL1104');
+            INSERT INTO res0055 (re_cod, smk_cod, smk_rot, smk_nome, smk_tipo) VALUES (1104, 'EXM1104', 'EXM1104', 'EXAME 1104', 'EXM');
+            INSERT INTO res0058 (mol_foi_cod, mol_status, smk_cod, smk_rot, smk_nome, smk_tipo) VALUES ('MOL1104', 'A', 'PDF1104', 'PDF1104', 'MODELO 1104', 'PDF');
+            """));
+        var cliente = Cliente();
+
+        using var encaminhamentos = await Json(await cliente.GetAsync("/ServicoMaterialKit/lista-encaminhamento?psvCod=1&pacreg=1104&dataInicio=2025-01-01&dataFim=2031-01-01"));
+        using var externos = await Json(await cliente.GetAsync("/ServicoMaterialKit/servicos-externos?empCod=1104"));
+        using var servicos = await Json(await cliente.GetAsync("/ServicoMaterialKit/servicos-encaminhamento?empCod=1104"));
+
+        Assert.Single(encaminhamentos.RootElement.EnumerateArray());
+        Assert.Single(externos.RootElement.EnumerateArray());
+        Assert.Equal(new[] { "EXM1104", "PDF1104" }, servicos.RootElement.EnumerateArray().Select(s => s.GetProperty("smkCod").GetString()));
+    }
+
     [Fact]
     public async Task Encaminhamento_EmpresaComEmail_RecebeOAvisoMontadoDoModelo()
     {

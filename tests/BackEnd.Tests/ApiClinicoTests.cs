@@ -76,6 +76,19 @@ public class ApiClinicoTests : IClassFixture<SmartApiFactory>
         Assert.False(Banco(db => db.Rcls.Any(r => r.RclPac == 5111)));
     }
 
+    /// <summary>The antecedents record of a user who is no provider names provider 0 (seeded).</summary>
+    [Fact]
+    public async Task RegistroClinico_ObterCriarAntecedente_CriaORegistroDoPaciente()
+    {
+        NovoPaciente(5141, "ANA ANTECEDENTE", "F", 30);
+        Banco(db => db.Smks.Any(s => s.SmkCod == "ANT") ? 0 : db.Smks.Add(new Smk { SmkTipo = "S", SmkCod = "ANT", SmkNome = "ANTECEDENTES", SmkRot = "ANTECEDENTES", SmkStr = Setor }).Context.SaveChanges());
+
+        var resposta = await Cliente("ADMIN").PostAsync("/RegistroClinico/obter-criar-antecedente/5141", null);
+
+        Assert.Equal(HttpStatusCode.OK, resposta.StatusCode);
+        Assert.Equal(0, Banco(db => db.Rcls.AsNoTracking().Single(r => r.RclPac == 5141 && r.RclCod == "ANT").RclMed));
+    }
+
     [Fact]
     public async Task RegistroClinico_LaudoBloqueado_SoOMedicoResponsavelBloqueiaEAbre()
     {

@@ -185,8 +185,8 @@ public class ApiPedidosTests : IClassFixture<SmartApiFactory>
     // ---------- 8. Exam orders ----------
 
     /// <summary>
-    /// The save ends by reading the order back through the view VA_ITEM_EXAME, which the stand-in
-    /// database does not have (README), so the answer is not checked here: the rows it wrote are.
+    /// The save ends by reading the order's items back through the view VA_ITEM_EXAME (made by the
+    /// stand-in database).
     /// </summary>
     [Fact]
     public async Task PedidoExame_GravaPedido_ListaNoHistoricoECancela()
@@ -194,12 +194,15 @@ public class ApiPedidosTests : IClassFixture<SmartApiFactory>
         NovoPaciente(7801, "F");
         var dthr = Segundos(DateTime.Today.AddDays(1).AddHours(9));
 
-        await Cliente().PostAsJsonAsync("/PedidoExame", new
+        var gravar = await Cliente().PostAsJsonAsync("/PedidoExame", new
         {
             pexPac = 7801, pexHsp = 0, pexMed = Medico, pexDthr = dthr, pexDthrAgenda = dthr, strCod = SetorAtendimento,
             exss = new[] { new { exsExmCod = 771m, exsQtde = (decimal?)null, exsPedInt = "N" }, new { exsExmCod = 772m, exsQtde = (decimal?)2, exsPedInt = "N" } }
         });
 
+        Assert.Equal(HttpStatusCode.OK, gravar.StatusCode);
+        using (var json = JsonDocument.Parse(await gravar.Content.ReadAsStringAsync()))
+            Assert.Equal(2, json.RootElement.GetProperty("exss").GetArrayLength());
         var itens = Banco(db => db.Exss.AsNoTracking().Where(e => e.ExsPexPac == 7801).OrderBy(e => e.ExsItemId).Select(e => new { e.ExsItemId, e.ExsExmCod, e.ExsQtde }).ToList());
         Assert.Equal(new[] { (1, 771m, 1m), (2, 772m, 2m) }, itens.Select(i => (i.ExsItemId, i.ExsExmCod, i.ExsQtde ?? 0)));
 
