@@ -2,7 +2,9 @@
 // budgets to: VelvibexConnectService.EnviaOrcamentoSigop posts the budget as JSON to
 // ini WEB/PXCON_URL + WEB/PXCON_ORP with Basic authentication (WEB/PXUSR, WEB/PXPWD) and only reads
 // the status code. This server checks the credentials (401 otherwise), reads the budget (400 when it
-// has no code or no items) and keeps the last one received for each budget code.
+// has no code or no items) and keeps the last one received for each budget code. It also takes the
+// dental chart results that EnviaOdontologiaSigopAsync posts to the fixed path CaminhoOdontologia,
+// keeping the last one received for each treatment (idTratamento).
 using System.Net;
 using System.Net.Sockets;
 using System.Text;
@@ -16,6 +18,10 @@ public sealed class ServidorVelvibexConnect : IDisposable
     private readonly string _autorizacao;
     private readonly string _caminhoOrcamento;
     private readonly Dictionary<string, JsonElement> _orcamentos = new();
+    private readonly Dictionary<int, JsonElement> _tratamentos = new();
+
+    /// <summary>The dental results endpoint, fixed in VelvibexConnectService.EnviaOdontologiaSigopAsync.</summary>
+    public const string CaminhoOdontologia = "/api/v1/smart/resultado/pep/odontograma";
 
     public string Endereco { get; }
 
@@ -44,6 +50,12 @@ public sealed class ServidorVelvibexConnect : IDisposable
         get { lock (_orcamentos) return new Dictionary<string, JsonElement>(_orcamentos); }
     }
 
+    /// <summary>The dental chart results received, by idTratamento.</summary>
+    public IReadOnlyDictionary<int, JsonElement> Tratamentos
+    {
+        get { lock (_tratamentos) return new Dictionary<int, JsonElement>(_tratamentos); }
+    }
+
     private async Task AtenderAsync()
     {
         while (_listener.IsListening)
@@ -63,7 +75,8 @@ public sealed class ServidorVelvibexConnect : IDisposable
 
     private async Task<(HttpStatusCode, string)> ReceberAsync(HttpListenerRequest pedido)
     {
-        if (pedido.HttpMethod != "POST" || pedido.Url!.AbsolutePath != _caminhoOrcamento)
+        var odontologia = pedido.Url!.AbsolutePath == CaminhoOdontologia;
+        if (pedido.HttpMethod != "POST" || (pedido.Url.AbsolutePath != _caminhoOrcamento && !odontologia))
             return (HttpStatusCode.NotFound, "Endpoint não encontrado.");
         if (pedido.Headers["Authorization"] != _autorizacao)
             return (HttpStatusCode.Unauthorized, "Usuário ou senha inválidos.");
@@ -72,6 +85,14 @@ public sealed class ServidorVelvibexConnect : IDisposable
         JsonElement orcamento;
         try { orcamento = JsonDocument.Parse(await leitor.ReadToEndAsync()).RootElement.Clone(); }
         catch (JsonException) { return (HttpStatusCode.BadRequest, "Corpo inválido."); }
+
+        if (odontologia)
+        {
+            if (!orcamento.TryGetProperty("idTratamento", out var id) || id.ValueKind != JsonValueKind.Number)
+                return (HttpStatusCode.BadRequest, "Tratamento sem código.");
+            lock (_tratamentos) _tratamentos[id.GetInt32()] = orcamento;
+            return (HttpStatusCode.OK, "Tratamento " + id.GetInt32() + " recebido.");
+        }
 
         var codigo = orcamento.TryGetProperty("orcamentoCodigo", out var c) && c.ValueKind == JsonValueKind.String ? c.GetString() : null;
         if (string.IsNullOrWhiteSpace(codigo))

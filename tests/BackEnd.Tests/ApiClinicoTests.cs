@@ -5,6 +5,7 @@ using System.Text.Json;
 using Microsoft.EntityFrameworkCore;
 using Smart.Domain.Entities;
 using Smart.Infrastructure.Persistence.Context;
+using Smart.VelvibexConnect;
 
 namespace BackEnd.Tests;
 
@@ -27,6 +28,7 @@ public class ApiClinicoTests : IClassFixture<SmartApiFactory>
     {
         _factory = factory;
         PrepararCadastros();
+        PrepararOdontograma();
     }
 
     // ---------- 5. Clinical records and reports ----------
@@ -328,6 +330,158 @@ public class ApiClinicoTests : IClassFixture<SmartApiFactory>
         Assert.Contains("Dente não informado.", await resposta.Content.ReadAsStringAsync());
     }
 
+    /// <summary>
+    /// The side panels list the groups of the chart's plans: the tooth panel those planned on teeth,
+    /// the arch panel those planned on an arch. The tooth panel also runs the STUFF … FOR XML PATH SQL
+    /// of OdontogramaRepository.BuscarProcedimentosQuadroLateralAsync on the stand-in.
+    /// </summary>
+    [Theory]
+    [InlineData(6171, "quadrolateraldente")]
+    [InlineData(6172, "quadrolateralarcada")]
+    public async Task Odontograma_QuadroLateral_ListaOGrupoDoPlano(int pacReg, string painel)
+    {
+        NovoPaciente(pacReg, "PAINEL " + pacReg, "F", 35);
+        var cliente = Cliente(Dentista);
+        var odontoCod = (await AbrirOdontograma(cliente, pacReg)).GetProperty("odontoCod").GetInt32();
+        if (painel == "quadrolateraldente")
+            await GravarPlano(cliente, odontoCod, 11);
+        else
+            await GravarPlanoEm(cliente, odontoCod, ("arcadaCod", 1), ("odontoArcadaCod", 0));
+
+        var resposta = await cliente.GetAsync($"/Odontograma/{painel}?odontoCod={odontoCod}");
+
+        Assert.Equal(HttpStatusCode.OK, resposta.StatusCode);
+        using var json = JsonDocument.Parse(await resposta.Content.ReadAsStringAsync());
+        Assert.Equal(1, json.RootElement.GetProperty("total").GetInt32());
+        var item = json.RootElement.GetProperty("data").EnumerateArray().SelectMany(s => s.GetProperty("itens").EnumerateArray())
+            .Single(i => i.GetProperty("pexGrupos").GetArrayLength() > 0);
+        Assert.Equal("RESTAURACAO", Assert.Single(item.GetProperty("pexGrupos").EnumerateArray()).GetProperty("ogpNome").GetString());
+        Assert.Equal("A", Assert.Single(item.GetProperty("pexProcedimentos").EnumerateArray()).GetProperty("statusProcedimento").GetString());
+    }
+
+    /// <summary>
+    /// The tooth filter answers the tooth itself, permanent or deciduous, and a plan with a face marks
+    /// that face ("C" while the plan is open) from the first plan on the tooth.
+    /// </summary>
+    [Theory]
+    [InlineData(6173, 35, 11)]
+    [InlineData(6174, 8, 51)]
+    public async Task Odontograma_PlanoComFace_MarcaAFaceDoDente(int pacReg, int idade, int dente)
+    {
+        NovoPaciente(pacReg, "FACE " + pacReg, "M", idade);
+        var cliente = Cliente(Dentista);
+        var odontoCod = (await AbrirOdontograma(cliente, pacReg)).GetProperty("odontoCod").GetInt32();
+        await GravarPlanoEm(cliente, odontoCod, ("denteCod", dente), ("facesProcedimento", "FACE 1"));
+
+        var resposta = await cliente.GetAsync($"/Odontograma/dente?odontoCod={odontoCod}&denteCod={dente}");
+
+        Assert.Equal(HttpStatusCode.OK, resposta.StatusCode);
+        using var json = JsonDocument.Parse(await resposta.Content.ReadAsStringAsync());
+        var linha = Assert.Single(json.RootElement.EnumerateArray());
+        Assert.Equal(dente, linha.GetProperty("denteCod").GetInt32());
+        Assert.Equal(("FACE 1", "C"), (linha.GetProperty("mesioName").GetString(), linha.GetProperty("mesioSituacaoCod").GetString()));
+    }
+
+    /// <summary>
+    /// Each of the six sextants lists the signs in its range (the four signs here sit at positions
+    /// 1–4), and a sextant planned on by its half-arch and arch is listed with its chart row.
+    /// </summary>
+    [Fact]
+    public async Task Odontograma_Sextantes_ListaOsSeisComOPlanejado()
+    {
+        NovoPaciente(6175, "SEXTANTE", "F", 35);
+        var cliente = Cliente(Dentista);
+        var odontoCod = (await AbrirOdontograma(cliente, 6175)).GetProperty("odontoCod").GetInt32();
+        var plano = await GravarPlanoEm(cliente, odontoCod, ("sextanteCod", 1), ("hemiarcoCod", 2), ("arcadaCod", 1));
+
+        var resposta = await cliente.GetAsync($"/Odontograma/sextante?odontoCod={odontoCod}");
+
+        Assert.Equal(HttpStatusCode.OK, resposta.StatusCode);
+        using var json = JsonDocument.Parse(await resposta.Content.ReadAsStringAsync());
+        var linhas = json.RootElement.EnumerateArray().ToList();
+        Assert.Equal(1 + 3 + 1 + 1 + 3 + 1, linhas.Count);
+        var planejado = Assert.Single(linhas, l => l.GetProperty("odontoSextanteCod").GetInt32() == plano.GetProperty("odontoSextanteCod").GetInt32());
+        Assert.Equal((1, 2, "A"), (planejado.GetProperty("arcadaCod").GetInt32(), planejado.GetProperty("hemiarcoCod").GetInt32(),
+            planejado.GetProperty("odontoSextanteSituacao").GetString()));
+    }
+
+    /// <summary>Executing the same plan again reuses its open clinical record on the same order item.</summary>
+    [Fact]
+    public async Task Odontograma_ExecutarPlanoDuasVezes_ReusaORegistroClinico()
+    {
+        NovoPaciente(6176, "CARLOS REEXECUTA", "M", 35);
+        var cliente = Cliente(Dentista);
+        cliente.DefaultRequestHeaders.Add("setorLogado", Setor);
+        var odontoCod = (await AbrirOdontograma(cliente, 6176)).GetProperty("odontoCod").GetInt32();
+        var primeira = await ExecutarPlano(cliente, await GravarPlano(cliente, odontoCod, 11));
+
+        var segunda = await ExecutarPlano(cliente, primeira.GetProperty("odontoPlano"));
+
+        Assert.Equal(primeira.GetProperty("registroClinico").GetProperty("rclDthr").GetString(),
+            segunda.GetProperty("registroClinico").GetProperty("rclDthr").GetString());
+        Assert.Equal((1, 1), Banco(db => (db.Rcls.Count(r => r.RclPac == 6176), db.OdontoPlanoRcls.Count(l => l.RclPac == 6176))));
+    }
+
+    [Fact]
+    public async Task Odontograma_Favoritos_ListaOProcedimentoGravadoParaODente()
+    {
+        var cliente = Cliente(Dentista);
+        Assert.Equal(HttpStatusCode.OK, (await cliente.PostAsJsonAsync("/Odontograma/favoritos", new { smkCod = "FAV6", smkTipo = "S" })).StatusCode);
+
+        var resposta = await cliente.GetAsync("/Odontograma/favoritos?grupoId=6&denteCod=11");
+
+        Assert.Equal(HttpStatusCode.OK, resposta.StatusCode);
+        using var json = JsonDocument.Parse(await resposta.Content.ReadAsStringAsync());
+        Assert.Equal(new[] { "FAV6" }, json.RootElement.EnumerateArray().Select(p => p.GetProperty("smkCod").GetString()));
+    }
+
+    /// <summary>The attendance history brings each chart's plans (the chart is marked principal here: the API does not mark it).</summary>
+    [Fact]
+    public async Task Odontograma_HistoricoDeAtendimento_TrazOsPlanosDoOdontograma()
+    {
+        NovoPaciente(6177, "ANA HISTORICO", "F", 35);
+        var cliente = Cliente(Dentista);
+        var odontoCod = (await AbrirOdontograma(cliente, 6177)).GetProperty("odontoCod").GetInt32();
+        var planoCod = (await GravarPlano(cliente, odontoCod, 11)).GetProperty("planoCod").GetInt32();
+        Banco(db => db.Odontos.Where(o => o.OdontoCod == odontoCod).ExecuteUpdate(s => s.SetProperty(o => o.OdontoPrincipal, "S")));
+
+        var resposta = await cliente.GetAsync("/Odontograma/historico?pacReg=6177");
+
+        Assert.Equal(HttpStatusCode.OK, resposta.StatusCode);
+        using var json = JsonDocument.Parse(await resposta.Content.ReadAsStringAsync());
+        var historico = Assert.Single(json.RootElement.EnumerateArray());
+        Assert.Equal(planoCod, Assert.Single(historico.GetProperty("planos").EnumerateArray()).GetProperty("planoCod").GetInt32());
+    }
+
+    /// <summary>
+    /// An executed plan's record goes to the SIGOP integration server (stand-in stubs/VelvibexConnect);
+    /// a record without a signed document is sent with its own date as the document's.
+    /// </summary>
+    [Fact]
+    public async Task Odontograma_SincronizarSigop_RegistroSemDocumentoAssinadoVaiComADataDoRegistro()
+    {
+        using var sigop = new ServidorVelvibexConnect("smart", "segredo", "/api/orcamento");
+        Banco(db =>
+        {
+            foreach (var (cod, valor) in new[] { ("PXCODONTO", "S"), ("PXCON_URL", sigop.Endereco), ("PXUSR", "smart"), ("PXPWD", "segredo") })
+                db.Inis.Add(new Ini { IniIngCod = "WEB", IniCod = cod, IniValor = valor });
+            return db.SaveChanges();
+        });
+        NovoPaciente(6178, "PAULO SINCRONIZA", "M", 35);
+        var cliente = Cliente(Dentista);
+        cliente.DefaultRequestHeaders.Add("setorLogado", Setor);
+        var odontoCod = (await AbrirOdontograma(cliente, 6178)).GetProperty("odontoCod").GetInt32();
+        var registro = (await ExecutarPlano(cliente, await GravarPlano(cliente, odontoCod, 11))).GetProperty("registroClinico");
+        var rclDthr = registro.GetProperty("rclDthr").GetDateTime();
+
+        var resposta = await cliente.PostAsJsonAsync("/Odontograma/sincronizar-sigop",
+            new { rclPac = 6178, rclTpCod = registro.GetProperty("rclTpcod").GetString(), rclCod = "REST6", rclDthr });
+
+        Assert.Equal(HttpStatusCode.OK, resposta.StatusCode);
+        var tratamento = sigop.Tratamentos[odontoCod].GetProperty("tratamento")[0];
+        Assert.Equal(rclDthr.ToString("yyyy-MM-ddTHH:mm:ss.fff", CultureInfo.InvariantCulture), tratamento.GetProperty("documentoData").GetString());
+    }
+
     // ---------- helpers ----------
 
     private static async Task<JsonElement> AbrirOdontograma(HttpClient cliente, int pacReg)
@@ -337,14 +491,30 @@ public class ApiClinicoTests : IClassFixture<SmartApiFactory>
         return JsonDocument.Parse(await resposta.Content.ReadAsStringAsync()).RootElement.Clone();
     }
 
-    private static async Task<JsonElement> GravarPlano(HttpClient cliente, int odontoCod, int denteCod)
+    private static Task<JsonElement> GravarPlano(HttpClient cliente, int odontoCod, int denteCod) =>
+        GravarPlanoEm(cliente, odontoCod, ("denteCod", denteCod));
+
+    /// <summary>A plan of the procedure REST6 on the location given by the fields (tooth, arch, sextant...).</summary>
+    private static async Task<JsonElement> GravarPlanoEm(HttpClient cliente, int odontoCod, params (string campo, object valor)[] local)
     {
-        var resposta = await cliente.PostAsJsonAsync("/Odontograma/plano", new[]
+        var plano = new Dictionary<string, object>
         {
-            new { planoCod = 0, planoDthr = "2025-06-02T09:00:00", planoStatus = "A", odontoCod, psvCod = PsvDentista, denteCod, ogpCod = 6, smkTipo = "S", smkCod = "REST6" }
-        });
+            ["planoCod"] = 0, ["planoDthr"] = "2025-06-02T09:00:00", ["planoStatus"] = "A", ["odontoCod"] = odontoCod,
+            ["psvCod"] = PsvDentista, ["ogpCod"] = 6, ["smkTipo"] = "S", ["smkCod"] = "REST6"
+        };
+        foreach (var (campo, valor) in local)
+            plano[campo] = valor;
+        var resposta = await cliente.PostAsJsonAsync("/Odontograma/plano", new[] { plano });
         Assert.Equal(HttpStatusCode.OK, resposta.StatusCode);
         return JsonDocument.Parse(await resposta.Content.ReadAsStringAsync()).RootElement[0].Clone();
+    }
+
+    private static async Task<JsonElement> ExecutarPlano(HttpClient cliente, JsonElement plano)
+    {
+        var resposta = await cliente.PostAsync("/Odontograma/executarplano",
+            new StringContent(plano.GetRawText(), System.Text.Encoding.UTF8, "application/json"));
+        Assert.Equal(HttpStatusCode.OK, resposta.StatusCode);
+        return JsonDocument.Parse(await resposta.Content.ReadAsStringAsync()).RootElement.Clone();
     }
 
     private static string Data(DateTime data) => data.ToString("yyyy-MM-ddTHH:mm:ss", CultureInfo.InvariantCulture);
@@ -414,6 +584,24 @@ public class ApiClinicoTests : IClassFixture<SmartApiFactory>
         db.Ogps.Add(new Ogp { OgpId = 6, OgpDescr = "RESTAURACAO", OgpStatus = "A", OdontoGrupoProcedimentoCod = "G6", ConvenioCod = 7 });
         db.OgpSmks.Add(new OgpSmk { OgpId = 6, OgpSmkTipo = "S", OgpSmkCod = "REST6", OgpSmkStatus = "S", OdontoProcedimentoCod = 601, OdontoGrupoProcedimentoCod = "G6" });
         db.Database.ExecuteSql($"INSERT INTO odonto_procedimento (odonto_procedimento_cod, odonto_procedimento_descricao, odonto_procedimento_dente_su, odonto_procedimento_status) VALUES ({601}, {"RESTAURACAO EM RESINA"}, {11}, {"A"})");
+        return db.SaveChanges();
+    });
+
+    /// <summary>
+    /// What the chart's arches, half-arches and sextants read: the two arches and four signs (positions
+    /// 1–4, no tooth type, as the arches); a procedure listed for tooth 11 (FAV6); the
+    /// classification C5 that the SIGOP sync sends.
+    /// </summary>
+    private void PrepararOdontograma() => Banco(db =>
+    {
+        if (db.DenteArcada.Any())
+            return 0;
+
+        db.DenteArcada.AddRange(new DenteArcada { ArcadaCod = 1, ArcadaNome = "SUPERIOR" }, new DenteArcada { ArcadaCod = 2, ArcadaNome = "INFERIOR" });
+        for (var posicao = 1; posicao <= 4; posicao++)
+            db.Database.ExecuteSql($"INSERT INTO tabela_sinal (posicao, nome_tapinha) VALUES ({posicao}, {"SINAL " + posicao})");
+        db.Smks.Add(new Smk { SmkTipo = "S", SmkCod = "FAV6", SmkNome = "SELANTE", SmkRot = "SELANTE", SmkStr = Setor, SmkCtf = "C5", DenteSu = 11, SmkIndPendDefault = "N" });
+        db.Ctfs.Add(new Ctf { CtfTipo = "S", CtfCod = "C5", CtfNome = "ODONTOLOGIA" });
         return db.SaveChanges();
     });
 

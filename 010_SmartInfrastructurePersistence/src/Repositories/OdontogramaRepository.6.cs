@@ -90,11 +90,10 @@ namespace Smart.Infrastructure.Persistence.Repositories
                  }).ToList();
 
 
-            // When denteSu is given, keeps only permanent teeth (DenteDeciduo "N", which a null
-            // flag also becomes) whose DenteLimite equals it. When null, every tooth on the chart
+            // When denteSu is given, keeps only that tooth. When null, every tooth on the chart
             // is returned.
             var listaDentes = denteSu != null ?
-                todosDentes.Where(x => x.DenteLimite == denteSu && x.DenteDeciduo == "N").ToList() : todosDentes;
+                todosDentes.Where(x => x.DenteCod == denteSu).ToList() : todosDentes;
 
 
             return listaDentes.Select(d =>

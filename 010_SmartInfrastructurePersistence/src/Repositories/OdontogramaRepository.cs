@@ -200,8 +200,8 @@ namespace Smart.Infrastructure.Persistence.Repositories
             // sextant. All six must keep the same length and order.
             var arrayHemirco = new int[] { 1, 1, 1, 2, 2, 2 };
             var arryaArcado = new int[] { 1, 1, 2, 1, 2, 2 };
-            var arrayInicio = new int[] { 6, 3, 1, 6, 3, 1 };
-            var arrayFinal = new int[] { 4, 1, 1, 4, 1, 1 };
+            var arrayInicio = new int[] { 4, 1, 1, 4, 1, 1 };
+            var arrayFinal = new int[] { 6, 3, 1, 6, 3, 1 };
             var arrayDenteCod = new int[] { 0, 0, 0, 281, 280, 279 };
 
             for (int i = 0; i < 6; i++)
@@ -291,14 +291,16 @@ namespace Smart.Infrastructure.Persistence.Repositories
                 (2, "INFERIOR", true)
             };
 
-            var listaOdontoPlanoGrupos = await _context.OdontoPlanoGrupos.AsNoTracking().Where(g => g.OdontoCod == odontoCod).ToListAsync();
+            // The chart's plan groups are the groups (ogp_cod) of the plans written to odonto_plano.
+            var listaOdontoPlanoGrupos = await _context.OdontoPlanos.AsNoTracking().Where(g => g.OdontoCod == odontoCod).ToListAsync();
             var resultado = new DTOQuadroLateralOdontograma { Total = 0 };
 
             foreach (var (tipo, texto, isDente) in tipos)
             {
-                // "completa" keeps all three sections. Otherwise only the section whose tipo
-                // matches the text ("0", "1" or "2") is built.
-                if (tipoConsulta != "completa" && tipoConsulta != tipo.ToString()) continue;
+                // "completa" keeps all three sections; "Dentes" the tooth sections, "Arcada" the
+                // arch section. Otherwise only the section whose tipo matches the text ("0", "1" or
+                // "2") is built.
+                if (tipoConsulta != "completa" && tipoConsulta != (isDente ? "Dentes" : "Arcada") && tipoConsulta != tipo.ToString()) continue;
 
                 var dto = new DTOQuadroLateralOrigem
                 {

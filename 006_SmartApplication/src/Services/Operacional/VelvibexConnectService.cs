@@ -753,7 +753,8 @@ namespace Smart.Application.Services.Operacional
                     orcamentoCodigo = rcl?.RclOrpNum,
                     prestadorCodigo = psvRcl.PsvCod,
                     prestadorNome = psvRcl.PsvNome.Trim(),
-                    documentoData = cdg.CdgDthrReg.ToString("yyyy-MM-ddTHH:mm:ss.fff").Trim(),
+                    // A record without a signed document sends its own date, as the older layer did.
+                    documentoData = (cdg?.CdgDthrReg ?? rcl.RclDthr).ToString("yyyy-MM-ddTHH:mm:ss.fff").Trim(),
                     documentoSerie = rcl.RclCdgSerie.GetValueOrDefault(),
                     documentoNumero = rcl.RclCdgNum.GetValueOrDefault(),
                     documentoStatus = rcl.RclStat?.Trim() ?? "",

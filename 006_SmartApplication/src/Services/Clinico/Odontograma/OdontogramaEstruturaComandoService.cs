@@ -226,7 +226,7 @@ public sealed class OdontogramaEstruturaComandoService
         return odontoHemiarco;
     }
 
-    public async Task<OdontoSextante> GravarSextanteOdontogramaAsync(int odontoCod, int sextanteCod)
+    public async Task<OdontoSextante> GravarSextanteOdontogramaAsync(int odontoCod, int sextanteCod, int? hemiarcoCod, int? arcadaCod)
     {
         if (sextanteCod == 0)
             throw new SmartErrorException("Parâmetro código sextante inválido");
@@ -243,6 +243,9 @@ public sealed class OdontogramaEstruturaComandoService
             odontoSextanteInserir.OdontoSextanteCod = await _contadorTabela.ObterContador("ODS", 0);
             odontoSextanteInserir.OdontoCod = odontoCod;
             odontoSextanteInserir.SextanteCod = sextante.DenteSextanteCod;
+            // The listing finds the sextant by its half-arch and arch, so both are kept with it.
+            odontoSextanteInserir.HemiarcoCod = hemiarcoCod;
+            odontoSextanteInserir.ArcadaCod = arcadaCod;
             odontoSextanteInserir.SextanteSituacao = "A";
             odontoSextanteInserir.SextanteDthr = await _fusoHorario.ObterHoraUnidade();
             await _repository.AdicionarOdontoSextanteAsync(odontoSextanteInserir);

@@ -116,7 +116,7 @@ public sealed class OdontogramaHistoricoConsultaService
             // All other filters are null, so each chart's plans are fetched unfiltered by region;
             // this is one query per chart listed.
             var planos = await _plano.BuscarPlanoResumidoAsync(
-            odontogramaCod: item.odontogramaCod,
+            odontogramaCod: item.OdontoCod,
             planoCod: null,
             odontoDenteCod: null,
             odontoCod: null,

@@ -141,7 +141,8 @@ public sealed class OdontogramaIntegracaoComandoService
         {
             PsvCod = prestador.PsvCod,
             SmkCod = smk.SmkCod,
-            SmkTipo = smk.SmkTipo
+            SmkTipo = smk.SmkTipo,
+            SmkPosicao = 0 // 0 = Somente Item da Lista, the position the favourites lookups read
         };
 
         await _repository.AdicionarSmkPsvFavAsync(fav);

@@ -107,8 +107,8 @@ public sealed class OdontogramaPlanoDenteFaceComandoService(
 
         if (odontoDente is null) return;
 
-        // Face rows for the tooth are written first so the lookup below can find the face.
-        await _estrutura.GravaFacesDenteAsync(odontoDente);
+        // Face rows for the tooth are written and saved first so the lookup below can find the face.
+        await _estrutura.GravaFacesDenteAsync(odontoDente, executaSave: true);
 
         List<DTOOdontoDenteBusca> denteBusca = await _consulta.BuscarDentesAsync(
             odontoDente.OdontogramaCod,

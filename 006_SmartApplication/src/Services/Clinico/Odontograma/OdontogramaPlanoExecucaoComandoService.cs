@@ -214,6 +214,10 @@ public sealed class OdontogramaPlanoExecucaoComandoService
             RclTpcod = registro.RclTpcod,
             RclCod = registro.RclCod,
             PlanoCod = plano.PlanoCod,
+            // The order's keys go with the link, as BuscarRegistrosClinicosAbertosAsync matches on them.
+            OsmSerie = plano.OsmSerie,
+            OsmNum = plano.OsmNum,
+            SmmNum = plano.SmmNum,
             Id = await _contadorTabela.ObterContador("OPR")
         };
 

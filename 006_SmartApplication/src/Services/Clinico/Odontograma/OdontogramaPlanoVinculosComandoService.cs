@@ -86,7 +86,7 @@ public sealed class OdontogramaPlanoVinculosComandoService
         else if ((plano.OdontoSextanteCod == 0 || plano.OdontoSextanteCod == null) && plano.SextanteCod > 0)
         {
             OdontoSextante? oSext = await _estrutura.GravarSextanteOdontogramaAsync(
-                plano.OdontoCod, plano.SextanteCod!.Value);
+                plano.OdontoCod, plano.SextanteCod!.Value, plano.HemiarcoCod, plano.ArcadaCod);
             if (oSext != null)
             {
                 plano.OdontoSextanteCod = oSext.OdontoSextanteCod;
