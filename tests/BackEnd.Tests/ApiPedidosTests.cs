@@ -183,17 +183,24 @@ public class ApiPedidosTests : IClassFixture<SmartApiFactory>
     }
 
     /// <summary>
-    /// A drug with a numeric dose goes through the clinical checks (allergy, daily dose limit,
-    /// restriction by diagnosis) and is saved: no limit or restriction is registered for it here.
+    /// A drug saved without ignorarAvisos goes through the clinical checks (allergy, restriction by
+    /// diagnosis) and is saved: no restriction is registered for it here. Its dose is not a number,
+    /// so the daily-dose check, whose SQL the stand-in can't run, is skipped.
     /// </summary>
     [Fact]
-    public async Task Prescricao_MedicamentoComDoseNumerica_Grava()
+    public async Task Prescricao_MedicamentoSemIgnorarAvisos_PassaPelasRestricoesEGrava()
     {
         NovoPaciente(7706, "F");
+        Gravar(db =>
+        {
+            db.Buns.Add(new Bun { BunCod = "CP77", BunNome = "COMPRIMIDO", BunStatus = "A" });
+            db.Bvis.Add(new Bvi { BviCod = "VO77", BviNome = "ORAL", BviStatus = "A" });
+            db.Buss.Add(new Bus { BusCod = "6H77", BusNome = "6/6H", BusQtDia = 4, BusStatus = "A" });
+        });
 
-        await GravarReceita(7706, new { pscPac = 7706, pscHsp = 0, pscMed = Medico, pscTip = "M", pscCod = "DIPI77", pscDose = "500", pscUnid = "MG", pscVia = "VO", pscUso = "6/6H" });
+        await GravarReceita(7706, new { pscPac = 7706, pscHsp = 0, pscMed = Medico, pscTip = "M", pscCod = "DIPI77", pscDose = "1 CP", pscUnid = "CP77", pscVia = "VO77", pscUso = "6H77" });
 
-        Assert.Equal("500", Banco(db => db.Pscs.AsNoTracking().Single(p => p.PscPac == 7706).PscDose));
+        Assert.Equal("1 CP", Banco(db => db.Pscs.AsNoTracking().Single(p => p.PscPac == 7706).PscDose));
     }
 
     /// <summary>A procedure item keeps its code in PscAdp: the APM's items show that code and its catalogue label.</summary>
