@@ -254,6 +254,106 @@ public class ApiPedidosTests : IClassFixture<SmartApiFactory>
         Assert.False(Banco(db => db.Pexs.AsNoTracking().Any(p => p.PexPac == 7802)));
     }
 
+    /// <summary>
+    /// The answer of a save lists the order's items by their service's code and name (read through
+    /// the view VA_ITEM_EXAME of the stand-in database).
+    /// </summary>
+    [Fact]
+    public async Task PedidoExame_Grava_RespondeOsItensComCodigoENome()
+    {
+        NovoPaciente(7803, "F");
+        var dthr = Segundos(DateTime.Today.AddDays(1).AddHours(10));
+
+        var resposta = await Cliente().PostAsJsonAsync("/PedidoExame", new { pexPac = 7803, pexMed = Medico, pexDthr = dthr, pexDthrAgenda = dthr, exss = new[] { new { exsExmCod = 773m, exsPedInt = "N" } } });
+
+        Assert.Equal(HttpStatusCode.OK, resposta.StatusCode);
+        using var json = JsonDocument.Parse(await resposta.Content.ReadAsStringAsync());
+        var item = Assert.Single(json.RootElement.GetProperty("exss").EnumerateArray());
+        Assert.Equal((773, "TSH 77"), (item.GetProperty("exsExmCod").GetInt32(), item.GetProperty("exmNome").GetString()));
+    }
+
+    /// <summary>Each filter the controller fills narrows the list: date window, prescriber, booking orders.</summary>
+    [Theory]
+    [InlineData("datainicio=2024-04-01&datafim=2024-04-30", 4)]
+    [InlineData("psvCod=77", 4)]
+    [InlineData("tipo=PEM", 3)]
+    public async Task PedidoExame_Lista_FiltraPorDataPrescritorETipo(string filtro, int mes)
+    {
+        NovoPaciente(7804, "F");
+        Gravar(db =>
+        {
+            if (!db.Pexs.Any(p => p.PexPac == 7804))
+                db.Pexs.AddRange(
+                    new Pex { PexPac = 7804, PexDthr = new DateTime(2024, 3, 7, 9, 0, 0), PexMed = Medico, PexPedMarc = "S" },
+                    new Pex { PexPac = 7804, PexDthr = new DateTime(2024, 4, 7, 9, 0, 0), PexMed = PrescritorSemUf, PexPedMarc = "N" },
+                    new Pex { PexPac = 7804, PexDthr = new DateTime(2024, 5, 7, 9, 0, 0), PexMed = Medico, PexPedMarc = "N" });
+        });
+
+        var resposta = await Cliente().GetAsync("/PedidoExame?pacReg=7804&" + filtro);
+
+        Assert.Equal(HttpStatusCode.OK, resposta.StatusCode);
+        using var json = JsonDocument.Parse(await resposta.Content.ReadAsStringAsync());
+        Assert.Equal(new DateTime(2024, mes, 7, 9, 0, 0), Assert.Single(json.RootElement.EnumerateArray()).GetProperty("pexDthr").GetDateTime());
+    }
+
+    [Fact]
+    public async Task PedidoExame_BuscaExamesDaPasta_SoListaOsDaPasta()
+    {
+        Gravar(db =>
+        {
+            if (!db.FdiExms.Any(f => f.FdiFdlId == 77))
+                db.FdiExms.Add(new FdiExm { FdiFdlId = 77, FdiExmCod = 772, FdiPedInterno = "N", FdiTapCod = "TAP77" });
+        });
+
+        var resposta = await Cliente().GetAsync("/PedidoExame/exames?fdlId=77");
+
+        Assert.Equal(HttpStatusCode.OK, resposta.StatusCode);
+        using var json = JsonDocument.Parse(await resposta.Content.ReadAsStringAsync());
+        Assert.Equal(772, Assert.Single(json.RootElement.EnumerateArray()).GetProperty("exmCod").GetInt32());
+    }
+
+    /// <summary>
+    /// These queries read tables outside the model (README), so on the stand-in they end at the
+    /// database; they must get there, past the all-digit search's parentheses and the record
+    /// query's result type.
+    /// </summary>
+    [Theory]
+    [InlineData("/PedidoExame/exames?exmNome=88", "syntax error")]
+    [InlineData("/PedidoExame/busca-rcl-vinculado-exs?exsPexPac=7805&exsPexDthr=2024-03-07T09:00:00&exsItemId=1", "SqlQuery")]
+    public async Task PedidoExame_BuscaPorCodigoERclVinculado_ChegamAoBanco(string rota, string falha)
+    {
+        var resposta = await Cliente().GetAsync(rota);
+
+        Assert.DoesNotContain(falha, await resposta.Content.ReadAsStringAsync());
+    }
+
+    /// <summary>
+    /// An outpatient order without a linked service order executes on the patient's outpatient one,
+    /// by the signed-in user's provider.
+    /// </summary>
+    [Fact]
+    public async Task PedidoExame_GeraRclDePedidoAmbulatorial_UsaAOsDoPaciente()
+    {
+        NovoPaciente(7806, "F");
+        var dthr = new DateTime(2024, 3, 7, 9, 0, 0);
+        Gravar(db =>
+        {
+            db.Psvs.Single(p => p.PsvCod == Medico).PsvUsr = "EXEC78";
+            db.Usrs.Add(new Usr { UsrLogin = "EXEC78", UsrCod = 7806, UsrGrp = "ADM", UsrNome = "EXECUTANTE 78", UsrSenha = "-", UsrNivel = "9", UsrStatus = "A", UsrStrCod = Setor, UsrPsv = Medico, UsrAtivoSn = true });
+            db.Pexs.Add(new Pex { PexPac = 7806, PexDthr = dthr, PexMed = Medico });
+            db.Exss.Add(new Exs { ExsPexPac = 7806, ExsPexDthr = dthr, ExsExmCod = 771, ExsItemId = 1, ExsQtde = 1, ExsPedInt = "S" });
+        });
+        using var os = JsonDocument.Parse(await (await Cliente().PostAsJsonAsync("/Os", NovaOs(7806, "GLI"))).Content.ReadAsStringAsync());
+        var numero = os.RootElement.GetProperty("osmNum").GetInt32();
+
+        var executante = _factory.Cliente("EXEC78", Setor);
+        executante.DefaultRequestHeaders.Add("setorLogado", Setor);
+        var resposta = await executante.PostAsJsonAsync("/PedidoExame/gera-rcl-pex", new { pexPac = 7806, pexDthr = dthr, exss = new[] { new { exsItemId = 1 } } });
+
+        Assert.Equal(HttpStatusCode.OK, resposta.StatusCode);
+        Assert.Equal(new[] { "GLI", "HEMO" }, Banco(db => db.Smms.AsNoTracking().Where(s => s.SmmOsm == numero).OrderBy(s => s.SmmNum).Select(s => s.SmmCod).ToList()));
+    }
+
     // ---------- 9. Service orders ----------
 
     [Fact]
@@ -327,6 +427,22 @@ public class ApiPedidosTests : IClassFixture<SmartApiFactory>
 
         Assert.Equal(status, (int)resposta.StatusCode);
         Assert.StartsWith(mensagem, Aviso(await resposta.Content.ReadAsStringAsync()));
+    }
+
+    /// <summary>The answer of a save and the search return the observation, request date and legend stored.</summary>
+    [Fact]
+    public async Task Os_Grava_DevolveObservacaoDataDaSolicitacaoELegenda()
+    {
+        NovoPaciente(7904, "F");
+        var solicitacao = new DateTime(2024, 3, 6, 8, 0, 0);
+
+        var gravar = await Cliente().PostAsJsonAsync("/Os", new { osmPac = 7904, osmDthr = Segundos(DateTime.Now), osmDtSolic = solicitacao, osmObs = "JEJUM 77", osmLegCod = "LEG77", osmCnv = "PAR", osmStr = SetorAtendimento, osmMreq = Medico, itens = new[] { Item("HEMO", 1, 0, 0) } });
+
+        Assert.Equal(HttpStatusCode.OK, gravar.StatusCode);
+        using var os = JsonDocument.Parse(await gravar.Content.ReadAsStringAsync());
+        using var busca = JsonDocument.Parse(await Cliente().GetStringAsync($"/Os?osmSerie={os.RootElement.GetProperty("osmSerie").GetInt32()}&osmNum={os.RootElement.GetProperty("osmNum").GetInt32()}"));
+        foreach (var achada in new[] { os.RootElement, Assert.Single(busca.RootElement.EnumerateArray()) })
+            Assert.Equal(("JEJUM 77", solicitacao, "LEG77"), (achada.GetProperty("osmObs").GetString(), achada.GetProperty("osmDtSolic").GetDateTime(), achada.GetProperty("osmLegCod").GetString()));
     }
 
     // ---------- 10. Budgets ----------
@@ -505,8 +621,8 @@ public class ApiPedidosTests : IClassFixture<SmartApiFactory>
 
     /// <summary>
     /// What the jobs read and no job creates: a sector that takes outpatients and one that takes
-    /// no attendance, a prescriber without a state, a drug, a diet, two exams on the seeded services
-    /// and a men-only service.
+    /// no attendance, a prescriber without a state, a drug, a diet, two exams on the seeded services,
+    /// an exam that is a service of its own and a men-only service.
     /// </summary>
     private void Catalogo() => Gravar(db =>
     {
@@ -519,6 +635,8 @@ public class ApiPedidosTests : IClassFixture<SmartApiFactory>
         db.Adps.Add(new Adp { AdpTipo = "D", AdpCod = "DIETA77", AdpNome = "DIETA 77 LIVRE", AdpStatus = "A" });
         db.Exms.Add(new Exm { ExmCod = 771, ExmNome = "HEMOGRAMA 77", ExmOrdem = 1, ExmSmkTipo = "S", ExmSmkCod = "HEMO" });
         db.Exms.Add(new Exm { ExmCod = 772, ExmNome = "GLICEMIA 77", ExmOrdem = 2, ExmSmkTipo = "S", ExmSmkCod = "GLI" });
+        db.Smks.Add(new Smk { SmkTipo = "E", SmkCod = "773", SmkNome = "TSH 77", SmkRot = "TSH", SmkStr = Setor, SmkIndPendDefault = "N" });
+        db.Exms.Add(new Exm { ExmCod = 773, ExmNome = "TSH 77", ExmOrdem = 3, ExmSmkTipo = "E", ExmSmkCod = "773" });
         db.Smks.Add(new Smk { SmkTipo = "S", SmkCod = "PSA77", SmkNome = "PSA 77", SmkRot = "PSA", SmkStr = Setor, SmkSexo = "M", SmkIndPendDefault = "N" });
     });
 

@@ -220,7 +220,8 @@ public partial class PedidoExameRepository : IPedidoExameRepository
 
     /// <summary>
     /// Busca itens de exame de um pedido (VA_ITEM_EXAME + SMK + EXM + GRE).
-    /// Retorna nome exame composto: SMK_NOME + variante EXM_NOME_EXAME.
+    /// Cada item leva o nome (SMK_NOME) e o código (SMK_COD, 0 quando não é numérico) do SMK, as
+    /// duas primeiras colunas, lidas pela posição.
     /// </summary>
     public async Task<List<DTOItemExame>> BuscarItemExamesAsync(Pex pedido)
     {
@@ -248,7 +249,8 @@ public partial class PedidoExameRepository : IPedidoExameRepository
         // minute to match VAI_DTHR_SOLIC.
         return (await _context.Database
             .GetDbConnection()
-            .QueryAsync<DTOItemExame>(sql, new { pacReg = pedido.PexPac, pexDthr = pedido.PexDthr.SemSegundos() }, _context.Database.CurrentTransaction?.GetDbTransaction()))
+            .QueryAsync<(string? SmkNome, string SmkCod)>(sql, new { pacReg = pedido.PexPac, pexDthr = pedido.PexDthr.SemSegundos() }, _context.Database.CurrentTransaction?.GetDbTransaction()))
+            .Select(i => new DTOItemExame { ExsExmCod = decimal.TryParse(i.SmkCod, out var cod) ? cod : 0, ExmNome = i.SmkNome })
             .ToList();
     }
 

@@ -162,8 +162,8 @@ public partial class PedidoExameRepository : IPedidoExameRepository
 
     public async Task<List<Pex>> BuscarPexFiltradoAsync(DTOPedidoExame filtro)
     {
-        // Each filter is applied only when its value is present. Empty strings are treated as
-        // absent.
+        // Each filter is applied only when its value is present. Empty strings, 0 and
+        // DateTime.MinValue are treated as absent.
         var query = _context.Pexs.AsNoTracking().AsQueryable();
         if (filtro.PexPac != 0)
         {
@@ -185,9 +185,24 @@ public partial class PedidoExameRepository : IPedidoExameRepository
             query = query.Where(p => p.PexTpatd == filtro.PexTpatd);
         }
 
-        if (filtro.PexPsv.HasValue)
+        if (filtro.PexMed > 0)
         {
-            query = query.Where(p => p.PexMed == filtro.PexPsv.Value);
+            query = query.Where(p => p.PexMed == filtro.PexMed);
+        }
+
+        if (filtro.datainicio > DateTime.MinValue)
+        {
+            query = query.Where(p => p.PexDthr >= filtro.datainicio);
+        }
+
+        if (filtro.datafim > DateTime.MinValue)
+        {
+            query = query.Where(p => p.PexDthr <= filtro.datafim);
+        }
+
+        if (!string.IsNullOrEmpty(filtro.PexPedMarc))
+        {
+            query = query.Where(p => p.PexPedMarc == filtro.PexPedMarc);
         }
 
         if (!string.IsNullOrEmpty(filtro.PexPrior))
@@ -336,6 +351,12 @@ public partial class PedidoExameRepository : IPedidoExameRepository
         if (!string.IsNullOrWhiteSpace(filtro.ExmSitEspDoa))
             query = query.Where(e => e.ExmSitEspDoa == filtro.ExmSitEspDoa);
 
+        if (filtro.FdlId > 0)
+            query = query
+                .Join(_context.FdiExms, exm => exm.ExmCod, fdiExm => fdiExm.FdiExmCod, (exm, fdiExm) => new { exm, fdiExm })
+                .Where(x => x.fdiExm.FdiFdlId == filtro.FdlId)
+                .Select(x => x.exm);
+
         if (!string.IsNullOrWhiteSpace(filtro.ExmTipo))
         {
             // ExmTipo accepts several types separated by '|'. For example, "LAB|IMG" matches
@@ -375,7 +396,7 @@ public partial class PedidoExameRepository : IPedidoExameRepository
                    LEFT JOIN exgl ON (exgl_base = coalesce(exglbase, {cnvBase}) AND exgl_tab = coalesce(exgltab, {cnvTab}) 
                    AND exgl_itcod = exmglitcod) INNER JOIN exg ON exg_cod = exg_item INNER JOIN exgrm ON exm_cnvcod = exgrm_cod 
                    LEFT JOIN exgrm_conv v ON (v.exgrm_conv_grptab = 'EXGRM' 
-                   AND v.exgrm_conv_grpcod = exm.exm_cnvcod)) 
+                   AND v.exgrm_conv_grpcod = exm.exm_cnvcod) 
                    WHERE (exm_escopo = 'A' OR exm_escopo IS NULL) AND (exm_status = 'A' OR exm_status IS NULL) 
                    AND ((exgtab_nome = {cnvTab} AND exg_base = {cnvBase} AND exgl_cod = {codConv}) OR exgm_cod = {codConv}
                    AND ((exgrm_conv_cod IS NULL AND exgrm_conv_grptab IS NULL) OR v.exgrm_conv_cod = {codConv} 
@@ -458,7 +479,7 @@ public partial class PedidoExameRepository : IPedidoExameRepository
     {
         return await _context.Osms
             .AsNoTracking()
-            .Where(x => x.OsmPac == pacReg && x.OsmHspNum == hspNum)
+            .Where(x => x.OsmPac == pacReg && (x.OsmHspNum ?? 0) == hspNum)
             .FirstOrDefaultAsync();
     }
 

@@ -1,5 +1,6 @@
 using Smart.Application.DTO.Descritor;
 using System.ComponentModel.DataAnnotations;
+using System.ComponentModel.DataAnnotations.Schema;
 
 namespace Smart.Application.DTO.RCL;
 
@@ -82,6 +83,7 @@ public class DTORegistroClinico
     /// <summary>
     /// atrs and dados may both be null when the record has no form attributes loaded.
     /// </summary>
+    [NotMapped]
     public List<DTOAtributosDescritor>? atrs { get; set; }
     public string? dados { get; set; }
     public bool? IndGeraOs { get; set; }
@@ -91,6 +93,7 @@ public class DTORegistroClinico
     /// Record view built per exam item: the record with its client, doctor, room and Mst names,
     /// the item's exam fields and the room's conditions formatted for display.
     /// </summary>
+    [NotMapped]
     public Smart.Domain.Entities.Rcl? Rcl { get; set; }
     public string? CliNome { get; set; }
     public string? MedNome { get; set; }
@@ -106,5 +109,6 @@ public class DTORegistroClinico
     public string? Humidade { get; set; }
     public string? Temperatura { get; set; }
     public string? Pressao { get; set; }
+    [NotMapped]
     public List<Smart.Domain.Entities.RclLocal>? RclLocais { get; set; }
 }

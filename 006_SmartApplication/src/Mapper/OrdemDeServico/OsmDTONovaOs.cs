@@ -40,6 +40,9 @@ public static class OsmDTONovaOs
 
             // Convênio / Matrícula
             OsmMcnv = entity.OsmMcnv,
+            OsmDtSolic = entity.OsmDtSolic.GetValueOrDefault(),
+            OsmLegCod = entity.OsmLegCod,
+            OsmObs = entity.OsmObs
         };
     }
 

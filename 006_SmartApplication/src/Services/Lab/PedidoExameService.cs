@@ -1732,6 +1732,12 @@ public sealed class PedidoExameService
 
   public async Task<DTORegistroClinico> BuscaRclPexAsync(DTOItemExame itemPedido)
   {
+    // The item comes by order key and item id; the query filters on the order's service order and
+    // the item.
+    var pex = await _pedidoExameRepository.BuscarPexPorChaveAsync(itemPedido.ExsPexPac, itemPedido.ExsPexDthr);
+    itemPedido.OsmSerie = pex?.PexOsmSerie ?? 0;
+    itemPedido.OsmNum = pex?.PexOsmNum;
+    itemPedido.Item = itemPedido.ExsItemId.ToString();
     return await _pedidoExameRepository.BuscarRclPexAsync(itemPedido);
   }
 
