@@ -6,7 +6,6 @@
 // It also takes the dental chart results that the odontogram sync posts to the fixed path
 // CaminhoOdontologia, keeping the last one received for each treatment (idTratamento).
 using System.Net;
-using System.Net.Sockets;
 using System.Text;
 using System.Text.Json;
 
@@ -26,18 +25,10 @@ public sealed class ServidorIntegracao : IDisposable
     public string Endereco { get; }
 
     /// <param name="caminhoOrcamento">The budget endpoint, as set in WEB/PXCON_ORP.</param>
-    /// <param name="porta">0 takes a free port.</param>
-    public ServidorIntegracao(string usuario, string senha, string caminhoOrcamento, int porta = 0)
+    public ServidorIntegracao(string usuario, string senha, string caminhoOrcamento, int porta)
     {
         _autorizacao = "Basic " + Convert.ToBase64String(Encoding.UTF8.GetBytes(usuario + ":" + senha));
         _caminhoOrcamento = caminhoOrcamento;
-        if (porta == 0)
-        {
-            var livre = new TcpListener(IPAddress.Loopback, 0);
-            livre.Start();
-            porta = ((IPEndPoint)livre.LocalEndpoint).Port;
-            livre.Stop();
-        }
         Endereco = $"http://127.0.0.1:{porta}";
         _listener.Prefixes.Add(Endereco + "/");
         _listener.Start();

@@ -185,7 +185,7 @@ public class ApiCadastrosTests : IClassFixture<SmartApiFactory>
     [Fact]
     public async Task Encaminhamento_EmpresaComEmail_RecebeOAvisoMontadoDoModelo()
     {
-        using var smtp = SimpleSmtpServer.Start(PortaLivre());
+        using var smtp = SimpleSmtpServer.Start(Maquina.PortaLivre());
         Garantir(db => db.Emps.Any(e => e.EmpCod == 1103), db => db.Emps.Add(new Emp { EmpCod = 1103, EmpNomeFantasia = "LAB <1103>", EmpEmail = "lab1103@teste.local", EmpStatus = "A" }));
         Garantir(db => db.Inis.Any(i => i.IniIngCod == "SMART" && i.IniCod == "SMTP_HOST"), db =>
         {
@@ -624,15 +624,6 @@ public class ApiCadastrosTests : IClassFixture<SmartApiFactory>
     }
 
     private T Banco<T>(Func<SmartDbContext, T> consulta) => _factory.Banco(consulta);
-
-    private static int PortaLivre()
-    {
-        var ouvinte = new System.Net.Sockets.TcpListener(IPAddress.Loopback, 0);
-        ouvinte.Start();
-        var porta = ((IPEndPoint)ouvinte.LocalEndpoint).Port;
-        ouvinte.Stop();
-        return porta;
-    }
 
     private static readonly object Trava = new();
 

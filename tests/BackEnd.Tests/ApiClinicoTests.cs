@@ -520,7 +520,7 @@ public class ApiClinicoTests : IClassFixture<SmartApiFactory>
     [Fact]
     public async Task Odontograma_SincronizarSigop_RegistroSemDocumentoAssinadoVaiComADataDoRegistro()
     {
-        using var sigop = new ServidorIntegracao("smart", "segredo", "/api/orcamento");
+        using var sigop = new ServidorIntegracao("smart", "segredo", "/api/orcamento", Maquina.PortaLivre());
         Banco(db =>
         {
             foreach (var (cod, valor) in new[] { ("PXCODONTO", "S"), ("PXCON_URL", sigop.Endereco), ("PXUSR", "smart"), ("PXPWD", "segredo") })

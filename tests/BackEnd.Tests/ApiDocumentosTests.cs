@@ -1,5 +1,4 @@
 using System.Net;
-using System.Net.Sockets;
 using System.Security.Cryptography;
 using System.Security.Cryptography.X509Certificates;
 using System.Text;
@@ -182,7 +181,7 @@ public class ApiDocumentosTests : IClassFixture<SmartApiFactory>
     [Fact]
     public async Task Email_EnviaODocumentoAoEmailDoPacientePeloSmtpEGuardaORegistro()
     {
-        using var smtp = SimpleSmtpServer.Start(PortaLivre());
+        using var smtp = SimpleSmtpServer.Start(Maquina.PortaLivre());
         ConfigurarSmtp(smtp.Configuration.Port.ToString());
         var pdf = Convert.ToBase64String(Encoding.ASCII.GetBytes("%PDF-1.4 documento de teste"));
 
@@ -204,7 +203,7 @@ public class ApiDocumentosTests : IClassFixture<SmartApiFactory>
     [Fact]
     public async Task Email_ComAnexoGuardado_EnviaOArquivoAosEnderecosInformados()
     {
-        using var smtp = SimpleSmtpServer.Start(PortaLivre());
+        using var smtp = SimpleSmtpServer.Start(Maquina.PortaLivre());
         ConfigurarSmtp(smtp.Configuration.Port.ToString());
         var arquivo = Encoding.ASCII.GetBytes("imagem do exame");
         Banco(db =>
@@ -273,7 +272,7 @@ public class ApiDocumentosTests : IClassFixture<SmartApiFactory>
     {
         const int prestador = 1403;
         const string cpf = "52998224725";
-        using var servidorCertificado = new ServidorCertificadoNuvem(PortaLivre(), new Dictionary<string, string> { [cpf] = "654321" });
+        using var servidorCertificado = new ServidorCertificadoNuvem(Maquina.PortaLivre(), new Dictionary<string, string> { [cpf] = "654321" });
         using var chave = RSA.Create(2048);
         using var certificado = new CertificateRequest("CN=DR A1:" + cpf, chave, HashAlgorithmName.SHA256, RSASignaturePadding.Pkcs1)
             .CreateSelfSigned(DateTimeOffset.Now.AddDays(-1), DateTimeOffset.Now.AddYears(1));
@@ -351,7 +350,7 @@ public class ApiDocumentosTests : IClassFixture<SmartApiFactory>
     {
         const int prestador = 1404;
         const string cpf = "11144477735";
-        using var servidorCertificado = new ServidorCertificadoNuvem(PortaLivre(), new Dictionary<string, string> { [cpf] = "112233" });
+        using var servidorCertificado = new ServidorCertificadoNuvem(Maquina.PortaLivre(), new Dictionary<string, string> { [cpf] = "112233" });
         Banco(db =>
         {
             db.Psvs.Add(new Psv { PsvCod = prestador, PsvNome = "DR PRIMEIRA", PsvCpf = cpf });
@@ -362,8 +361,8 @@ public class ApiDocumentosTests : IClassFixture<SmartApiFactory>
                 db.Inis.Add(new Ini { IniIngCod = "OCUP", IniCod = cod, IniValor = valor });
             return db.SaveChanges();
         });
-        var endereco = $"http://127.0.0.1:{PortaLivre()}";
-        var inicio = new System.Diagnostics.ProcessStartInfo("dotnet") { RedirectStandardOutput = true, WorkingDirectory = PastaDaApi() };
+        var endereco = $"http://127.0.0.1:{Maquina.PortaLivre()}";
+        var inicio = new System.Diagnostics.ProcessStartInfo("dotnet") { RedirectStandardOutput = true, WorkingDirectory = Path.Combine(Maquina.Raiz(), "003_SmartApi") };
         foreach (var argumento in new[] { Path.Combine(AppContext.BaseDirectory, "Smart.Api.dll"), "--urls", endereco })
             inicio.ArgumentList.Add(argumento);
         inicio.Environment["SMART_CONEXAO"] = Banco(db => db.Database.GetConnectionString());
@@ -393,7 +392,7 @@ public class ApiDocumentosTests : IClassFixture<SmartApiFactory>
     [Fact]
     public async Task Daai_LicencaRecusadaPeloServidor_PendenciasSeguemGuardadas()
     {
-        using var servidor = new ServidorLicencaDitado(PortaLivre());
+        using var servidor = new ServidorLicencaDitado(Maquina.PortaLivre());
         ConfigurarDaai(servidor.Endereco);
         var cliente = Cliente();
 
@@ -421,7 +420,7 @@ public class ApiDocumentosTests : IClassFixture<SmartApiFactory>
     [InlineData("liberar-licenca", "")]
     public async Task Daai_UsoRecusadoPeloServidor_Responde490(string rota, string parametros)
     {
-        using var servidor = new ServidorLicencaDitado(PortaLivre());
+        using var servidor = new ServidorLicencaDitado(Maquina.PortaLivre());
         ConfigurarDaai(servidor.Endereco);
 
         var resposta = await Cliente().PostAsync($"/Daai/{rota}?cpf={CpfDitado}&idConexao=5&token=t{parametros}", null);
@@ -498,15 +497,6 @@ public class ApiDocumentosTests : IClassFixture<SmartApiFactory>
         return string.Join("\n", pdf.GetPages().Select(p => string.Join(" ", p.GetWords().Select(w => w.Text))));
     }
 
-    /// <summary>Smart.Api's project folder, whose appsettings.json the program reads from its working folder.</summary>
-    private static string PastaDaApi()
-    {
-        var pasta = new DirectoryInfo(AppContext.BaseDirectory);
-        while (!Directory.Exists(Path.Combine(pasta.FullName, "003_SmartApi")))
-            pasta = pasta.Parent;
-        return Path.Combine(pasta.FullName, "003_SmartApi");
-    }
-
     /// <summary>Waits until the started program answers /Versao.</summary>
     private static async Task Iniciado(HttpClient cliente, System.Diagnostics.Process programa)
     {
@@ -524,15 +514,6 @@ public class ApiDocumentosTests : IClassFixture<SmartApiFactory>
             await Task.Delay(250);
         }
         Assert.Fail("Smart.Api não respondeu em 60 s.");
-    }
-
-    private static int PortaLivre()
-    {
-        var escuta = new TcpListener(IPAddress.Loopback, 0);
-        escuta.Start();
-        int porta = ((IPEndPoint)escuta.LocalEndpoint).Port;
-        escuta.Stop();
-        return porta;
     }
 
     private static StringContent Json(object corpo) => new(JsonSerializer.Serialize(corpo), Encoding.UTF8, "application/json");

@@ -615,7 +615,7 @@ public class ApiPedidosTests : IClassFixture<SmartApiFactory>
     [InlineData("aguardando", "segredo", 490, null, "Orçamento não aprovado")]
     public async Task Orcamento_SincronizaComOSigop_SoQuandoAprovadoEAceito(string situacao, string senha, int status, string sincronizado, string mensagem)
     {
-        using var sigop = new ServidorIntegracao("smart", "segredo", "/api/orcamento");
+        using var sigop = new ServidorIntegracao("smart", "segredo", "/api/orcamento", Maquina.PortaLivre());
         Ini("WEB", "PXCON_URL", sigop.Endereco);
         Ini("WEB", "PXCON_ORP", "/api/orcamento");
         Ini("WEB", "PXUSR", "smart");

@@ -42,6 +42,29 @@ internal static class BancoDeTeste
     }
 }
 
+/// <summary>What the tests that start a server or a program look up on this machine.</summary>
+internal static class Maquina
+{
+    /// <summary>A port on 127.0.0.1 that nothing listens on now.</summary>
+    public static int PortaLivre()
+    {
+        var escuta = new System.Net.Sockets.TcpListener(IPAddress.Loopback, 0);
+        escuta.Start();
+        int porta = ((IPEndPoint)escuta.LocalEndpoint).Port;
+        escuta.Stop();
+        return porta;
+    }
+
+    /// <summary>The repository's root (the folder of BackEnd.sln), found upwards from the tests' output.</summary>
+    public static string Raiz()
+    {
+        var raiz = new DirectoryInfo(AppContext.BaseDirectory);
+        while (!File.Exists(Path.Combine(raiz.FullName, "BackEnd.sln")))
+            raiz = raiz.Parent;
+        return raiz.FullName;
+    }
+}
+
 /// <summary>The programs read process-wide settings at start, so their tests never run side by side.</summary>
 [CollectionDefinition("Programas", DisableParallelization = true)]
 public sealed class ProgramasCollection { }

@@ -50,10 +50,7 @@ public class WinFormsTests
     private static string Exe(string parte, string nome)
     {
         var saida = new DirectoryInfo(AppContext.BaseDirectory);
-        var raiz = saida;
-        while (!File.Exists(Path.Combine(raiz.FullName, "BackEnd.sln")))
-            raiz = raiz.Parent;
-        return Path.Combine(raiz.FullName, parte, "bin", saida.Parent.Name, "net48", nome + ".exe");
+        return Path.Combine(Maquina.Raiz(), parte, "bin", saida.Parent.Name, "net48", nome + ".exe");
     }
 
     /// <summary>
