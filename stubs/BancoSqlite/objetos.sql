@@ -48,3 +48,32 @@ CREATE TABLE aapm (aapm_cod INTEGER PRIMARY KEY, apm_dthr_fechamento DATETIME);
 CREATE TABLE apcid (apcid_pat TEXT, apcid_cid TEXT, apcid_rest_sexo TEXT, apcid_enf TEXT, apcid_apes_cod INTEGER);
 CREATE TABLE apes (apes_cod INTEGER PRIMARY KEY);
 ALTER TABLE bul ADD COLUMN bul_apat TEXT;
+
+-- What an exam order reads when it creates its service order (CONSULT/PEX_GERAOS 'S'):
+-- the exam's queue by specialty, variants and increments by observation, the sample by
+-- observation, the service's category and the patient's protocols (PedidoExameRepository.2.cs
+-- BuscarExmEPsvFilaAsync, BuscarFilaPsvDistintosNaoGeraOsAsync, BuscarVarianteNaoComplAsync,
+-- BuscarVarianteComplAsync, ExisteIncrementoAsync,
+-- BuscarIncrementoPorQtAsync, BuscarCtfCategPorSmkAsync, BuscarAmoCodPorSmkEObsAsync,
+-- ExisteProtocoloAtivoAsync).
+ALTER TABLE esp ADD COLUMN esp_exm INTEGER;
+CREATE TABLE agt (agt_seq INTEGER PRIMARY KEY, agt_esp_cod INTEGER, agt_def_espec TEXT);
+CREATE TABLE eat (eat_agt_seq INTEGER, eat_fila_psv INTEGER, eat_per_ini DATETIME, eat_per_fim DATETIME);
+ALTER TABLE exs ADD COLUMN exs_svc_cod INTEGER;
+ALTER TABLE exs ADD COLUMN exs_fila_psv INTEGER;
+ALTER TABLE exm_var ADD COLUMN exm_cod INTEGER;
+ALTER TABLE exm_var ADD COLUMN exm_seq INTEGER;
+ALTER TABLE exm_var ADD COLUMN exm_pai_tipo TEXT;
+ALTER TABLE exm_var ADD COLUMN exm_variante_compl TEXT;
+ALTER TABLE exm_var ADD COLUMN exm_var_fmt TEXT;
+ALTER TABLE exm_var ADD COLUMN exm_var_um TEXT;
+ALTER TABLE exm_var ADD COLUMN exm_var_help TEXT;
+ALTER TABLE exm_var ADD COLUMN exm_var_ordem INTEGER;
+ALTER TABLE exm_inc ADD COLUMN exm_cod INTEGER;
+ALTER TABLE exm_inc ADD COLUMN exm_inc_qt_ini INTEGER;
+ALTER TABLE exm_inc ADD COLUMN exm_inc_qt_fim INTEGER;
+ALTER TABLE exm_inc ADD COLUMN exm_inc_qt_dthr DATETIME;
+ALTER TABLE exm_inc ADD COLUMN exm_inc_dthr DATETIME;
+ALTER TABLE smk ADD COLUMN smk_ctf_categ TEXT;
+CREATE TABLE amo_prontuario (amo_cod TEXT, amo_dest_naveg TEXT);
+CREATE TABLE tap_pac (tap_pac_reg INTEGER, tap_cod TEXT, tap_status TEXT, tap_hsp_num INTEGER, tap_atend TEXT);

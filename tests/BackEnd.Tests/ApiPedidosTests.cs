@@ -419,6 +419,37 @@ public class ApiPedidosTests : IClassFixture<SmartApiFactory>
     }
 
     /// <summary>
+    /// With PEX_GERAOS 'S' the internal items create the order's service order, one line per exam;
+    /// the path reads the queue, variant, increment, sample and protocol objects that the stand-in
+    /// database makes outside the model.
+    /// </summary>
+    [Fact]
+    public async Task PedidoExame_GeraOs_CriaAOsComUmItemPorExame()
+    {
+        NovoPaciente(7807, "F");
+        Gravar(db => db.Pacs.Single(p => p.PacReg == 7807).PacCnv = "PAR");
+        var dthr = Segundos(DateTime.Today.AddDays(1).AddHours(10));
+        Ini("CONSULT", "PEX_GERAOS", "S");
+        try
+        {
+            var resposta = await Cliente().PostAsJsonAsync("/PedidoExame", new
+            {
+                pexPac = 7807, pexHsp = 0, pexMed = Medico, pexDthr = dthr, pexDthrAgenda = dthr, strCod = Setor,
+                exss = new[] { new { exsExmCod = 771m, exsPedInt = "S", exsObs = "JEJUM" }, new { exsExmCod = 772m, exsPedInt = "S", exsObs = (string)null } }
+            });
+
+            Assert.True(resposta.StatusCode == HttpStatusCode.OK, await resposta.Content.ReadAsStringAsync());
+            var pex = Banco(db => db.Pexs.AsNoTracking().Single(p => p.PexPac == 7807));
+            Assert.Equal(new[] { "HEMO", "GLI" }, Banco(db => db.Smms.AsNoTracking().Where(s => s.SmmOsmSerie == pex.PexOsmSerie && s.SmmOsm == pex.PexOsmNum).OrderBy(s => s.SmmNum).Select(s => s.SmmCod).ToList()));
+            Assert.False(Banco(db => db.Apps.Any(a => a.AppPacReg == 7807)));
+        }
+        finally
+        {
+            Ini("CONSULT", "PEX_GERAOS", "N");
+        }
+    }
+
+    /// <summary>
     /// An outpatient order without a linked service order executes on the patient's outpatient one,
     /// by the signed-in user's provider.
     /// </summary>

@@ -110,6 +110,7 @@ public interface IPedidoExameRepository
     /// exam group, cost or duration set.
     /// </summary>
     Task<List<(short? ExsPexHsp, string ExsTapCod, short? ExsPexOsmSerie, int? ExsPexOsmNum)>> BuscarExsTapCodDistintosAsync(int pexPac, DateTime pexDthr);
+    Task<List<(short? hsp, string ts, short? serie, int? num)>> GetExsGuidesAsync(int pexPac, DateTime pexDthr);
     /// <summary>
     /// The admission number is nullable so that protocols can be checked for outpatients without an
     /// admission.

@@ -1365,7 +1365,7 @@ public sealed class PedidoExameService
       }
     }
 
-    var tapItems = await _pedidoExameRepository.BuscarExsTapCodDistintosAsync(pedido.PexPac, pedido.PexDthr);
+    List<(short? ExsPexHsp, string ExsTapCod, short? ExsPexOsmSerie, int? ExsPexOsmNum)> tapItems = await _pedidoExameRepository.GetExsGuidesAsync(pedido.PexPac, pedido.PexDthr);
     if (tapItems.Any())
     {
       var dtTapNow= await _fusoHorario.ObterHoraUnidade();
