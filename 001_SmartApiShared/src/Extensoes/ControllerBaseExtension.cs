@@ -136,7 +136,7 @@ namespace Smart.Api.Shared.Extensoes
                 Ambiente = claimsSmart["environment"],
                 Usuario = claimsSmart["usr"],
                 Unidade = claimsSmart["unidade"],
-                Senha = UtilFormatarDados.Encrypt(claimsSmart["usr_senha"]),
+                Senha = "***",
                 Host = context.Request.Host.Host
             };
 
