@@ -133,7 +133,7 @@ namespace Smart.Api.Extensoes
                 QueryString = context.Request.QueryString,
                 Url = $"{context.Request.Scheme}://{context.Request.Host}{context.Request.Path}{context.Request.QueryString}",
                 Conexaobanco = conexaoBanco,
-                Claim = claim,
+                Claim = new { claim.Ambiente, claim.Usuario, claim.Unidade },
                 StackTrace = stack
             };
 
