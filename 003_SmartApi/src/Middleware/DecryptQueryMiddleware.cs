@@ -52,7 +52,15 @@ namespace Smart.Api.Middleware
             if (string.IsNullOrWhiteSpace(encoded))
                 return false;
 
-            var bytes = Base64UrlDecode(encoded);
+            byte[] bytes;
+            try
+            {
+                bytes = Base64UrlDecode(encoded);
+            }
+            catch (FormatException)
+            {
+                return false;
+            }
             json = Encoding.UTF8.GetString(bytes);
 
             return true;
