@@ -70,7 +70,7 @@ namespace Smart.Api.Middleware
 
                     if (context != null && context.Request.Headers.TryGetValue("setorlogado", out var setorHeader))
                     {
-                        setor = UtilFormatarDados.Decrypt(setorHeader.ToString());
+                        setor = UtilFormatarDados.Decrypt(Uri.UnescapeDataString(setorHeader.ToString()));
                         setor = string.IsNullOrEmpty(setor) ? "999" : setor;
                     }
 
