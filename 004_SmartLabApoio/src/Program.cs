@@ -171,10 +171,10 @@ internal class Program
         builder.Services.AddScoped<SmartDbContextFactory>();
         builder.Services.AddScoped<IUnitOfWork, UnitOfWork>();
 
-        // This scoped IMemoryCache registration comes before AddMemoryCache further down; the
-        // later call adds IMemoryCache only when none exists yet, so this scoped registration is
+        // This singleton IMemoryCache registration comes before AddMemoryCache further down; the
+        // later call adds IMemoryCache only when none exists yet, so this singleton registration is
         // the one resolved.
-        builder.Services.AddScoped<Microsoft.Extensions.Caching.Memory.IMemoryCache, Microsoft.Extensions.Caching.Memory.MemoryCache>();
+        builder.Services.AddSingleton<Microsoft.Extensions.Caching.Memory.IMemoryCache, Microsoft.Extensions.Caching.Memory.MemoryCache>();
         builder.Services.AddHttpContextAccessor();
         //Injeção de dependência para RequestContext
         builder.Services.AddScoped<IRequestContext, RequestContext>();
