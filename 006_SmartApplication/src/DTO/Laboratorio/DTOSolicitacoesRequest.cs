@@ -23,7 +23,7 @@ namespace Smart.Application.DTO.Laboratorio
         /// </summary>
         public string VersaoFinal => Versao ?? VersaoAttr;
 
-        [JsonPropertyName("ordemDeServico")]
+        [JsonPropertyName("ordem_de_servico")]
         public string OrdemServico { get; set; }
         [JsonPropertyName("@ordem_de_servico")]
         public string OrdemServicoAttr { get; set; }
