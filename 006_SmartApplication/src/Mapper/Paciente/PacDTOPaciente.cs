@@ -90,7 +90,7 @@ public static class PacDTOPaciente
             PacNumrg = dto.PacNumrg,
             PacSexo = dto.PacSexo,
             PacFone = dto.PacFone,
-            PacNasc = dto.PacNasc,
+            PacNasc = dto.PacNasc == DateTime.MinValue ? (DateTime?)null : dto.PacNasc,
 
             PacCnvCod = dto.PacCnv,
             PacCnv = dto.PacCnv,
