@@ -55,7 +55,7 @@ namespace Smart.Application.Mapper.RegistroClinico
             if (dto == null)
                 return null;
 
-            // RclTxt, RclWavId and RdaTranscrId are not copied, so those fields keep their
+            // RclTxt and RdaTranscrId are not copied, so those fields keep their
             // defaults on the new entity.
             return new Rcl
             {
@@ -79,6 +79,7 @@ namespace Smart.Application.Mapper.RegistroClinico
                 RclBloqueio = dto.RclBloqueio,
                 RclRetNum = dto.RclRetNum,
                 RclCodIntegraNexodata = dto.RclCodIntegraNexodata,
+                RclWavId = dto.RclWavId,
 
                 // rdaTranscrId não é mapeado para a entidade
             };
