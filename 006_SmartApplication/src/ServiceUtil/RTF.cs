@@ -127,13 +127,11 @@ namespace Smart.Application.ServiceUtil
                         dados = pac.PacCompExtra ?? "";
                         break;
                     case "RG":
-                        // Short or blank RG values go through Convert.ToUInt64, which yields 0 for
-                        // null and throws on non-digits; the "@" characters in the format are
-                        // literals, not digit placeholders.
+                        // Short or blank RG values made only of digits are formatted with digit
+                        // placeholders; any other short value is shown trimmed as stored.
                         if(string.IsNullOrWhiteSpace(pac.PacNumrg) || pac.PacNumrg.Trim().Length <= 10)
                         {
-                            ulong res = Convert.ToUInt64(pac.PacNumrg);
-                            dados = res.ToString("@@@@@@@@ @@").Trim();
+                            dados = ulong.TryParse(pac.PacNumrg?.Trim(), out ulong res) ? res.ToString("######## ##").Trim() : (pac.PacNumrg?.Trim() ?? "");
                         }
                         else
                         {
@@ -145,10 +143,10 @@ namespace Smart.Application.ServiceUtil
                         dados = pac.PacUf;
                         break;
                     case "CPF":
-                        // Convert.ToUInt64 throws when the CPF contains anything but digits; an
-                        // 11-digit value such as 12345678901 prints as 123.456.789-01.
-                        ulong res1 = Convert.ToUInt64(pac.PacNumcpf);
-                        dados = res1.ToString(@"000\.000\.000\-00");
+                        // Only the digits of the CPF are used and a missing CPF leaves the field
+                        // empty; an 11-digit value such as 12345678901 prints as 123.456.789-01.
+                        string cpfDigitos = Regex.Replace(pac.PacNumcpf ?? "", @"\D", "");
+                        dados = ulong.TryParse(cpfDigitos, out ulong res1) ? res1.ToString(@"000\.000\.000\-00") : "";
                         break;
                     case "CEP":
                         dados = pac.PacCep;
@@ -487,20 +485,19 @@ namespace Smart.Application.ServiceUtil
                                     Resource += "Data e Hora: " + (await _fusoHorario.ObterHoraUnidade()).ToString("dd/MM/yyyy HH:mm:ss") + ". ";
                                 }
 
-                                // Each check is made on the upper-cased text, but Replace is
-                                // case-sensitive. A lower-case token such as "@cpf;" is therefore
-                                // never replaced, and the loop never ends.
+                                // Each check is made on the upper-cased text and Replace ignores
+                                // case, so a lower-case token such as "@cpf;" is replaced too.
                                 while (Resource.ToUpper().Contains("@CPF;"))
-                                    Resource = Resource.Replace("@CPF;", prestador.PsvCpf);
+                                    Resource = Resource.Replace("@CPF;", prestador.PsvCpf, StringComparison.OrdinalIgnoreCase);
 
                                 while (Resource.ToUpper().Contains("@NOME;"))
-                                    Resource = Resource.Replace("@NOME;", prestador.PsvNome.Trim());
+                                    Resource = Resource.Replace("@NOME;", prestador.PsvNome.Trim(), StringComparison.OrdinalIgnoreCase);
 
                                 while (Resource.ToUpper().Contains("@CONSELHO;"))
-                                    Resource = Resource.Replace("@CONSELHO;", prestador.PsvConselho);
+                                    Resource = Resource.Replace("@CONSELHO;", prestador.PsvConselho, StringComparison.OrdinalIgnoreCase);
 
                                 while (Resource.ToUpper().Contains("@CRM;"))
-                                    Resource = Resource.Replace("@CRM;", prestador.PsvCrm.ToString());
+                                    Resource = Resource.Replace("@CRM;", prestador.PsvCrm.ToString(), StringComparison.OrdinalIgnoreCase);
 
                                 DateTime dataAtual = (await _fusoHorario.ObterHoraUnidade());
 
@@ -513,7 +510,7 @@ namespace Smart.Application.ServiceUtil
                                     string hora_prev_10_min = dataAtual.ToString("HH:mm");
                                     decimal fusHorario = await _fusoHorario.ObterUtc();
                                     dah_dataext = hora_prev_10_min + " " + fusHorario.ToString() + ":00 de " + dataAtual.ToString("dd/MM/yyyy");
-                                    Resource = Resource.Replace("@DATA;", dah_dataext);
+                                    Resource = Resource.Replace("@DATA;", dah_dataext, StringComparison.OrdinalIgnoreCase);
                                 }
 
 
@@ -526,7 +523,7 @@ namespace Smart.Application.ServiceUtil
                                         throw new SmartWarningException("Não foi possível encontrar o Hash da assinatura!");
                                     }
                                     while (Resource.ToUpper().Contains("@HASH;"))
-                                        Resource = Resource.Replace("@HASH;", sHash);
+                                        Resource = Resource.Replace("@HASH;", sHash, StringComparison.OrdinalIgnoreCase);
                                 }
 
                                 dados = Resource;
@@ -693,11 +690,12 @@ namespace Smart.Application.ServiceUtil
                     return null;
 
                 StringBuilder sb = new StringBuilder(bytes.Length * 2);
-                foreach (byte b in bytes)
-                    sb.AppendFormat("{0:x2}", b);
+                int inicio = bytes.Length > 14 && bytes[0] == (byte)'B' && bytes[1] == (byte)'M' ? 14 : 0;
+                for (int i = inicio; i < bytes.Length; i++)
+                    sb.AppendFormat("{0:x2}", bytes[i]);
 
                 // The picture type comes from the file extension; anything but png/jpg/jpeg is
-                // written as \dibitmap0, and the bytes are embedded without any conversion.
+                // written as \dibitmap0, and the bytes are embedded as read, less any BMP file header.
                 string tipo = origem.ToLower().EndsWith(".png") ? @"\pngblip" :
                               origem.ToLower().EndsWith(".jpg") || origem.ToLower().EndsWith(".jpeg") ? @"\jpegblip" :
                               @"\dibitmap0";
