@@ -25,7 +25,7 @@ namespace Smart.Application.ServiceUtil
         {
             int numeroContador = await _contadorTabela.ObterContadorSemUnidade("ERR", 0, connectionString, tipoBanco, versaoOracle);
             var err = await ObterErro(numeroContador, sistema, versao, usuario, erro, erroDetalhado);
-            await gravarErro(err);
+            await _registrarErroDatabaseRepository.AddErrManual(err, connectionString);
             return numeroContador;
         }
         // no application isso registrar usando o contexto da requisição.
