@@ -143,9 +143,9 @@ namespace Smart.Application.Services.Atendimento
 
             //Consultar Tam do paciente para verificar se já existe um atendimento registrado para o mesmo paciente e data
             //Se existir, não é possível informar falta
-            var tam = await _agendaRepository.GetTam(agm.AgmPac, agoraUnidade.Date);
-            // Any attendance record for the patient on the unit's current date blocks both marking
-            // and clearing. The check uses today, not the appointment's date.
+            var tam = await _agendaRepository.GetTam(agm.AgmPac, agm.AgmHini.Date);
+            // Any attendance record for the patient on the appointment's date blocks both marking
+            // and clearing. The check uses the appointment's date, not today.
             if (tam != null)
             {
                 throw new SmartWarningException("Não é possível registrar falta para este paciente, pois há um atendimento registrado para o mesmo dia.");
