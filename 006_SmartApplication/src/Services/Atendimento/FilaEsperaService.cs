@@ -94,7 +94,7 @@ public sealed class FilaEsperaService
                 // share a position.
                 fila.NovaOrdem = fila.antesDe!.FleOrdem;
 
-                var listFila = await _filaEsperaRepository.GetListFleOrdenar(fila.FleStrCod, fila.FlePsvCod, fila.antesDe.FleDthrChegada, fim, fila.NovaOrdem);
+                var listFila = await _filaEsperaRepository.GetListFleOrdenar(fila.FleStrCod, fila.FlePsvCod, inicio, fim, fila.NovaOrdem);
 
                 foreach (var fileOrdenar in listFila)
                 {
