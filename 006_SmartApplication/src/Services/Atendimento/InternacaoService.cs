@@ -103,7 +103,7 @@ public sealed class InternacaoService
 
         // The queue is closed in a second commit after the admission is saved, so a failure here
         // leaves the admission already updated.
-        if (await _ini.GetIni("ATENDE", "TAM_F_FLE", "S") == "S")
+        if (internacao.HspStat == "E" && await _ini.GetIni("ATENDE", "TAM_F_FLE", "S") == "S")
         {
             // The date window uses the server clock, not the unit's time-zone clock used
             // elsewhere.
@@ -146,6 +146,8 @@ public sealed class InternacaoService
 
         foreach (var item in resultado)
         {
+            if (hspNum > 0 && item.Hsp.HspNum != hspNum)
+                continue;
             var dto = new DTOHsp();
             // Only the second ToDto result is kept; the first assignment is replaced at once.
             dto = Smart.Application.Mapper.Internacao.HspDTOHsp.ToDto(item.Psv);
