@@ -17,6 +17,7 @@ namespace Smart.Application.Services.Cadastros
         private readonly IRequestContext _requestContext;
         private readonly Ini _ini;
         private readonly ContadorTabela _contadorTabela;
+        private bool _parametrosDiaGravados;
 
         public HorarioService(IUnitOfWork unitOfWork, IAgendaRepository agendaRepository, IRequestContext requestContext, Ini ini, ContadorTabela contadorTabela)
         {
@@ -89,6 +90,8 @@ namespace Smart.Application.Services.Cadastros
             // Busca os Horarios existentes, mais o input para comparar e validar os conflitos
             var listaGradeHorariosExistente = await BuscarGradeHorarios(DtoGradeHorarios.CodigoPrestador, DtoGradeHorarios.CodigoClasse) 
                                                 ?? new List<DtoGradeHorarioAgrupado>();
+
+            _parametrosDiaGravados = false;
 
             foreach (var item in DtoGradeHorarios.Horarios)
             {
@@ -392,7 +395,10 @@ namespace Smart.Application.Services.Cadastros
                 {
                     await CancelarGradeExistenteAsync(grade);
                     await CancelarHorarioConveniosAsync(grade.IdHorario);
+                }
 
+                if (!_parametrosDiaGravados)
+                {
                     // cancela os parametros existentes
                     var paramExistenteAntigo = await _agendaRepository.BuscarHorarioParametrosAsync(grade.CodigoPrestador, grade.DiaSemana);
                     
@@ -409,8 +415,7 @@ namespace Smart.Application.Services.Cadastros
                 var novaGrade = MapearHorario(grade);
 
                 // The new row always receives a fresh id from the counter, even on update.
-                // Anything that still refers to the old id, such as restrictions, keeps pointing
-                // at the cancelled row.
+                // The active restrictions of the old id are copied onto the new row below.
                 novaGrade.HorarioId = await _contadorTabela.ObterContador("GHD", 0);
                 
                 // The new id is written back onto the DTO so that the convenio rows inserted next
@@ -422,9 +427,29 @@ namespace Smart.Application.Services.Cadastros
                 // 2 - Inserir convênios da nova grade
                 await InserirHorarioConveniosAsync(grade);
 
-                // A new weekday parameter row is inserted for every rewritten item. On a new grid
-                // nothing was cancelled first, so several parameter rows can end up active for the
-                // same provider and weekday.
+                if (item.IdHorario != 0)
+                {
+                    foreach (var restricaoAntiga in (await BuscarRestricoesExistentesAsync(item.IdHorario)).Where(r => !r.HorarioRestricaoDthrCanc.HasValue))
+                    {
+                        await _agendaRepository.InserirHorarioRestricaoAsync(new HorarioRestricao
+                        {
+                            HorarioRestricaoHorarioId = novaGrade.HorarioId,
+                            HorarioRestricaoId = await _contadorTabela.ObterContador("GHR", 0),
+                            HorarioRestricaoHoraInicial = restricaoAntiga.HorarioRestricaoHoraInicial,
+                            HorarioRestricaoOrigem = restricaoAntiga.HorarioRestricaoOrigem,
+                            HorarioRestricaoDthr = DateTime.Now,
+                            HorarioRestricaooUsrLogin = _requestContext.ClaimSmart.Usuario
+                        });
+                    }
+                }
+
+                if (_parametrosDiaGravados)
+                {
+                    return;
+                }
+
+                // The weekday parameter row is cancelled and inserted once per request, for the
+                // first rewritten item.
                 var novoParam = new HorarioParamDia
                 {
                     Id = await _contadorTabela.ObterContador("GHP", 0),
@@ -437,6 +462,7 @@ namespace Smart.Application.Services.Cadastros
                 };   
 
                 await _agendaRepository.InserirHorarioParametrosAsync(novoParam);
+                _parametrosDiaGravados = true;
             }
         }
 
