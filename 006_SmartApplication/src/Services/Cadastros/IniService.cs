@@ -233,7 +233,12 @@ namespace Smart.Application.Services.Cadastros
                 grpCod = atalhos[i].GrpCod;
             }
 
-            // An empty list throws here, since atalhos[0] does not exist.
+            // An empty list has no atalhos[0] to take the group from, so nothing is saved and the
+            // empty list is returned.
+            if (atalhos.Count == 0)
+            {
+                return atalhos;
+            }
             var lista = await _repository.BuscarAtlGrpSmkPorGrpCodAsync(atalhos[0].GrpCod);
             await _repository.RemoverAtlGrpSmkRangeAsync(lista);
 
