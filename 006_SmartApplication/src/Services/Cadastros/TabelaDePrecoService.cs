@@ -289,7 +289,7 @@ namespace Smart.Application.Services.Cadastros
                 }
                 else
                 {
-                    return pre.PreVlrP4.Value;
+                    return pre.PreVlrP4 ?? 0.00m;
                 }
             }
 
@@ -752,12 +752,12 @@ namespace Smart.Application.Services.Cadastros
                     var cotacao = await BuscarCotacaoComFallbackAsync(dados.Moeda, cnvCod, osmDthr);
                     valor = qtdTotal * cotacao * dados.ValorCh;
 
-                    // A service with its own X-ray quantity queues another film line at the front
-                    // of the list.
+                    // A service with its own X-ray quantity queues another film line right after
+                    // it in the list.
                     if (dados.RaioX > 0 && !string.IsNullOrWhiteSpace(codFilme))
                     {
                         componentes.Insert(
-                            0,
+                            contador,
                             new DTOComponenteCalculoPreco
                             {
                                 Tipo = "M",
