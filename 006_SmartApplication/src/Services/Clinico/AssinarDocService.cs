@@ -195,7 +195,7 @@ namespace Smart.Application.Services.Clinico
 
             var (encadeia, confiavel, raizInf) = AnalisarCadeia(resultado, confiaveis);
 
-            if (confiaveis.Count > 0 && encadeia && !confiavel)
+            if (confiaveis.Count > 0 && (!encadeia || !confiavel))
             {
                 return DTOValidacaoAssinatura.Indeterminada("A cadeia de certificação do documento não está ancorada na lista de certificados raiz de confiança" + (raizInf is null ? "" : $" (\"{raizInf}\")") + ".");
             }
@@ -268,6 +268,11 @@ namespace Smart.Application.Services.Clinico
                 foreach (var campo in campos)
                 {
                     var resultado = campo.ValidateSignature();
+
+                    if (resultado.IsDocumentModified)
+                    {
+                        return DTOValidacaoAssinatura.Invalida("O documento foi alterado após a assinatura.");
+                    }
 
                     if (!resultado.IsSignatureValid)
                     {
