@@ -286,6 +286,7 @@ namespace Smart.Application.Services.Clinico
             }
 
             rcl.RclLaudoRtf = ConverterTextoEditorParaRtf(request.TextoRtf);
+            rcl.RclStat = request.Status;
             // Locking only ever switches on here; a request without Bloquear leaves an existing
             // lock in place.
             if (request.Bloquear)
