@@ -755,7 +755,8 @@ namespace Smart.Application.Services.Clinico
             try
             {
                 using var response = await _httpClient.GetAsync(url);
-                // The body is encoded whatever the HTTP status is.
+                // A non-2xx status throws here and ends up as an empty string below.
+                response.EnsureSuccessStatusCode();
                 byte[] arquivoBytes = await response.Content.ReadAsByteArrayAsync();
 
                 return Convert.ToBase64String(arquivoBytes);
