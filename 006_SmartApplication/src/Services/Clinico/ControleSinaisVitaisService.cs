@@ -680,9 +680,9 @@ namespace Smart.Application.Services.Clinico
                     string sFormato = atr.AtrForm ?? string.Empty;
                     string sFormula = atr.AtrFormtab ?? string.Empty;
                     string rotuloColuna = string.IsNullOrWhiteSpace(atr.AtrCabRes) ? rotulo : atr.AtrCabRes;
-                    string labelText = !string.IsNullOrEmpty(smk.SmkAbrev)
-                        ? smk.SmkAbrev
-                        : smk.SmkRot;
+                    string labelText = !string.IsNullOrEmpty(smk?.SmkAbrev)
+                        ? smk!.SmkAbrev
+                        : smk?.SmkRot ?? string.Empty;
 
 
                     // ---------------------------
