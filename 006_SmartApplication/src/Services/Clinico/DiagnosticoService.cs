@@ -168,6 +168,7 @@ public sealed class DiagnosticoService
         {
             var agora = DateTime.UtcNow;
             var utc = await _fusoHorario.ObterUtc();
+            var agoraLocal = await _fusoHorario.ObterHoraUnidade();
 
             // pega versão do prontuário exatamente naquele instante
             var versao = await _diagnosticoRepository.ObterVersaoPorDataAsync(dto.PacNotPacReg, agora);
@@ -178,7 +179,7 @@ public sealed class DiagnosticoService
                 PacNotUsrLogin = _requestContext.ClaimSmart.Usuario,
                 PacNotTexto = dto.PacNotTexto,
                 PacNotStatus = dto.PacNotStatus,
-                PacNotDthr = agora,
+                PacNotDthr = agoraLocal,
                 PacNotPacVersao = versao,
                 PacNotUtc = utc.ToString()
             };
