@@ -100,7 +100,21 @@ public sealed class DocumentoTissComandoService
 		if (caxId.HasValue)
 		{
 			// This write happens after the main commit, so it is not part of that transaction.
-			await GravarConteudoEmBancoAuxiliarAsync(img, conteudo, caxId.Value);
+			try
+			{
+				await GravarConteudoEmBancoAuxiliarAsync(img, conteudo, caxId.Value);
+			}
+			catch (Exception ex)
+			{
+				// Sem gravação no banco auxiliar, o conteúdo volta para a IMG principal.
+				_logger.LogError(ex, "Falha ao gravar o documento {ImgCod} no banco auxiliar {CaxId}; conteúdo mantido na IMG principal.", imgCod, caxId.Value);
+				img.ImgCaxId = null;
+				img.ImgImagem = conteudo;
+				await _repository.AtualizarImgAsync(img);
+				await _auditoria.IniciaQuery();
+				await _unitOfWork.CommitAsync();
+				await _auditoria.RealizaAuditoria();
+			}
 		}
 
 		// Export errors are only logged, so the caller still receives the saved document.
