@@ -27,12 +27,17 @@ public sealed class OdontogramaPlanoValidacaoComandoService
             throw new SmartWarningException("Informe um odontograma");
         }
 
-        // At least one location must be given: tooth, root, arch, hemi-arch or sextant.
-        if (plano.DenteCod == 0 &&
-            plano.OdontoRaizCod == 0 &&
-            plano.OdontoArcadaCod == 0 &&
-            plano.OdontoHemiarcoCod == 0 &&
-            plano.OdontoSextanteCod == 0)
+        // At least one location must be given: tooth, root, arch, hemi-arch, sextant or local,
+        // as a chart row or as the arch, hemi-arch or sextant code that the links resolve.
+        if ((plano.DenteCod ?? 0) == 0 &&
+            (plano.OdontoRaizCod ?? 0) == 0 &&
+            (plano.OdontoArcadaCod ?? 0) == 0 &&
+            (plano.OdontoHemiarcoCod ?? 0) == 0 &&
+            (plano.OdontoSextanteCod ?? 0) == 0 &&
+            (plano.ArcadaCod ?? 0) == 0 &&
+            (plano.HemiarcoCod ?? 0) == 0 &&
+            (plano.SextanteCod ?? 0) == 0 &&
+            (plano.OdontoLocalCod ?? 0) == 0)
         {
             throw new SmartWarningException("Informe um local para o procedimento.");
         }
