@@ -24,7 +24,7 @@ public sealed class OdontogramaPlanoVinculosComandoService
     /// <summary>
     /// Links the plan item to one chart element, creating it through the structure service when
     /// needed, and returns the same DTO with the resolved code filled in. Only the first matching
-    /// branch runs per call.
+    /// branch runs per call; a tooth plan with OdontoRaizCod 0 also gets the tooth's root.
     /// </summary>
     public async Task<DTOOdontoPlano> GravarVinculosAnatomicosAsync(DTOOdontoPlano plano)
     {
@@ -56,13 +56,14 @@ public sealed class OdontogramaPlanoVinculosComandoService
                     await _unitOfWork.CommitAsync();
                 }
             }
-        }
-        else if (plano.OdontoRaizCod == 0 && plano.DenteCod > 0)
-        {
-            OdontoRaiz? oRaiz = await _estrutura.GravaRaizOdontogramaAsync(plano.OdontoCod, plano.DenteCod!.Value);
-            if (oRaiz != null)
+
+            if (plano.OdontoRaizCod == 0)
             {
-                plano.OdontoRaizCod = oRaiz.OdontoRaizCod;
+                OdontoRaiz? oRaizDente = await _estrutura.GravaRaizOdontogramaAsync(plano.OdontoCod, plano.DenteCod!.Value);
+                if (oRaizDente != null)
+                {
+                    plano.OdontoRaizCod = oRaizDente.OdontoRaizCod;
+                }
             }
         }
         else if (plano.OdontoArcadaCod == 0 && plano.ArcadaCod > 0)
