@@ -207,19 +207,19 @@ public sealed class RegrasOdontogramaArcadaRestricoesService
                         // OdontoArcadaCod must have a value here. If it is null, .Value throws
                         // InvalidOperationException instead of returning a message.
                         if (await _restricaoRepository.ContarPlanosArcadaDoisProcedimentosAsync(
-                                plano.OdontoCod, plano.OdontoArcadaCod!.Value, item.RtcConjuSmk, psv,
+                                plano.OdontoCod, plano.OdontoArcadaCod!.Value, i.RtcConjuSmk, psv,
                                 false, dthrHjIni, dthrHjFim, true) > 0) return "Você não pode executar esse procedimento pois já foi executado um procedimento que esta em uma lista de restrição conjunta";
                         if (await _restricaoRepository.ContarPlanosArcadaDoisProcedimentosAsync(
-                                plano.OdontoCod, plano.OdontoArcadaCod!.Value, item.RtcConjuSmk, psv,
+                                plano.OdontoCod, plano.OdontoArcadaCod!.Value, i.RtcConjuSmk, psv,
                                 false, dthrHjIni, dthrHjFim, false) > 0) return "Você não pode executar esse procedimento pois já foi executado um procedimento que esta em uma lista de restrição conjunta";
                     }
                     else if (profissional == "D")
                     {
                         if (await _restricaoRepository.ContarPlanosArcadaDoisProcedimentosAsync(
-                                plano.OdontoCod, plano.OdontoArcadaCod!.Value, item.RtcConjuSmk, null,
+                                plano.OdontoCod, plano.OdontoArcadaCod!.Value, i.RtcConjuSmk, null,
                                 false, dthrHjIni, dthrHjFim, true) > 0) return "Você não pode executar esse procedimento pois já foi executado um procedimento que esta em uma lista de restrição conjunta";
                         if (await _restricaoRepository.ContarPlanosArcadaDoisProcedimentosAsync(
-                                plano.OdontoCod, plano.OdontoArcadaCod!.Value, item.RtcConjuSmk, null,
+                                plano.OdontoCod, plano.OdontoArcadaCod!.Value, i.RtcConjuSmk, null,
                                 false, dthrHjIni, dthrHjFim, false) > 0) return "Você não pode executar esse procedimento pois já foi executado um procedimento que esta em uma lista de restrição conjunta";
                     }
                 }
@@ -239,19 +239,19 @@ public sealed class RegrasOdontogramaArcadaRestricoesService
                     if (profissional == "M")
                     {
                         if (await _restricaoRepository.ContarPlanosArcadaDoisProcedimentosAsync(
-                                plano.OdontoCod, plano.OdontoArcadaCod!.Value, item.RtcConjuSmk, psv,
+                                plano.OdontoCod, plano.OdontoArcadaCod!.Value, i.RtcConjuSmk, psv,
                                 false, dthrHjIni, dthrHjFim, true) > 0) return "Você não pode executar esse procedimento pois já foi executado um procedimento que esta em uma lista de restrição conjunta";
                         if (await _restricaoRepository.ContarPlanosArcadaDoisProcedimentosAsync(
-                                plano.OdontoCod, plano.OdontoArcadaCod!.Value, item.RtcConjuSmk, psv,
+                                plano.OdontoCod, plano.OdontoArcadaCod!.Value, i.RtcConjuSmk, psv,
                                 false, dthrHjIni, dthrHjFim, false) > 0) return "Você não pode executar esse procedimento pois já foi executado um procedimento que esta em uma lista de restrição conjunta";
                     }
                     else if (profissional == "D")
                     {
                         if (await _restricaoRepository.ContarPlanosArcadaDoisProcedimentosAsync(
-                                plano.OdontoCod, plano.OdontoArcadaCod!.Value, item.RtcConjuSmk, null,
+                                plano.OdontoCod, plano.OdontoArcadaCod!.Value, i.RtcConjuSmk, null,
                                 false, dthrHjIni, dthrHjFim, true) > 0) return "Você não pode executar esse procedimento pois já foi executado um procedimento que esta em uma lista de restrição conjunta";
                         if (await _restricaoRepository.ContarPlanosArcadaDoisProcedimentosAsync(
-                                plano.OdontoCod, plano.OdontoArcadaCod!.Value, item.RtcConjuSmk, null,
+                                plano.OdontoCod, plano.OdontoArcadaCod!.Value, i.RtcConjuSmk, null,
                                 false, dthrHjIni, dthrHjFim, false) > 0) return "Você não pode executar esse procedimento pois já foi executado um procedimento que esta em uma lista de restrição conjunta";
                     }
                 }
