@@ -482,7 +482,7 @@ public sealed class RegrasOdontogramaDenteRestricoesService
                                 return "Você não pode executar esse procedimento pois já foi executado um procedimento que esta em uma lista de restrição conjunta";
 
                             if (await _restricaoRepository.ContarPlanosDenteDoisProcedimentosAsync(
-                                    plano.OdontoCod, plano.DenteCod!.Value, x.RtcConjuSmk, psv, true, dthrHj, dthrHjFim, false) > 0)
+                                    plano.OdontoCod, plano.DenteCod!.Value, x.RtcConjuSmk, null, false, dthrHj, dthrHjFim, false) > 0)
                                 return "Você não pode executar esse procedimento pois já foi executado um procedimento que esta em uma lista de restrição conjunta";
                         }
                     }
