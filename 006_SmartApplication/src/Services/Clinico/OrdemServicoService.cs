@@ -730,7 +730,7 @@ public sealed class OrdemServicoService
         var tipoAtendimento = await _ordemServicoRepository.BuscarStrTipoAtendeAsync(novaOsm.OsmStr);
 
         var pac = await _ordemServicoRepository.BuscarPacPorRegAsync(novaOsm.OsmPac);
-        if (tipoAtendimento != null && tipoAtendimento.ToUpper().Contains("EIR") && novaOsm.OsmHspNum == null)
+        if (tipoAtendimento?.ToUpper() is "E" or "I" or "R" && novaOsm.OsmHspNum == null)
         {
             if (pac != null && pac.PacCnv2 != novaOsm.OsmCnv)
             {
