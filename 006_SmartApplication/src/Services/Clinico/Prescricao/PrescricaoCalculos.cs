@@ -337,7 +337,7 @@ namespace Smart.Application.Services.Clinico.Prescricao
                         return "CREAT?";
                     }
 
-                    if (string.Equals(metodoAuc, "CKD-EPI", StringComparison.Ordinal))
+                    if (string.Equals(metodoAuc, "CKD-EPI", StringComparison.Ordinal) && creatinina > 0)
                     {
                         if (EhSexoMasculino(sexo))
                         {
@@ -363,7 +363,7 @@ namespace Smart.Application.Services.Clinico.Prescricao
                             auc = 141 * Math.Pow(1, sexoValor) * Math.Pow(creatAjust, -1.209) * Math.Pow(0.993, idade) * metodoValor;
                         }
 
-                        doseCalculada = (double)dose * auc;
+                        doseCalculada = (double)dose * (auc + 25);
                     }
                     else if (clearance > 0)
                     {
