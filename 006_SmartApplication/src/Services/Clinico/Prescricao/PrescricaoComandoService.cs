@@ -248,6 +248,8 @@ public sealed class PrescricaoComandoService
                 try
                 {
                     pscNum = await InserirPscAsync(psc, ctx, pscNum, receitaExterna);
+                    if (psc.PscApm is > 0)
+                        apmsAfetadas.Add((psc.PscPac, psc.PscHsp, psc.PscApm.Value));
                 }
                 catch (SmartWarningException ex)
                 {
@@ -760,7 +762,8 @@ public sealed class PrescricaoComandoService
             psc.PscApm = ctx.Apm.ApmNum;
         }
 
-        psc.PscDhini = ctx.DtAgora;
+        if (!(psc.PscDhini > DateTime.MinValue))
+            psc.PscDhini = ctx.DtAgora;
         psc.PscDhat = ctx.DtAgora;
         psc.PscNum = (short)pscNum;
 
@@ -980,7 +983,7 @@ public sealed class PrescricaoComandoService
         if (prescricao.PscTip != "M")
             return;
 
-        var patCods = await _prescricaoRepository.ObterPatCodPorMedicamentoAsync(prescricao.PscBulDiluente);
+        var patCods = await _prescricaoRepository.ObterPatCodPorMedicamentoAsync(prescricao.PscCod);
         if (!patCods.Any())
             return;
 
@@ -1046,11 +1049,11 @@ public sealed class PrescricaoComandoService
 
             if (restricoes.Any())
             {
-                switch (restricoes.Select(x => x.PatAcao).OrderByDescending(x => x).First())
+                switch (restricoes.Select(x => x.PatAcao).OrderBy(x => x == "B" ? 0 : x == "J" ? 1 : 2).First())
                 {
                     case "B":
                         throw new SmartWarningException("Paciente já possui medicamento com mesmo princípio ativo.");
-                    case "J":
+                    case "J" when string.IsNullOrWhiteSpace(prescricao.PscJustifLanc):
                         throw new SmartWarningException("Medicamento duplicado. Justificativa obrigatória.");
                     case "A":
                         throw new SmartWarningException("Paciente já possui medicamento com mesmo princípio ativo.");
