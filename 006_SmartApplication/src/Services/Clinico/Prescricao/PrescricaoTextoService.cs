@@ -598,6 +598,9 @@ public sealed class PrescricaoTextoService
 							pscTxt = pscTxt.Substring(0, Math.Min(pscTxt.Length, 53)) + "  " + pbvQtd + " " + pbvUnidqt + d1280;
 						}
 
+						if (!string.IsNullOrEmpty(usoTX) || !string.IsNullOrEmpty(viaTX))
+							pscTxt = pscTxt + "Uso: " + string.Join(", ", new[] { viaTX, usoTX }.Where(v => !string.IsNullOrEmpty(v))) + ".";
+
 						if (!string.IsNullOrEmpty(txtObs))
 							pscTxt = pscTxt + d1280 + txtObs;
 					}
