@@ -212,9 +212,11 @@ public sealed class PrescricaoValidacaoClinicaService
             {
                 DateTime agora = DateTime.Now;
 
-                // The first time is taken as today at that hour, even when it has already passed.
-                // For example, 08:00 entered at 10:00 is 120 minutes in the past and is rejected.
+                // The first time is taken as today at that hour, or as tomorrow when it has
+                // already passed. For example, 08:00 entered at 22:00 means 08:00 the next day.
                 DateTime primeiraDtAplic = DateTime.Today.Add(horaCfg);
+                if (primeiraDtAplic <= agora)
+                    primeiraDtAplic = primeiraDtAplic.AddDays(1);
                 double prevMinutos = (primeiraDtAplic - agora).TotalMinutes;
 
                 if (prevMinutos < 120)
