@@ -87,16 +87,15 @@ namespace Smart.Application.Services.Clinico.RegistroClinico
         }
         public async Task<List<DTORegistroClinico>> BuscarAsync(DTORegistroClinico registro)
         {
-            // This guard never filters anything: the block is empty, and the only effect is the
-            // throw when RclOsm and RclSmm are both null, which is reached only when every earlier
-            // condition holds (no patient, no codes, no date, positive OSM series).
+            // The search needs at least one filter: patient, codes, date, or an OSM or SMM number.
             if (
                 registro.RclPac == 0 &&
                 registro.RclTpcod == null &&
                 registro.RclCod == null &&
                 registro.RclDthr == DateTime.MinValue &&
-                (registro.RclOsmSerie ?? 0) > 0 &&
-                (registro.RclOsm ?? (registro.RclSmm ?? throw new SmartWarningException("Informe um filtro"))) == null) {
+                registro.RclOsm == null &&
+                registro.RclSmm == null) {
+                throw new SmartWarningException("Informe um filtro");
             }
             var lista = await _registroClinicoRepository.BuscarRegistrosClinicosAsync(registro);
 
