@@ -150,8 +150,11 @@ namespace Smart.Application.Services.Clinico.RegistroClinico
 
             rclTxt += "}";
 
+            if (rclExist == null)
+                throw new SmartErrorException("Registro clínico não encontrado.");
+
             // Both the plain text and the RTF fields receive the same RTF string.
-            rclExist!.RclTxt = rclTxt;
+            rclExist.RclTxt = rclTxt;
             rclExist.RclLaudoRtf = rclTxt;
 
             rda.RdaReportProcessado = "S";
