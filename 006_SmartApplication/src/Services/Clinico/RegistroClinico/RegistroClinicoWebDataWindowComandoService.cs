@@ -509,8 +509,9 @@ namespace Smart.Application.Services.Clinico.RegistroClinico
                         switch (field.Type.ToLower())
                         {
                             case "img":
-                                // Define o padrão de regex para extrair as informações
-                                Regex tagRegex = new Regex(@"c(\d+)[#_]?(\d{2})([a-zA-Z])");
+                                // Define o padrão de regex para extrair as informações: "c12#5a" ou
+                                // "c12_123a" (número de 1 a 3 dígitos) e, sem separador, "c1205a" (2 dígitos)
+                                Regex tagRegex = new Regex(@"c(\d+)(?<sep>[#_])?((?(sep)\d{1,3}|\d{2}))([a-zA-Z])");
 
                                 // Busca a tag no HTML do elemento
                                 Match tagMatch = tagRegex.Match(item.OuterHtml);
@@ -702,8 +703,13 @@ namespace Smart.Application.Services.Clinico.RegistroClinico
         {
             Atr atr = await _registroClinicoRepository.BuscarAtrPorDscNumAsync(atrDsc, atrNum);
 
+            if (atr == null)
+            {
+                return;
+            }
+
             // The attribute's formtab value is parsed as the image code, so it must hold an
-            // integer. The attribute and its image are both dereferenced without a null check.
+            // integer. The image is dereferenced without a null check.
             Img img = await _registroClinicoRepository.BuscarImgPorCodigoAsync(int.Parse(atr.AtrFormtab));
             field.ImgBase64 = Convert.ToBase64String(img.ImgImagem);
 
