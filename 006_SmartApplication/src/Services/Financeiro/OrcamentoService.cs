@@ -661,6 +661,8 @@ namespace Smart.Application.Services.Financeiro
                         iopUpd.IopValor = dtoIop.IopValor;
                         _orcamentoRepository.AtualizarIop(iopUpd);
                         await PersistirComAuditoriaAsync();
+
+                        itens.Add(IopDTOOrcamentoItem.ToDto(iopUpd));
                     }
                 }
             }
