@@ -344,7 +344,7 @@ public sealed class PedidoExameService
                 SmmOsmSerie = pexAtualizar.PexOsmSerie ?? 0,
                 SmmOsm = pexAtualizar.PexOsmNum ?? 0,
                 SmmCod = smmCod,
-                SmmTpcod = "S",
+                SmmTpcod = examesPai?.ExmSmkTipo ?? "S",
                 SmmNum = proximaSmmNum++,
                 SmmQt = sQuantidade,
                 SmmExec = iniSmmExecEdit == "P" ? "P" : "A",
@@ -1032,7 +1032,7 @@ public sealed class PedidoExameService
             itemHora = itemHora + ":00";
 
           DateTime dtColeta;
-          if (TimeSpan.TryParseExact(itemHora, @"hh\:mm", System.Globalization.CultureInfo.InvariantCulture, out var tsHora))
+          if (TimeSpan.TryParseExact(itemHora, new[] { @"hh\:mm", @"h\:mm" }, System.Globalization.CultureInfo.InvariantCulture, out var tsHora))
           {
             var dtPexDia = dtPexAgenda.Date;
             dtColeta = dtPexDia.Add(tsHora);
