@@ -319,6 +319,8 @@ namespace Smart.Application.Services.Operacional
             if (Anexo.ImgCod > 0)
             {
                 var img = await _repository.BuscarImgPorCodAsync(Anexo.ImgCod);
+                if (!VisivelParaUsuario(img.ImgIndPessoal, img.ImgUsrLoginReg))
+                    throw new SmartWarningException("Arquivo não encontrado.");
                 img.ImgTipoDoc = Anexo.ImgTipoDoc;
                 img.ImgStatusDoc = Anexo.ImgStatusDocCod;
                 img.ImgObs = Anexo.ImgObs;
@@ -669,6 +671,14 @@ namespace Smart.Application.Services.Operacional
             if (imgRcl is null)
                 return true;
 
+            var rcl = await _repository.BuscarRclPorChaveAsync(
+                imgRcl.ImgRclRclPac,
+                imgRcl.ImgRclRclTpcod,
+                imgRcl.ImgRclRclCod,
+                imgRcl.ImgRclRclDthr);
+            if (rcl is not null)
+                await ValidarPermissaoAnexoRclAsync(rcl);
+
             await _repository.RemoverImgRclAsync(imgRcl);
             await _auditoria.IniciaQuery();
             await _unitOfWork.CommitAsync();
@@ -727,7 +737,7 @@ namespace Smart.Application.Services.Operacional
                 {
                     var fdlPai = await _repository.BuscarFdlPorIdAsync(pasta.FdlId!.Value);
                     var nivel = 0;
-                    if (fdlPai.FdlNivel == 0) nivel = 2; else nivel += 1;
+                    if (fdlPai.FdlNivel == 0) nivel = 2; else nivel = fdlPai.FdlNivel + 1;
 
                     var fdl = new Fdl
                     {
