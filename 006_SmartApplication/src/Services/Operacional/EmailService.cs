@@ -124,7 +124,7 @@ namespace Smart.Application.Services.Operacional
             string tituloEmail = "Resultado de Exame";
             // For a result, the subject becomes the name of the matching exam or item, falling
             // back to the generic title when none is found.
-            if (impressao?.TipoRegistro.ToUpper() == "RCL")
+            if (impressao?.TipoRegistro?.ToUpper() == "RCL")
             {
                 Smk? smk = await _repository.BuscarSmkPorCodETipoAsync(impressao.RclCod, impressao.RclTpcod);
                 if (smk != null)
@@ -133,17 +133,17 @@ namespace Smart.Application.Services.Operacional
                 }
             }
 
-            if (impressao?.TipoRegistro.ToUpper() == "PEX")
+            if (impressao?.TipoRegistro?.ToUpper() == "PEX")
             {
                 tituloEmail = "Pedido de Exame";
             }
 
-            if (impressao?.TipoRegistro.ToUpper() == "REC")
+            if (impressao?.TipoRegistro?.ToUpper() == "REC")
             {
                 tituloEmail = "Receita";
             }
 
-            if (impressao?.TipoRegistro.ToUpper() == "ORP")
+            if (impressao?.TipoRegistro?.ToUpper() == "ORP")
             {
                 tituloEmail = "Proposta Orçamentária";
             }
@@ -223,19 +223,19 @@ namespace Smart.Application.Services.Operacional
             Pac paciente = await _repository.BuscarPacPorRegAsync(pac);
             string textoCorpoResultado = string.Empty;
 
-            if (imgCod == null)
+            if ((imgCod ?? 0) <= 0)
             {
-                if (impressao?.TipoRegistro.ToUpper() == "REC")
+                if (impressao?.TipoRegistro?.ToUpper() == "REC")
                 {
                     psvBody = await BuscaPsvBodyAsync(impressao);
                     textoCorpoResultado = "Sua receita já está pronta!";
                 }
-                else if (impressao?.TipoRegistro.ToUpper() == "PEX")
+                else if (impressao?.TipoRegistro?.ToUpper() == "PEX")
                 {
                     psvBody = await BuscaPsvBodyAsync(impressao);
                     textoCorpoResultado = "Seu pedido de exames já está pronto!";
                 }
-                else if (impressao?.TipoRegistro.ToUpper() == "ORP")
+                else if (impressao?.TipoRegistro?.ToUpper() == "ORP")
                 {
                     psvBody = await BuscaPsvBodyAsync(impressao);
                     textoCorpoResultado = "Sua proposta orçamentária nº" + impressao.orpNum + " está pronta!";
