@@ -133,7 +133,7 @@ namespace Smart.Application.Services.Operacional
                     Logo = await _ini.GetIni("CONSULT", "NEXOLOGO"),
                     Endereco =
                     {
-                        Endereco1 = string.Concat(tipoLogradouro?.Trim(), empresa?.EmpEnd?.Trim(), empresa?.EmpEndNum?.Trim()),
+                        Endereco1 = string.Join(" ", new[] { tipoLogradouro?.Trim(), empresa?.EmpEnd?.Trim(), empresa?.EmpEndNum?.Trim() }.Where(s => !string.IsNullOrEmpty(s))),
                         Bairro = empresa?.EmpEndBairro ?? "",
                         Cidade = cidadeEmpresa ?? "",
                         Estado = empresa?.EmpUfeSigla ?? "",
