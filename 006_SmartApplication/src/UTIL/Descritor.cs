@@ -247,9 +247,9 @@ namespace Smart.Application.UTIL
             // Any other format leaves an empty pattern, which matches at every position with empty
             // groups, so int.Parse then throws.
             if (tipo == "03")
-                regex = @"@(\d+)#(\d+)([A-Z&])([^@]+)";
+                regex = @"@(\d+)#(\d+)([A-Z&%])([^@]+)";
             else if (tipo == "15")
-                regex = @"@#(\d+)@(\d+)([A-Z&])([^@]+)";
+                regex = @"@#(\d+)@(\d+)([A-Z&%])([^@]+)";
 
             var matches = Regex.Matches(rclTxt, regex, RegexOptions.IgnoreCase);
             foreach (Match match in matches)
