@@ -133,13 +133,14 @@ namespace Smart.Application.UTIL.Soluti
         {
 
             var respostaXML = await ComunicarAsync(dados);
-            var xml = XDocument.Parse(respostaXML);
+            XDocument xml;
+            try { xml = XDocument.Parse(respostaXML); } catch (System.Xml.XmlException) { return false; }
             var statusCode = xml.Descendants("Status").FirstOrDefault()?.Value;
 
             var value = xml.Descendants("Value").FirstOrDefault()?.Value;
 
-            // This throws when the response has no Value element, because value is then null.
-            if (value.ToLower().Contains("status=valid"))
+            // A response with no Value element gives null here and is treated as not valid.
+            if (value != null && value.ToLower().Contains("status=valid"))
             {
                 return true;
             }
@@ -202,6 +203,7 @@ namespace Smart.Application.UTIL.Soluti
                 foreach (var item in listArquivos)
                 {
                     var hash = await UploadAsync(apiUrlUpload, item);
+                    if (hash.StartsWith("ERRO - ")) { return ""; }
 
                     var nomeDocumento = Path.GetFileName(item);
 
@@ -323,8 +325,7 @@ namespace Smart.Application.UTIL.Soluti
             }
         }
         /// <summary>
-        /// On failure the "ERRO - " text is returned in place of a hash and then sent on as the
-        /// document hash.
+        /// On failure the "ERRO - " text is returned in place of a hash.
         /// </summary>
         public async Task<string> UploadAsync(string url, string pdfPath)
         {
