@@ -1219,16 +1219,16 @@ namespace Smart.Application.UTIL.Syncfusion
             WSection targetSection = EnsureFirstSection(wordDocumentControl);
             bool temDetalhamento = !string.IsNullOrWhiteSpace(dtoImpressao.regFimDoTexto);
 
-            // The paragraphs are taken as a list, so the items copied below are clones of a fixed
-            // set.
-            List<WParagraph> paragrafosDoCorpo = EnsureFirstSection(wordDocumentCorpo).Body.Paragraphs.Cast<WParagraph>().ToList();
+            // The body items (paragraphs and tables, in source order) are taken as a list, so the
+            // items copied below are clones of a fixed set.
+            List<TextBodyItem> paragrafosDoCorpo = EnsureFirstSection(wordDocumentCorpo).Body.ChildEntities.Cast<TextBodyItem>().ToList();
 
             if (temDetalhamento)
             {
                 int fim = paragrafosDoCorpo.Count - 1;
                 // Trailing blank paragraphs are dropped only when there is an attachment, so no
                 // empty gap appears between the full text and the attachment.
-                while (fim >= 0 && string.IsNullOrWhiteSpace(paragrafosDoCorpo[fim].Text))
+                while (fim >= 0 && paragrafosDoCorpo[fim] is WParagraph ultimoDoCorpo && string.IsNullOrWhiteSpace(ultimoDoCorpo.Text))
                 {
                     fim--;
                 }
@@ -1241,7 +1241,7 @@ namespace Smart.Application.UTIL.Syncfusion
             if (temDetalhamento && dtoImpressao.RepetirCabecalhoNasPaginas)
             {
                 HeaderFooter wordDocumentHeader = targetSection.HeadersFooters.Header;
-                foreach (WParagraph p in paragrafosDoCorpo)
+                foreach (TextBodyItem p in paragrafosDoCorpo)
                 {
                     wordDocumentHeader.ChildEntities.Add(p.Clone());
                 }
@@ -1250,17 +1250,10 @@ namespace Smart.Application.UTIL.Syncfusion
             }
             else
             {
-                foreach (WParagraph p in paragrafosDoCorpo)
+                foreach (TextBodyItem p in paragrafosDoCorpo)
                 {
                     targetSection.Body.ChildEntities.Add(p.Clone());
                 }
-            }
-
-            // Tables are appended after all the paragraphs, so a table that sat between paragraphs
-            // in the source ends up after them.
-            foreach (WTable item in EnsureFirstSection(wordDocumentCorpo).Body.Tables)
-            {
-                targetSection.Body.ChildEntities.Add(item.Clone());
             }
 
             wordDocumentCorpo.Close();

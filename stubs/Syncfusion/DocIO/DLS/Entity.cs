@@ -16,6 +16,11 @@ namespace Syncfusion.DocIO.DLS
         public abstract Entity Clone();
     }
 
+    /// <summary>Parte de um corpo: parágrafo ou tabela.</summary>
+    public abstract class TextBodyItem : Entity
+    {
+    }
+
     /// <summary>Partes filhas em ordem: parágrafos e tabelas de um corpo, ou itens de um parágrafo.</summary>
     public class EntityCollection : IEnumerable<Entity>
     {

@@ -13,7 +13,7 @@ namespace Syncfusion.DocIO.DLS
         WField AppendField(string fieldName, FieldType fieldType);
     }
 
-    public class WParagraph : Entity, IWParagraph
+    public class WParagraph : TextBodyItem, IWParagraph
     {
         public WParagraph()
         {

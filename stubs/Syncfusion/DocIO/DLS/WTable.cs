@@ -1,7 +1,7 @@
 // Stands in for Syncfusion.DocIO.DLS tables (Syncfusion document libraries): rows of cells, each cell a body of paragraphs.
 namespace Syncfusion.DocIO.DLS
 {
-    public class WTable : Entity
+    public class WTable : TextBodyItem
     {
         public List<WTableRow> Rows { get; } = new();
 
