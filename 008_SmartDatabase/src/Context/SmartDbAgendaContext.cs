@@ -65,9 +65,9 @@ public class SmartDbAgendaContext : DbContext
 
             // OnModelCreating, ConfigureConventions and GetFirst read these fields, so
             // OnConfiguring has to run before any of them.
-            _connectionString = unidade.ConnectioString;
-            _tipoBanco = unidade.Tipobanco;
-            _versaoOracle = unidade.Versaooracle;
+            _connectionString = unidade?.ConnectioString;
+            _tipoBanco = unidade?.Tipobanco;
+            _versaoOracle = unidade?.Versaooracle;
                   
         }
 
