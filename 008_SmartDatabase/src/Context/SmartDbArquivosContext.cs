@@ -1,5 +1,6 @@
 using Microsoft.AspNetCore.Http;
 using Microsoft.EntityFrameworkCore;
+using Microsoft.EntityFrameworkCore.Infrastructure;
 using Microsoft.EntityFrameworkCore.Metadata;
 using Oracle.EntityFrameworkCore;
 using Oracle.EntityFrameworkCore.Metadata;
@@ -37,6 +38,7 @@ namespace Smart.Database.Context
         {
             if (!optionsBuilder.IsConfigured)
             {
+                optionsBuilder.ReplaceService<IModelCacheKeyFactory, TipoBancoModelCacheKeyFactory>();
                 var unidade = _httpContextAccessor.HttpContext?.Items["unidade"] as Unidade;
                 if (unidade != null)
                 {
@@ -117,8 +119,8 @@ namespace Smart.Database.Context
         public virtual DbSet<Cax> Caxes { get; set; }
 
         /// <summary>
-        /// The model depends on _tipoBanco. EF Core caches the model per context type by default,
-        /// so the first site's database type can decide the model for later requests.
+        /// The model depends on _tipoBanco. The model cache key includes _tipoBanco, so each
+        /// database type gets its own model.
         /// </summary>
         protected override void OnModelCreating(ModelBuilder modelBuilder)
         {
@@ -192,6 +194,15 @@ namespace Smart.Database.Context
                 // which is not shown here.
                 configurationBuilder.Conventions.Add(_ => new BlankTriggerAddingConvention());
             }
+        }
+
+        private sealed class TipoBancoModelCacheKeyFactory : IModelCacheKeyFactory
+        {
+            public object Create(DbContext context)
+                => Create(context, false);
+
+            public object Create(DbContext context, bool designTime)
+                => (context.GetType(), (context as SmartDbArquivosContext)?._tipoBanco, designTime);
         }
     }
 }
