@@ -1,5 +1,6 @@
 using Microsoft.EntityFrameworkCore;
 using Microsoft.EntityFrameworkCore.Metadata;
+using Microsoft.EntityFrameworkCore.Infrastructure;
 using Smart.Database.Models;
 using Oracle.EntityFrameworkCore.Metadata;
 using Oracle.EntityFrameworkCore;
@@ -69,7 +70,14 @@ namespace Smart.Database.Context
                 _connectionString = unidade.ConnectioString;
                 _tipoBanco = unidade.Tipobanco;
                 _versaoOracle = unidade.Versaooracle;
+                optionsBuilder.ReplaceService<IModelCacheKeyFactory, TipoBancoModelCacheKeyFactory>();
             }
+        }
+
+        private sealed class TipoBancoModelCacheKeyFactory : IModelCacheKeyFactory
+        {
+            public object Create(DbContext context, bool designTime)
+                => (context.GetType(), (context as SmartDbAudContext)?._tipoBanco, designTime);
         }
 
         public virtual DbSet<Aud> Auds { get; set; } = null!;
@@ -121,8 +129,8 @@ namespace Smart.Database.Context
         public virtual DbSet<Tdp> Tdps { get; set; } = null;
 
         /// <summary>
-        /// Same dependence on _tipoBanco as the file context. With model caching per context type,
-        /// the first configured site decides the model for later instances.
+        /// Same dependence on _tipoBanco as the file context. The model is cached per context type
+        /// and _tipoBanco, so each database type gets its own model.
         /// </summary>
         protected override void OnModelCreating(ModelBuilder modelBuilder)
         {
