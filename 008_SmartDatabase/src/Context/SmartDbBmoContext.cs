@@ -50,17 +50,18 @@ public class SmartDbBmoContext : DbContext
                     // Fallback compatibility value. It is replaced by the parsed level when
                     // parsing succeeds.
                     var versaooracle = (OracleSQLCompatibility)1;
-                    // Oracle is configured only when Versaooracle names an OracleSQLCompatibility
+                    // The parsed level is used only when Versaooracle names an OracleSQLCompatibility
                     // member, matched case-insensitively.
                     if (!string.IsNullOrEmpty(unidade.Versaooracle)
-                        && Enum.TryParse(unidade.Versaooracle, true, out versaooracle))
-                        optionsBuilder.UseOracle(unidade.ConnectioString, opt => opt.UseOracleSQLCompatibility(versaooracle));
+                        && Enum.TryParse(unidade.Versaooracle, true, out OracleSQLCompatibility versaoLida))
+                        versaooracle = versaoLida;
+                    optionsBuilder.UseOracle(unidade.ConnectioString, opt => opt.UseOracleSQLCompatibility(versaooracle));
                 }
-            }
 
-            _connectionString = unidade.ConnectioString;
-            _tipoBanco = unidade.Tipobanco;
-            _versaoOracle = unidade.Versaooracle;
+                _connectionString = unidade.ConnectioString;
+                _tipoBanco = unidade.Tipobanco;
+                _versaoOracle = unidade.Versaooracle;
+            }
         }
     }
 
@@ -207,7 +208,7 @@ public class SmartDbBmoContext : DbContext
     protected override void ConfigureConventions(ModelConfigurationBuilder configurationBuilder)
     {
         // The convention is added only for SQL Server. Oracle models never receive it.
-        if (_tipoBanco.Equals("SQLSERVER"))
+        if ("SQLSERVER".Equals(_tipoBanco))
         {
             configurationBuilder.Conventions.Add(_ => new BlankTriggerAddingConvention());
         }
