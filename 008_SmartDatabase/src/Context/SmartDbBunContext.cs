@@ -59,9 +59,9 @@ public class SmartDbBunContext : DbContext
             }
             // Kept on the instance so ConfigureConventions can read the chosen provider after
             // OnConfiguring has run.
-            _connectionString = unidade.ConnectioString;
-            _tipoBanco = unidade.Tipobanco;
-            _versaoOracle = unidade.Versaooracle;
+            _connectionString = unidade?.ConnectioString;
+            _tipoBanco = unidade?.Tipobanco;
+            _versaoOracle = unidade?.Versaooracle;
         }
     }
 
