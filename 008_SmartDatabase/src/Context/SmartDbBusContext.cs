@@ -171,10 +171,10 @@ public class SmartDbBusContext : DbContext
 
         string tipoImgBanco = "image";
 
-        // _tipoBanco is set in OnConfiguring, which EF Core runs before the model is built, so
-        // this check sees the current site's database type. Oracle gets LONG RAW for image
-        // columns, while any other value keeps the SQL Server "image" type.
-        if ("ORACLE".Equals(this._tipoBanco))
+        // The provider is chosen in OnConfiguring, which EF Core runs before the model is built, so
+        // this check sees the current site's provider. Oracle gets LONG RAW for image
+        // columns, while any other provider keeps the SQL Server "image" type.
+        if (this.Database.IsOracle())
         {
             tipoImgBanco = "LONG RAW";
         }
@@ -249,7 +249,7 @@ public class SmartDbBusContext : DbContext
         // Runs after every Configure call so that names they set explicitly are uppercased as
         // well. Oracle folds unquoted identifiers to upper case, while EF Core quotes the names it
         // emits.
-        if ("ORACLE".Equals(this._tipoBanco))
+        if (this.Database.IsOracle())
         {
             foreach (var entity in modelBuilder.Model.GetEntityTypes())
             {
