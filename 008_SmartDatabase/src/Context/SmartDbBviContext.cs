@@ -53,7 +53,7 @@ public class SmartDbBviContext : DbContext
                     OracleSQLCompatibility versaoCompativel;
 
                     // The unit's Oracle version text must parse to an OracleSQLCompatibility
-                    // member name (case is ignored), or UseOracle is not called here at all.
+                    // member name (case is ignored), or UseOracle runs with its default compatibility.
                     if (!string.IsNullOrEmpty(conexaoCliente.Versaooracle)
                         && Enum.TryParse<OracleSQLCompatibility>(conexaoCliente.Versaooracle, true, out versaoCompativel))
                     {
@@ -63,12 +63,16 @@ public class SmartDbBviContext : DbContext
 
                        });
                     }
+                    else
+                    {
+                        optionsBuilder.UseOracle(conexaoCliente.ConnectioString);
+                    }
                 }
 
                 // Salvar conexão e tipo de banco para outras operações
                 this._connectionString = conexaoCliente.ConnectioString;
-                // These are saved even when the Oracle branch set no provider, so the model and
-                // conventions still follow the unit's database type.
+                // These are saved so the model and
+                // conventions follow the unit's database type.
                 this._tipoBanco = conexaoCliente.Tipobanco;
                 this._versaoOracle = conexaoCliente.Versaooracle;
             }
