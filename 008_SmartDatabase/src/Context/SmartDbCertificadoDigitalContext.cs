@@ -90,9 +90,9 @@ public class SmartDbCertificadoDigitalContext : DbContext
 
             // Recorded after provider selection so model building can tell which database it
             // targets.
-            _connectionString = unidade.ConnectioString;
-            _tipoBanco = unidade.Tipobanco;
-            _versaoOracle = unidade.Versaooracle;
+            _connectionString = unidade?.ConnectioString;
+            _tipoBanco = unidade?.Tipobanco;
+            _versaoOracle = unidade?.Versaooracle;
         }
     }
 
@@ -192,7 +192,7 @@ public class SmartDbCertificadoDigitalContext : DbContext
     /// </summary>
     protected override void ConfigureConventions(ModelConfigurationBuilder configurationBuilder)
     {
-        if (_tipoBanco.Equals("SQLSERVER"))
+        if ("SQLSERVER".Equals(_tipoBanco))
             configurationBuilder.Conventions.Add(_ => new BlankTriggerAddingConvention());
     }
 }
