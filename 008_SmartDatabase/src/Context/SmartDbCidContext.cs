@@ -69,9 +69,9 @@ public class SmartDbCidContext : DbContext
                 }
             }
 
-            _connectionString = unidade.ConnectioString;
-            _tipoBanco = unidade.Tipobanco;
-            _versaoOracle = unidade.Versaooracle;
+            _connectionString = unidade?.ConnectioString;
+            _tipoBanco = unidade?.Tipobanco;
+            _versaoOracle = unidade?.Versaooracle;
         }
     }
 
@@ -107,7 +107,7 @@ public class SmartDbCidContext : DbContext
     /// </summary>
     protected override void ConfigureConventions(ModelConfigurationBuilder configurationBuilder)
     {
-        if (_tipoBanco.Equals("SQLSERVER"))
+        if ("SQLSERVER".Equals(_tipoBanco))
             configurationBuilder.Conventions.Add(_ => new BlankTriggerAddingConvention());
     }
 }
