@@ -84,6 +84,13 @@ namespace Smart.Database.Context
 
         protected override void OnConfiguring(DbContextOptionsBuilder optionsBuilder)
 		{
+            // Contexts built from options already carry their provider configuration.
+            if (_tipoBanco == null)
+            {
+                base.OnConfiguring(optionsBuilder);
+                return;
+            }
+
             // The comparison is case-sensitive. Any value other than exactly "SQLSERVER" takes the
             // Oracle branch.
             if (_tipoBanco.Equals("SQLSERVER"))
@@ -184,7 +191,7 @@ namespace Smart.Database.Context
             ModelConfigurationBuilder configurationBuilder)
         {
             // The convention is added only for SQL Server. Oracle models never receive it.
-            if (_tipoBanco.Equals("SQLSERVER"))
+            if ("SQLSERVER".Equals(_tipoBanco))
             {
                 // Adicionando o nosso BlankTriggerAddingConvention
                 configurationBuilder.Conventions.Add(
