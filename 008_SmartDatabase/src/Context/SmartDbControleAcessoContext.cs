@@ -35,6 +35,8 @@ public class SmartDbControleAcessoContext : DbContext
         // skipped.
         if (!optionsBuilder.IsConfigured)
         {
+            optionsBuilder.ReplaceService<IModelCacheKeyFactory, TipoBancoModelCacheKeyFactory>();
+
             // HttpContext is null outside a request. The "as" cast gives null if the item is
             // missing or of another type.
             var unidade = _httpContextAccessor.HttpContext?.Items["unidade"] as Unidade;
@@ -52,17 +54,17 @@ public class SmartDbControleAcessoContext : DbContext
             }
                 else
                 {
-                    // Default used for the compatibility level. TryParse overwrites it, so an
-                    // Oracle provider is registered only when Versaooracle names an
-                    // OracleSQLCompatibility member, matched ignoring case.
+                    // Default used for the compatibility level. It is replaced only when
+                    // Versaooracle names an OracleSQLCompatibility member, matched ignoring case.
                     OracleSQLCompatibility oracleSQLCompatibility = OracleSQLCompatibility.DatabaseVersion19;
                     if (!string.IsNullOrEmpty(unidade.Versaooracle)
-                        && Enum.TryParse(unidade.Versaooracle, ignoreCase: true, out oracleSQLCompatibility))
+                        && Enum.TryParse(unidade.Versaooracle, ignoreCase: true, out OracleSQLCompatibility versaoLida))
                     {
-                        optionsBuilder.UseOracle(
-                            unidade.ConnectioString,
-                            opt => opt.UseOracleSQLCompatibility(oracleSQLCompatibility));
+                        oracleSQLCompatibility = versaoLida;
                     }
+                    optionsBuilder.UseOracle(
+                        unidade.ConnectioString,
+                        opt => opt.UseOracleSQLCompatibility(oracleSQLCompatibility));
                 }
             }
 
@@ -189,9 +191,8 @@ public class SmartDbControleAcessoContext : DbContext
         modelBuilder.ConfigureDsc();
         modelBuilder.ConfigureDic();
 
-        // EF Core builds the model once per context type and caches it. The database type of the
-        // first context configured therefore decides upper-casing and conventions for all later
-        // instances.
+        // EF Core caches the built model per context type and database type, so each database
+        // type gets its own upper-casing and conventions.
         if ("ORACLE".Equals(_tipoBanco))
         {
             // This runs after every Configure call so that it sees the final table and column
@@ -216,10 +217,18 @@ public class SmartDbControleAcessoContext : DbContext
     {
         // This needs _tipoBanco to be set already. It is filled only after OnConfiguring has run
         // on a unit from the request.
-        if (_tipoBanco.Equals("SQLSERVER"))
+        if ("SQLSERVER".Equals(_tipoBanco))
         {
             // The blank-trigger convention is added only for SQL Server models.
             configurationBuilder.Conventions.Add(_ => new BlankTriggerAddingConvention());
         }
+    }
+
+    private sealed class TipoBancoModelCacheKeyFactory : IModelCacheKeyFactory
+    {
+        public object Create(DbContext context, bool designTime)
+            => context is SmartDbControleAcessoContext ctx
+                ? (context.GetType(), ctx._tipoBanco, designTime)
+                : (object)(context.GetType(), designTime);
     }
 }
