@@ -46,25 +46,25 @@ public class SmartDbConvenioContext : DbContext
                     
                 }else
                 {
-                    // The provider is registered only when Versaooracle parses, ignoring case, to
-                    // an OracleSQLCompatibility member. This initial value is replaced by the
-                    // parse result.
+                    // Versaooracle is parsed, ignoring case, to an OracleSQLCompatibility member.
+                    // When it is empty or does not parse, DatabaseVersion19 is used.
                     OracleSQLCompatibility oracleSQLCompatibility = OracleSQLCompatibility.DatabaseVersion19;
-                    if (!string.IsNullOrEmpty(unidade.Versaooracle) 
-                        && Enum.TryParse(unidade.Versaooracle, ignoreCase: true, out oracleSQLCompatibility))
+                    if (string.IsNullOrEmpty(unidade.Versaooracle) 
+                        || !Enum.TryParse(unidade.Versaooracle, ignoreCase: true, out oracleSQLCompatibility))
                     {
-                        optionsBuilder.UseOracle(
-                            unidade.ConnectioString,
-                            opt => opt.UseOracleSQLCompatibility(oracleSQLCompatibility));
+                        oracleSQLCompatibility = OracleSQLCompatibility.DatabaseVersion19;
                     }
+                    optionsBuilder.UseOracle(
+                        unidade.ConnectioString,
+                        opt => opt.UseOracleSQLCompatibility(oracleSQLCompatibility));
                 }
             }
 
             // These are stored for OnModelCreating and ConfigureConventions, which run later, when
             // the model is first built.
-            _connectionString = unidade.ConnectioString;
-            _tipoBanco = unidade.Tipobanco;
-            _versaoOracle = unidade.Versaooracle;
+            _connectionString = unidade?.ConnectioString;
+            _tipoBanco = unidade?.Tipobanco;
+            _versaoOracle = unidade?.Versaooracle;
         }
     }
 
@@ -190,7 +190,7 @@ public class SmartDbConvenioContext : DbContext
     {
         // This depends on _tipoBanco having been set in OnConfiguring. The blank-trigger
         // convention applies only to SQL Server.
-        if (_tipoBanco.Equals("SQLSERVER"))
+        if ("SQLSERVER".Equals(_tipoBanco))
         {
             configurationBuilder.Conventions.Add(_ => new BlankTriggerAddingConvention());
         }
