@@ -78,9 +78,9 @@ public class SmartDbDescritorContext : DbContext
 
             // These fields are read later by ConfigureConventions and OnModelCreating, which run
             // after this method.
-            _connectionString = connInfo!.ConnectioString;
-            _tipoBanco = connInfo!.Tipobanco;
-            _versaoOracle = connInfo!.Versaooracle;
+            _connectionString = connInfo?.ConnectioString;
+            _tipoBanco = connInfo?.Tipobanco;
+            _versaoOracle = connInfo?.Versaooracle;
 
         }
     }
