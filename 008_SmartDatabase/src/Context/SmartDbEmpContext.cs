@@ -63,9 +63,9 @@ public class SmartDbEmpContext : DbContext
 
             // Model building and convention setup read these copies, and they run after this
             // method.
-            _connectionString = connInfo!.ConnectioString;
-            _tipoBanco = connInfo!.Tipobanco;
-            _versaoOracle = connInfo!.Versaooracle;
+            _connectionString = connInfo?.ConnectioString;
+            _tipoBanco = connInfo?.Tipobanco;
+            _versaoOracle = connInfo?.Versaooracle;
 
         }
     }
@@ -110,7 +110,7 @@ public class SmartDbEmpContext : DbContext
     protected override void ConfigureConventions(ModelConfigurationBuilder configurationBuilder)
     {
         // The trigger convention is added only for an exact "SQLSERVER" match.
-        if (_tipoBanco.Equals("SQLSERVER"))
+        if ("SQLSERVER".Equals(_tipoBanco))
         {
             configurationBuilder.Conventions.Add(
                 _ => new BlankTriggerAddingConvention());
