@@ -46,17 +46,18 @@ public class SmartDbErrContext : DbContext
                     // Used as the starting value. Enum.TryParse ignores case here, so
                     // "databaseversion19" and "DatabaseVersion19" both parse.
                     OracleSQLCompatibility compatibility = OracleSQLCompatibility.DatabaseVersion12;
-                    if (!string.IsNullOrEmpty(unidade.Versaooracle) && Enum.TryParse(unidade.Versaooracle, true, out compatibility))
+                    if (!string.IsNullOrEmpty(unidade.Versaooracle) && Enum.TryParse(unidade.Versaooracle, true, out OracleSQLCompatibility parsed))
                     {
-                        optionsBuilder.UseOracle(unidade.ConnectioString, opt => opt.UseOracleSQLCompatibility(compatibility));
+                        compatibility = parsed;
                     }
+                    optionsBuilder.UseOracle(unidade.ConnectioString, opt => opt.UseOracleSQLCompatibility(compatibility));
                 }
             }
             // These copies let ConfigureConventions and OnModelCreating, which have no
             // HttpContext, know the unit's database type.
-            _connectionString = unidade.ConnectioString;
-            _tipoBanco = unidade.Tipobanco;
-            _versaoOracle = unidade.Versaooracle;
+            _connectionString = unidade?.ConnectioString;
+            _tipoBanco = unidade?.Tipobanco;
+            _versaoOracle = unidade?.Versaooracle;
         }
     }
 
