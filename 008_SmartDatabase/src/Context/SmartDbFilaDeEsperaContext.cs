@@ -45,17 +45,18 @@ public class SmartDbFilaDeEsperaContext : DbContext
                     // This is the default before parsing. Parsing is case-insensitive against
                     // OracleSQLCompatibility member names, for example "DatabaseVersion19".
                     OracleSQLCompatibility compatibility = OracleSQLCompatibility.DatabaseVersion12;
-                    if (!string.IsNullOrEmpty(unidade.Versaooracle) && Enum.TryParse(unidade.Versaooracle, true, out compatibility))
+                    if (!string.IsNullOrEmpty(unidade.Versaooracle) && Enum.TryParse(unidade.Versaooracle, true, out OracleSQLCompatibility parsed))
                     {
-                        optionsBuilder.UseOracle(unidade.ConnectioString, opt => opt.UseOracleSQLCompatibility(compatibility));
+                        compatibility = parsed;
                     }
+                    optionsBuilder.UseOracle(unidade.ConnectioString, opt => opt.UseOracleSQLCompatibility(compatibility));
                 }
             }
             // These store the unit's settings on the context so the model-building methods, which
             // run after this, can branch on the database type.
-            _connectionString = unidade.ConnectioString;
-            _tipoBanco = unidade.Tipobanco;
-            _versaoOracle = unidade.Versaooracle;
+            _connectionString = unidade?.ConnectioString;
+            _tipoBanco = unidade?.Tipobanco;
+            _versaoOracle = unidade?.Versaooracle;
         }
     }
 
