@@ -46,17 +46,18 @@ public class SmartDbIniContext : DbContext
                     // Versaooracle is matched case-insensitively to an OracleSQLCompatibility
                     // name, such as "DatabaseVersion19".
                     OracleSQLCompatibility compatibility = OracleSQLCompatibility.DatabaseVersion12;
-                    if (!string.IsNullOrEmpty(unidade.Versaooracle) && Enum.TryParse(unidade.Versaooracle, true, out compatibility))
+                    if (!string.IsNullOrEmpty(unidade.Versaooracle) && Enum.TryParse(unidade.Versaooracle, true, out OracleSQLCompatibility parsed))
                     {
-                        optionsBuilder.UseOracle(unidade.ConnectioString, opt => opt.UseOracleSQLCompatibility(compatibility));
+                        compatibility = parsed;
                     }
+                    optionsBuilder.UseOracle(unidade.ConnectioString, opt => opt.UseOracleSQLCompatibility(compatibility));
                 }
             }
             // These are kept on the instance for the model-building overrides, which cannot reach
             // HttpContext.
-            _connectionString = unidade.ConnectioString;
-            _tipoBanco = unidade.Tipobanco;
-            _versaoOracle = unidade.Versaooracle;
+            _connectionString = unidade?.ConnectioString;
+            _tipoBanco = unidade?.Tipobanco;
+            _versaoOracle = unidade?.Versaooracle;
         }
     }
 
