@@ -44,17 +44,18 @@ public class SmartDbLcsContext : DbContext
                     // The default is DatabaseVersion12. Versaooracle is parsed ignoring case, so
                     // "databaseversion19" matches DatabaseVersion19.
                     OracleSQLCompatibility compatibility = OracleSQLCompatibility.DatabaseVersion12;
-                    if (!string.IsNullOrEmpty(unidade.Versaooracle) && Enum.TryParse(unidade.Versaooracle, true, out compatibility))
+                    if (!string.IsNullOrEmpty(unidade.Versaooracle) && !Enum.TryParse(unidade.Versaooracle, true, out compatibility))
                     {
-                        optionsBuilder.UseOracle(unidade.ConnectioString, opt => opt.UseOracleSQLCompatibility(compatibility));
+                        compatibility = OracleSQLCompatibility.DatabaseVersion12;
                     }
+                    optionsBuilder.UseOracle(unidade.ConnectioString, opt => opt.UseOracleSQLCompatibility(compatibility));
                 }
             }
             // These values are copied here so later model-building steps can tell SQL Server from
             // Oracle.
-            _connectionString = unidade.ConnectioString;
-            _tipoBanco = unidade.Tipobanco;
-            _versaoOracle = unidade.Versaooracle;
+            _connectionString = unidade?.ConnectioString;
+            _tipoBanco = unidade?.Tipobanco;
+            _versaoOracle = unidade?.Versaooracle;
         }
     }
 
