@@ -45,17 +45,18 @@ public class SmartDbLogWsContext : DbContext
                     // Starts at DatabaseVersion12. Versaooracle parses case-insensitively, for
                     // example "DatabaseVersion19".
                     OracleSQLCompatibility compatibility = OracleSQLCompatibility.DatabaseVersion12;
-                    if (!string.IsNullOrEmpty(unidade.Versaooracle) && Enum.TryParse(unidade.Versaooracle, true, out compatibility))
+                    if (!string.IsNullOrEmpty(unidade.Versaooracle) && Enum.TryParse(unidade.Versaooracle, true, out OracleSQLCompatibility parsedCompatibility))
                     {
-                        optionsBuilder.UseOracle(unidade.ConnectioString, opt => opt.UseOracleSQLCompatibility(compatibility));
+                        compatibility = parsedCompatibility;
                     }
+                    optionsBuilder.UseOracle(unidade.ConnectioString, opt => opt.UseOracleSQLCompatibility(compatibility));
                 }
+                // These keep the unit's database settings for the later model-building overrides,
+                // which have no request access.
+                _connectionString = unidade.ConnectioString;
+                _tipoBanco = unidade.Tipobanco;
+                _versaoOracle = unidade.Versaooracle;
             }
-            // These keep the unit's database settings for the later model-building overrides,
-            // which have no request access.
-            _connectionString = unidade.ConnectioString;
-            _tipoBanco = unidade.Tipobanco;
-            _versaoOracle = unidade.Versaooracle;
         }
     }
 
