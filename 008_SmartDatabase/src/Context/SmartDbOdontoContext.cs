@@ -61,7 +61,7 @@ public partial class SmartDbOdontoContext : DbContext
                     if (!string.IsNullOrEmpty(unidade.Versaooracle))
                     {
                         // The version text is matched to an OracleSQLCompatibility member by name,
-                        // ignoring case. UseOracle is reached only when that match succeeds.
+                        // ignoring case. The compatibility setting is applied only when that match succeeds.
                         if (Enum.TryParse(unidade.Versaooracle, true, out oracleSQLCompatibility))
                         {
                             optionsBuilder.UseOracle(unidade.ConnectioString, opt =>
@@ -70,9 +70,13 @@ public partial class SmartDbOdontoContext : DbContext
                             });
                         }
                     }
+                    if (!optionsBuilder.IsConfigured)
+                    {
+                        optionsBuilder.UseOracle(unidade.ConnectioString);
+                    }
                 }
 
-                // These fields are set even when neither UseSqlServer nor UseOracle was called
+                // These fields are set after UseSqlServer or UseOracle was called
                 // above.
                 _connectionString = unidade.ConnectioString;
                 _tipoBanco = unidade.Tipobanco;
