@@ -69,9 +69,9 @@ public partial class SmartDbOrpContext : DbContext
 
             // Copied out so model building and conventions can branch on the site's database type
             // and Oracle version.
-            _connectionString = unidade.ConnectioString;
-            _tipoBanco = unidade.Tipobanco;
-            _versaoOracle = unidade.Versaooracle;
+            _connectionString = unidade?.ConnectioString;
+            _tipoBanco = unidade?.Tipobanco;
+            _versaoOracle = unidade?.Versaooracle;
 
         }
     }
@@ -248,7 +248,7 @@ public partial class SmartDbOrpContext : DbContext
     {
         // Called with _tipoBanco already set by OnConfiguring. For "ORACLE" or any other value, no
         // trigger convention is added.
-        if (_tipoBanco.Equals("SQLSERVER"))
+        if ("SQLSERVER".Equals(_tipoBanco))
         {
             // The factory adds the convention to every model built for a SQL Server site.
             configurationBuilder.Conventions.Add(_ => new BlankTriggerAddingConvention());
