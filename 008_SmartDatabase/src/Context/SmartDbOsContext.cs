@@ -65,9 +65,9 @@ public partial class SmartDbOsContext : DbContext
             }
 
             // Kept so model building and conventions can branch on the site's database type.
-            _connectionString = unidade.ConnectioString;
-            _tipoBanco = unidade.Tipobanco;
-            _versaoOracle = unidade.Versaooracle;
+            _connectionString = unidade?.ConnectioString;
+            _tipoBanco = unidade?.Tipobanco;
+            _versaoOracle = unidade?.Versaooracle;
 
         }
     }
@@ -192,7 +192,7 @@ public partial class SmartDbOsContext : DbContext
     {
         // _tipoBanco is set in OnConfiguring. Only an exact "SQLSERVER" adds the trigger
         // convention.
-        if (_tipoBanco.Equals("SQLSERVER"))
+        if ("SQLSERVER".Equals(_tipoBanco))
         {
             configurationBuilder.Conventions.Add(_ => new BlankTriggerAddingConvention());
         }
