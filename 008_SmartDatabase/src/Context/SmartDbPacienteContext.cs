@@ -56,11 +56,11 @@ public class SmartDbPacienteContext : DbContext
                     }
                 }
             }
-            // This sits outside the null check on unidade. With no request or no unit it throws
-            // NullReferenceException.
-            _connectionString = unidade.ConnectioString;
-            _tipoBanco = unidade.Tipobanco;
-            _versaoOracle = unidade.Versaooracle;
+            // This sits outside the null check on unidade. With no request or no unit the fields
+            // stay null.
+            _connectionString = unidade?.ConnectioString;
+            _tipoBanco = unidade?.Tipobanco;
+            _versaoOracle = unidade?.Versaooracle;
 
         }
     }
@@ -184,14 +184,14 @@ public class SmartDbPacienteContext : DbContext
         }
     }
     /// <summary>
-    /// Runs before OnModelCreating. It needs _tipoBanco from OnConfiguring, and throws if that
-    /// field is null.
+    /// Runs before OnModelCreating. It needs _tipoBanco from OnConfiguring, and adds no convention
+    /// if that field is null.
     /// </summary>
     protected override void ConfigureConventions(ModelConfigurationBuilder configurationBuilder)
     {
         //WORKAROUND para Poder utilizar e parear aplicações dealrgado e a Nova, devido erro no banco de dados do dealrgado com triggers. 
         //Em uma tabela que foi dada errou de compatibilidade com o codigo fonte
-        if (_tipoBanco.Equals("SQLSERVER"))
+        if ("SQLSERVER".Equals(_tipoBanco))
         {
             // Applies BlankTriggerAddingConvention only on SQL Server, to work around triggers on
             // the existing database.
