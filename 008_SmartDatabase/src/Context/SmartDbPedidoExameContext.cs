@@ -56,11 +56,10 @@ public class SmartDbPedidoExameContext : DbContext
                     }
                 }
             }
-            // Reads unidade even when it is null, which throws NullReferenceException when there
-            // is no request or unit.
-            _connectionString = unidade.ConnectioString;
-            _tipoBanco = unidade.Tipobanco;
-            _versaoOracle = unidade.Versaooracle;
+            // Left null when there is no request or unit.
+            _connectionString = unidade?.ConnectioString;
+            _tipoBanco = unidade?.Tipobanco;
+            _versaoOracle = unidade?.Versaooracle;
 
         }
     }
