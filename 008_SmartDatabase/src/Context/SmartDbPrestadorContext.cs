@@ -81,7 +81,7 @@ namespace Smart.Database.Context
         public virtual DbSet<ImgRcl> ImgRcls { get; set; } = null!;
         public virtual DbSet<Psv> Psvs { get; set; } = null!;
         public virtual DbSet<Rcl> Rcls { get; set; } = null!;
-        public virtual DbSet<Rcl> Rfes { get; set; } = null!;
+        public virtual DbSet<Rfe> Rfes { get; set; } = null!;
         public virtual DbSet<Smm> Smms { get; set; } = null!;
         public virtual DbSet<Str> Strs { get; set; } = null!;
         public virtual DbSet<Usr> Usrs { get; set; } = null!;
