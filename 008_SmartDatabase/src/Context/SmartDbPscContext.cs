@@ -70,9 +70,9 @@ namespace Smart.Database.Context
 
                 // Kept on the context so model building and conventions can branch on the database
                 // type.
-                _connectionString = unidade.ConnectioString;
-                _tipoBanco = unidade.Tipobanco;
-                _versaoOracle = unidade.Versaooracle;
+                _connectionString = unidade?.ConnectioString;
+                _tipoBanco = unidade?.Tipobanco;
+                _versaoOracle = unidade?.Versaooracle;
             }
         }
 
@@ -254,7 +254,7 @@ namespace Smart.Database.Context
         /// </summary>
         protected override void ConfigureConventions(ModelConfigurationBuilder configurationBuilder)
         {
-            if (_tipoBanco.Equals("SQLSERVER"))
+            if ("SQLSERVER".Equals(_tipoBanco))
             {
                 // The trigger convention is added only for SQL Server; Oracle models get no
                 // trigger metadata from it.
