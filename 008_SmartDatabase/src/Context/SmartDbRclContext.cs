@@ -65,9 +65,9 @@ public class SmartDbRclContext : DbContext
             
             // Stored after provider selection so model building can branch on the same site
             // settings.
-            _connectionString = _unidadeAtual.ConnectioString;
-            _tipoBanco = _unidadeAtual.Tipobanco;
-            _versaoOracle = _unidadeAtual.Versaooracle;
+            _connectionString = _unidadeAtual?.ConnectioString;
+            _tipoBanco = _unidadeAtual?.Tipobanco;
+            _versaoOracle = _unidadeAtual?.Versaooracle;
         }
     }
 
@@ -248,7 +248,7 @@ public class SmartDbRclContext : DbContext
     protected override void ConfigureConventions(ModelConfigurationBuilder configurationBuilder)
     {
         // Only SQL Server sites register this convention; Oracle sites build the model without it.
-        if (_tipoBanco.Equals("SQLSERVER"))
+        if ("SQLSERVER".Equals(_tipoBanco))
         {
             // Added as a factory so the convention is created while conventions are being
             // assembled for this model.
