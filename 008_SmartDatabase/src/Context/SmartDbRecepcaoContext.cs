@@ -62,9 +62,9 @@ namespace Smart.Database.Context
 
                 // These fields are kept so OnModelCreating and ConfigureConventions, which run
                 // after OnConfiguring, can branch on the database type.
-                _connectionString = unidade.ConnectioString;
-                _tipoBanco = unidade.Tipobanco;
-                _versaoOracle = unidade.Versaooracle;
+                _connectionString = unidade?.ConnectioString;
+                _tipoBanco = unidade?.Tipobanco;
+                _versaoOracle = unidade?.Versaooracle;
 
 
             }
@@ -167,7 +167,7 @@ namespace Smart.Database.Context
         {
             // The blank-trigger convention is added for SQL Server only; Oracle models are built
             // without it.
-            if (_tipoBanco.Equals("SQLSERVER"))
+            if ("SQLSERVER".Equals(_tipoBanco))
                 configurationBuilder.Conventions.Add(_ => new BlankTriggerAddingConvention());
         }
     }
