@@ -48,10 +48,13 @@ public partial class SmartDbSmkContext : DbContext
                 {
                     // This is the starting compatibility level for Oracle.
                     var version = OracleSQLCompatibility.DatabaseVersion12;
-                    // UseOracle is called only when Versaooracle parses, ignoring case, to an
-                    // OracleSQLCompatibility member. For example, "databaseversion12" becomes
-                    // DatabaseVersion12.
-                    if (!string.IsNullOrEmpty(unidade.Versaooracle) && Enum.TryParse<OracleSQLCompatibility>(unidade.Versaooracle, true, out version))
+                    // Versaooracle is parsed, ignoring case, to an OracleSQLCompatibility member.
+                    // For example, "databaseversion12" becomes DatabaseVersion12. When it is empty
+                    // or unrecognized, the starting level is kept.
+                    if (string.IsNullOrEmpty(unidade.Versaooracle) || !Enum.TryParse<OracleSQLCompatibility>(unidade.Versaooracle, true, out version))
+                    {
+                        version = OracleSQLCompatibility.DatabaseVersion12;
+                    }
                     {
 
                         optionsBuilder.UseOracle(unidade.ConnectioString!, opt =>
@@ -68,9 +71,9 @@ public partial class SmartDbSmkContext : DbContext
 
             // These are copied into fields because model building and conventions later read
             // _tipoBanco to choose column types, naming and conventions.
-            _connectionString = unidade.ConnectioString;
-            _tipoBanco = unidade.Tipobanco;
-            _versaoOracle = unidade.Versaooracle;
+            _connectionString = unidade?.ConnectioString;
+            _tipoBanco = unidade?.Tipobanco;
+            _versaoOracle = unidade?.Versaooracle;
         }
     }
 
