@@ -75,7 +75,7 @@ public class DatabaseConexaoCliente
 
             var builder = new ConfigurationBuilder()
                 .SetBasePath(Directory.GetCurrentDirectory())
-                .AddJsonFile("appsettings.json",optional: false, reloadOnChange: true);
+                .AddJsonFile("appsettings.json",optional: false, reloadOnChange: false);
 
             IConfiguration configuration = builder.Build();  
 
