@@ -15,8 +15,8 @@ namespace Smart.Database.ModelBuilderExtensions
             Configure(modelBuilder, "image");
         }
         /// <summary>
-        /// Takes the binary column type as a parameter so a caller can pick another store type, but
-        /// Configure ignores it and LcsCustomizacaoJson is always mapped as "image".
+        /// Takes the binary column type as a parameter so a caller can pick another store type
+        /// for LcsCustomizacaoJson.
         /// </summary>
         public static void ConfigureLcs(this ModelBuilder modelBuilder, string tipoBinario)
         {
@@ -24,7 +24,7 @@ namespace Smart.Database.ModelBuilderExtensions
         }
 
         /// <summary>
-        /// Maps Lcs to table "lcs". The tipoBinario argument is accepted but not used. Calling this
+        /// Maps Lcs to table "lcs". The tipoBinario argument sets the LcsCustomizacaoJson column type. Calling this
         /// more than once on the same builder reapplies the same settings.
         /// </summary>
         public static void Configure(this ModelBuilder modelBuilder, string tipoBinario)
@@ -90,9 +90,9 @@ namespace Smart.Database.ModelBuilderExtensions
                     .HasMaxLength(200)
                     .IsUnicode(false)
                     .HasColumnName("lcs_chds");
-                // Column type is fixed to "image" whatever tipoBinario says, so a provider without
-                // an "image" type will reject this column.
-                entity.Property(e => e.LcsCustomizacaoJson).HasColumnType("image")
+                // Column type comes from tipoBinario, so a caller can pick a binary type that its
+                // provider supports.
+                entity.Property(e => e.LcsCustomizacaoJson).HasColumnType(tipoBinario)
                     .HasColumnName("lcs_customizacao_json");
                 entity.Property(e => e.LcsTbf)
                     .HasMaxLength(200)
