@@ -15,7 +15,7 @@ public static class OrpModelBuilderExtensions
     /// </summary>
     public static void ConfigureOrp(this ModelBuilder modelBuilder)
     {
-        modelBuilder.Configure("image");
+        OrpModelBuilderExtensions.Configure(modelBuilder, "image");
     }
 
     /// <summary>
@@ -24,7 +24,7 @@ public static class OrpModelBuilderExtensions
     /// </summary>
     public static void ConfigureOrp(this ModelBuilder modelBuilder, string tipoBinario)
     {
-        modelBuilder.Configure(tipoBinario);
+        OrpModelBuilderExtensions.Configure(modelBuilder, tipoBinario);
     }
 
     public static void Configure(this ModelBuilder modelBuilder, string tipoBinario)
