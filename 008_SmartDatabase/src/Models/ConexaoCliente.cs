@@ -141,7 +141,7 @@ namespace Smart.Database.Models
             }
 
             ConexaoCliente? result = rows.FirstOrDefault();
-            result.SetarValores(result);
+            result?.SetarValores(result);
 
             return result;
         }
@@ -169,7 +169,7 @@ namespace Smart.Database.Models
             }
 
             Unidade? result = rows.FirstOrDefault();
-            result.MontarConnectionString();
+            result?.MontarConnectionString();
 
             return result;
         }
@@ -192,8 +192,9 @@ namespace Smart.Database.Models
             cliente.Ativo = conexaoClientes.cliente.Ativo;
             // The unit list is replaced rather than appended to, so each copied unit appears once
             // however many times this runs.
+            List<Unidade> unidadesOrigem = conexaoClientes.cliente.Unidades;
             cliente.Unidades = new List<Unidade>();
-            foreach (var unidade in conexaoClientes.cliente.Unidades)
+            foreach (var unidade in unidadesOrigem)
             {
                 Unidade unidadeAdd = new Unidade
                 {
