@@ -1046,11 +1046,11 @@ namespace Smart.LaudoGen.Core.Helpers
                     })
                     .ToListAsync();
 
-                // Processa cada campo (@DATA_ANT1, @RESULT1, @DATA_ANT2, @RESULT2, etc.)
+                // Processa cada campo do maior para o menor (@DATA_ANT10, @RESULT10, ..., @DATA_ANT1, @RESULT1)
                 var culture = CultureInfo.GetCultureInfo("pt-BR");
                 string textoProcessado = rtf;
                 
-                for (int i = 1; i <= 10; i++)
+                for (int i = 10; i >= 1; i--)
                 {
                     var campoData = $"@DATA_ANT{i}";
                     var campoResult = $"@RESULT{i}";
