@@ -63,6 +63,7 @@ public class SmartDbFilaDeEsperaContext : DbContext
         modelBuilder.ConfigureCnv();
         modelBuilder.ConfigureAgd();
         modelBuilder.ConfigureAgm();
+        modelBuilder.ConfigureCax();
         modelBuilder.ConfigureOsm();
         modelBuilder.ConfigurePac();
         modelBuilder.ConfigurePsv();
