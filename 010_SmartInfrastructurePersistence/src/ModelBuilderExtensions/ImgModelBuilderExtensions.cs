@@ -92,10 +92,11 @@ public static class ImgModelBuilderExtensions
                 .HasColumnName("IMG_GIM_COD");
             entity.Property(e => e.ImgGrSesId)
                 .HasColumnName("IMG_GR_SES_ID");
-            // Stored in the legacy SQL Server image type. This differs from the varbinary(max)
+            // Stored in the binary type passed in; the parameterless overload passes the legacy
+            // SQL Server image type. This differs from the varbinary(max)
             // mapping EF would pick by default.
             entity.Property(e => e.ImgImagem)
-                .HasColumnType("image");
+                .HasColumnType(tipoBinario);
             entity.Property(e => e.ImgImagem)
                 .HasColumnName("IMG_IMAGEM");
             entity.Property(e => e.ImgIndDestaque)
