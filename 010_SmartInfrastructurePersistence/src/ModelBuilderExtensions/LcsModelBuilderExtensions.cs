@@ -95,10 +95,10 @@ public static class LcsModelBuilderExtensions
                 .IsUnicode(false)
                 .HasColumnName("lcs_chds");
 
-            // The column type is fixed to the legacy SQL Server "image" binary type. It does not
-            // follow the tipoBinario argument.
+            // The column type follows the tipoBinario argument, which defaults to the legacy
+            // SQL Server "image" binary type.
             entity.Property(e => e.LcsCustomizacaoJson)
-                .HasColumnType("image")
+                .HasColumnType(tipoBinario)
                 .HasColumnName("lcs_customizacao_json");
 
             entity.Property(e => e.LcsTbf)
