@@ -762,13 +762,12 @@ namespace Smart.Infrastructure.Persistence.ModelBuilderExtensions
                     .HasForeignKey(d => new { d.RclOsmSerie, d.RclOsm, d.RclSmm, d.RclTpcod, d.RclCod })
                     .HasConstraintName("rcl_smm_fk");
 
-                // The constraint name "rcl_pk" repeats the primary key name from the HasKey call;
-                // a database that keeps key and constraint names in one namespace will reject the
-                // second object when the schema is created from this model.
+                // The constraint name "rcl_pac_fk" is kept apart from the primary key name from the
+                // HasKey call, since a database may keep key and constraint names in one namespace.
                 entity.HasOne(d => d.RclPacNavigation)
                     .WithMany(p => p.Rcls)
                     .HasForeignKey(d => d.RclPac)
-                    .HasConstraintName("rcl_pk");
+                    .HasConstraintName("rcl_pac_fk");
             });
         }
     }
