@@ -98,11 +98,12 @@ public class AlergiaRepository : IAlergiaRepository
 
         // Each row is paired with its DpdPdgNum so the grouping below can run in memory after
         // materialization.
-        var rows = await _context.Set<DTODpdDetalhe>()
+        var rows = (await _context.Set<DTODpdDetalhe>()
             .FromSqlRaw(sql, new Microsoft.Data.SqlClient.SqlParameter("@pacReg", pacReg))
             .AsNoTracking()
+            .ToListAsync())
             .Select(d => new { d.DpdPdgNum, Detalhe = d })
-            .ToListAsync();
+            .ToList();
 
         // Agrupa pela saída (pdgNum DESC → maior PK primeiro = mais recente)
         var ultimaSaida = rows
