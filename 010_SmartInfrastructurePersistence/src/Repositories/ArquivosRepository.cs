@@ -198,7 +198,7 @@ namespace Smart.Infrastructure.Persistence.Repositories
         }
 
         /// <summary>
-        /// Lists the images of a service (psvCod) together with every FdiImg image whose
+        /// Lists the images of a service (psvCod) together with every non-deleted FdiImg image whose
         /// FdiImgPsvCod is 0 or equals psvCod; 0 works as a link to all services.
         /// </summary>
         public async Task<List<DTOArquivos>> BuscarImgsPorId99999999Async(int? psvCod)
@@ -224,7 +224,7 @@ namespace Smart.Infrastructure.Persistence.Repositories
                               .Concat(
                                _context.FdiImgs
                                .Where(x => x.FdiImgPsvCod == 0 || x.FdiImgPsvCod == psvCod)
-                               .Join(_context.Imgs, x => x.FdiImgImgCod, img => img.ImgCod, (x, img) => new
+                               .Join(_context.Imgs.Where(img => img.ImgDelLogica == "N"), x => x.FdiImgImgCod, img => img.ImgCod, (x, img) => new
                                {
                                    img.ImgCod,
                                    img.ImgNome,
