@@ -109,15 +109,15 @@ namespace Smart.Infrastructure.Persistence.Repositories
 
         public async Task<List<Uaf>> BuscarUafPorFncCodELoginAsync(string fncCod, string login, string indAcesso)
         {
-            // A row matches either inside its validity window or when either date is null, so a
-            // single missing date grants access for all time.
+            // A row matches inside its validity window; a null start or end date leaves that side
+            // of the window open.
             return await _context.Uafs
                 .AsNoTracking()
                 .Where(uaf => uaf.UafFncCod == fncCod
                         && uaf.UafUsrLogin == login
                         && uaf.UafIndAcesso == indAcesso
-                        && ((DateTime.Now >= uaf.UafDtIniVigencia && DateTime.Now <= uaf.UafDtFimVigencia)
-                            || (uaf.UafDtIniVigencia == null || uaf.UafDtFimVigencia == null)))
+                        && (uaf.UafDtIniVigencia == null || DateTime.Now >= uaf.UafDtIniVigencia)
+                        && (uaf.UafDtFimVigencia == null || DateTime.Now <= uaf.UafDtFimVigencia))
                 .ToListAsync();
         }
     }
