@@ -186,7 +186,7 @@ public class ControleSinaisVitaisRepository : IControleSinaisVitaisRepository
         // smkCod is passed as {0}, so FromSqlRaw sends it as a DbParameter instead of pasting it
         // into the text. ISNULL stops nulls from reaching the mapped entity, with 0 for codes and
         // '' for text. Only tabs with at least one field return rows, because every join is inner.
-        return await _context.iLinks.FromSqlRaw(
+        return (await _context.iLinks.FromSqlRaw(
             @"SELECT 
                 ISNULL(DSC.DSC_COD, 0) DSC_COD,
                 ISNULL(DSC.DSC_NOM, '') DSC_NOM,
@@ -206,6 +206,7 @@ public class ControleSinaisVitaisRepository : IControleSinaisVitaisRepository
               WHERE SMK.SMK_COD = {0}
               ORDER BY ATR_NUM",
             smkCod)
+        .ToListAsync())
         .Select(x => new DtoAtrDicDscControleSinaisVitais
         {
             CodDsc = x.DSC_COD,
@@ -215,7 +216,7 @@ public class ControleSinaisVitaisRepository : IControleSinaisVitaisRepository
             TipoFormato = x.FMT_TIPO,
             DescFormato = x.FMT_DESC
         })
-        .ToListAsync();
+        .ToList();
     }
 
     /// <summary>
