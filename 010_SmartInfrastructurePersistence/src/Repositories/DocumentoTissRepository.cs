@@ -97,7 +97,6 @@ public partial class DocumentoTissRepository : IDocumentoTissRepository
                 smk => new { Tipo = smk.SmkTipo, Cod = smk.SmkCod },
                 (smm, smk) => new { smm, smk })
             .Where(x => x.smm.SmmOsmSerie == osmSerie && x.smm.SmmOsm == osmNum)
-            .OrderBy(x => x.smk.SmkRot)
             .Select(x => new DTOProcedimentoOs
             {
                 SmkTipo = x.smk.SmkTipo,
@@ -105,6 +104,7 @@ public partial class DocumentoTissRepository : IDocumentoTissRepository
                 SmkDescr = x.smk.SmkRot
             })
             .Distinct()
+            .OrderBy(x => x.SmkDescr)
             .ToListAsync();
     }
 
