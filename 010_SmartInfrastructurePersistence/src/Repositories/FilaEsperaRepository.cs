@@ -763,9 +763,9 @@ public class FilaEsperaRepository : IFilaEsperaRepository
                             f.FlePsvCod == psvCod &&
                             f.FleDthrChegada > dthrChegada);
 
-        // No normal counter, or no preferential patient waiting, clears both counters and keeps
+        // No normal quota, or no preferential patient waiting, clears both counters and keeps
         // the current patient.
-        bool deveResetar = psv.PsvContNorm == null || psv.PsvContNorm == 0 || totalFila == 0;
+        bool deveResetar = psv.PsvQtNorm == null || psv.PsvQtNorm == 0 || totalFila == 0;
         if (deveResetar)
         {
             psv.PsvContNorm = 0;
