@@ -494,12 +494,13 @@ namespace Smart.Infrastructure.Persistence.Repositories
                 strGcc = await _context.Strs.AsNoTracking().FirstOrDefaultAsync(x => x.StrCod == gcc.GccAgeHml);
 
             // The requesting company comes from the patient's Gcc Str when one was found,
-            // otherwise from the order's Str. Its CdeCod text must then be numeric. Both later
+            // otherwise from the order's Str. Without a numeric CdeCod none is returned. Both later
             // joins are left joins, so the company is returned even without a matching "RECIBPED"
             // Rcl or Str row.
+            var empSolValido = int.TryParse(strGcc != null ? strGcc.StrCdeCod : str?.StrCdeCod, out var empSolCod);
             var emp_sol = await (
                 from empCde in _context.Emps
-                where !string.IsNullOrWhiteSpace(strGcc != null ? strGcc.StrCdeCod : str!.StrCdeCod) && empCde.EmpCod == int.Parse(strGcc != null ? strGcc.StrCdeCod! : str!.StrCdeCod!)
+                where empSolValido && empCde.EmpCod == empSolCod
                 join rcl in _context.Rcls on new
                 {
                     // The Rcl row is matched on the company code as RclPac, the six-digit
@@ -583,11 +584,11 @@ namespace Smart.Infrastructure.Persistence.Repositories
             string? codPlanTiss = cnv_plan?.plnJoin?.PlnNome;
 
             Emp? empExec = null;
-            if (pex.PexEmpcodoperExec != null)
+            if (int.TryParse(pex.PexEmpcodoperExec, out var empExecCod))
             {
-                // PexEmpcodoperExec holds the executing company code as text, so it must be
-                // numeric when set.
-                empExec = await _context.Emps.AsNoTracking().FirstOrDefaultAsync(x => x.EmpCod == int.Parse(pex.PexEmpcodoperExec));
+                // PexEmpcodoperExec holds the executing company code as text, so it is looked
+                // up only when numeric.
+                empExec = await _context.Emps.AsNoTracking().FirstOrDefaultAsync(x => x.EmpCod == empExecCod);
             }
 
             Cnv? cnvPlan = null;
