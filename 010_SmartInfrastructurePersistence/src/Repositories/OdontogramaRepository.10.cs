@@ -101,14 +101,16 @@ public partial class OdontogramaRepository : IOdontogramaRepository
     }
     /// <summary>
     /// Lists a patient's chart history, leaving out charts of the Padrao type by comparing against
-    /// that value's display description. Both date arguments go unused here, so no date range is
-    /// applied. The result has no ordering.
+    /// that value's display description. Each date argument, when given, bounds the inclusion date.
+    /// The result has no ordering.
     /// </summary>
     public async Task<List<DTOHistoricoOdontograma>> ObterHistoricoOdontoPaciente(int pacReg, DateTime? dataInicio, DateTime? dataFim)
     {
         var hist = await _context.OdontoHistGeral
                              .Where(x => x.PacReg == pacReg
-                             && x.TipoOdon != Generico.OdontoTipo.Padrao.ObterDisplayDescription())
+                             && x.TipoOdon != Generico.OdontoTipo.Padrao.ObterDisplayDescription()
+                             && (dataInicio == null || x.DataIns >= dataInicio)
+                             && (dataFim == null || x.DataIns <= dataFim))
                              .Select(x => new DTOHistoricoOdontograma()
                              {
                                  DataInclusao = x.DataIns,
