@@ -138,6 +138,9 @@ namespace Smart.Infrastructure.Persistence.Repositories
             if (odontoSextanteCod.HasValue)
                 query = query.Where(x => x.opp.SextanteCod == odontoSextanteCod.Value);
 
+            if (outros.HasValue)
+                query = query.Where(x => x.opp.Outros == (outros.Value ? "S" : "N"));
+
             if (procedimentoExterno.HasValue)
                 query = query.Where(x => x.opp.ProcedimentoExterno == procedimentoExterno.Value);
 
