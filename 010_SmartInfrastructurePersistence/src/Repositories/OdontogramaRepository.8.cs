@@ -55,7 +55,7 @@ public partial class OdontogramaRepository : IOdontogramaRepository
 
                 // Starts from arch 1 and keeps only rows that have a counterpart on arch 2, so
                 // each shared icon is found once. Here a counterpart is a plan with the same
-                // smk_cod and smk_tipo, not the same icon.
+                // ogp_cod, that is the same icon.
                 if (tipo == 0)
                 {
                     sql.Append(@"
@@ -67,8 +67,7 @@ public partial class OdontogramaRepository : IOdontogramaRepository
                                 inner join dente as f_dente on f_odonto_dente.dente_cod = f_dente.dente_cod
                             where f_odonto.odonto_cod = @odontoCod
                                 and f_dente.dente_arcada = 2
-                                and odonto_plano.smk_cod = f_odonto_plano.smk_cod
-                                and odonto_plano.smk_tipo = f_odonto_plano.smk_tipo
+                                and odonto_plano.ogp_cod = f_odonto_plano.ogp_cod
                         )");
                 }
                 else
@@ -100,8 +99,8 @@ public partial class OdontogramaRepository : IOdontogramaRepository
                     inner join ogp on odonto_plano.ogp_cod = ogp.ogp_id
                     where odonto.odonto_cod = @odontoCod");
 
-                // Same shared-arch rule as the tooth query, but here a counterpart is any arch 2
-                // plan with the same ogp_cod.
+                // Same shared-arch rule as the tooth query: a counterpart is any arch 2 plan with
+                // the same ogp_cod.
                 if (tipo == 0)
                 {
                     sql.Append(@"
