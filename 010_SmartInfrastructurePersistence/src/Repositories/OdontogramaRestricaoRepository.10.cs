@@ -116,6 +116,7 @@ public partial class OdontogramaRestricaoRepository : IOdontogramaRestricaoRepos
         .Where(
             h =>
             h.OdontoPlano.OdontoArcadaCod == odontoArcadaCod &&
+            h.OdontoPlano.DenteCod == odontoDenteCod &&
             rtcConjuSmk.Contains(h.OdontoPlano.SmkCod) &&
             h.Odonto.OdontoCod == odontoCod 
         )
