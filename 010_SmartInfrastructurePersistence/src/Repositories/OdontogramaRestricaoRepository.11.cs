@@ -199,7 +199,7 @@ namespace Smart.Infrastructure.Persistence.Repositories
                             join odonto in _context.Odontos
                                 on plano.OdontoCod equals odonto.OdontoCod
                             where
-                                plano.DenteCod == odontoHemiarcoCod &&   
+                                plano.OdontoHemiarcoCod == odontoHemiarcoCod &&
                                 rtcConjuSmk.Contains(plano.SmkCod) &&
                                 odonto.OdontoCod == odontoCod
                             select plano;
