@@ -20,13 +20,14 @@ namespace Smart.Infrastructure.Persistence.Repositories
             DateTime dataInicio = default,
             DateTime dataFim = default)
         {
-            // A plan counts when its SmkCod appears anywhere inside rtcConjuSmk, because this is a
-            // string substring test, not a lookup in a parsed list. For example, with rtcConjuSmk
-            // "1020,3040", a plan with SmkCod "1020" or "30" both match.
+            // A plan counts when its SmkCod is one of the comma-separated entries of rtcConjuSmk.
+            // For example, with rtcConjuSmk "1020,3040", a plan with SmkCod "1020" matches and one
+            // with "30" does not.
+            var smksConju = (rtcConjuSmk ?? string.Empty).Split(',', StringSplitOptions.TrimEntries | StringSplitOptions.RemoveEmptyEntries).ToList();
             var query = from OdontoPlano in _context.OdontoPlanos
                         join Odonto in _context.Odontos on OdontoPlano.OdontoCod equals Odonto.OdontoCod
                         where OdontoPlano.OdontoHemiarcoCod == odontoHemiarcoCod
-                              && rtcConjuSmk.Contains(OdontoPlano.SmkCod)
+                              && smksConju.Contains(OdontoPlano.SmkCod)
                               && Odonto.OdontoCod == odontoCod
                         select OdontoPlano;
 
@@ -124,12 +125,13 @@ namespace Smart.Infrastructure.Persistence.Repositories
             // is counted, whatever bloquear says.
             if (!string.IsNullOrEmpty(listaSmk))
             {
-                // When bloquear is true, the count covers plans whose code is not found inside
-                // listaSmk. Otherwise it covers plans whose code is found there. Both cases use
-                // the same substring test on the string.
+                // When bloquear is true, the count covers plans whose code is not one of the
+                // comma-separated entries of listaSmk. Otherwise it covers plans whose code is one
+                // of them. Both cases use the same entry lookup.
+                var smksLocal = listaSmk.Split(',', StringSplitOptions.TrimEntries | StringSplitOptions.RemoveEmptyEntries).ToList();
                 query = bloquear
-                    ? query.Where(p => !listaSmk.Contains(p.SmkCod))
-                    : query.Where(p => listaSmk.Contains(p.SmkCod));
+                    ? query.Where(p => !smksLocal.Contains(p.SmkCod))
+                    : query.Where(p => smksLocal.Contains(p.SmkCod));
             }
 
             if (psvCod.HasValue)
