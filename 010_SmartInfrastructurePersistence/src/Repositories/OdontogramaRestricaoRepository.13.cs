@@ -45,14 +45,16 @@ public partial class OdontogramaRestricaoRepository : IOdontogramaRestricaoRepos
         {
             if (bloquear)
             {
-                // The list is a single string, so this is a substring test: a plan matches when
-                // its SmkCod appears anywhere inside listaSmk. With bloquear set, it counts plans
-                // whose code does not appear in it.
-                query = query.Where(p => !listaSmk.Contains(p.SmkCod));
+                // The list is split into whole codes: a plan matches when its SmkCod equals one
+                // of the codes in listaSmk. With bloquear set, it counts plans whose code is not
+                // one of them.
+                var codigosBloqueio = separarCodigosSmk(listaSmk);
+                query = query.Where(p => !codigosBloqueio.Contains(p.SmkCod));
             }
             else
             {
-                query = query.Where(p => listaSmk.Contains(p.SmkCod));
+                var codigos = separarCodigosSmk(listaSmk);
+                query = query.Where(p => codigos.Contains(p.SmkCod));
             }
         }
 
@@ -98,13 +100,14 @@ public partial class OdontogramaRestricaoRepository : IOdontogramaRestricaoRepos
         bool filtrarPsvDiferente,
         bool usarInicioExecucao)
     {
+        var conjuSmk = separarCodigosSmk(rtcConjuSmk);
         // The join to Odontos only requires the tooth row to exist; no column from it is returned.
         var query =
             from OdontoPlano in _context.OdontoPlanos
             join Odonto in _context.Odontos
                 on OdontoPlano.OdontoCod equals Odonto.OdontoCod
             where OdontoPlano.OdontoSextanteCod == odontoSextanteCod
-               && rtcConjuSmk.Contains(OdontoPlano.SmkCod)
+               && conjuSmk.Contains(OdontoPlano.SmkCod)
                && Odonto.OdontoCod == odontoCod
             select OdontoPlano;
 
@@ -187,4 +190,7 @@ public partial class OdontogramaRestricaoRepository : IOdontogramaRestricaoRepos
 
         return await query.AsNoTracking().CountAsync();
     }
+
+    private static string[] separarCodigosSmk(string? lista) =>
+        (lista ?? string.Empty).Split(',', StringSplitOptions.RemoveEmptyEntries | StringSplitOptions.TrimEntries);
 }
