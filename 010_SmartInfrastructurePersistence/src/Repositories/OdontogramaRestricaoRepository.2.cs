@@ -736,13 +736,13 @@ namespace Smart.Infrastructure.Persistence.Repositories
             bool apenasInicioNaoNulo = false,
             bool apenasExecucaoNaoNulo = false)
         {
-            // Unlike the other restriction counts, this one has no final DISTINCT on PLANO_COD.
-            // UNION removes only identical rows, so a plan contributes one count for each distinct
-            // execution row that passes the filters. For example, a plan with two matching
-            // executions that have different dates counts 2. Both branches use the same
+            // Like the other restriction counts, this one counts distinct PLANO_COD values.
+            // UNION removes only identical rows, so a plan may appear once for each distinct
+            // execution row that passes the filters, but it still counts once. For example, a plan
+            // with two matching executions that have different dates counts 1. Both branches use the same
             // @odontoLocalCod, one on the plan and one through the local relation table. The PSV,
             // date and not-null flags behave as in the sextant count.
-            var sql = @"SELECT COUNT(1)
+            var sql = @"SELECT COUNT(DISTINCT X.PLANO_COD)
 FROM (
     SELECT *
     FROM (
