@@ -51,9 +51,9 @@ namespace Smart.Infrastructure.Persistence.Repositories
         }
         public async Task<List<RestricaoSmk1>> GetRestricaoSmk1(DTOOdontoPlano plano)
         {
-            // The connection comes from the EF context, and this using disposes it when the method
-            // ends, so the context's connection is not reusable afterwards.
-            using var connection = _context.Database.GetDbConnection();
+            // The connection comes from the EF context, which owns it and disposes it, so it stays
+            // reusable afterwards.
+            var connection = _context.Database.GetDbConnection();
             // A NULL or -10 activity matches every plan, and the specialty and area columns match
             // on NULL or equality. LEFT JOIN keeps rules whose procedure has no
             // TBL_CONCEITO_ESPECIFICO row, leaving that id NULL.
@@ -79,7 +79,7 @@ namespace Smart.Infrastructure.Persistence.Repositories
         }
         public async Task<List<RestricaoSmk2>> GetRestricaoSmk2(DTOOdontoPlano plano, int Bloqueio)
         {
-            using var connection = _context.Database.GetDbConnection();
+            var connection = _context.Database.GetDbConnection();
             // Unlike the first query, 0 acts as the wildcard here, the filter is on
             // ID_ESPECIALIDADE, and the INNER JOIN drops rules with no concept row. DISTINCT folds
             // rows duplicated by that join.
