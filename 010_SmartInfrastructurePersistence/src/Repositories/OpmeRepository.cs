@@ -183,10 +183,9 @@ public class OpmeRepository : IOpmeRepository
         // Auxiliares (MAT, STR) em batches, evitando N+1.
         var matLookup = grupos.Where(g => g.SmkTipo == "MAT" && !string.IsNullOrWhiteSpace(g.SmkCod))
             .Select(g => g.SmkCod).Distinct().ToList();
-        // Only KIT codes are collected here, so the "0" entry is loaded only when one of the found
-        // kits has the code "0".
+        // KIT codes are collected here, plus "0" so the fallback entry is always loaded.
         var strLookup = grupos.Where(g => g.SmkTipo == "KIT" && !string.IsNullOrWhiteSpace(g.SmkCod))
-            .Select(g => g.SmkCod).Distinct().ToList();
+            .Select(g => g.SmkCod).Append("0").Distinct().ToList();
 
         var mats = await _context.Mats.AsNoTracking()
             .Where(x => x.MatSmkCod != null && matLookup.Contains(x.MatSmkCod))
