@@ -123,16 +123,15 @@ namespace Smart.Infrastructure.Persistence.Repositories
 
                 if (face != null)
                 {
-                    if (face.FaceLeft == true) local = FComum.Seleciona("DenteFaceLeft");
-                    if (face.FaceRight == true) local = FComum.Seleciona("DenteFaceRight");
-                    if (face.FaceTop == true) local = FComum.Seleciona("DenteFaceTop");
-                    if (face.FaceLow == true) local = FComum.Seleciona("DenteFaceLow");
-                    if (face.FaceCenter == true) local = FComum.Seleciona("DenteFaceCenter");
-                    if (face.FaceFundo == true) local = FComum.Seleciona("DenteFaceFundo");
+                    if (face.FaceLeft == true) local += (local == null ? "" : ", ") + FComum.Seleciona("DenteFaceLeft");
+                    if (face.FaceRight == true) local += (local == null ? "" : ", ") + FComum.Seleciona("DenteFaceRight");
+                    if (face.FaceTop == true) local += (local == null ? "" : ", ") + FComum.Seleciona("DenteFaceTop");
+                    if (face.FaceLow == true) local += (local == null ? "" : ", ") + FComum.Seleciona("DenteFaceLow");
+                    if (face.FaceCenter == true) local += (local == null ? "" : ", ") + FComum.Seleciona("DenteFaceCenter");
+                    if (face.FaceFundo == true) local += (local == null ? "" : ", ") + FComum.Seleciona("DenteFaceFundo");
 
-                    // Each face flag overwrites local instead of appending, so with several faces
-                    // set only the last true one in the order left, right, top, low, center, fundo
-                    // is kept, even though the label reads "Face(s)".
+                    // Each face flag is appended to local, separated by commas, in the order
+                    // left, right, top, low, center, fundo.
                     if (!string.IsNullOrEmpty(local))
                         local = "Face(s) " + local;
                 }
