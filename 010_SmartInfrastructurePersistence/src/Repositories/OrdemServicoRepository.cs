@@ -545,8 +545,8 @@ namespace Smart.Infrastructure.Persistence.Repositories
         }
 
         /// <summary>
-        /// Searches by the lab row's code, type and timestamp plus the request's patient, while the
-        /// returned patient comes from the lab row.
+        /// Searches the request by its patient, code and timestamp and the lab row by the same code,
+        /// type and timestamp, while the returned patient comes from the lab row.
         /// </summary>
         public async Task<(Rcl rcl, Psv lab, Pac pac)?> BuscarRclComPsvPacAsync(int rclPac, string rclCod, DateTime rclDthr, string rclTpcod)
         {
@@ -562,6 +562,8 @@ namespace Smart.Infrastructure.Persistence.Repositories
                       (x, pac) => new { x.rcl, x.psv, pac })
                 .Where(x =>
                     x.rcl.RclPac == rclPac &&
+                    x.rcl.RclCod == rclCod &&
+                    x.rcl.RclDthr == rclDthr &&
                     x.psv.PsvTpcod == rclTpcod &&
                     x.psv.PsvCod.ToString() == rclCod &&
                     x.psv.PsvDthr == rclDthr)
