@@ -130,10 +130,10 @@ namespace Smart.Infrastructure.Persistence.Repositories
 
                 if (filtro.ExmCod > 0 && exame.ExmNoLabCod != filtro.ExmCod) continue;
                 // The name filter matches the catalogue name or the plan's own label,
-                // case-insensitive; a null label would throw here when a name filter is set.
+                // case-insensitive; a null label counts as not matching.
                 if (!string.IsNullOrEmpty(filtro.ExmNome) && !exm.ExmNome.ToLower().Contains(filtro.ExmNome.ToLower())
-                                                          && !exame.ExmNoLabRot.ToLower()
-                                                              .Contains(filtro.ExmNome.ToLower())) continue;
+                                                          && !(exame.ExmNoLabRot?.ToLower()
+                                                              .Contains(filtro.ExmNome.ToLower()) ?? false)) continue;
                 if (!string.IsNullOrEmpty(filtro.ExmSmkTipo) && exm.ExmSmkTipo != filtro.ExmSmkTipo) continue;
                 if (!string.IsNullOrEmpty(filtro.ExmSmkCod) && exm.ExmSmkCod != filtro.ExmSmkCod) continue;
 
@@ -173,8 +173,8 @@ namespace Smart.Infrastructure.Persistence.Repositories
 
                 if (filtro.ExmCod > 0 && exame.ExmNoLabCod != filtro.ExmCod) continue;
                 if (!string.IsNullOrEmpty(filtro.ExmNome) && !exm.ExmNome.ToLower().Contains(filtro.ExmNome.ToLower())
-                                                          && !exame.ExmNoLabRot.ToLower()
-                                                              .Contains(filtro.ExmNome.ToLower())) continue;
+                                                          && !(exame.ExmNoLabRot?.ToLower()
+                                                              .Contains(filtro.ExmNome.ToLower()) ?? false)) continue;
                 if (!string.IsNullOrEmpty(filtro.ExmSmkTipo) && exm.ExmSmkTipo != filtro.ExmSmkTipo) continue;
                 if (!string.IsNullOrEmpty(filtro.ExmSmkCod) && exm.ExmSmkCod != filtro.ExmSmkCod) continue;
 
