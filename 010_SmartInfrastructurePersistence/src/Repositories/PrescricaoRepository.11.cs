@@ -669,6 +669,11 @@ where psc.pscPac=:pacReg and psc.pscHsp=:hspNum and axmStatus in ('PE','AP') and
             string VAR_MSG_ERRO = "";
 
             string strSql = @"SELECT PPG_CCM_PACIENTE_PROGRAMADO.PSVCOD_RESPONSAVEL AS PPG_CCM_PSVCOD FROM PPG_CCM.PPG_CCM_PACIENTE_PROGRAMADO 
+LEFT JOIN PPG_CCM.PPG_CCM_RELATORIO_USO_MEDICAMENTOS on (
+                                                       PPG_CCM_PACIENTE_PROGRAMADO.HSPNUM = PPG_CCM_RELATORIO_USO_MEDICAMENTOS.HSPNUM
+                                                   AND PPG_CCM_PACIENTE_PROGRAMADO.PACREG_REFERENCIA = PPG_CCM_RELATORIO_USO_MEDICAMENTOS.PACREG_REFERENCIA
+                                                   AND PPG_CCM_PACIENTE_PROGRAMADO.DATA = PPG_CCM_RELATORIO_USO_MEDICAMENTOS.DATA
+                                                   )
      WHERE PPG_CCM_PACIENTE_PROGRAMADO.PACREG_REFERENCIA = :paciente 
      AND PPG_CCM_PACIENTE_PROGRAMADO.HSPNUM = :hospital 
      AND PPG_CCM_PACIENTE_PROGRAMADO.DATA 
