@@ -22,6 +22,7 @@ namespace Smart.Infrastructure.Persistence.Repositories
             var queryAdp = _context.Adps
                 .Where(adp =>
                     (adp.AdpStatus == "A" || adp.AdpStatus == null) &&
+                    (string.IsNullOrEmpty(termo) || adp.AdpNome.Contains(termo)) &&
                     (!new[] { "E", "Q" }.Contains(adp.AdpTipo) ||
                         _context.Esqs.Any(e =>
                             e.EsqAdpTipo == adp.AdpTipo &&
@@ -57,6 +58,7 @@ namespace Smart.Infrastructure.Persistence.Repositories
                 .Where(x =>
                     (x.Cid.AdpCCidCod != x.Adp.AdpCidCod || x.Adp.AdpCidCod == null) &&
                     (x.Adp.AdpStatus == "A" || x.Adp.AdpStatus == null) &&
+                    (string.IsNullOrEmpty(termo) || x.Adp.AdpNome.Contains(termo)) &&
                     (!new[] { "E", "Q" }.Contains(x.Adp.AdpTipo) ||
                         _context.Esqs.Any(e =>
                             e.EsqAdpTipo == x.Adp.AdpTipo &&
