@@ -107,7 +107,7 @@ public partial class PrescricaoRepository : IPrescricaoRepository
         dynamic retorno = resultado.FirstOrDefault();
 
         // A null success flag counts as failure; any other value must convert to bool.
-        var sucesso = retorno.SN_SUCESSO == null ? false : (bool)retorno.SN_SUCESSO;
+        var sucesso = retorno.SN_SUCESSO == null ? false : Convert.ToBoolean((object)retorno.SN_SUCESSO);
 
         return (sucesso, retorno.N_PAC_RETORNO, retorno.V_UNIDADE, retorno.V_NEC_PRESCR, retorno.V_MSG);
     }
