@@ -319,7 +319,7 @@ WHERE (apm_pac_reg = psc_pac) AND (apm_hsp_num = psc_hsp)
                         JOIN smart.bus ON bus.bus_cod = bul.bul_bus
                         -- obtem ajustes de doses aceitas por princípio ativo
                         left join (select *
-                             from smart.aajus join smart.bul b on bul_apat = aajus_apat and bul_atc = aajus_atc and aajus_pac_prev = paciente.pac_prev and bul.bul_cod = origeml.psc_adp) as t1 on t1.bul_apat = bul_apat and t1.bul_atc = bul_atc
+                             from smart.aajus join smart.bul b on bul_apat = aajus_apat and bul_atc = aajus_atc) as t1 on t1.bul_apat = bul_apat and t1.bul_atc = bul_atc and t1.aajus_pac_prev = paciente.pac_prev
                         JOIN smart.bul as acaibaadm_bul ON bul_apat = acaibaadm_bul.bul_apat AND bul_atc = acaibaadm_bul.bul_atc AND acaibaadm_bul.bul_via = 'OR' and (git_grupo_estrito('2.3.5.6.8.9.11',acaibaadm_bul.bul_grupo)='N')  and acaibaadm_bul.bul_ind_ativo = 'S'
                         JOIN smart.aapm ON aapm_cod = psc_apm
                         
@@ -348,7 +348,7 @@ WHERE (apm_pac_reg = psc_pac) AND (apm_hsp_num = psc_hsp)
                                IFNULL(bul.bul_med, '') AS ""Med"",
                                ROUND(((apat.pat_did * pac.pac_peso * (1.0 / bus.bus_qtdia)) * COALESCE(bul.itbul_qtde_equiv,1) / COALESCE(bul.itbul_dose,1)),2) AS ""DoseMaxAlert"",
                                ROUND(((IFNULL(apat.pat_did, 0) * IFNULL(pac.pac_peso, 0) /** IFNULL(1.0 / bus.bus_qtdia, 0) */ * IFNULL(bul.itbul_qtde_equiv, 0)) / IFNULL(bul.itbul_dose, 1)),2)  AS ""LimiteInf"",
-                               ROUND((IFNULL(apat.pat_did, 0) * IFNULL(pac.pac_peso, 0) /*  * IFNULL(1.0 / bus.bus_qtdia, 0) */ * IFNULL(bul.itbul_qtde_equiv, 0) / IFNULL(bul.itbul_dose, 0)) * 2,2) AS ""LimiteSup""
+                               ROUND((IFNULL(apat.pat_did, 0) * IFNULL(pac.pac_peso, 0) /*  * IFNULL(1.0 / bus.bus_qtdia, 0) */ * IFNULL(bul.itbul_qtde_equiv, 0) / IFNULL(bul.itbul_dose, 1)) * 2,2) AS ""LimiteSup""
                                     FROM smart.psc t2
                                         INNER JOIN smart.apat ON apat.pat_cod = t2.psc_pat
                                         INNER JOIN smart.apm ON apm.apm_num = t2.psc_apm
@@ -926,14 +926,15 @@ WHERE (apm_pac_reg = psc_pac) AND (apm_hsp_num = psc_hsp)
             if (paga == null)
                 return resultado;
 
-            // Looks for the earliest Paga ordered before the current one by time and number. The
-            // search is across all Pagas, not only this patient's.
+            // Looks for the latest Paga ordered before the current one by time and number. The
+            // search covers only this patient's Pagas in this hospital.
             var paAntes = await _context.Pagas
+                .Where(p => _context.Apms.Any(a => a.ApmNum == p.PagaApm && a.ApmPac == pacReg && a.ApmHsp == hspNum))
                 .Where(p => p.PagaDthr.CompareTo(paga.PagaDthr) < 0
                          || (p.PagaDthr == paga.PagaDthr && p.PagaNum < paga.PagaNum)
                          || (p.PagaDthr == paga.PagaDthr && p.PagaNum == paga.PagaNum && p.PagaDthrCasoNecessite == "S"))
-                .OrderBy(p => p.PagaDthr)
-                .ThenBy(p => p.PagaNum)
+                .OrderByDescending(p => p.PagaDthr)
+                .ThenByDescending(p => p.PagaNum)
                 .ThenByDescending(p => p.PagaDthrCasoNecessite)
                 .Select(p => new
                 {
@@ -982,8 +983,8 @@ WHERE (apm_pac_reg = psc_pac) AND (apm_hsp_num = psc_hsp)
             if (adp == null)
                 return resultado;
 
-            // Compares the ddMMyyyy text as a string, not as a date.
-            var equipeAtualizada = indexInferior != null && indexInferior.CompareTo("04122023") >= 0;
+            // Parses the ddMMyyyy text back into a date and compares it as a date.
+            var equipeAtualizada = indexInferior != null && DateTime.ParseExact(indexInferior, "ddMMyyyy", System.Globalization.CultureInfo.InvariantCulture) >= new DateTime(2023, 12, 4);
             DateTime? novoInicio = null;
             if (equipeAtualizada && dataRecebidaAnt != null)
                 novoInicio = dataRecebidaAnt;
@@ -1044,8 +1045,8 @@ WHERE (apm_pac_reg = psc_pac) AND (apm_hsp_num = psc_hsp)
                                 || (e.CndeqHistoricoDataFim != null && dtIni >= e.CndeqHistoricoData && dtIni <= e.CndeqHistoricoDataFim)
                                 || (e.CndeqHistoricoDataFim == null && dtIniAjuste <= e.CndeqHistoricoData)
                                 || (e.CndeqHistoricoDataFim != null && dtIniAjuste >= e.CndeqHistoricoData && dtIniAjuste <= e.CndeqHistoricoDataFim)
-                                || (e.CndeqHistoricoDataFim == null && dtIniAjuste.Value > paga.PagaDthrUltimaAdicaoEquipeResp && paga.PagaDthrUltimaAdicaoEquipeResp.Value <= e.CndeqHistoricoData)
-                                || (e.CndeqHistoricoDataFim != null && dtIniAjuste.Value > paga.PagaDthrUltimaAdicaoEquipeResp && paga.PagaDthrUltimaAdicaoEquipeResp.Value >= e.CndeqHistoricoData && paga.PagaDthrUltimaAdicaoEquipeResp.Value <= e.CndeqHistoricoDataFim)))
+                                || (e.CndeqHistoricoDataFim == null && dtIniAjuste.Value > paga.PagaDthrUltimaAdicaoEquipeResp && paga.PagaDthrUltimaAdicaoEquipeResp <= e.CndeqHistoricoData)
+                                || (e.CndeqHistoricoDataFim != null && dtIniAjuste.Value > paga.PagaDthrUltimaAdicaoEquipeResp && paga.PagaDthrUltimaAdicaoEquipeResp >= e.CndeqHistoricoData && paga.PagaDthrUltimaAdicaoEquipeResp <= e.CndeqHistoricoDataFim)))
                 .OrderByDescending(e => e.CndeqHistoricoData)
                 .ThenByDescending(e => e.CndeqNum)
                 .ThenBy(e => e.CndeqCod)
