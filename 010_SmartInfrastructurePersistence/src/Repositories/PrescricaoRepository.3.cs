@@ -46,9 +46,15 @@ public partial class PrescricaoRepository : IPrescricaoRepository
             .Distinct()
             .ToListAsync();
 
-        // garante que o próprio BulCod também está na lista (caso não tenha BUL_TAB)
+        var codigosComTab = await bulTabSet
+            .Where(t => outrosBulMed.Contains(t.BulCod))
+            .Select(t => t.BulCod)
+            .Distinct()
+            .ToListAsync();
+
+        // garante que os outros BulCod sem BUL_TAB também estão na lista, pelo próprio código
         outrosAtividades = outrosAtividades
-            .Append(bulMed)
+            .Concat(outrosBulMed.Where(c => !codigosComTab.Any(t => t != null && c != null && t.Trim() == c.Trim())))
             .Distinct()
             .Where(a => a != atividadeP)
             .ToList();
