@@ -224,7 +224,7 @@ namespace Smart.Infrastructure.Persistence.Repositories
                 where
                     smk_tipo in ('KIT')
                     and smk_status = 'A'
-                    and smk_cod = :empCod
+                    and empresa.emp_cod = :empCod
                 union
                 select distinct
                     smk_cod as SmkCod,
