@@ -118,14 +118,14 @@ namespace Smart.Infrastructure.Persistence.Repositories
         /// <summary>
         /// Only rows whose start is on or before dataAtual and whose due date is on or after it are
         /// returned, ordered by CtrSaOrdem so callers see them in that order. The company filter
-        /// uses &lt;=, not equality.
+        /// uses equality.
         /// </summary>
         public async Task<List<CtrSsApt>> ObterContratosAptPorEmpresaAsync(int empCod, DateTime dataAtual)
         {
             // Busca os contratos de aditivo pela data de início, término e empresa
             return await _context.CtrSsApts
                 .AsNoTracking()
-                .Where(x => x.CtrSaEmpCod <= empCod && x.CtrSaDthrIni <= dataAtual && x.CtrSaDthrVcto >= dataAtual)
+                .Where(x => x.CtrSaEmpCod == empCod && x.CtrSaDthrIni <= dataAtual && x.CtrSaDthrVcto >= dataAtual)
                 .OrderBy(c => c.CtrSaOrdem)
                 .ToListAsync();
         }
