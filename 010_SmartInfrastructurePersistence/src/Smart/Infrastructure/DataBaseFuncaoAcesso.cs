@@ -325,11 +325,7 @@ namespace Smart.Infrastructure
 
         public static bool IsAcessoImediato(string login, string fncCod)
         {
-            var loginNormalizado = login.Trim().ToLower();
-
-            return loginNormalizado == "alnora"
-                || loginNormalizado == "velvibex"
-                || fncCod.Equals("CPG_AUT", StringComparison.OrdinalIgnoreCase);
+            return fncCod.Equals("CPG_AUT", StringComparison.OrdinalIgnoreCase);
         }
 
     }
