@@ -43,7 +43,7 @@ namespace Smart.Autentication.Middleware
 
                             var handler = new JwtSecurityTokenHandler();
                             var token = handler.ReadJwtToken(tokenString);
-                            claimsTratados = token.Claims.ToDictionary(c => c.Type, c => c.Value);
+                            claimsTratados = token.Claims.GroupBy(c => c.Type).ToDictionary(g => g.Key, g => g.First().Value);
 
                         }
                     }
