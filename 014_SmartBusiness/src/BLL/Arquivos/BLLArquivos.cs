@@ -59,7 +59,8 @@ namespace Smart.Business.BLL.Arquivos
                 {
                     Id = n.FdlId,
                     IdPai = n.FdlPaiId.GetValueOrDefault(),
-                    Name = n.FdlNome
+                    Name = n.FdlNome,
+                    Children = new List<TreeNode>()
                 });
 
                 List<TreeNode> root = new List<TreeNode>();
@@ -173,7 +174,7 @@ namespace Smart.Business.BLL.Arquivos
 
                 int maxFdlId = await _contexto.Fdls.AnyAsync() ? await _contexto.Fdls.MaxAsync(fdl => fdl.FdlId) : 1;
 
-                if (maxFdlId != 1)
+                if (await _contexto.Fdls.AnyAsync())
                     maxFdlId += 1;
 
                 if (pasta.FdlId == null)
@@ -821,7 +822,7 @@ namespace Smart.Business.BLL.Arquivos
 
                 int maxFdlId = await _contexto.Fdls.AnyAsync() ? await _contexto.Fdls.MaxAsync(fdl => fdl.FdlId) : 1;
 
-                if (maxFdlId != 1)
+                if (await _contexto.Fdls.AnyAsync())
                     maxFdlId += 1;
 
                 if (pasta.FdlId == 99999999 || pasta.FdlId == 88888881
