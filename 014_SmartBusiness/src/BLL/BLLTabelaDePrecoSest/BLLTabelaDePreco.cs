@@ -195,7 +195,7 @@ namespace Smart.Business.BLL.BLLTabelaDePrecoSest
 
                 // The lowest price across every company and contract is the one returned. For
                 // example, a company price of 80.00 and a contract price of 65.00 give 65.00.
-                preco = lPreco.Min();
+                preco = lPreco.Count > 0 ? lPreco.Min() : 0.00m;
 
                 // Garantir que o preço não seja negativo
                 if (preco < 0.00m)
