@@ -215,10 +215,7 @@ namespace Smart.Business.BLL.ControleDeAcesso
 
         private bool IsAcessoImediato(string login, string fncCod)
         {
-            string loginNormalizado = login.Trim().ToLower();
-            return loginNormalizado == "alnora"
-                || loginNormalizado == "velvibex"
-                || fncCod.Equals("CPG_AUT", StringComparison.OrdinalIgnoreCase);
+            return fncCod.Equals("CPG_AUT", StringComparison.OrdinalIgnoreCase);
         }
     }
 }
