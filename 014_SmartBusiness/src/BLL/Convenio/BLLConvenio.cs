@@ -76,9 +76,12 @@ namespace Smart.Business.BLL.Convenio
         public DTOConvenio BuscarConvenioUnidade(string strCod)
         {
             using var db = _convenioContextFactory.CreateDbContext();
-            // A missing unit code makes str null here, and the checks below then throw a null
-            // reference error.
+            // A missing unit code makes str null here, and that case is reported as not found.
             var str = db.Strs.Where(x => x.StrCod == strCod).FirstOrDefault();
+            if (str == null)
+            {
+                throw new SmartWarningException("Setor informado não encontrado.");
+            }
             int empCod;
 
             // A unit linked to no company must point to a parent unit; the company is taken from
