@@ -58,7 +58,7 @@ namespace Smart.Business.BLL.FilaDeEspera
 
                     // Every entry at or after the chosen position moves down one; with antesDe at
                     // order 3, entries 3, 4 and 5 become 4, 5 and 6, and the new patient takes 3.
-                    var ordensSuperiores = await _contextoComTransacao.Fles.Where(f => f.FleStrCod == fila.FleStrCod && f.FlePsvCod == fila.FlePsvCod && f.FleDthrChegada >= fila.antesDe.FleDthrChegada && f.FleDthrChegada <= periodo.Item2 && f.FleOrdem >= fila.NovaOrdem).ToListAsync();
+                    var ordensSuperiores = await _contextoComTransacao.Fles.Where(f => f.FleStrCod == fila.FleStrCod && f.FlePsvCod == fila.FlePsvCod && f.FleDthrChegada >= periodo.Item1 && f.FleDthrChegada <= periodo.Item2 && f.FleOrdem >= fila.NovaOrdem).ToListAsync();
                     foreach (var ordem in ordensSuperiores)
                         ordem.FleOrdem++;
                 }
