@@ -43,8 +43,7 @@ namespace Smart.Business.BLL.FilaDeEspera
                 // today, or when no row has a change date at all.
                 if (max == null || max.Value.Date != DateTime.Today)
                 {
-                    PsvTotem? itemAux = await (from t in _smartDbContext.PsvTotems where t.PsvTPsvCod == psvCod select t).FirstOrDefaultAsync();
-                    if (itemAux != null)
+                    foreach (PsvTotem itemAux in await (from t in _smartDbContext.PsvTotems where t.PsvTPsvCod == psvCod select t).ToListAsync())
                     {
                         itemAux.PsvTCnt = 0;
                         itemAux.PsvTIndProx = "N";
@@ -69,11 +68,11 @@ namespace Smart.Business.BLL.FilaDeEspera
                 // This first looks for a prefix that has been started but not finished, and that
                 // is not the last one called. An index of 0 counts as no match here as well, so a
                 // match on the first row goes on to the wider search below.
-                int idx = qtdPrioridade.FindIndex(p => p.PsvTQdt > p.PsvTCnt && p.PsvTCnt > 0 && p.PsvTPrefixo != p.PsvTUltChamado);
+                int idx = qtdPrioridade.FindIndex(p => p.PsvTQdt > p.PsvTCnt && p.PsvTCnt > 0 && p.PsvTPrefixo != ultimo);
 
                 if (idx <= 0)
                 {
-                    idx = qtdPrioridade.FindIndex(p => (p.PsvTQdt > p.PsvTCnt && p.PsvTPrefixo != p.PsvTUltChamado));
+                    idx = qtdPrioridade.FindIndex(p => (p.PsvTQdt > p.PsvTCnt && p.PsvTPrefixo != ultimo));
 
                     // When some prefix has used up its quota, the next pick is the first prefix
                     // after it in order that still has quota left.
@@ -128,8 +127,7 @@ namespace Smart.Business.BLL.FilaDeEspera
                 // When every quota is used up, the cycle starts again.
                 if (nSoFlex == nTotFlex)
                 {
-                    PsvTotem? newItem = await (from p in _smartDbContext.PsvTotems where p.PsvTPsvCod == psvCod select p).FirstOrDefaultAsync();
-                    if (newItem != null)
+                    foreach (PsvTotem newItem in await (from p in _smartDbContext.PsvTotems where p.PsvTPsvCod == psvCod select p).ToListAsync())
                     {
                         newItem.PsvTCnt = 0;
                         newItem.PsvTUltChamado = qtdPrioridade.FirstOrDefault()?.PsvTPrefixo;
@@ -141,7 +139,7 @@ namespace Smart.Business.BLL.FilaDeEspera
 
                 return new ResultadoPrefixo()
                 {
-                    Prefixo = qtdPrioridade.FirstOrDefault()?.PsvTPrefixo,
+                    Prefixo = (idx != -1 ? qtdPrioridade[idx] : qtdPrioridade.FirstOrDefault())?.PsvTPrefixo,
                     PsvTotem = qtdPrioridade.FirstOrDefault()?.PsvTPsvCod ?? 0
                 };
             }
