@@ -37,7 +37,7 @@ namespace Smart.Business.BLL.FilaDeEspera
                           psv => psv.PsvCod, 
                           (fle, psv) => new { fle, psv })
                     .Where(x => x.fle.FlePacReg == pac.PacReg &&
-                                x.fle.FleDthrChegada >= fila.FleDthrChegada &&
+                                x.fle.FleDthrChegada >= fila.FleDthrChegada.Date &&
                                 x.fle.FlePacReg != 0 &&
                                 x.fle.FleStatus == "E") 
                     .Select(x => new { x.psv.PsvApel, x.psv.PsvFilaNome }) 
