@@ -44,15 +44,16 @@ namespace Smart.Business.BLL.FilaDeEspera
                     var fsv = await smartDbFilaDeEsperaContext.Fsvs.FirstOrDefaultAsync(f => f.FsvCod == filtro.FsvCod);
 
                     // Consulta principal
-                    var result = await query
+                    var result = (await query
                         .Include(f => f.FllFiiNavigation)
                         .Where(f => f.FllFsv == filtro.FsvCod)
                         .AsNoTracking()
                         .OrderBy(f => f.FllOrdem)
                         .ThenBy(f => f.FllFso)
                         .ThenByDescending(f => f.FllMarg)
+                        .ToListAsync())
                         .Select(flls => new DTOFilaDeEsperaListaFila(flls, this.verificarAlertaFila(flls.FllCod, flls.FllUrgencia ?? 0, flls.FllUrgenciaCor, flls.FllFsv), fsv))
-                        .ToListAsync();
+                        .ToList();
                     // Entries closed elsewhere in the same organisation within the last seven days
                     // are appended after the service's own queue, except when the connection's
                     // organisation code is 761 or there is no connection. These rows do not pass
@@ -85,7 +86,7 @@ namespace Smart.Business.BLL.FilaDeEspera
 
         public async Task<List<DTOFilaDeEsperaListaPsv>> ObterFilaDeEsperaListaPsv(string busca)
         {
-            string cacheKey = $"filaespera_listapsv_{(this._conexaobanco != null ? (object)this._conexaobanco.Id : "")}_{busca ?? "todos"}";
+            string cacheKey = $"filaespera_listapsv_{(this._conexaobanco != null ? (object)this._conexaobanco.Id : "")}_{claim.Usuario}_{busca ?? "todos"}";
             if (_memoryCache.TryGetValue(cacheKey, out List<DTOFilaDeEsperaListaPsv> cache)) return cache;
 
 
@@ -159,7 +160,7 @@ namespace Smart.Business.BLL.FilaDeEspera
                     var Psv = await smartDbFilaDeEsperaContext.Psvs.Where(p => p.PsvCod == psvCod).AsNoTracking().FirstOrDefaultAsync();
                     if (Psv == null) return ResultJson.SerializeResult(false, 2, "Profissional não localizado.");
 
-                    var Fle = await smartDbFilaDeEsperaContext.Fles.Where(f => f.FleCod == setor).AsNoTracking().FirstOrDefaultAsync();
+                    var Fle = await smartDbFilaDeEsperaContext.Fles.Include(f => f.FleFsvNavigation).Where(f => f.FleCod == setor).AsNoTracking().FirstOrDefaultAsync();
                     if (Fle == null) return ResultJson.SerializeResult(false, 3, "Setor não pode ser nulo.");
 
                     (var ordem, _) = await CalcularHorarioFilaPermissiva(dthrIni, Pac.PacTip ?? 0, Pac.PacTipSis ?? "", psvCod, Fle.FleCod, Fle.FleTemFsv, Psv.FsvCod, Psv.UndCod);
