@@ -49,7 +49,7 @@ public partial class BLLFilaDeEspera
         }
         else if (dia == "TURNO")
         {
-            if (_fusoHorario.ObterHoraUnidade().TimeOfDay.TotalSeconds > TimeSpan.Parse("12:00:00").TotalSeconds)
+            if (_fusoHorario.ObterHoraUnidade().TimeOfDay.TotalSeconds < TimeSpan.Parse("12:00:00").TotalSeconds)
             {
                 dthrIni = _fusoHorario.ObterHoraUnidade().Date.Date.Add(TimeSpan.Parse("00:00:00"));
                 dthrFim = _fusoHorario.ObterHoraUnidade().Date.Add(TimeSpan.Parse("11:59:59"));
@@ -169,12 +169,7 @@ public partial class BLLFilaDeEspera
                         FleUsrFinal = fla.FleUsrFinal == null ? "" : fla.FleUsrFinal,
                         FleUsrInicio = fla.FleUsrInicio == null ? "" : fla.FleUsrInicio,
                         FleTam = tam ? fla.FleDthrInicio.HasValue ? fla.FleDthrInicio.Value - fla.FleDthrChegada : new TimeSpan(0) : null,
-                        EdsObservacaoMedica = _ini.GetIni("ATENDE", "SOLICITA_EXA_SOLU", "N") == "S"
-                        ? (from evoe in _smartDbRcl.Evoes
-                           join eds in _smartDbRcl.Edos on evoe.EvoeEdsCod equals eds.EdsCod
-                           where evoe.EvoeDthrFim == fla.FleDthrChegada && evoe.EvoePacReg == fla.FlePacReg && eds.EdsDocExt == "01"
-                           select evoe.EvoeObsObs).Cast<object?>().Take(1).FirstOrDefault()
-                        : null
+                        EdsObservacaoMedica = null
                     };
 
         if (filtro.Encerrados)
@@ -200,6 +195,17 @@ public partial class BLLFilaDeEspera
         }
 
         var quuery = await query.ToListAsync();
+
+        if (_ini.GetIni("ATENDE", "SOLICITA_EXA_SOLU", "N") == "S")
+        {
+            foreach (var f in quuery)
+            {
+                f.EdsObservacaoMedica = await (from evoe in _smartDbRcl.Evoes
+                                               join eds in _smartDbRcl.Edos on evoe.EvoeEdsCod equals eds.EdsCod
+                                               where evoe.EvoeDthrFim == f.FleDthrChegada && evoe.EvoePacReg == f.FlePacReg && eds.EdsDocExt == "01"
+                                               select evoe.EvoeObsObs).FirstOrDefaultAsync();
+            }
+        }
 
         var pacRegList = quuery.Select(x => x.FlePacReg).ToList();
         var patList = await _smartDbContext.Pacs.AsNoTracking().Where(p => pacRegList.Contains(p.PacReg)).ToListAsync();
@@ -506,7 +512,7 @@ public partial class BLLFilaDeEspera
             fila.FleEtiqueta = int.Parse(proxNum);
         }
 
-        AdicionarTransferirPacienteFilaAsync(new DTOFilaDeEspera
+        await AdicionarTransferirPacienteFilaAsync(new DTOFilaDeEspera
         {
             FlePacReg = fila.FlePacReg,
             FleDthrChegada = fila.FleDthrChegada
@@ -524,8 +530,7 @@ public partial class BLLFilaDeEspera
         var psvAtivaLista = await context.PsvAtivas.Where(psvativa =>
             psvativa.PaDthrIni <= dthrFim &&
             psvativa.PaDthrIni.Date == dthrFim.Date &&
-            (psvativa.PaDthrFim == null || psvativa.PaDthrFim >= dthrFim) &&
-            psvativa.PaPsvCod == psvCod
+            (psvativa.PaDthrFim == null || psvativa.PaDthrFim >= dthrFim)
         ).Select(psv => psv.PaPsvCod).Distinct().ToListAsync();
 
         if (psvAtivaLista.Any())
@@ -570,7 +575,7 @@ public partial class BLLFilaDeEspera
 
         if (chamarproximo.HasValue && chamarproximo.Value == true && Tools.FromToDateGreaterThan(dthrChegada, fila.FleDthrChegada))
         {
-            await ChamarPacienteAsync(0, default, dthrIni, dthrFim, setor, psvCod, local, false, dthrGrupo, nomeGrupo);
+            await ChamarPacienteAsync(pacReg, dthrChegada, dthrIni, dthrFim, setor, psvCod, local, false, dthrGrupo, nomeGrupo);
         }
 
         Fle? proxima = await context.Fles.FirstOrDefaultAsync(f => f.FleDthrChegada == dthrChegada);
@@ -639,7 +644,7 @@ public partial class BLLFilaDeEspera
         }
         else if (dia == "TURNO")
         {
-            if (dtAgora.TimeOfDay.TotalSeconds > TimeSpan.Parse("12:00:00").TotalSeconds)
+            if (dtAgora.TimeOfDay.TotalSeconds < TimeSpan.Parse("12:00:00").TotalSeconds)
             {
                 dthrIni = dtAgora.Date.Date.Add(TimeSpan.Parse("00:00:00"));
                 dthrFim = dtAgora.Date.Add(TimeSpan.Parse("11:59:59"));
