@@ -81,13 +81,13 @@ namespace Smart.Business.BLL.GrSess
                     {
                         menorId = _smartDbContext.GrSess
                             .Where(a => a.GrSesServerName == gr_ses_server_name && a.GrUsrLogin == login && a.GrSesAplCod == "pepsmart" && a.GrSesStatus == "A")
-                            .Min(a => a.GrSesId);
+                            .Min(a => (int?)a.GrSesId);
                     }
                     else
                     {
                         menorId = _smartDbContext.GrSess
                            .Where(a => a.GrUsrLogin == login && a.GrSesAplCod == "pepsmart" && a.GrSesStatus == "A")
-                           .Min(a => a.GrSesId);
+                           .Min(a => (int?)a.GrSesId);
                     }
                 }
 
@@ -542,7 +542,6 @@ namespace Smart.Business.BLL.GrSess
                         _smartDbContext.SaveChanges();
                         msg = "OK";
                     }
-                    msg = "OK";
                 }
             }
             catch (Exception ex)
