@@ -24,7 +24,7 @@ namespace Smart.Business.BLL.Ini
         /// </summary>
         private string FormatItemExterno(dynamic item)
         {
-            string strDescription = item.exms.ExmNome.Trim() == "?" ? (string)(!item.exms.ExmDescExtendida.IsNullOrEmpty() ? item.exms.ExmDescExtendida.Trim() : item.exss.ExsObs.Trim()) : (string)(!item.exms.ExmDescExtendida.IsNullOrEmpty() ? item.exms.ExmDescExtendida.Trim() : item.exms.ExmNome.Trim());
+            string strDescription = item.exms.ExmNome.Trim() == "?" ? (string)(!string.IsNullOrEmpty((string)item.exms.ExmDescExtendida) ? item.exms.ExmDescExtendida.Trim() : item.exss.ExsObs.Trim()) : (string)(!string.IsNullOrEmpty((string)item.exms.ExmDescExtendida) ? item.exms.ExmDescExtendida.Trim() : item.exms.ExmNome.Trim());
             
             // "\line" is an RTF line break, so each entry ends on its own line.
             return strDescription + "\\line ";
