@@ -49,10 +49,8 @@ public partial class BLLRegrasOdontograma : BLL
                         // blocks.
                         string tpConjunto = RestConjunto(item.RtcConjuId);
 
-                        // Each linked row repeats the same queries, because nothing in them
-                        // depends on the row; the result is therefore decided by the first row.
-                        // The queries filter with item.RtcConjuSmk, the list from the set being
-                        // checked.
+                        // Each linked row is checked in turn. The queries filter with
+                        // itemLista.RtcConjuSmk, the list from the linked row.
                         foreach (var itemLista in listaRelacao)
                         {
                             // Type "M" adds a filter on the provider (PsvCod equal to the chart's
@@ -63,8 +61,8 @@ public partial class BLLRegrasOdontograma : BLL
                             {
                                 // This counts items that were started today. The query joins to
                                 // Odontos only to pin the chart; the sextant must match the
-                                // incoming plan and the item's SmkCod must be in this restriction
-                                // set's RtcConjuSmk list.
+                                // incoming plan and the item's SmkCod must be in the linked row's
+                                // RtcConjuSmk list.
                                 var count = smartDbOdonto.OdontoPlanos.Join(
                                                                 smartDbOdonto.Odontos,
                                                                 OdontoPlano => OdontoPlano.OdontoCod,
@@ -72,7 +70,7 @@ public partial class BLLRegrasOdontograma : BLL
                                                                 (OdontoPlano, Odonto) => new { OdontoPlano, Odonto })
                                                                 .Where(h =>
                                                                         h.OdontoPlano.OdontoSextanteCod == plano.OdontoSextanteCod &&
-                                                                        item.RtcConjuSmk.Contains(h.OdontoPlano.SmkCod) &&
+                                                                        itemLista.RtcConjuSmk.Contains(h.OdontoPlano.SmkCod) &&
                                                                         h.OdontoPlano.PlanoDthrInicioExecucao >= DthrHjIni &&
                                                                         h.OdontoPlano.PlanoDthrInicioExecucao <= DthrHjFim &&
                                                                         h.OdontoPlano.PsvCod == psv &&
@@ -97,7 +95,7 @@ public partial class BLLRegrasOdontograma : BLL
                                                                 (OdontoPlano, Odonto) => new { OdontoPlano, Odonto })
                                                                 .Where(h =>
                                                                         h.OdontoPlano.OdontoSextanteCod == plano.OdontoSextanteCod &&
-                                                                        item.RtcConjuSmk.Contains(h.OdontoPlano.SmkCod) &&
+                                                                        itemLista.RtcConjuSmk.Contains(h.OdontoPlano.SmkCod) &&
                                                                         h.OdontoPlano.PlanoDthrExecucao >= DthrHjIni &&
                                                                         h.OdontoPlano.PlanoDthrExecucao <= DthrHjFim &&
                                                                         h.OdontoPlano.PsvCod == psv &&
@@ -122,7 +120,7 @@ public partial class BLLRegrasOdontograma : BLL
                                                                 (OdontoPlano, Odonto) => new { OdontoPlano, Odonto })
                                                                 .Where(h =>
                                                                         h.OdontoPlano.OdontoSextanteCod == plano.OdontoSextanteCod &&
-                                                                        item.RtcConjuSmk.Contains(h.OdontoPlano.SmkCod) &&
+                                                                        itemLista.RtcConjuSmk.Contains(h.OdontoPlano.SmkCod) &&
                                                                         h.OdontoPlano.PlanoDthrInicioExecucao >= DthrHjIni &&
                                                                         h.OdontoPlano.PlanoDthrInicioExecucao <= DthrHjFim &&
                                                                         h.Odonto.OdontoCod == plano.OdontoCod
@@ -140,7 +138,7 @@ public partial class BLLRegrasOdontograma : BLL
                                                                 (OdontoPlano, Odonto) => new { OdontoPlano, Odonto })
                                                                 .Where(h =>
                                                                         h.OdontoPlano.OdontoSextanteCod == plano.OdontoSextanteCod &&
-                                                                        item.RtcConjuSmk.Contains(h.OdontoPlano.SmkCod) &&
+                                                                        itemLista.RtcConjuSmk.Contains(h.OdontoPlano.SmkCod) &&
                                                                         h.OdontoPlano.PlanoDthrExecucao >= DthrHjIni &&
                                                                         h.OdontoPlano.PlanoDthrExecucao <= DthrHjFim &&
                                                                         h.Odonto.OdontoCod == plano.OdontoCod
@@ -174,7 +172,7 @@ public partial class BLLRegrasOdontograma : BLL
                         foreach (var itemLista in listaRelacao)
                         {
                             // Provider-scoped set, as in the Smk1 pass; the SmkCod filter uses
-                            // this Smk2 item's RtcConjuSmk list.
+                            // the linked Smk1 row's RtcConjuSmk list.
                             if (tpConjunto == "M")
                             {
                                 // This counts items started today on this chart, sextant and
@@ -186,7 +184,7 @@ public partial class BLLRegrasOdontograma : BLL
                                                                 (OdontoPlano, Odonto) => new { OdontoPlano, Odonto })
                                                                 .Where(h =>
                                                                         h.OdontoPlano.OdontoSextanteCod == plano.OdontoSextanteCod &&
-                                                                        item.RtcConjuSmk.Contains(h.OdontoPlano.SmkCod) &&
+                                                                        itemLista.RtcConjuSmk.Contains(h.OdontoPlano.SmkCod) &&
                                                                         h.OdontoPlano.PlanoDthrInicioExecucao >= DthrHjIni &&
                                                                         h.OdontoPlano.PlanoDthrInicioExecucao <= DthrHjFim &&
                                                                         h.OdontoPlano.PsvCod == psv &&
@@ -207,7 +205,7 @@ public partial class BLLRegrasOdontograma : BLL
                                                                 (OdontoPlano, Odonto) => new { OdontoPlano, Odonto })
                                                                 .Where(h =>
                                                                         h.OdontoPlano.OdontoSextanteCod == plano.OdontoSextanteCod &&
-                                                                        item.RtcConjuSmk.Contains(h.OdontoPlano.SmkCod) &&
+                                                                        itemLista.RtcConjuSmk.Contains(h.OdontoPlano.SmkCod) &&
                                                                         h.OdontoPlano.PlanoDthrExecucao >= DthrHjIni &&
                                                                         h.OdontoPlano.PlanoDthrExecucao <= DthrHjFim &&
                                                                         h.OdontoPlano.PsvCod == psv &&
@@ -232,7 +230,7 @@ public partial class BLLRegrasOdontograma : BLL
                                                                 (OdontoPlano, Odonto) => new { OdontoPlano, Odonto })
                                                                 .Where(h =>
                                                                         h.OdontoPlano.OdontoSextanteCod == plano.OdontoSextanteCod &&
-                                                                        item.RtcConjuSmk.Contains(h.OdontoPlano.SmkCod) &&
+                                                                        itemLista.RtcConjuSmk.Contains(h.OdontoPlano.SmkCod) &&
                                                                         h.OdontoPlano.PlanoDthrInicioExecucao >= DthrHjIni &&
                                                                         h.OdontoPlano.PlanoDthrInicioExecucao <= DthrHjFim &&
                                                                         h.Odonto.OdontoCod == plano.OdontoCod
@@ -251,7 +249,7 @@ public partial class BLLRegrasOdontograma : BLL
                                                                 (OdontoPlano, Odonto) => new { OdontoPlano, Odonto })
                                                                 .Where(h =>
                                                                         h.OdontoPlano.OdontoSextanteCod == plano.OdontoSextanteCod &&
-                                                                        item.RtcConjuSmk.Contains(h.OdontoPlano.SmkCod) &&
+                                                                        itemLista.RtcConjuSmk.Contains(h.OdontoPlano.SmkCod) &&
                                                                         h.OdontoPlano.PlanoDthrExecucao >= DthrHjIni &&
                                                                         h.OdontoPlano.PlanoDthrExecucao <= DthrHjFim &&
                                                                         h.Odonto.OdontoCod == plano.OdontoCod
