@@ -34,10 +34,10 @@ namespace Smart.Business.BLL.OdontogramaMod
                 {
                     if (item.RtcIntervalo > 0)
                     {
-                        // The first stored plan for the same tooth and procedure (SmkCod) anchors
-                        // the window. For example, a start on the 10th with RtcIntervalo 30 gives
-                        // a window from the 10th to 30 days later.
-                        var verif = context.OdontoPlanos.Where(o => o.OdontoDenteCod == plano.OdontoDenteCod && o.SmkCod == plano.SmkCod).FirstOrDefault();
+                        // The earliest started plan for the same tooth and procedure (SmkCod) in this
+                        // record and service anchors the window. For example, a start on the 10th with
+                        // RtcIntervalo 30 gives a window from the 10th to 30 days later.
+                        var verif = context.OdontoPlanos.Where(o => o.OdontoDenteCod == plano.OdontoDenteCod && o.SmkCod == plano.SmkCod && o.OdontoCod == plano.OdontoCod && o.PsvCod == psv).OrderBy(o => o.PlanoDthrInicioExecucao == null).ThenBy(o => o.PlanoDthrInicioExecucao).ThenBy(o => o.PlanoDthrExecucao).FirstOrDefault();
                         if (verif != null)
                         {
                             // The windows for the start date and the execution date are anchored
@@ -124,12 +124,12 @@ namespace Smart.Business.BLL.OdontogramaMod
                     return string.Empty;
                 }
 
-                // The monthly type anchors its windows the same way as the daily type. It reads
-                // RtcIntervalo without checking that it is greater than zero.
+                // The monthly type anchors its windows the same way as the daily type, except that
+                // only a missing RtcIntervalo, not a zero one, falls back to today's window.
                 if (tipo == 2)
                 {
-                    var verif = context.OdontoPlanos.Where(o => o.OdontoDenteCod == plano.OdontoDenteCod && o.SmkCod == plano.SmkCod).FirstOrDefault();
-                    if (verif != null)
+                    var verif = context.OdontoPlanos.Where(o => o.OdontoDenteCod == plano.OdontoDenteCod && o.SmkCod == plano.SmkCod && o.OdontoCod == plano.OdontoCod && o.PsvCod == psv).OrderBy(o => o.PlanoDthrInicioExecucao == null).ThenBy(o => o.PlanoDthrInicioExecucao).ThenBy(o => o.PlanoDthrExecucao).FirstOrDefault();
+                    if (verif != null && item.RtcIntervalo.HasValue)
                     {
                         if (verif.PlanoDthrInicioExecucao != null)
                         {
