@@ -37,10 +37,10 @@ namespace Smart.Business.BLL.OdontogramaMod
                    // interval fall back to the "today so far" window.
                    if(item.RtcIntervalo > 0)
                     {
-                        // The reference record matches only on tooth and procedure code, not on
-                        // plano.OdontoCod. The first such row from any chart sets where the window
+                        // The reference record matches on tooth, procedure code and
+                        // plano.OdontoCod. The first such row from this chart sets where the window
                         // starts.
-                        var odontoPlano = dbContext.OdontoPlanos.FirstOrDefault(o => o.OdontoDenteCod == plano.OdontoDenteCod && o.SmkCod == plano.SmkCod);
+                        var odontoPlano = dbContext.OdontoPlanos.FirstOrDefault(o => o.OdontoDenteCod == plano.OdontoDenteCod && o.SmkCod == plano.SmkCod && o.OdontoCod == plano.OdontoCod);
 
                         if (odontoPlano != null)
                         {
@@ -119,10 +119,10 @@ namespace Smart.Business.BLL.OdontogramaMod
                 }else if(tipo == 2)
                 {
 
-                    // This block works out the same windows as tipo 1, except that no interval
-                    // check comes first.
-                    var odontoPlano = dbContext.OdontoPlanos.FirstOrDefault(o => o.OdontoDenteCod == plano.OdontoDenteCod && o.SmkCod == plano.SmkCod);
-                    if(odontoPlano != null)
+                    // This block works out the same windows as tipo 1, except that only a missing
+                    // interval, not a zero one, falls back to the "today so far" window.
+                    var odontoPlano = dbContext.OdontoPlanos.FirstOrDefault(o => o.OdontoDenteCod == plano.OdontoDenteCod && o.SmkCod == plano.SmkCod && o.OdontoCod == plano.OdontoCod);
+                    if(odontoPlano != null && item.RtcIntervalo.HasValue)
                     {
                         if (odontoPlano.PlanoDthrInicioExecucao.HasValue)
                         {
