@@ -41,7 +41,7 @@ public partial class BLLRegrasOdontograma : BLL {
                 && h.RtcConju.RtcConjuId == Conju.RtcConjuId
                 )
                 .Select(h => h.RtcConjuSmk.RtcConjuSmk1).ToList();
-            // With "S" the check is inverted: a procedure whose SmkCod is NOT in the item blocks,
+            // With "S" the check is inverted: a procedure whose SmkCod is NOT in the list blocks,
             // so only the listed procedures may share the tooth that day. With "N" only the listed
             // procedures block.
             if (Conju.RtcConjuBloq == "S") {
@@ -59,7 +59,7 @@ public partial class BLLRegrasOdontograma : BLL {
                                 (OdontoPlano, Odonto) => new { OdontoPlano, Odonto }
                             )
                             .Where(h => h.OdontoPlano.OdontoDenteCod == plano.OdontoDenteCod
-                            && !item.Contains(h.OdontoPlano.SmkCod)
+                            && !Lst.Contains(h.OdontoPlano.SmkCod)
                             && h.OdontoPlano.PsvCod == PsvCod
                             && h.OdontoPlano.PlanoDthrInicioExecucao >= dthrIni
                             && h.OdontoPlano.PlanoDthrInicioExecucao <= fechaActual
@@ -77,7 +77,7 @@ public partial class BLLRegrasOdontograma : BLL {
                                 (OdontoPlano, Odonto) => new { OdontoPlano, Odonto }
                             )
                             .Where(h => h.OdontoPlano.OdontoDenteCod == plano.OdontoDenteCod
-                            && !item.Contains(h.OdontoPlano.SmkCod)
+                            && !Lst.Contains(h.OdontoPlano.SmkCod)
                             && h.OdontoPlano.PsvCod == PsvCod
                             && h.OdontoPlano.PlanoDthrExecucao >= dthrIni
                             && h.OdontoPlano.PlanoDthrExecucao <= fechaActual
@@ -94,7 +94,7 @@ public partial class BLLRegrasOdontograma : BLL {
 
                     foreach (string item in Lst) {
                         // Same pair of start and execution checks as above, except that the
-                        // procedure code must appear in the item.
+                        // procedure code must equal the item.
                         if (Ctx
                             .OdontoPlanos
                                 .Join(
@@ -104,7 +104,7 @@ public partial class BLLRegrasOdontograma : BLL {
                                     (OdontoPlano, Odonto) => new { OdontoPlano, Odonto }
                                 )
                                 .Where(h => h.OdontoPlano.OdontoDenteCod == plano.OdontoDenteCod
-                                && item.Contains(h.OdontoPlano.SmkCod)
+                                && item == h.OdontoPlano.SmkCod
                                 && h.OdontoPlano.PsvCod == PsvCod
                                 && h.OdontoPlano.PlanoDthrInicioExecucao >= dthrIni
                                 && h.OdontoPlano.PlanoDthrInicioExecucao <= fechaActual
@@ -122,7 +122,7 @@ public partial class BLLRegrasOdontograma : BLL {
                                 (OdontoPlano, Odonto) => new { OdontoPlano, Odonto }
                             )
                             .Where(h => h.OdontoPlano.OdontoDenteCod == plano.OdontoDenteCod
-                            && item.Contains(h.OdontoPlano.SmkCod)
+                            && item == h.OdontoPlano.SmkCod
                             && h.OdontoPlano.PsvCod == PsvCod
                             && h.OdontoPlano.PlanoDthrExecucao >= dthrIni
                             && h.OdontoPlano.PlanoDthrExecucao <= fechaActual
