@@ -235,6 +235,28 @@ public class ApiTests : IClassFixture<SmartApiFactory>
         Assert.StartsWith(inicio, json.RootElement.GetProperty(campo).GetString());
     }
 
+    /// <summary>
+    /// ExceptionHandlingMiddleware stores an unexpected error in ERR; a token that carries the
+    /// user's password (usr_senha, as the sign-in issues it) leaves it unrecoverable there.
+    /// </summary>
+    [Fact]
+    public async Task ErroInesperado_RegistroNaoGuardaASenhaDoUsuario()
+    {
+        var configuracao = _factory.Services.GetRequiredService<IConfiguration>();
+        string senha = Banco(db => db.Usrs.AsNoTracking().Select(u => u.UsrSenha).First());
+        var dados = new Dictionary<string, string> { ["environment"] = BancoDeTeste.Ambiente, ["usr"] = UsuarioDoSeed(), ["unidade"] = UnidadeDoSeed(), ["usr_senha"] = senha };
+        var chave = new SigningCredentials(new SymmetricSecurityKey(Encoding.UTF8.GetBytes(configuracao["Jwt:Secret"])), SecurityAlgorithms.HmacSha256);
+        var token = new JwtSecurityToken(configuracao["Jwt:Issuer"], configuracao["Jwt:Audience"],
+            new[] { new Claim("dados", UtilFormatarDados.Encrypt(JsonSerializer.Serialize(dados))) }, null, DateTime.UtcNow.AddHours(1), chave);
+        var cliente = _factory.CreateClient();
+        cliente.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Bearer", new JwtSecurityTokenHandler().WriteToken(token));
+
+        Assert.Equal(491, (int)(await cliente.GetAsync("/Dente/faces?denteCod=11")).StatusCode);
+
+        using var registro = JsonDocument.Parse(Banco(db => db.Errs.AsNoTracking().OrderByDescending(e => e.ErrSeq).First().ErrMsgLonga));
+        Assert.NotEqual(senha, UtilFormatarDados.Decrypt(registro.RootElement.GetProperty("smartInfo").GetProperty("Senha").GetString()));
+    }
+
     private HttpClient Cliente() => _factory.Cliente(UsuarioDoSeed(), UnidadeDoSeed());
 
     private string UsuarioDoSeed() => Banco(db => db.Usrs.AsNoTracking().Select(u => u.UsrLogin.Trim()).First());
