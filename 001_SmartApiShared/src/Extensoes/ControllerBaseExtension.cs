@@ -112,7 +112,7 @@ namespace Smart.Api.Shared.Extensoes
                         JwtSecurityTokenHandler handler = new JwtSecurityTokenHandler();
                         var jwtToken = handler.ReadJwtToken(token);
 
-                        claimsDictionary = jwtToken.Claims.ToDictionary(c => c.Type, c => c.Value);
+                        claimsDictionary = jwtToken.Claims.GroupBy(c => c.Type).ToDictionary(g => g.Key, g => g.First().Value);
                     }
                 }
 
