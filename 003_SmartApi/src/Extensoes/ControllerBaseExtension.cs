@@ -87,7 +87,7 @@ namespace Smart.Api.Extensoes
                         extrarude = jwt.Substring("Bearer ".Length).Trim();
                         var handler = new JwtSecurityTokenHandler();
                         var token = handler.ReadJwtToken(extrarude);
-                        claims = token.Claims.ToDictionary(c => c.Type, c => c.Value);
+                        claims = token.Claims.GroupBy(c => c.Type).ToDictionary(g => g.Key, g => g.First().Value);
                     }
                 }
                 if (claims.Count() == 0)
