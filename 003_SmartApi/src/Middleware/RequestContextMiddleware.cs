@@ -45,7 +45,7 @@ namespace Smart.Api.Middleware
                         tokenBearer = authHeader.ToString().Substring("Bearer ".Length).Trim();
                         var handler = new System.IdentityModel.Tokens.Jwt.JwtSecurityTokenHandler();
                         var jwtToken = handler.ReadJwtToken(tokenBearer);
-                        token = jwtToken.Claims.ToDictionary(c => c.Type, c => c.Value);
+                        token = jwtToken.Claims.GroupBy(c => c.Type).ToDictionary(g => g.Key, g => g.First().Value);
                     }
 
                     // se o token nao foi enviado como bearer
