@@ -20,7 +20,7 @@ namespace Smart.Api.Middleware
     public class TokenMiddleware
     {
         private readonly RequestDelegate _next;
-        private static readonly string _secretKey = "YOUR_SECRET_KEY";
+        private static readonly string _secretKey = Environment.GetEnvironmentVariable("GATEWAY_SECRET_KEY") ?? string.Empty;
         private readonly ILogger<TokenMiddleware> _logger;
         private readonly IServiceProvider _serviceProvider;
 
@@ -85,7 +85,8 @@ namespace Smart.Api.Middleware
 
         private static async Task<bool> ValidateSecurityHeadersAsync(HttpContext context)
         {
-            if (!context.Request.Headers.TryGetValue("X-Security-Timestamp", out var timestampHeader) ||
+            if (string.IsNullOrEmpty(_secretKey) ||
+                !context.Request.Headers.TryGetValue("X-Security-Timestamp", out var timestampHeader) ||
                 !context.Request.Headers.TryGetValue("X-Security-Signature", out var signatureHeader))
             {
                 await WriteUnauthorized(context, "Dados inválidos na comunicação[1]."); //401  
