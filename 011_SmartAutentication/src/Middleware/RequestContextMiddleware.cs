@@ -67,7 +67,7 @@ namespace Smart.Autentication.Middleware
                       
                     if(context != null && context.Request.Headers.TryGetValue("setorlogado", out var setor))
                     {
-                        str = UtilFormatarDados.Decrypt(setor.ToString());
+                        str = UtilFormatarDados.Decrypt(Uri.UnescapeDataString(setor.ToString()));
                         str = string.IsNullOrEmpty(str) ? "999" : str;
                     }
 
