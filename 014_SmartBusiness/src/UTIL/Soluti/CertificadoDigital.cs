@@ -154,19 +154,20 @@ namespace Smart.Business.UTIL.Soluti
         }
 
         /// <summary>
-        /// Only the first unqualified Value element is read; a response without one makes
-        /// statusMessage null and ToLower throws.
+        /// Only the first unqualified Value element is read; a response without one, or one that
+        /// is not XML, counts as not valid.
         /// </summary>
         public async Task<bool> ValidarTokenAsync(string dados)
         {
             string res = await ComunicarAsync(dados);
 
-            XDocument doc = XDocument.Parse(res);
+            XDocument doc;
+            try { doc = XDocument.Parse(res); } catch (System.Xml.XmlException) { return false; }
 
             string statusCode = doc.Descendants("Status").FirstOrDefault()?.Value;
             string statusMessage = doc.Descendants("Value").FirstOrDefault()?.Value;
             // Match is case-insensitive, so "Status=VALID" also counts as valid.
-            bool validate = statusMessage.ToLower().Contains("status=valid") ? true : false;
+            bool validate = statusMessage != null && statusMessage.ToLower().Contains("status=valid") ? true : false;
 
             return validate;
         }
@@ -233,6 +234,7 @@ namespace Smart.Business.UTIL.Soluti
                     // UploadAsync is sent to apiUrlUpload, while DocumentoToken and its status
                     // query post to apiUrl through ComunicarAsync.
                     var caminho = await UploadAsync(apiUrlUpload, item);
+                    if (caminho.StartsWith("ERRO - ")) { return ""; }
                     var p = System.IO.Path.GetFileName(item);
                     pathFinal = await DocumentoToken(apiUrl, p, caminho);
                 }
