@@ -19,9 +19,9 @@ public static class Descritor
 
         var pattern = "";
         if (tipo == "03")
-            pattern = @"@(\d+)#(\d+)([A-Z&])([^@]+)";       // 03	@(desc)#(atributo)(tipo)(valor)
+            pattern = @"@(\d+)#(\d+)([A-Z&%])([^@]+)";       // 03	@(desc)#(atributo)(tipo)(valor)
         else if (tipo == "15")
-            pattern = @"@#(\d+)@(\d+)([A-Z&])([^@]+)";      // 15	@#(atributo)@(desc)(tipo)(valor)
+            pattern = @"@#(\d+)@(\d+)([A-Z&%])([^@]+)";      // 15	@#(atributo)@(desc)(tipo)(valor)
 
         var matches = System.Text.RegularExpressions.Regex.Matches(rclTxt, pattern, System.Text.RegularExpressions.RegexOptions.IgnoreCase);
         foreach (System.Text.RegularExpressions.Match match in matches)
