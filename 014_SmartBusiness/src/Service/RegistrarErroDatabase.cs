@@ -41,7 +41,7 @@ public class RegistrarErroDatabase
         // and not returned.
         var errSeq = _contadorTabela.ObterContadorSemUnidade("ERR", 0, connectionString, tipoBanco, versaoOracle);
         var err = this.ObterErro(errSeq,sistema,versao,usuario,erro,erroDetalhado);
-        this.gravarErro(_smartDbErrContext,err);
+        this.gravarErro(new SmartDbErrContext(connectionString, tipoBanco, versaoOracle),err);
         return errSeq;
     }
     
