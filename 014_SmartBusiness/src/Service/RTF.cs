@@ -461,11 +461,11 @@ namespace Smart.Business.Service
                             // RG values longer than 10 characters after trimming are printed as
                             // they are. Shorter ones are converted to a number and formatted as 8
                             // digits, a space, then 2 digits, e.g. 1234567890 gives "12345678 90".
-                            // Non-numeric or empty text makes Convert throw.
+                            // Non-numeric text is printed trimmed, and empty text prints nothing.
                             retornaCampo = !string.IsNullOrWhiteSpace(paciente.PacNumrg) &&
                                    (paciente.PacNumrg.Trim().Length > 10) ?
                                    paciente.PacNumrg.Trim() :
-                                   Convert.ToUInt64(paciente.PacNumrg).ToString(@"@@@@@@@@ @@").Trim();
+                                   ulong.TryParse(paciente.PacNumrg?.Trim(), out ulong rg) ? rg.ToString(@"######## ##").Trim() : (paciente.PacNumrg?.Trim() ?? "");
                             break;
                         case "UF":
                             retornaCampo = paciente.PacUf;
@@ -473,8 +473,9 @@ namespace Smart.Business.Service
                         case "CPF":
                             // The CPF is formatted as 000.000.000-00, e.g. 12345678901 gives
                             // "123.456.789-01". Leading zeros are restored by the format.
-                            // Non-numeric text throws.
-                            retornaCampo = Convert.ToUInt64(paciente.PacNumcpf).ToString(@"000\.000\.000\-00");
+                            // Only the digits are used, and a missing CPF prints nothing.
+                            string cpfDigitos = Regex.Replace(paciente.PacNumcpf ?? "", @"\D", "");
+                            retornaCampo = ulong.TryParse(cpfDigitos, out ulong cpf) ? cpf.ToString(@"000\.000\.000\-00") : "";
                             break;
                         case "CEP":
                             retornaCampo = paciente.PacCep;
@@ -670,25 +671,24 @@ namespace Smart.Business.Service
                                     assinatura += "Data e Hora: " + _fusoHorario.ObterHoraUnidade().ToString("dd/MM/yyyy HH:mm:ss") + ". ";
                                 }
 
-                                // The check is case-insensitive through ToUpper but Replace is
-                                // case-sensitive. A lowercase token keeps the loop running
-                                // forever.
+                                // The check is case-insensitive through ToUpper and Replace
+                                // ignores case too, so a lowercase token is replaced as well.
                                 while (assinatura.ToUpper().Contains("@CPF;"))
                                 {
-                                    assinatura = assinatura.Replace("@CPF;", prestador.PsvCpf);
+                                    assinatura = assinatura.Replace("@CPF;", prestador.PsvCpf, StringComparison.OrdinalIgnoreCase);
                                 }
 
                                 while (assinatura.ToUpper().Contains("@NOME;"))
                                 {
-                                    assinatura = assinatura.Replace("@NOME;", prestador.PsvNome.Trim());
+                                    assinatura = assinatura.Replace("@NOME;", prestador.PsvNome.Trim(), StringComparison.OrdinalIgnoreCase);
                                 }
                                 while (assinatura.ToUpper().Contains("@CONSELHO;"))
                                 {
-                                    assinatura = assinatura.Replace("@CONSELHO;", prestador.PsvConselho);
+                                    assinatura = assinatura.Replace("@CONSELHO;", prestador.PsvConselho, StringComparison.OrdinalIgnoreCase);
                                 }
                                 while (assinatura.ToUpper().Contains("@CRM;"))
                                 {
-                                    assinatura = assinatura.Replace("@CRM;", prestador.PsvCrm.ToString());
+                                    assinatura = assinatura.Replace("@CRM;", prestador.PsvCrm.ToString(), StringComparison.OrdinalIgnoreCase);
                                 }
                                 var dt = _fusoHorario.ObterHoraUnidade();
                                 var d = dt.ToString("dd/MM/yyyy HH:mm:ss");
@@ -697,7 +697,7 @@ namespace Smart.Business.Service
                                     // @DATA; becomes e.g. "14:30 -3:00 de 05/02/2024", with the
                                     // offset coming from ObterUtc.
                                     d = dt.ToString("HH:mm") + " " + _fusoHorario.ObterUtc() + ":00 de " + dt.ToString("dd/MM/yyyy");
-                                    assinatura = assinatura.Replace("@DATA;", d);
+                                    assinatura = assinatura.Replace("@DATA;", d, StringComparison.OrdinalIgnoreCase);
                                 }
                                 if (assinatura.ToUpper().Contains("@HASH;"))
                                 {
@@ -706,7 +706,7 @@ namespace Smart.Business.Service
                                     if (string.IsNullOrEmpty(sHash)) throw new SmartWarningException("Não foi possível encontrar o Hash da assinatura!");
                                     while (assinatura.ToUpper().Contains("@HASH;"))
                                     {
-                                        assinatura = assinatura.Replace("@HASH;", sHash);
+                                        assinatura = assinatura.Replace("@HASH;", sHash, StringComparison.OrdinalIgnoreCase);
                                     }
                                 }
                                 retornaCampo = assinatura;
