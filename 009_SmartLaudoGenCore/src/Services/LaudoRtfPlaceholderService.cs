@@ -310,9 +310,9 @@ public class LaudoRtfPlaceholderService : ILaudoRtfPlaceholderService
                     valor = $"{pac.PacNumrgOrg}{pac.PacNumrgUf}";
                     break;
                 case "CPF":
-                    // The CPF is read as a number and masked, so "12345678901" becomes
-                    // "123.456.789-01"; a non-numeric value throws and stops the whole load.
-                    valor = string.IsNullOrWhiteSpace(pac.PacNumcpf) ? "" : System.Convert.ToUInt64(pac.PacNumcpf).ToString("000\\.000\\.000\\-00");
+                    // The digits of the CPF are read as a number and masked, so "12345678901" or
+                    // "123.456.789-01" becomes "123.456.789-01"; a value without digits prints nothing.
+                    valor = ulong.TryParse(Regex.Replace(pac.PacNumcpf ?? "", @"\D", ""), out ulong cpf) ? cpf.ToString("000\\.000\\.000\\-00") : "";
                     break;
                 case "MATRICULA":
                     valor = $"{pac.PacMcnv}";
