@@ -1271,14 +1271,9 @@ namespace Smart.Application.UTIL.Syncfusion
                     // Copia todas as seções do anexo para o corpo.
                     foreach (WSection pagina in wordDocumentCorpo.Sections)
                     {
-                        foreach (WParagraph p in pagina.Body.Paragraphs)
+                        foreach (TextBodyItem p in pagina.Body.ChildEntities)
                         {
                             targetSection.Body.ChildEntities.Add(p.Clone());
-                        }
-
-                        foreach (WTable item in pagina.Body.Tables)
-                        {
-                            targetSection.Body.ChildEntities.Add(item.Clone());
                         }
                     }
                 }
@@ -1289,10 +1284,10 @@ namespace Smart.Application.UTIL.Syncfusion
                     WordDocument corpoAlinhado = new();
                     corpoAlinhado.EnsureMinimal();
                     OpenDocument(corpoAlinhado, dtoImpressao.regDetail, FormatType.Rtf);
-                    WSection corpoSection = EnsureFirstSection(corpoAlinhado);
+                    List<TextBodyItem> itensDoCorpo = EnsureFirstSection(corpoAlinhado).Body.ChildEntities.Cast<TextBodyItem>().ToList();
 
-                    int fimCorpo = corpoSection.Body.Paragraphs.Count - 1;
-                    while (fimCorpo >= 0 && string.IsNullOrWhiteSpace(corpoSection.Body.Paragraphs[fimCorpo].Text))
+                    int fimCorpo = itensDoCorpo.Count - 1;
+                    while (fimCorpo >= 0 && itensDoCorpo[fimCorpo] is WParagraph ultimoDoCorpo && string.IsNullOrWhiteSpace(ultimoDoCorpo.Text))
                     {
                         fimCorpo--;
                     }
@@ -1308,29 +1303,24 @@ namespace Smart.Application.UTIL.Syncfusion
                             // repeated before that section's content.
                             for (int i = 0; i <= fimCorpo; i++)
                             {
-                                targetSection.Body.ChildEntities.Add(corpoSection.Body.Paragraphs[i].Clone());
+                                targetSection.Body.ChildEntities.Add(itensDoCorpo[i].Clone());
                             }
                         }
 
-                        foreach (WParagraph p in secaoDoAnexo.Body.Paragraphs)
+                        foreach (TextBodyItem p in secaoDoAnexo.Body.ChildEntities)
                         {
                             targetSection.Body.ChildEntities.Add(p.Clone());
                             // A page break after this paragraph, whether through its paragraph
                             // format or an explicit Break item, is followed by a copy of the full
                             // text so that it opens the next page.
-                            if (p.ParagraphFormat.PageBreakAfter
-                                || p.Items.OfType<Break>().Any(b => b.BreakType == BreakType.PageBreak))
+                            if (p is WParagraph paragrafo && (paragrafo.ParagraphFormat.PageBreakAfter
+                                || paragrafo.Items.OfType<Break>().Any(b => b.BreakType == BreakType.PageBreak)))
                             {
                                 for (int i = 0; i <= fimCorpo; i++)
                                 {
-                                    targetSection.Body.ChildEntities.Add(corpoSection.Body.Paragraphs[i].Clone());
+                                    targetSection.Body.ChildEntities.Add(itensDoCorpo[i].Clone());
                                 }
                             }
-                        }
-
-                        foreach (WTable item in secaoDoAnexo.Body.Tables)
-                        {
-                            targetSection.Body.ChildEntities.Add(item.Clone());
                         }
 
                         primeiroSegmento = false;
