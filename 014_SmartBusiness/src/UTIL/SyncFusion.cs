@@ -154,16 +154,10 @@ public partial class SyncFusion
         //Conversão do corpo para processar e conteudo de 2 ou mais folhas
         var section = wordDocumentControl.Sections[0];
 
-        // Paragraphs are all added before tables, so a table that sat between paragraphs in the
-        // source ends up after them.
-        foreach (WParagraph item in html.Sections[0].Body.Paragraphs)
+        // Paragraphs and tables are added in source order.
+        foreach (TextBodyItem item in html.Sections[0].Body.ChildEntities)
         {
             section.Body.ChildEntities.Add(item.Clone());
-        }
-
-        foreach (WTable table in html.Sections[0].Body.Tables)
-        {
-            section.Body.ChildEntities.Add(table.Clone());
         }
         html.Close();
 
@@ -177,15 +171,10 @@ public partial class SyncFusion
             OpenDocument(html, dtoImpressao.regFimDoTexto, WFormatType.Rtf);
             section = wordDocumentControl.Sections[0];
 
-            foreach (WParagraph item in html.Sections[0].Body.Paragraphs)
+            foreach (TextBodyItem item in html.Sections[0].Body.ChildEntities)
             {
                 section.Body.ChildEntities.Add(item.Clone());
             }
-            
-            foreach (WTable table in html.Sections[0].Body.Tables)
-            {
-                section.Body.ChildEntities.Add(table.Clone());
-            }            
         }
 
         TratarImagens(wordDocumentControl, "D");
