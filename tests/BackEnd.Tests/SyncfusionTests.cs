@@ -40,6 +40,20 @@ namespace BackEnd.Tests
         }
 
         [Fact]
+        public void TabelaEntreParagrafosDoCorpoImprimeNoLugarDoTexto()
+        {
+            string rtf = @"{\rtf1\ansi\deff0{\fonttbl{\f0 Arial;}}\pard\f0\fs24 Antes da tabela\par"
+                + @"\trowd\cellx4000\pard\intbl Celula da tabela\cell\row\pard Depois da tabela\par}";
+
+            string pdf = new SyncFusion().ConfigurarImpressao(new DTOImpressao { regDetail = rtf, PplId = 1 });
+            using PdfLoadedDocument documento = new(Convert.FromBase64String(pdf));
+            string texto = documento.Pages[0].ExtractText();
+
+            Assert.True(texto.IndexOf("Antes da tabela") < texto.IndexOf("Celula da tabela")
+                && texto.IndexOf("Celula da tabela") < texto.IndexOf("Depois da tabela"), texto);
+        }
+
+        [Fact]
         public void RtfAbertoNoEditorVoltaComOMesmoTexto()
         {
             SyncFusion syncFusion = new();
