@@ -106,6 +106,28 @@ public class ApiDocumentosTests : IClassFixture<SmartApiFactory>
         Assert.DoesNotContain(omitido, texto);
     }
 
+    /// <summary>A CPF stored with punctuation prints in the header's CPF field instead of failing the print.</summary>
+    [Fact]
+    public async Task Impressao_PedidoDeExame_CpfComPontuacaoNoCabecalho()
+    {
+        var dthr = new DateTime(2026, 1, 12, 10, 0, 0);
+        Banco(db =>
+        {
+            db.Pacs.Add(new Pac { PacReg = 1313, PacNome = "JOANA CPF", PacSexo = "F", PacNasc = new DateTime(1980, 5, 1), PacDreg = new DateTime(2025, 1, 1), PacNumcpf = "123.456.789-09" });
+            db.Pexs.Add(new Pex { PexPac = 1313, PexDthr = dthr, PexDthrAgenda = dthr });
+            db.Exms.Add(new Exm { ExmCod = 1313, ExmOrdem = 1, ExmNome = "GLICEMIA 13", ExmSmkCod = "GLI", ExmTipo = "L" });
+            db.Exss.Add(new Exs { ExsPexPac = 1313, ExsPexDthr = dthr, ExsExmCod = 1313, ExsItemId = 1, ExsPedInt = "S", ExsQtde = 1 });
+            db.Cabs.Add(new Cab { CabTipo = "PEX", CabStrCod = "013", CabBanda = "C", CabNome = "PEDIDO 13", CabTexto = "{\\rtf1\\ansi CPF: " + CampoRtf("CPF") + "\\par}" });
+            return db.SaveChanges();
+        });
+
+        var resposta = await Cliente().PostAsync("/Impressao", Json(new { tipoRegistro = "PEX", pexPac = 1313, pexDthr = dthr, strCod = "013" }));
+
+        Assert.Equal(HttpStatusCode.OK, resposta.StatusCode);
+        using var json = JsonDocument.Parse(await resposta.Content.ReadAsStringAsync());
+        Assert.Contains("123.456.789-09", TextoDoPdf(json.RootElement.GetProperty("base64").GetString()));
+    }
+
     /// <summary>
     /// The report's margins come from the paper of the sector's header (sector 999 without an
     /// order); the certificate service (CONSULT/SMK_ATEST) keeps the document's own.
