@@ -328,9 +328,9 @@ namespace Smart.Application.Services.Cadastros
                     {
                         valor = pre[0].PreVlrP4 ?? 0.00m;
                     }
-                    else if (pre[0].PreVlrP4.Value < valor)
+                    else if ((pre[0].PreVlrP4 ?? 0.00m) < valor)
                     {
-                        valor = pre[0].PreVlrP4.Value;
+                        valor = pre[0].PreVlrP4 ?? 0.00m;
                     }
                 }
                 else
