@@ -66,13 +66,13 @@ namespace Smart.Business.BLL.Agenda
                 throw new SmartWarningException("Não é possível informar falta para uma data futura.");
             }
 
-            DateTime hoje = _fusoHorario.ObterHoraUnidade().Date;
-            // Blocks the change when the patient has a record dated today: status "A" by HspDthre,
-            // or status "E" by HspDthra when it has a value.
+            DateTime dia = AgendaId.AgmHini.Date;
+            // Blocks the change when the patient has a record dated on the appointment's day:
+            // status "A" by HspDthre, or status "E" by HspDthra when it has a value.
             var hsp = rclContext.Hsps
                 .Where(h => h.HspPac == AgendaId.AgmPac &&
-                            ((h.HspStat == "A" && h.HspDthre.Date == hoje) ||
-                             (h.HspStat == "E" && h.HspDthra.HasValue && h.HspDthra.Value.Date == hoje)))
+                            ((h.HspStat == "A" && h.HspDthre.Date == dia) ||
+                             (h.HspStat == "E" && h.HspDthra.HasValue && h.HspDthra.Value.Date == dia)))
                 .FirstOrDefault();
 
             if (hsp != null)
