@@ -129,7 +129,7 @@ namespace Smart.Business.BLL.Internacao
                 // When the TAM_F_FLE setting is "S" (the default when unset), the discharge also
                 // closes the patient's matching queue entry, after the admission has already been
                 // saved in its own call.
-                if (_ini.GetIni("ATENDE", "TAM_F_FLE", "S") == "S")
+                if (internacao.HspStat == "E" && _ini.GetIni("ATENDE", "TAM_F_FLE", "S") == "S")
                 {
                     var dtHoje = DateTime.Today;
                     var dtOntem = dtHoje.AddDays(-1);
@@ -167,8 +167,8 @@ namespace Smart.Business.BLL.Internacao
         }
 
         /// <summary>
-        /// Returns all admissions of the patient with the same join. hspNum is not used, and the
-        /// active label here reads "Ativo".
+        /// Returns the admissions of the patient with the same join, only the one numbered hspNum
+        /// when it is given (0 or null for all), and the active label here reads "Ativo".
         /// </summary>
         public async Task<List<DTOHsp>> ObterInteracoesPaciente(int pacReg, int? hspNum)
         {
@@ -180,7 +180,7 @@ namespace Smart.Business.BLL.Internacao
                                                         hsp => hsp.HspMde,
                                                         psv => psv.PsvCod,
                                                         (hsp, psv) => new { hsp, psv })
-                                                    .Where(c => c.hsp.HspPac == pacReg)
+                                                    .Where(c => c.hsp.HspPac == pacReg && (c.hsp.HspNum == hspNum || hspNum == null || hspNum == 0))
                                                     .Select(c => new { c.hsp, c.psv })
                                                     .AsNoTracking()
                                                     .ToListAsync();
