@@ -343,6 +343,8 @@ namespace Smart.Business.BLL.Orcamento
                     iop.IopValor = dtoIop.IopValor;
                     contexto.Update(iop);
                     await SalvarComAuditoria(contexto);
+
+                    itens.Add(iop.Map<Database.Models.Iop, DTOOrcamentoItem>());
                 }
             }
 
