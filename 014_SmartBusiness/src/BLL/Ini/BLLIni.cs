@@ -304,8 +304,12 @@ namespace Smart.Business.BLL.Ini
                     grpCod = atalhos[i].GrpCod;
                 }
 
-                // An empty list fails here because atalhos[0] does not exist, so an empty list
-                // cannot be used to clear a group.
+                // An empty list has no atalhos[0] to take the group from, so nothing is saved and
+                // the empty list is returned; it cannot be used to clear a group.
+                if (atalhos.Count == 0)
+                {
+                    return atalhos;
+                }
                 var oldData = context.AtlGrpSmks.Where(a => a.GrpCod == atalhos[0].GrpCod).ToList();
 
                 // The group's existing shortcuts are removed and the new ones added in one
