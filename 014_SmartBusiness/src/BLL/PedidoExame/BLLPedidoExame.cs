@@ -690,15 +690,14 @@ namespace Smart.Business.BLL.PedidoExame
 
                             _horario = _horario.Trim();
 
-                            // A bare hour such as "8" becomes "8:00". The exact format "hh:mm"
-                            // still needs two hour digits, so "8:00" fails to parse and falls back
-                            // to the current time, while "08" becomes "08:00" and parses.
+                            // A bare hour such as "8" becomes "8:00"; one or two hour digits
+                            // parse.
                             if (!_horario.Contains(":"))
                             {
                                 _horario = _horario + ":00";
                             }
 
-                            if (TimeSpan.TryParseExact(_horario, @"hh\:mm", System.Globalization.CultureInfo.InvariantCulture, out TimeSpan timeValue))
+                            if (TimeSpan.TryParseExact(_horario, new[] { @"hh\:mm", @"h\:mm" }, System.Globalization.CultureInfo.InvariantCulture, out TimeSpan timeValue))
                             {
 
                                 // The schedule time is placed on today's date in the unit's time
