@@ -99,7 +99,7 @@ namespace Smart.Business.BLL.Email
                 string tituloEmail = "Resultado de Exame";
 
                 //Ajuste Titulo Resultado de Exame
-                if (impressao?.TipoRegistro.ToUpper() == "RCL")
+                if (impressao?.TipoRegistro?.ToUpper() == "RCL")
                 {
                     var smk = contexto.Smks.Where(x => x.SmkCod == impressao.RclCod && x.SmkTipo == impressao.RclTpcod).FirstOrDefault();
                     if (smk != null)
@@ -108,18 +108,18 @@ namespace Smart.Business.BLL.Email
                     }
                 }
                 //Ajuste Titulo Pedido de Exame
-                if (impressao?.TipoRegistro.ToUpper() == "PEX")
+                if (impressao?.TipoRegistro?.ToUpper() == "PEX")
                 {
                     tituloEmail = "Pedido de Exame";
                 }
 
                 //Ajuste Titulo Receita
-                if (impressao?.TipoRegistro.ToUpper() == "REC")
+                if (impressao?.TipoRegistro?.ToUpper() == "REC")
                 {
                     tituloEmail = "Receita";
                 }
                 //Ajuste Titulo Proposta
-                if (impressao?.TipoRegistro.ToUpper() == "ORP")
+                if (impressao?.TipoRegistro?.ToUpper() == "ORP")
                 {
                     tituloEmail = "Proposta Orçamentária";
                 }
@@ -201,20 +201,20 @@ namespace Smart.Business.BLL.Email
 
                 string textoCorpo = string.Empty;
 
-                if (imgCod == null)
+                if ((imgCod ?? 0) <= 0)
                 {
 
-                    if (impressao?.TipoRegistro.ToUpper() == "REC")
+                    if (impressao?.TipoRegistro?.ToUpper() == "REC")
                     {
                         bodyPsv = BuscaPsvBody(impressao);
                         textoCorpo = "Sua receita já está pronta!";
                     }
-                    else if (impressao?.TipoRegistro.ToUpper() == "PEX")
+                    else if (impressao?.TipoRegistro?.ToUpper() == "PEX")
                     {
                         bodyPsv = BuscaPsvBody(impressao);
                         textoCorpo = "Seu pedido de exames já está pronto!";
                     }
-                    else if (impressao?.TipoRegistro.ToUpper() == "ORP")
+                    else if (impressao?.TipoRegistro?.ToUpper() == "ORP")
                     {
                         bodyPsv = BuscaPsvBody(impressao);
                         textoCorpo = "Sua proposta orçamentária nº" + impressao.orpNum + " está pronta!";
