@@ -214,7 +214,7 @@ namespace Smart.Business.BLL.Prescricao
                         Logo = _ini.GetIni("CONSULT", "NEXOLOGO", ""),
                         Endereco =
                         {
-                            Endereco1 = tpLogradouro?.Trim() + emp.EmpEnd?.Trim() + emp.EmpEndNum?.Trim(),
+                            Endereco1 = string.Join(" ", new[] { tpLogradouro?.Trim(), emp.EmpEnd?.Trim(), emp.EmpEndNum?.Trim() }.Where(s => !string.IsNullOrEmpty(s))),
                             Bairro = emp.EmpEndBairro ?? "",
                             Cidade = cdeEmp ?? "",
                             Estado = emp.EmpUfeSigla ?? "",
