@@ -146,7 +146,7 @@ namespace Smart.Application.Services.Operacional
         public async Task<DTOPasta> CriarPasta(DTOPasta pasta)
         {
             var ret = await _repository.ObterMaxFdlIdAsync();
-            if (ret != 1) ret++;
+            if (ret != 1 || await _repository.BuscarFdlPorIdAsync(1) is not null) ret++;
 
             if (!pasta.FdlId.HasValue)
             {
@@ -729,7 +729,7 @@ namespace Smart.Application.Services.Operacional
             else
             {
                 var maxFdlId = await _repository.ObterMaxFdlIdAsync();
-                if (maxFdlId != 1) maxFdlId += 1;
+                if (maxFdlId != 1 || await _repository.BuscarFdlPorIdAsync(1) is not null) maxFdlId += 1;
 
                 if (pasta.FdlId != PastaNaoEspecificadoId &&
                     pasta.FdlId != PastaPreInternacaoId &&
