@@ -293,6 +293,34 @@ public class ApiAtendimentoTests : IClassFixture<SmartApiFactory>
         Assert.Equal(1m, Banco(db => db.Fles.Single(f => f.FlePacReg == 7211).FleOrdem));
     }
 
+    // Inserting before 7292, which was itself put before 7293 that arrived earlier: every entry
+    // from that position on moves down one, whatever its arrival.
+    [Fact]
+    public async Task Fila_AdicionarAntesDeUmInserido_DesceTodosOsSeguintes()
+    {
+        foreach (var pac in new[] { 7291, 7292, 7293, 7294 })
+            NovoPaciente(pac, "PACIENTE FILA " + pac, null);
+        NovoPrestador(7291);
+        var hoje = DateTime.Today;
+        Banco(db =>
+        {
+            foreach (var (pac, minuto, ordem) in new[] { (7291, 1, 1m), (7293, 2, 3m), (7292, 3, 2m) })
+                db.Fles.Add(new Fle { FlePacReg = pac, FleDthrChegada = hoje.AddMinutes(minuto), FlePsvCod = 7291, FleStrCod = Setor, FleStatus = "A", FleOrdem = ordem, FleUsrLogin = "ADMIN" });
+            return db.SaveChanges();
+        });
+        var cliente = Cliente();
+
+        var resposta = await cliente.PostAsJsonAsync("/FilaDeEspera/adicionar-transferir", new
+        {
+            flePacReg = 7294, fleStrCod = Setor, flePsvCod = 7291, fleDthrChegada = await HoraDaUnidade(cliente), fleStatus = "A", tipoOrdem = "A",
+            antesDe = new { fleDthrChegada = hoje.AddMinutes(3), fleOrdem = 2m }
+        });
+
+        Assert.Equal(HttpStatusCode.OK, resposta.StatusCode);
+        var ordens = Banco(db => db.Fles.AsNoTracking().Where(f => f.FlePsvCod == 7291).Select(f => new { f.FlePacReg, f.FleOrdem }).ToList());
+        Assert.Equal(new[] { (7291, 1m), (7294, 2m), (7292, 3m), (7293, 4m) }, ordens.Select(f => (f.FlePacReg, f.FleOrdem)).OrderBy(f => f.FleOrdem));
+    }
+
     [Fact]
     public async Task Fila_ChamarComOutroPacienteEmAtendimento_RespondeAviso490()
     {
