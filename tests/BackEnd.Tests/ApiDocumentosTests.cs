@@ -244,6 +244,24 @@ public class ApiDocumentosTests : IClassFixture<SmartApiFactory>
         Assert.Contains(email.MessageParts, p => p.HeaderData.Contains("anexo.jpg"));
     }
 
+    /// <summary>A stored attachment sent with no record type at all.</summary>
+    [Fact]
+    public async Task Email_SoOAnexoGuardadoSemTipoDeRegistro_Envia()
+    {
+        using var smtp = SimpleSmtpServer.Start(Maquina.PortaLivre());
+        ConfigurarSmtp(smtp.Configuration.Port.ToString());
+        Banco(db =>
+        {
+            db.Imgs.Add(new Img { ImgCod = 1302, ImgNome = "avulso", ImgImagem = Encoding.ASCII.GetBytes("arquivo avulso"), ImgExtensao = "png", ImgUsrLoginReg = "ADMIN" });
+            return db.SaveChanges();
+        });
+
+        var resposta = await Cliente().PostAsync($"/Email?paciente={Paciente}&email=c@teste.local&imgCod=1302", Json(new { strCod = "001" }));
+
+        Assert.Equal(HttpStatusCode.OK, resposta.StatusCode);
+        Assert.Contains(Assert.Single(smtp.ReceivedEmail).MessageParts, p => p.HeaderData.Contains("anexo.png"));
+    }
+
     /// <summary>A send that can't go out leaves no log row.</summary>
     [Theory]
     [InlineData(0, "x@teste.local", "2525", 490, "Paciente não informado")]
