@@ -211,6 +211,24 @@ public class ApiAtendimentoTests : IClassFixture<SmartApiFactory>
         Assert.Equal(("X", alta), (fle.FleStatus, fle.FleDthrFinal));
     }
 
+    // A save that keeps the stay active is no discharge: the patient's queue entry stays open.
+    [Fact]
+    public async Task Internacao_SalvaAindaAtiva_NaoEncerraAFila()
+    {
+        NovoPaciente(7122, "HELENA ATIVA", null);
+        NovaInternacao(7122, 1, "A");
+        Banco(db =>
+        {
+            db.Fles.Add(new Fle { FlePacReg = 7122, FleDthrChegada = DateTime.Today.AddHours(1), FlePsvCod = Medico, FleStrCod = Setor, FleStatus = "A", FleOrdem = 1, FleUsrLogin = "ADMIN" });
+            return db.SaveChanges();
+        });
+
+        var resposta = await Cliente().PostAsJsonAsync("/Internacao", new { hspPac = 7122, hspNum = 1, hspStat = "A", hspDthra = DateTime.Today.AddHours(12) });
+
+        Assert.Equal(HttpStatusCode.OK, resposta.StatusCode);
+        Assert.Equal("A", StatusNaFila(7122));
+    }
+
     [Theory]
     [InlineData(7131, 1, "E", null, "Informe um tipo de alta.")]
     [InlineData(7131, 9, "E", "1", "Internação não encontrada.")]
