@@ -443,18 +443,18 @@ public sealed class RegrasOdontogramaSextanteRestricoesService
                     {
                         if (profissional == "M")
                         {
-                            var contEx = await _restricaoRepository.ContarPlanosSextanteDoisProcedimentosAsync(plano.OdontoCod, plano.OdontoSextanteCod!.Value, item.RtcConjuSmk, psv, false, dthrHjIni, dthrHjFim, true);
+                            var contEx = await _restricaoRepository.ContarPlanosSextanteDoisProcedimentosAsync(plano.OdontoCod, plano.OdontoSextanteCod!.Value, i.RtcConjuSmk, psv, false, dthrHjIni, dthrHjFim, true);
                             if (contEx > 0) return "Você não pode executar esse procedimento pois já foi executado um procedimento que esta em uma lista de restrição conjunta";
 
-                            var contAb = await _restricaoRepository.ContarPlanosSextanteDoisProcedimentosAsync(plano.OdontoCod, plano.OdontoSextanteCod!.Value, item.RtcConjuSmk, psv, false, dthrHjIni, dthrHjFim, false);
+                            var contAb = await _restricaoRepository.ContarPlanosSextanteDoisProcedimentosAsync(plano.OdontoCod, plano.OdontoSextanteCod!.Value, i.RtcConjuSmk, psv, false, dthrHjIni, dthrHjFim, false);
                             if (contAb > 0) return "Você não pode executar esse procedimento pois já foi executado um procedimento que esta em uma lista de restrição conjunta";
                         }
                         else if (profissional == "D")
                         {
-                            var contEx = await _restricaoRepository.ContarPlanosSextanteDoisProcedimentosAsync(plano.OdontoCod, plano.OdontoSextanteCod!.Value, item.RtcConjuSmk, null, false, dthrHjIni, dthrHjFim, true);
+                            var contEx = await _restricaoRepository.ContarPlanosSextanteDoisProcedimentosAsync(plano.OdontoCod, plano.OdontoSextanteCod!.Value, i.RtcConjuSmk, null, false, dthrHjIni, dthrHjFim, true);
                             if (contEx > 0) return "Você não pode executar esse procedimento pois já foi executado um procedimento que esta em uma lista de restrição conjunta";
 
-                            var contAb = await _restricaoRepository.ContarPlanosSextanteDoisProcedimentosAsync(plano.OdontoCod, plano.OdontoSextanteCod!.Value, item.RtcConjuSmk, null, false, dthrHjIni, dthrHjFim, false);
+                            var contAb = await _restricaoRepository.ContarPlanosSextanteDoisProcedimentosAsync(plano.OdontoCod, plano.OdontoSextanteCod!.Value, i.RtcConjuSmk, null, false, dthrHjIni, dthrHjFim, false);
                             if (contAb > 0) return "Você não pode executar esse procedimento pois já foi executado um procedimento que esta em uma lista de restrição conjunta";
                         }
                     }
