@@ -463,8 +463,8 @@ public sealed class RegrasOdontogramaHemiarcoRestricoesService
 				// The professional type is read per restriction. Values other than "M" or "D"
 				// perform no count and do not block.
 				var profissional = await _restricaoRepository.BuscarProfissionalConjuntoAsync(item.RtcConjuId);
-				// The count does not depend on the loop variable, so extra counterpart rows repeat
-				// the same query. The first positive result blocks the procedure.
+				// Each counterpart procedure is counted; the first positive result blocks the
+				// procedure.
 				foreach (var i in rest)
 				{
 					if (profissional == "M")
@@ -473,14 +473,14 @@ public sealed class RegrasOdontogramaHemiarcoRestricoesService
 						// throws here, but only once a restriction with a counterpart has been
 						// found.
 						var ctA = await _restricaoRepository.ContarPlanosHemiarcoDoisProcedimentosAsync(
-							plano.OdontoCod, plano.OdontoHemiarcoCod!.Value, item.RtcConjuSmk, psv, false, dthrHjIni, dthrHjFim, true);
+							plano.OdontoCod, plano.OdontoHemiarcoCod!.Value, i.RtcConjuSmk, psv, false, dthrHjIni, dthrHjFim, true);
 						if (ctA > 0)
 						{
 							return "Você não pode executar esse procedimento pois já foi executado um procedimento que esta em uma lista de restrição conjunta";
 						}
 
 						var ctA2 = await _restricaoRepository.ContarPlanosHemiarcoDoisProcedimentosAsync(
-							plano.OdontoCod, plano.OdontoHemiarcoCod!.Value, item.RtcConjuSmk, psv, false, dthrHjIni, dthrHjFim, false);
+							plano.OdontoCod, plano.OdontoHemiarcoCod!.Value, i.RtcConjuSmk, psv, false, dthrHjIni, dthrHjFim, false);
 						if (ctA2 > 0)
 						{
 							return "Você não pode executar esse procedimento pois já foi executado um procedimento que esta em uma lista de restrição conjunta";
@@ -489,14 +489,14 @@ public sealed class RegrasOdontogramaHemiarcoRestricoesService
 					else if (profissional == "D")
 					{
 						var ctD = await _restricaoRepository.ContarPlanosHemiarcoDoisProcedimentosAsync(
-							plano.OdontoCod, plano.OdontoHemiarcoCod!.Value, item.RtcConjuSmk, null, false, dthrHjIni, dthrHjFim, true);
+							plano.OdontoCod, plano.OdontoHemiarcoCod!.Value, i.RtcConjuSmk, null, false, dthrHjIni, dthrHjFim, true);
 						if (ctD > 0)
 						{
 							return "Você não pode executar esse procedimento pois já foi executado um procedimento que esta em uma lista de restrição conjunta";
 						}
 
 						var ctD2 = await _restricaoRepository.ContarPlanosHemiarcoDoisProcedimentosAsync(
-							plano.OdontoCod, plano.OdontoHemiarcoCod!.Value, item.RtcConjuSmk, null, false, dthrHjIni, dthrHjFim, false);
+							plano.OdontoCod, plano.OdontoHemiarcoCod!.Value, i.RtcConjuSmk, null, false, dthrHjIni, dthrHjFim, false);
 						if (ctD2 > 0)
 						{
 							return "Você não pode executar esse procedimento pois já foi executado um procedimento que esta em uma lista de restrição conjunta";
@@ -517,19 +517,19 @@ public sealed class RegrasOdontogramaHemiarcoRestricoesService
 				}
 
 				var profissional = await _restricaoRepository.BuscarProfissionalConjuntoAsync(item.RtcConjuId);
-				foreach (var _ in rest)
+				foreach (var i in rest)
 				{
 					if (profissional == "M")
 					{
 						var c2m = await _restricaoRepository.ContarPlanosHemiarcoDoisProcedimentosAsync(
-							plano.OdontoCod, plano.OdontoHemiarcoCod!.Value, item.RtcConjuSmk, psv, false, dthrHjIni, dthrHjFim, true);
+							plano.OdontoCod, plano.OdontoHemiarcoCod!.Value, i.RtcConjuSmk, psv, false, dthrHjIni, dthrHjFim, true);
 						if (c2m > 0)
 						{
 							return "Você não pode executar esse procedimento pois já foi executado um procedimento que esta em uma lista de restrição conjunta";
 						}
 
 						var c2m2 = await _restricaoRepository.ContarPlanosHemiarcoDoisProcedimentosAsync(
-							plano.OdontoCod, plano.OdontoHemiarcoCod!.Value, item.RtcConjuSmk, psv, false, dthrHjIni, dthrHjFim, false);
+							plano.OdontoCod, plano.OdontoHemiarcoCod!.Value, i.RtcConjuSmk, psv, false, dthrHjIni, dthrHjFim, false);
 						if (c2m2 > 0)
 						{
 							return "Você não pode executar esse procedimento pois já foi executado um procedimento que esta em uma lista de restrição conjunta";
@@ -538,14 +538,14 @@ public sealed class RegrasOdontogramaHemiarcoRestricoesService
 					else if (profissional == "D")
 					{
 						var c2d = await _restricaoRepository.ContarPlanosHemiarcoDoisProcedimentosAsync(
-							plano.OdontoCod, plano.OdontoHemiarcoCod!.Value, item.RtcConjuSmk, null, false, dthrHjIni, dthrHjFim, true);
+							plano.OdontoCod, plano.OdontoHemiarcoCod!.Value, i.RtcConjuSmk, null, false, dthrHjIni, dthrHjFim, true);
 						if (c2d > 0)
 						{
 							return "Você não pode executar esse procedimento pois já foi executado um procedimento que esta em uma lista de restrição conjunta";
 						}
 
 						var c2d2 = await _restricaoRepository.ContarPlanosHemiarcoDoisProcedimentosAsync(
-							plano.OdontoCod, plano.OdontoHemiarcoCod!.Value, item.RtcConjuSmk, null, false, dthrHjIni, dthrHjFim, false);
+							plano.OdontoCod, plano.OdontoHemiarcoCod!.Value, i.RtcConjuSmk, null, false, dthrHjIni, dthrHjFim, false);
 						if (c2d2 > 0)
 						{
 							return "Você não pode executar esse procedimento pois já foi executado um procedimento que esta em uma lista de restrição conjunta";
