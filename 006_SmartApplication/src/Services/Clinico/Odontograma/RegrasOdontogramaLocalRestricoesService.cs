@@ -712,7 +712,7 @@ public sealed class RegrasOdontogramaLocalRestricoesService
     /// <summary>
     /// Handles two-procedure restrictions. Each entry in smk1 is checked only when its group has
     /// second-side entries, and each entry in smk2 only when its group has first-side entries. The
-    /// count uses the entry's own RtcConjuSmk within today's window, midnight to now.
+    /// counts use each partner's RtcConjuSmk within today's window, midnight to now.
     /// </summary>
     private async Task<string> LocalRCDoisPAsync(DTOOdontoPlano plano, List<RestricaoSmk1> smk1, List<RestricaoSmk2> smk2)
     {
@@ -736,8 +736,7 @@ public sealed class RegrasOdontogramaLocalRestricoesService
                     // The professional kind is read per group. A value other than "M" or "D" skips
                     // the counts for that group.
                     var profissional = await _restricaoRepository.BuscarProfissionalConjuntoAsync(item.RtcConjuId);
-                    // The same counts repeat once per row in rest. The result depends only on the
-                    // entry and the group, so extra rows just repeat the same query.
+                    // The counts run once per partner row in rest.
                     foreach (var i in rest)
                     {
                         if (profissional == "M")
@@ -747,7 +746,7 @@ public sealed class RegrasOdontogramaLocalRestricoesService
                             var vigencia = await _restricaoRepository.ContarPlanosLocalDoisProcedimentosAsync(
                                 plano.OdontoCod,
                                 plano.OdontoLocalCod,
-                                item.RtcConjuSmk,
+                                i.RtcConjuSmk,
                                 psv,
                                 false,
                                 dthrHjIni,
@@ -762,7 +761,7 @@ public sealed class RegrasOdontogramaLocalRestricoesService
                             var execucao = await _restricaoRepository.ContarPlanosLocalDoisProcedimentosAsync(
                                 plano.OdontoCod,
                                 plano.OdontoLocalCod,
-                                item.RtcConjuSmk,
+                                i.RtcConjuSmk,
                                 psv,
                                 false,
                                 dthrHjIni,
@@ -779,7 +778,7 @@ public sealed class RegrasOdontogramaLocalRestricoesService
                             var vigencia = await _restricaoRepository.ContarPlanosLocalDoisProcedimentosAsync(
                                 plano.OdontoCod,
                                 plano.OdontoLocalCod,
-                                item.RtcConjuSmk,
+                                i.RtcConjuSmk,
                                 null,
                                 false,
                                 dthrHjIni,
@@ -794,7 +793,7 @@ public sealed class RegrasOdontogramaLocalRestricoesService
                             var execucao = await _restricaoRepository.ContarPlanosLocalDoisProcedimentosAsync(
                                 plano.OdontoCod,
                                 plano.OdontoLocalCod,
-                                item.RtcConjuSmk,
+                                i.RtcConjuSmk,
                                 null,
                                 false,
                                 dthrHjIni,
@@ -827,7 +826,7 @@ public sealed class RegrasOdontogramaLocalRestricoesService
                             var vigencia = await _restricaoRepository.ContarPlanosLocalDoisProcedimentosAsync(
                                 plano.OdontoCod,
                                 plano.OdontoLocalCod,
-                                item.RtcConjuSmk,
+                                h.RtcConjuSmk,
                                 psv,
                                 false,
                                 dthrHjIni,
@@ -842,7 +841,7 @@ public sealed class RegrasOdontogramaLocalRestricoesService
                             var execucao = await _restricaoRepository.ContarPlanosLocalDoisProcedimentosAsync(
                                 plano.OdontoCod,
                                 plano.OdontoLocalCod,
-                                item.RtcConjuSmk,
+                                h.RtcConjuSmk,
                                 psv,
                                 false,
                                 dthrHjIni,
@@ -859,7 +858,7 @@ public sealed class RegrasOdontogramaLocalRestricoesService
                             var vigencia = await _restricaoRepository.ContarPlanosLocalDoisProcedimentosAsync(
                                 plano.OdontoCod,
                                 plano.OdontoLocalCod,
-                                item.RtcConjuSmk,
+                                h.RtcConjuSmk,
                                 null,
                                 false,
                                 dthrHjIni,
@@ -874,7 +873,7 @@ public sealed class RegrasOdontogramaLocalRestricoesService
                             var execucao = await _restricaoRepository.ContarPlanosLocalDoisProcedimentosAsync(
                                 plano.OdontoCod,
                                 plano.OdontoLocalCod,
-                                item.RtcConjuSmk,
+                                h.RtcConjuSmk,
                                 null,
                                 false,
                                 dthrHjIni,
