@@ -232,7 +232,7 @@ namespace Smart.Business.BLL.OrdemDeServico
 
                 //valida para diferentes atendimentos
 
-                if(tipoAtendimento != null && tipoAtendimento.ToUpper().Contains("EIR") && NovaOsm.OsmHspNum is null)
+                if(tipoAtendimento?.ToUpper() is "E" or "I" or "R" && NovaOsm.OsmHspNum is null)
                 {
                     var pac = await _contexto.Pacs.Where(p => p.PacReg == NovaOsm.OsmPac).FirstOrDefaultAsync();
                     if (pac != null && pac.PacCnv2 != NovaOsm.OsmCnv)
