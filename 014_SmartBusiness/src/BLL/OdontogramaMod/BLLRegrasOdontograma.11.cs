@@ -41,9 +41,8 @@ namespace Smart.Business.BLL.OdontogramaMod
                             // The group's location mode decides which filters apply. Any value
                             // other than "M" or "D" runs no query for this group.
                             string local = RestConjunto(item.RtcConjuId);
-                            // The body reads only item, local and plano, so every pass runs the
-                            // same queries. The checks therefore take place only when the opposite
-                            // restriction table holds at least one row for this group.
+                            // Each partner row of the opposite restriction table is checked
+                            // against today's plans.
                             foreach (var restr in rest2)
                             {
                                     if (local == "M")
@@ -55,7 +54,7 @@ namespace Smart.Business.BLL.OdontogramaMod
                                         if ((from OdontoPlano in context.OdontoPlanos
                                              join Odonto in context.Odontos on OdontoPlano.OdontoCod equals Odonto.OdontoCod
                                              where OdontoPlano.OdontoLocalCod == plano.OdontoLocalCod
-                                             && item.RtcConjuSmk.Contains(OdontoPlano.SmkCod)
+                                             && restr.RtcConjuSmk.Contains(OdontoPlano.SmkCod)
                                              && OdontoPlano.PlanoDthrInicioExecucao >= DthrHjIni
                                              && OdontoPlano.PlanoDthrInicioExecucao <= DthrHjFim
                                              && OdontoPlano.PsvCod == psv
@@ -67,7 +66,7 @@ namespace Smart.Business.BLL.OdontogramaMod
                                         else if ((from OdontoPlano in context.OdontoPlanos
                                                   join Odonto in context.Odontos on OdontoPlano.OdontoCod equals Odonto.OdontoCod
                                                   where OdontoPlano.OdontoLocalCod == plano.OdontoLocalCod
-                                             && item.RtcConjuSmk.Contains(OdontoPlano.SmkCod)
+                                             && restr.RtcConjuSmk.Contains(OdontoPlano.SmkCod)
                                                   && OdontoPlano.PlanoDthrExecucao >= DthrHjIni
                                                   && OdontoPlano.PlanoDthrExecucao <= DthrHjFim
                                                   && OdontoPlano.PsvCod == psv
@@ -91,7 +90,7 @@ namespace Smart.Business.BLL.OdontogramaMod
                                         if ((from OdontoPlano in context.OdontoPlanos
                                              join Odonto in context.Odontos on OdontoPlano.OdontoCod equals Odonto.OdontoCod
                                              where OdontoPlano.OdontoLocalCod == plano.OdontoLocalCod
-                                             && item.RtcConjuSmk.Contains(OdontoPlano.SmkCod)
+                                             && restr.RtcConjuSmk.Contains(OdontoPlano.SmkCod)
                                              && OdontoPlano.PlanoDthrInicioExecucao >= DthrHjIni
                                              && OdontoPlano.PlanoDthrInicioExecucao <= DthrHjFim
                                              && Odonto.OdontoCod == plano.OdontoCod
@@ -102,7 +101,7 @@ namespace Smart.Business.BLL.OdontogramaMod
                                         else if ((from OdontoPlano in context.OdontoPlanos
                                                   join Odonto in context.Odontos on OdontoPlano.OdontoCod equals Odonto.OdontoCod
                                                   where OdontoPlano.OdontoLocalCod == plano.OdontoLocalCod
-                                                  && item.RtcConjuSmk.Contains(OdontoPlano.SmkCod)
+                                                  && restr.RtcConjuSmk.Contains(OdontoPlano.SmkCod)
                                                   && OdontoPlano.PlanoDthrExecucao >= DthrHjIni
                                                   && OdontoPlano.PlanoDthrExecucao <= DthrHjFim
                                                   && Odonto.OdontoCod == plano.OdontoCod
@@ -118,13 +117,12 @@ namespace Smart.Business.BLL.OdontogramaMod
 
                 // This block repeats the Smk1 logic with the roles swapped. A group from Smk2 is
                 // checked only when the Smk1 restriction table has rows for it, and the query
-                // matches against this Smk2 item's own procedure codes.
+                // matches against each Smk1 partner's procedure codes.
                 if (Smk2.Count > 0)
                 {
                     foreach (var item in Smk2)
                     {
-                        // The Smk1 rows are loaded only to see whether the group is linked on the
-                        // other side. Their contents are not used.
+                        // The Smk1 rows are the partners whose procedure codes are checked.
                         var rest1 = context.RestricaoSmk1s.Where(RestricaoSmk1 => RestricaoSmk1.RtcConjuId == item.RtcConjuId).ToList();
                         if (rest1.Count > 0)
                         {
@@ -138,7 +136,7 @@ namespace Smart.Business.BLL.OdontogramaMod
                                         if ((from OdontoPlano in context.OdontoPlanos
                                              join Odonto in context.Odontos on OdontoPlano.OdontoCod equals Odonto.OdontoCod
                                              where OdontoPlano.OdontoLocalCod == plano.OdontoLocalCod
-                                             && item.RtcConjuSmk.Contains(OdontoPlano.SmkCod)
+                                             && restr.RtcConjuSmk.Contains(OdontoPlano.SmkCod)
                                              && OdontoPlano.PlanoDthrInicioExecucao >= DthrHjIni
                                              && OdontoPlano.PlanoDthrInicioExecucao <= DthrHjFim
                                              && OdontoPlano.PsvCod == psv
@@ -150,7 +148,7 @@ namespace Smart.Business.BLL.OdontogramaMod
                                         else if ((from OdontoPlano in context.OdontoPlanos
                                                   join Odonto in context.Odontos on OdontoPlano.OdontoCod equals Odonto.OdontoCod
                                                   where OdontoPlano.OdontoLocalCod == plano.OdontoLocalCod
-                                                  && item.RtcConjuSmk.Contains(OdontoPlano.SmkCod)
+                                                  && restr.RtcConjuSmk.Contains(OdontoPlano.SmkCod)
                                                   && OdontoPlano.PlanoDthrExecucao >= DthrHjIni
                                                   && OdontoPlano.PlanoDthrExecucao <= DthrHjFim
                                                   && OdontoPlano.PsvCod == psv
@@ -170,7 +168,7 @@ namespace Smart.Business.BLL.OdontogramaMod
                                         if ((from OdontoPlano in context.OdontoPlanos
                                              join Odonto in context.Odontos on OdontoPlano.OdontoCod equals Odonto.OdontoCod
                                              where OdontoPlano.OdontoLocalCod == plano.OdontoLocalCod
-                                             && item.RtcConjuSmk.Contains(OdontoPlano.SmkCod)
+                                             && restr.RtcConjuSmk.Contains(OdontoPlano.SmkCod)
                                              && OdontoPlano.PlanoDthrInicioExecucao >= DthrHjIni
                                              && OdontoPlano.PlanoDthrInicioExecucao <= DthrHjFim
                                              && Odonto.OdontoCod == plano.OdontoCod
@@ -181,7 +179,7 @@ namespace Smart.Business.BLL.OdontogramaMod
                                         else if ((from OdontoPlano in context.OdontoPlanos
                                                   join Odonto in context.Odontos on OdontoPlano.OdontoCod equals Odonto.OdontoCod
                                                   where OdontoPlano.OdontoLocalCod == plano.OdontoLocalCod
-                                                  && item.RtcConjuSmk.Contains(OdontoPlano.SmkCod)
+                                                  && restr.RtcConjuSmk.Contains(OdontoPlano.SmkCod)
                                                   && OdontoPlano.PlanoDthrExecucao >= DthrHjIni
                                                   && OdontoPlano.PlanoDthrExecucao <= DthrHjFim
                                                   && Odonto.OdontoCod == plano.OdontoCod
