@@ -129,9 +129,10 @@ public partial class BLLRegistroClinico : BLL
             foreach (DatawindowField field in dtoWebDw.fields)
             {
                 // Regex para extrair dscCod e atrNum do name
-                string pattern = @"c(\d+)[#_]?(\d{2})([a-zA-Z])";
+                string pattern = @"c(\d+)(?<sep>[#_])?((?(sep)\d{1,3}|\d{2}))([a-zA-Z])";
                 // Example: name "c100_01s" gives dscCod "100", atrNum "01" and atrTipo "s". A '#'
-                // or '_' separator is optional, and only the first match in the name is used.
+                // or '_' separator is optional; after one atrNum has one to three digits, without
+                // one exactly two. Only the first match in the name is used.
                 // Names that don't match leave atrSmk unset.
                 Match match = Regex.Match(field.Name, pattern, RegexOptions.IgnoreCase);
 
@@ -496,7 +497,7 @@ public partial class BLLRegistroClinico : BLL
                         case "img":
                             // Se for uma imagem, busca a imagem em base64 para carregar na currentDw
 
-                            var regexImg = new Regex(@"c(\d+)[#_]?(\d{2})([a-zA-Z])");
+                            var regexImg = new Regex(@"c(\d+)(?<sep>[#_])?((?(sep)\d{1,3}|\d{2}))([a-zA-Z])");
 
                             // The pattern is searched in the whole tag markup, so it can come from
                             // any attribute. Example: a tag containing "c100_01s" gets Name
