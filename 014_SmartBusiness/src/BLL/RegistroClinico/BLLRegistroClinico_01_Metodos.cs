@@ -41,6 +41,9 @@ public partial class BLLRegistroClinico : BLL
             .Where(x => x.AtrDsc == atrDsc && x.AtrNum == atrNum)
             .FirstOrDefault();
 
+         if (resultado == null)
+            return null;
+
          var chaveReferenciaImagem = resultado.AtrFormtab;
 
          var base64Img = _contexto.Imgs.Where(x => x.ImgCod == int.Parse(chaveReferenciaImagem)).FirstOrDefault().ImgImagem;
