@@ -105,15 +105,11 @@ namespace Smart.Business.BLL.RegistroClinico
             if (registro.RclPac == 0 && registro.RclTpcod == null && registro.RclCod == null && registro.RclDthr == DateTime.MinValue)
             {
                 // The broad-search guard applies only when patient, type, code and date are all
-                // unset. A set series then needs an OSM or SMM value. With no series at all,
-                // nothing is thrown and the query runs unfiltered.
-                if (registro.RclOsmSerie > 0)
+                // unset. An OSM or SMM value is then needed, with or without a series.
+                // Precisa de OSM ou SMM para não sobrecarregar a busca
+                if (registro.RclOsm == null && registro.RclSmm == null)
                 {
-                    // Se tiver série, precisa de OSM ou SMM para não sobrecarregar a busca
-                    if (registro.RclOsm == null && registro.RclSmm == null)
-                    {
-                        throw new SmartWarningException("Informe um filtro");
-                    }
+                    throw new SmartWarningException("Informe um filtro");
                 }
             }
             // Zero patient, null type or code, DateTime.MinValue date and a series of zero or less
