@@ -1,6 +1,7 @@
 using Smart.Application.DTO.TabelaDePreco;
 using Smart.Application.Mapper.TabelaDePreco;
 using Smart.Application.Services.Cadastros;
+using Smart.Application.Services.Clinico.Prescricao;
 using Smart.Application.UTIL;
 using Smart.Domain.Domains.Generico;
 using Smart.Domain.Entities;
@@ -103,5 +104,15 @@ public class ApplicationTests
             Assert.True(DominioCertificadoras.Certificadoras.TryGetValue((int)tipo, out var nome), tipo.ToString());
             Assert.Equal(tipo.ToString(), nome, ignoreCase: true);
         }
+    }
+
+    [Fact]
+    public void CalcularDose_por_AUC_com_CKD_EPI_soma_25_a_filtracao()
+    {
+        // Calvert: dose = AUC x (filtration + 25). A woman of 60 with creatinine 0.7 is at the
+        // formula's knee, so her CKD-EPI filtration is 141 x 0.993^60 x 1.018.
+        var dose = PrescricaoCalculos.CalcularDose("5", "AUC", 60, 160, 0.7m, 0m, DateTime.Today.AddYears(-60), "F", "CKD-EPI");
+
+        Assert.Equal((5 * (141 * Math.Pow(0.993, 60) * 1.018 + 25)).ToString("0.0##"), dose);
     }
 }
