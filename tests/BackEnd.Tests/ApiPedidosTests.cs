@@ -270,6 +270,26 @@ public class ApiPedidosTests : IClassFixture<SmartApiFactory>
         Assert.Contains(json.RootElement.EnumerateArray(), l => l.GetProperty("pscCod").GetString() == "DIPI77");
     }
 
+    /// <summary>A new item saved into a signed APM voids its signature, as a changed item does.</summary>
+    [Fact]
+    public async Task Prescricao_NovoItemEmApmAssinada_InvalidaAAssinatura()
+    {
+        NovoPaciente(7710, "F");
+        var item = new { pscPac = 7710, pscHsp = 0, pscMed = Medico, pscTip = "D", pscAdp = "DIETA77", pscQtd = "1" };
+        var apmNum = await GravarReceita(7710, item);
+        Gravar(db =>
+        {
+            var apm = db.Apms.Single(a => a.ApmPac == 7710);
+            (apm.ApmIndAss, apm.ApmCdgNum) = ("S", 7710);
+        });
+
+        var resposta = await Cliente().PostAsJsonAsync("/Prescricao", new { itens = new[] { item }, apmNumExistente = apmNum });
+
+        Assert.Equal(HttpStatusCode.OK, resposta.StatusCode);
+        var assinatura = Banco(db => db.Apms.AsNoTracking().Single(a => a.ApmPac == 7710));
+        Assert.Equal(("N", (int?)null), (assinatura.ApmIndAss, assinatura.ApmCdgNum));
+    }
+
     // ---------- 8. Exam orders ----------
 
     /// <summary>
