@@ -31,10 +31,7 @@ public class SmartDbPrestadorContext : DbContext
 	public virtual DbSet<ImgRcl> ImgRcls { get; set; }
 	public virtual DbSet<Psv> Psvs { get; set; }
 	public virtual DbSet<Rcl> Rcls { get; set; }
-	/// <summary>
-	/// Same entity type as Rcls, so both sets read and write the same mapped table.
-	/// </summary>
-	public virtual DbSet<Rcl> Rfes { get; set; }
+	public virtual DbSet<Rfe> Rfes { get; set; }
 	public virtual DbSet<Smm> Smms { get; set; }
 	public virtual DbSet<Str> Strs { get; set; }
 	public virtual DbSet<Usr> Usrs { get; set; }
