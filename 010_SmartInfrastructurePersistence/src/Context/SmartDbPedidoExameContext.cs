@@ -32,11 +32,7 @@ public class SmartDbPedidoExameContext : DbContext
     public virtual DbSet<ImgRcl> ImgRcls { get; set; }
     public virtual DbSet<Psv> Psvs { get; set; }
     public virtual DbSet<Rcl> Rcls { get; set; }
-    /// <summary>
-    /// Rfes is typed as Rcl, so it exposes the same entity type as Rcls. Both sets query that one
-    /// mapped table.
-    /// </summary>
-    public virtual DbSet<Rcl> Rfes { get; set; }
+    public virtual DbSet<Rfe> Rfes { get; set; }
     public virtual DbSet<Smm> Smms { get; set; }
     public virtual DbSet<Str> Strs { get; set; }
     public virtual DbSet<Usr> Usrs { get; set; }
