@@ -229,7 +229,7 @@ namespace Smart.Infrastructure
                                          " WHERE (uaf_fnc_cod = :p_fnccod) AND " +
                                          " (uaf_usr_login = :p_usrlogin) AND " +
                                          " (uaf_ind_acesso = 'N') AND " +
-                                         " ((:dtAgora >= uaf_dt_ini_vigencia AND :dtAgora <= uaf_dt_fim_vigencia)  OR (uaf_dt_ini_vigencia is null OR uaf_dt_fim_vigencia is null))";
+                                         " (uaf_dt_ini_vigencia is null OR :dtAgora >= uaf_dt_ini_vigencia) AND (uaf_dt_fim_vigencia is null OR :dtAgora <= uaf_dt_fim_vigencia)";
 
                         parameters = new DynamicParameters();
                         parameters.Add("p_fnccod", fnc_cod);
@@ -260,7 +260,7 @@ namespace Smart.Infrastructure
                                          " WHERE (uaf_fnc_cod = :p_fnccod) AND " +
                                          " (uaf_usr_login = :p_usrlogin) AND " +
                                          " (uaf_ind_acesso = 'S') AND " +
-                                         " ((:dtAgora >= uaf_dt_ini_vigencia AND :dtAgora <= uaf_dt_fim_vigencia)  OR (uaf_dt_ini_vigencia is null OR uaf_dt_fim_vigencia is null))";
+                                         " (uaf_dt_ini_vigencia is null OR :dtAgora >= uaf_dt_ini_vigencia) AND (uaf_dt_fim_vigencia is null OR :dtAgora <= uaf_dt_fim_vigencia)";
 
 
                         parameters = new DynamicParameters();
@@ -291,7 +291,7 @@ namespace Smart.Infrastructure
                                     " WHERE (uaf_fnc_cod = :p_fnccod) AND " +
                                     " (uaf_usr_login = :p_usrlogin) AND " +
                                     " (uaf_ind_acesso = 'S') AND " +
-                                    " ((:dtAgora >= uaf_dt_ini_vigencia AND :dtAgora <= uaf_dt_fim_vigencia)  OR (uaf_dt_ini_vigencia is null OR uaf_dt_fim_vigencia is null))";
+                                    " (uaf_dt_ini_vigencia is null OR :dtAgora >= uaf_dt_ini_vigencia) AND (uaf_dt_fim_vigencia is null OR :dtAgora <= uaf_dt_fim_vigencia)";
 
                     parameters = new DynamicParameters();
                     parameters.Add("p_fnccod", fnc_cod);
