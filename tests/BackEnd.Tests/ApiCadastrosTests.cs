@@ -512,7 +512,7 @@ public class ApiCadastrosTests : IClassFixture<SmartApiFactory>
     /// ControleDeAcessoService.BuscaPermissaoAsync: CPG_AUT is open to all, the configuration
     /// functions to group ADM, a function with no rules is open unless blocked, a group rule is met
     /// through an extra group (USG) at the rule's level or the user's own group and level, and a
-    /// personal rule (UAF) denies or grants on top.
+    /// personal rule (UAF) denies or grants on top while in force.
     /// </summary>
     [Theory]
     [InlineData("NINGUEM17", "CPG_AUT", true)]
@@ -525,6 +525,7 @@ public class ApiCadastrosTests : IClassFixture<SmartApiFactory>
     [InlineData("U17B", "F17GRP", false)]
     [InlineData("U17C", "F17GRP", false)]
     [InlineData("U17D", "F17GRP", true)]
+    [InlineData("U17E", "F17GRP", false)]
     public async Task ControleDeAcesso_RegrasDePermissao(string login, string funcao, bool autorizado)
     {
         Garantir(db => db.Grps.Any(g => g.GrpCod == "G17"), db =>
@@ -535,7 +536,7 @@ public class ApiCadastrosTests : IClassFixture<SmartApiFactory>
             db.Fncs.Add(new Fnc { FncCod = "F17GRP", FncDescr = "POR GRUPO" });
             db.Fncs.Add(new Fnc { FncCod = "CFODONTO", FncDescr = "CONFIGURACAO", FncBloq = "S" });
             db.Acss.Add(new Acs { AcsFncCod = "F17GRP", AcsGrpCod = "G17", AcsNivel = "5" });
-            foreach (var (usuario, codigo, grupo, nivel) in new[] { ("U17A", 171, "G17X", "1"), ("U17B", 172, "G17X", "1"), ("U17C", 173, "G17", "5"), ("U17D", 174, "G17", "2") })
+            foreach (var (usuario, codigo, grupo, nivel) in new[] { ("U17A", 171, "G17X", "1"), ("U17B", 172, "G17X", "1"), ("U17C", 173, "G17", "5"), ("U17D", 174, "G17", "2"), ("U17E", 175, "G17", "2") })
                 db.Usrs.Add(new Usr { UsrLogin = usuario, UsrCod = (short)codigo, UsrGrp = grupo, UsrNome = usuario, UsrNivel = nivel, UsrStatus = "A", UsrAtivoSn = true });
             foreach (var (usuario, nivel) in new[] { ("U17A", "7"), ("U17B", "3") })
                 db.Usgs.Add(new Usg
@@ -545,6 +546,7 @@ public class ApiCadastrosTests : IClassFixture<SmartApiFactory>
                 });
             db.Uafs.Add(new Uaf { UafFncCod = "F17GRP", UafUsrLogin = "U17C", UafIndAcesso = "N" });
             db.Uafs.Add(new Uaf { UafFncCod = "F17GRP", UafUsrLogin = "U17D", UafIndAcesso = "S" });
+            db.Uafs.Add(new Uaf { UafFncCod = "F17GRP", UafUsrLogin = "U17E", UafIndAcesso = "S", UafDtFimVigencia = DateTime.Now.AddDays(-1) });
         });
 
         using var json = await Json(await Cliente().GetAsync($"/ControleDeAcesso?login={login}&fncCod={funcao}"));
