@@ -602,12 +602,11 @@ namespace Smart.Database.ModelBuilderExtensions
                     .HasForeignKey(d => new { d.RclOsmSerie, d.RclOsm, d.RclSmm, d.RclTpcod, d.RclCod })
                     .HasConstraintName("rcl_smm_fk");
 
-                // The patient foreign key carries the constraint name "rcl_pk", which is also the
-                // name given to the primary key. Some providers reject two constraints with one
-                // name, so check this before generating migrations or scripts from the model.
+                // The patient foreign key is named "rcl_pac_fk", apart from the primary key's
+                // "rcl_pk", since some providers reject two constraints with one name.
                 entity.HasOne(d => d.RclPacNavigation).WithMany(p => p.Rcls)
                     .HasForeignKey(d => d.RclPac)
-                    .HasConstraintName("rcl_pk");
+                    .HasConstraintName("rcl_pac_fk");
             });
         }
     }
