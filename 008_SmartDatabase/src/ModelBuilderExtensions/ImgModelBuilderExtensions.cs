@@ -7,8 +7,7 @@ namespace Smart.Database.ModelBuilderExtensions
     public static class ImgModelBuilderExtensions
     {
         /// <summary>
-        /// Defaults tipoBinario to "image". The IMG_IMAGEM column below is hard-coded to that type
-        /// and does not read the argument.
+        /// Defaults tipoBinario to "image", the type of the IMG_IMAGEM column below.
         /// </summary>
         public static void ConfigureImg(this ModelBuilder modelBuilder) => Configure(modelBuilder, "image");
 
@@ -87,10 +86,10 @@ namespace Smart.Database.ModelBuilderExtensions
 
                 entity.Property(e => e.ImgGrSesId).HasColumnName("IMG_GR_SES_ID");
 
-                // The "image" column type stores the binary content inline.
+                // The binary type passed in ("image" by default) stores the content inline.
                 entity.Property(e => e.ImgImagem)
                     .HasColumnName("IMG_IMAGEM")
-                    .HasColumnType("image");
+                    .HasColumnType(tipoBinario);
 
                 entity.Property(e => e.ImgIndDestaque)
                     .IsUnicode(false)
