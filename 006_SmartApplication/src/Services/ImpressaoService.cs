@@ -435,8 +435,9 @@ public class ImpressaoService
     {
         Str unidade = await _recepcaoService.BuscarUnidadeSetorAsync(dtoImpressao.StrCod);
 
-        // Only a missing quote raises a readable error. The other lookups below can return null,
-        // and the dereferences that follow would then throw.
+        // Only a missing quote raises a readable error. A missing patient or professional leaves
+        // their fields blank; the other lookups below can return null, and the dereferences that
+        // follow would then throw.
         Orp orp = await _impressaoRepository.BuscarOrpPorNumAsync(dtoImpressao.orpNum!.Value)
             ?? throw new SmartErrorException("Orçamento especificado não foi encontrado");
 
@@ -444,32 +445,32 @@ public class ImpressaoService
         var cnv = await _impressaoRepository.BuscarCnvPorCodAsync(orp.OrpCnvCod);
         var usr = await _impressaoRepository.BuscarUsrPorLoginAsync(orp.OrpUsrLogin);
         var emp = await _impressaoRepository.BuscarEmpPorCodAsync(unidade.StrEmpCod!.Value);
-        var psv = await _impressaoRepository.BuscarPsvPorCodAsync(orp.OrpPsvSolic!.Value);
+        var psv = orp.OrpPsvSolic == null ? null : await _impressaoRepository.BuscarPsvPorCodAsync(orp.OrpPsvSolic.Value);
 
         // The print time and the age use the unit's local time, not the server clock.
         DateTime dateTime = await _fusoHorario.ObterHoraUnidade();
 
         // Age is the plain difference of calendar years and ignores whether the birthday has
         // passed. Someone born in December 2000 shows as 24 on a quote printed in January 2024.
-        int idade = dateTime.Year - pac.PacNasc!.Value.Year;
+        string idade = pac?.PacNasc != null ? (dateTime.Year - pac.PacNasc.Value.Year).ToString() : "";
 
         string sexo = "";
         string html = OrcamentoHtml;
-        if (pac.PacSexo == "F") sexo = "Feminino";
-        if (pac.PacSexo == "M") sexo = "Masculino";
+        if (pac?.PacSexo == "F") sexo = "Feminino";
+        if (pac?.PacSexo == "M") sexo = "Masculino";
         // Free-text values are HTML-encoded because they go straight into markup. Numbers and
         // formatted dates are inserted as they are.
-        html = html.Replace("{{pac.pac_nome}}", WebUtility.HtmlEncode(pac.PacNome));
-        html = html.Replace("{{pac.pac_Reg}}", pac.PacReg.ToString());
+        html = html.Replace("{{pac.pac_nome}}", WebUtility.HtmlEncode(pac?.PacNome));
+        html = html.Replace("{{pac.pac_Reg}}", pac?.PacReg.ToString());
         html = html.Replace("{{pac.pac_sexo}}", sexo);
-        html = html.Replace("{{pac.pac_nasc}}", pac.PacNasc.Value.ToString("dd/MM/yyyy"));
+        html = html.Replace("{{pac.pac_nasc}}", pac?.PacNasc?.ToString("dd/MM/yyyy"));
         html = html.Replace("{{cnv.cnv_nome}}", WebUtility.HtmlEncode(cnv.CnvNome));
         html = html.Replace("{{usr.usr_nome}}", WebUtility.HtmlEncode(usr.UsrNome));
         html = html.Replace("{{orp.orp_dthr}}", orp.OrpDthr.ToString());
         html = html.Replace("{{emp.emp_fone}}", WebUtility.HtmlEncode(emp.EmpFone));
         html = html.Replace("{{orp.orp_num}}", orp.OrpNum.ToString());
-        html = html.Replace("{{psv.psv_trat}}", WebUtility.HtmlEncode(psv.PsvTrat));
-        html = html.Replace("{{psv.psv_nome}}", WebUtility.HtmlEncode(psv.PsvNome));
+        html = html.Replace("{{psv.psv_trat}}", WebUtility.HtmlEncode(psv?.PsvTrat));
+        html = html.Replace("{{psv.psv_nome}}", WebUtility.HtmlEncode(psv?.PsvNome));
         html = html.Replace("{{dthr_impressao}}", dateTime.ToString());
         html = html.Replace("{{pac_idade}}", idade.ToString());
 
