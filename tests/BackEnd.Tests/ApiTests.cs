@@ -219,7 +219,7 @@ public class ApiTests : IClassFixture<SmartApiFactory>
     /// </summary>
     [Theory]
     [InlineData("POST", "/Os", "{\"osmStr\":\"ZZZ\"}", 490, "aviso", "Setor solicitante não encontrado")]
-    [InlineData("GET", "/Convenio/convenio-unidade?strCod=ZZZ", null, 491, "aviso", "Ocorreu um erro inesperado")]
+    [InlineData("GET", "/Convenio/convenio-unidade?strCod=ZZZ", null, 490, "aviso", "Setor informado não encontrado")]
     public async Task ErroNaChamada_RespondeComOCodigoDoTipoDeErro(string metodo, string url, string corpo, int status, string campo, string inicio)
     {
         var cliente = Cliente();

@@ -25,6 +25,10 @@ namespace Smart.Application.Services.Cadastros
         public async Task<DTOConvenio> BuscarConvenioUnidadeAsync(string strCod)
         {
             var entStr = await _repository.BuscarStrPorCodAsync(strCod);
+            if (entStr == null)
+            {
+                throw new SmartWarningException("Setor informado não encontrado.");
+            }
 
             // A sector with no company of its own must point to a parent sector through StrStrCod;
             // with neither, there is no company to resolve.
