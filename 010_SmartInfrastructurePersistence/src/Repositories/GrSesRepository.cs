@@ -46,7 +46,7 @@ namespace Smart.Infrastructure.Persistence.Repositories
             return await _context.GrSess
                 .AsNoTracking()
                 .Where(a => a.GrSesServerName == serverName && a.GrUsrLogin == login && a.GrSesAplCod == appName && a.GrSesStatus == "A")
-                .MinAsync(a => a.GrSesId);
+                .MinAsync(a => (int?)a.GrSesId);
         }
 
         /// <summary>
@@ -58,7 +58,7 @@ namespace Smart.Infrastructure.Persistence.Repositories
             return await _context.GrSess
                 .AsNoTracking()
                 .Where(a => a.GrUsrLogin == login && a.GrSesAplCod == appName && a.GrSesStatus == "A")
-                .MinAsync(a => a.GrSesId);
+                .MinAsync(a => (int?)a.GrSesId);
         }
 
         // SmartLibrary Expiração de Web Sessões ---------------------------------------------------
