@@ -370,14 +370,13 @@ public partial class OdontogramaRestricaoRepository : IOdontogramaRestricaoRepos
 
         if (!string.IsNullOrEmpty(listaSmk))
         {
-            // listaSmk is one string, so Contains is a substring test on its text: a procedure
-            // code counts as listed if it appears anywhere in that text. When bloquear is true,
-            // listed codes are excluded; otherwise only listed codes are counted. An empty or null
-            // list skips the procedure filter.
+            // listaSmk is one procedure code, matched whole. When bloquear is true, that code is
+            // excluded; otherwise only that code is counted. An empty or null code skips the
+            // procedure filter.
             if (bloquear)
-                query = query.Where(p => !listaSmk.Contains(p.SmkCod));
+                query = query.Where(p => p.SmkCod != listaSmk);
             else
-                query = query.Where(p => listaSmk.Contains(p.SmkCod));
+                query = query.Where(p => p.SmkCod == listaSmk);
         }
 
         if (psvCod.HasValue)
@@ -424,9 +423,9 @@ public partial class OdontogramaRestricaoRepository : IOdontogramaRestricaoRepos
         if (!string.IsNullOrEmpty(listaSmk))
         {
             if (bloquear)
-                query = query.Where(p => !listaSmk.Contains(p.SmkCod));
+                query = query.Where(p => p.SmkCod != listaSmk);
             else
-                query = query.Where(p => listaSmk.Contains(p.SmkCod));
+                query = query.Where(p => p.SmkCod == listaSmk);
         }
 
         if (psvCod.HasValue)
@@ -470,9 +469,9 @@ public partial class OdontogramaRestricaoRepository : IOdontogramaRestricaoRepos
         if (!string.IsNullOrEmpty(listaSmk))
         {
             if (bloquear)
-                query = query.Where(p => !listaSmk.Contains(p.SmkCod));
+                query = query.Where(p => p.SmkCod != listaSmk);
             else
-                query = query.Where(p => listaSmk.Contains(p.SmkCod));
+                query = query.Where(p => p.SmkCod == listaSmk);
         }
 
         if (psvCod.HasValue)
@@ -516,9 +515,9 @@ public partial class OdontogramaRestricaoRepository : IOdontogramaRestricaoRepos
         if (!string.IsNullOrEmpty(listaSmk))
         {
             if (bloquear)
-                query = query.Where(p => !listaSmk.Contains(p.SmkCod));
+                query = query.Where(p => p.SmkCod != listaSmk);
             else
-                query = query.Where(p => listaSmk.Contains(p.SmkCod));
+                query = query.Where(p => p.SmkCod == listaSmk);
         }
 
         if (psvCod.HasValue)
@@ -558,9 +557,9 @@ public partial class OdontogramaRestricaoRepository : IOdontogramaRestricaoRepos
         if (!string.IsNullOrEmpty(listaSmk))
         {
             if (bloquear)
-                query = query.Where(p => !listaSmk.Contains(p.SmkCod));
+                query = query.Where(p => p.SmkCod != listaSmk);
             else
-                query = query.Where(p => listaSmk.Contains(p.SmkCod));
+                query = query.Where(p => p.SmkCod == listaSmk);
         }
 
         if (psvCod.HasValue)
