@@ -67,6 +67,24 @@ public class ApiDocumentosTests : IClassFixture<SmartApiFactory>
         Assert.Contains(55m.ToString("N2"), texto);
     }
 
+    /// <summary>A quote prints for a patient with no birth date and without a requesting professional.</summary>
+    [Fact]
+    public async Task Impressao_Orcamento_SemNascimentoNemSolicitante()
+    {
+        Banco(db =>
+        {
+            db.Pacs.Add(new Pac { PacReg = 1302, PacNome = "JOAO SEM NASCIMENTO", PacSexo = "M", PacDreg = new DateTime(2025, 1, 1) });
+            db.Orps.Add(new Orp { OrpNum = 1302, OrpPacReg = 1302, OrpDthr = new DateTime(2026, 1, 10, 9, 0, 0), OrpCnvCod = "PAR", OrpUsrLogin = "ADMIN" });
+            return db.SaveChanges();
+        });
+
+        var resposta = await Cliente().PostAsync("/Impressao", Json(new { tipoRegistro = "ORP", orpNum = 1302, strCod = "001" }));
+
+        Assert.Equal(HttpStatusCode.OK, resposta.StatusCode);
+        using var json = JsonDocument.Parse(await resposta.Content.ReadAsStringAsync());
+        Assert.Contains("JOAO SEM NASCIMENTO", TextoDoPdf(json.RootElement.GetProperty("base64").GetString()));
+    }
+
     [Theory]
     [InlineData("XYZ", 200, "ERRO - Documento não encontrado")]
     [InlineData("ORP", 491, "Orçamento especificado não foi encontrado")]
