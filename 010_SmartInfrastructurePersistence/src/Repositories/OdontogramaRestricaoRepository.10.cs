@@ -63,12 +63,12 @@ public partial class OdontogramaRestricaoRepository : IOdontogramaRestricaoRepos
         {
             if (bloquear)
             {
-                // listaSmk is a plain string, so this is a substring test; with bloquear the
-                // listed codes are excluded and every other entry is counted.
-                query = query.Where(p => !listaSmk.Contains(p.SmkCod));
+                // listaSmk is split into whole codes; with bloquear the listed codes are
+                // excluded and every other entry is counted.
+                query = query.Where(p => !separarCodigosSmk(listaSmk).Contains(p.SmkCod));
             } else
             {
-                query = query.Where(p => listaSmk.Contains(p.SmkCod));
+                query = query.Where(p => separarCodigosSmk(listaSmk).Contains(p.SmkCod));
             }
         }
 
@@ -117,7 +117,7 @@ public partial class OdontogramaRestricaoRepository : IOdontogramaRestricaoRepos
             h =>
             h.OdontoPlano.OdontoArcadaCod == odontoArcadaCod &&
             h.OdontoPlano.DenteCod == odontoDenteCod &&
-            rtcConjuSmk.Contains(h.OdontoPlano.SmkCod) &&
+            separarCodigosSmk(rtcConjuSmk).Contains(h.OdontoPlano.SmkCod) &&
             h.Odonto.OdontoCod == odontoCod 
         )
         .Select(h => h.OdontoPlano);

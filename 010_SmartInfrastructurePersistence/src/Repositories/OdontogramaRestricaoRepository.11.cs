@@ -7,7 +7,7 @@ namespace Smart.Infrastructure.Persistence.Repositories
     public partial class OdontogramaRestricaoRepository : IOdontogramaRestricaoRepository
     {
         /// <summary>
-        /// Counts a patient's plans on one tooth whose SmkCod appears as a substring of
+        /// Counts a patient's plans on one tooth whose SmkCod is one of the codes of
         /// rtcConjuSmk, optionally kept to one PSV or to every other PSV, within an inclusive date
         /// range.
         /// </summary>
@@ -27,7 +27,7 @@ namespace Smart.Infrastructure.Persistence.Repositories
                                 on plano.OdontoCod equals odonto.OdontoCod
                             where
                                 plano.DenteCod == odontoDenteCod &&
-                                rtcConjuSmk.Contains(plano.SmkCod) &&
+                                separarCodigosSmk(rtcConjuSmk).Contains(plano.SmkCod) &&
                                 odonto.OdontoCod == odontoCod
                             select plano;
 
@@ -149,13 +149,12 @@ namespace Smart.Infrastructure.Persistence.Repositories
             // --------- SMK (no plano) ----------
             if (!string.IsNullOrEmpty(listaSmk))
             {
-                // listaSmk is one string, so Contains is a substring test on it, not a list
-                // lookup. Each plan's SmkCod counts as listed when it appears anywhere in
-                // listaSmk, and the filter is skipped entirely when listaSmk is null or empty.
+                // Each plan's SmkCod counts as listed when it is one of listaSmk's comma-separated
+                // codes, and the filter is skipped entirely when listaSmk is null or empty.
                 if (bloquear)
-                    baseQuery = baseQuery.Where(p => !listaSmk.Contains(p.SmkCod));
+                    baseQuery = baseQuery.Where(p => !separarCodigosSmk(listaSmk).Contains(p.SmkCod));
                 else
-                    baseQuery = baseQuery.Where(p => listaSmk.Contains(p.SmkCod));
+                    baseQuery = baseQuery.Where(p => separarCodigosSmk(listaSmk).Contains(p.SmkCod));
             }
 
             // --------- PSV ----------
@@ -200,7 +199,7 @@ namespace Smart.Infrastructure.Persistence.Repositories
                                 on plano.OdontoCod equals odonto.OdontoCod
                             where
                                 plano.OdontoHemiarcoCod == odontoHemiarcoCod &&
-                                rtcConjuSmk.Contains(plano.SmkCod) &&
+                                separarCodigosSmk(rtcConjuSmk).Contains(plano.SmkCod) &&
                                 odonto.OdontoCod == odontoCod
                             select plano;
 

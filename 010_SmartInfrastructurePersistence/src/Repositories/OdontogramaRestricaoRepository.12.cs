@@ -220,7 +220,7 @@ namespace Smart.Infrastructure.Persistence.Repositories
             var query = from OdontoPlano in _context.OdontoPlanos
                         join Odonto in _context.Odontos on OdontoPlano.OdontoCod equals Odonto.OdontoCod
                         where OdontoPlano.OdontoLocalCod == odontoLocalCod
-                              && rtcConjuSmk.Contains(OdontoPlano.SmkCod)
+                              && separarCodigosSmk(rtcConjuSmk).Contains(OdontoPlano.SmkCod)
                               && Odonto.OdontoCod == odontoCod
                         select OdontoPlano;
 
@@ -270,13 +270,13 @@ namespace Smart.Infrastructure.Persistence.Repositories
                         select plano;
 
             // An empty listaSmk counts every procedure in the sextant location. A non-empty list
-            // is checked by substring.
+            // is checked code by code.
             if (!string.IsNullOrEmpty(listaSmk))
             {
                 // bloquear turns the list into an exclusion list.
                 query = bloquear
-                    ? query.Where(p => !listaSmk.Contains(p.SmkCod))
-                    : query.Where(p => listaSmk.Contains(p.SmkCod));
+                    ? query.Where(p => !separarCodigosSmk(listaSmk).Contains(p.SmkCod))
+                    : query.Where(p => separarCodigosSmk(listaSmk).Contains(p.SmkCod));
             }
 
             if (psvCod.HasValue)
