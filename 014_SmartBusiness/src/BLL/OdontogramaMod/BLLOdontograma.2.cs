@@ -59,8 +59,8 @@ namespace Smart.Business.BLL.OdontogramaMod
                     where odonto.odonto_cod = @odontoCod");
 
                         // Both-arch case: a plan on arch 1 is kept only if the same chart also has
-                        // a plan on arch 2 with the same smk_cod and smk_tipo, so the row is
-                        // reported once, from its arch 1 side.
+                        // a plan on arch 2 with the same ogp_cod, so the row is reported once, from
+                        // its arch 1 side.
                         if (i == 0)
                         {
                             querySql.Append(@"
@@ -72,8 +72,7 @@ namespace Smart.Business.BLL.OdontogramaMod
                                 inner join dente as f_dente on f_odonto_dente.dente_cod = f_dente.dente_su
                             where f_odonto.odonto_cod = @odontoCod
                                 and f_dente.dente_arcada = 2
-                                and odonto_plano.smk_cod = f_odonto_plano.smk_cod
-                                and odonto_plano.smk_tipo = f_odonto_plano.smk_tipo
+                                and odonto_plano.ogp_cod = f_odonto_plano.ogp_cod
                         )");
                         }
                         else
@@ -110,7 +109,7 @@ namespace Smart.Business.BLL.OdontogramaMod
                     where odonto.odonto_cod = @odontoCod");
 
                         // For whole-arch plans the both-arches match is made on the same ogp_cod,
-                        // not on smk_cod and smk_tipo as in the tooth query.
+                        // as in the tooth query.
                         if (i == 0)
                         {
                             querySql.Append(@"
