@@ -49,15 +49,15 @@ namespace Smart.Business.BLL.OdontogramaMod
                     if (smk.Count > 0)
                         foreach (var item in smk)
                         {
-                            // A same-day record on this tooth and chart whose code fails the
-                            // item.Contains test blocks the procedure, so with "S" anything
-                            // outside the list refuses it.
+                            // A same-day record on this tooth and chart whose code is not in the
+                            // list blocks the procedure, so with "S" anything outside the list
+                            // refuses it.
                             if (Context.OdontoPlanos.Join(Context.Odontos,
                                          OdontoPlano => OdontoPlano.OdontoCod,
                                          Odonto => Odonto.OdontoCod,
                                          (OdontoPlano, Odonto) => new { OdontoPlano, Odonto })
                                      .Where(h => h.OdontoPlano.OdontoDenteCod == plano.OdontoDenteCod
-                                         && item.Contains(h.OdontoPlano.SmkCod) == false
+                                         && !smk.Contains(h.OdontoPlano.SmkCod)
                                          && h.OdontoPlano.PlanoDthrInicioExecucao >= dthrIni
                                          && h.OdontoPlano.PlanoDthrInicioExecucao <= fechaActual
                                          && h.Odonto.OdontoCod == plano.OdontoCod)
@@ -73,7 +73,7 @@ namespace Smart.Business.BLL.OdontogramaMod
                                             Odonto => Odonto.OdontoCod,
                                             (OdontoPlano, Odonto) => new { OdontoPlano, Odonto })
                                         .Where(h => h.OdontoPlano.OdontoDenteCod == plano.OdontoDenteCod
-                                            && item.Contains(h.OdontoPlano.SmkCod) == false
+                                            && !smk.Contains(h.OdontoPlano.SmkCod)
                                             && h.OdontoPlano.PlanoDthrExecucao >= dthrIni
                                             && h.OdontoPlano.PlanoDthrExecucao <= fechaActual
                                             && h.Odonto.OdontoCod == plano.OdontoCod)
@@ -94,13 +94,13 @@ namespace Smart.Business.BLL.OdontogramaMod
                         foreach (var item in smk)
                         {
                             // This is the mirror of the "S" branch: a same-day record whose code
-                            // passes the item.Contains test refuses the procedure.
+                            // is item refuses the procedure.
                             if (Context.OdontoPlanos.Join(Context.Odontos,
                                         OdontoPlano => OdontoPlano.OdontoCod,
                                         Odonto => Odonto.OdontoCod,
                                         (OdontoPlano, Odonto) => new { OdontoPlano, Odonto })
                                     .Where(h => h.OdontoPlano.OdontoDenteCod == plano.OdontoDenteCod
-                                        && item.Contains(h.OdontoPlano.SmkCod)
+                                        && item == h.OdontoPlano.SmkCod
                                         && h.Odonto.OdontoCod == plano.OdontoCod
                                         && h.OdontoPlano.PlanoDthrInicioExecucao >= dthrIni
                                         && h.OdontoPlano.PlanoDthrInicioExecucao <= fechaActual)
@@ -117,7 +117,7 @@ namespace Smart.Business.BLL.OdontogramaMod
                                             Odonto => Odonto.OdontoCod,
                                             (OdontoPlano, Odonto) => new { OdontoPlano, Odonto })
                                         .Where(h => h.OdontoPlano.OdontoDenteCod == plano.OdontoDenteCod
-                                            && item.Contains(h.OdontoPlano.SmkCod)
+                                            && item == h.OdontoPlano.SmkCod
                                             && h.Odonto.OdontoCod == plano.OdontoCod
                                             && h.OdontoPlano.PlanoDthrExecucao >= dthrIni
                                             && h.OdontoPlano.PlanoDthrExecucao <= fechaActual)

@@ -46,8 +46,8 @@ public partial class BLLRegrasOdontograma : BLL
                     // The mode is read once per group and applies to every entry in that group.
                     string SMDOdonto = RestConjunto(item.RtcConjuId);
                 
-                    // Each entry holds a set of codes in RtcConjuSmk. A plan matches when its
-                    // SmkCod is in that set, it is on the same tooth and the same odonto, and it
+                    // Each entry holds one code in RtcConjuSmk. A plan matches when its
+                    // SmkCod is that code, it is on the same tooth and the same odonto, and it
                     // falls inside today's window.
                     foreach(var x in RestConjuntaSmk)
                     {
@@ -59,7 +59,7 @@ public partial class BLLRegrasOdontograma : BLL
                             //Verifica se a restrição ocorre para quem esta em Orçamento
                             if (_context.OdontoPlanos.Join(_context.Odontos,OdontoPlano => OdontoPlano.OdontoCod, Odonto => Odonto.OdontoCod, (OdontoPlano, Odonto) => new {OdontoPlano, Odonto})
                                                     .Where(h => h.OdontoPlano.OdontoDenteCod == plano.OdontoDenteCod && 
-                                                                x.RtcConjuSmk.Contains(h.OdontoPlano.SmkCod) && 
+                                                                x.RtcConjuSmk == h.OdontoPlano.SmkCod && 
                                                                 h.OdontoPlano.PlanoDthrInicioExecucao >= DthrHjIni && 
                                                                 h.OdontoPlano.PlanoDthrInicioExecucao <= DthrHjFim && 
                                                                 h.OdontoPlano.PsvCod == psv &&
@@ -75,7 +75,7 @@ public partial class BLLRegrasOdontograma : BLL
                             //Verifica se a restrição ocorre para quem esta em Executado                            
                             if (_context.OdontoPlanos.Join(_context.Odontos,OdontoPlano => OdontoPlano.OdontoCod, Odonto => Odonto.OdontoCod, (OdontoPlano, Odonto) => new {OdontoPlano, Odonto})
                                                     .Where(h => h.OdontoPlano.OdontoDenteCod == plano.OdontoDenteCod && 
-                                                                x.RtcConjuSmk.Contains(h.OdontoPlano.SmkCod) && 
+                                                                x.RtcConjuSmk == h.OdontoPlano.SmkCod && 
                                                                 h.OdontoPlano.PlanoDthrExecucao >= DthrHjIni && 
                                                                 h.OdontoPlano.PlanoDthrExecucao <= DthrHjFim && 
                                                                 h.OdontoPlano.PsvCod == psv &&
@@ -92,7 +92,7 @@ public partial class BLLRegrasOdontograma : BLL
                             //Verifica se a restrição ocorre para quem esta em Orçamento
                             if (_context.OdontoPlanos.Join(_context.Odontos,OdontoPlano => OdontoPlano.OdontoCod, Odonto => Odonto.OdontoCod, (OdontoPlano, Odonto) => new {OdontoPlano, Odonto})
                                                     .Where(h => h.OdontoPlano.OdontoDenteCod == plano.OdontoDenteCod && 
-                                                                x.RtcConjuSmk.Contains(h.OdontoPlano.SmkCod) && 
+                                                                x.RtcConjuSmk == h.OdontoPlano.SmkCod && 
                                                                 h.OdontoPlano.PlanoDthrInicioExecucao >= DthrHjIni && 
                                                                 h.OdontoPlano.PlanoDthrInicioExecucao <= DthrHjFim &&
                                                                 h.Odonto.OdontoCod == plano.OdontoCod)
@@ -104,7 +104,7 @@ public partial class BLLRegrasOdontograma : BLL
                             //Verifica se a restrição ocorre para quem esta em Executado                            
                             if (_context.OdontoPlanos.Join(_context.Odontos,OdontoPlano => OdontoPlano.OdontoCod, Odonto => Odonto.OdontoCod, (OdontoPlano, Odonto) => new {OdontoPlano, Odonto})
                                                     .Where(h => h.OdontoPlano.OdontoDenteCod == plano.OdontoDenteCod && 
-                                                                x.RtcConjuSmk.Contains(h.OdontoPlano.SmkCod) && 
+                                                                x.RtcConjuSmk == h.OdontoPlano.SmkCod && 
                                                                 h.OdontoPlano.PlanoDthrExecucao >= DthrHjIni && 
                                                                 h.OdontoPlano.PlanoDthrExecucao <= DthrHjFim &&
                                                                 h.OdontoPlano.PsvCod != psv &&
@@ -144,7 +144,7 @@ public partial class BLLRegrasOdontograma : BLL
                             //Verifica se a restrição ocorre para quem esta em Orçamento
                             if (_context.OdontoPlanos.Join(_context.Odontos,OdontoPlano => OdontoPlano.OdontoCod, Odonto => Odonto.OdontoCod, (OdontoPlano, Odonto) => new {OdontoPlano, Odonto})
                                                     .Where(h => h.OdontoPlano.OdontoDenteCod == plano.OdontoDenteCod && 
-                                                                x.RtcConjuSmk.Contains(h.OdontoPlano.SmkCod) && 
+                                                                x.RtcConjuSmk == h.OdontoPlano.SmkCod && 
                                                                 h.OdontoPlano.PlanoDthrInicioExecucao >= DthrHjIni && 
                                                                 h.OdontoPlano.PlanoDthrInicioExecucao <= DthrHjFim && 
                                                                 h.OdontoPlano.PsvCod == psv &&
@@ -157,7 +157,7 @@ public partial class BLLRegrasOdontograma : BLL
                             //Verifica se a restrição ocorre para quem esta em Executado                            
                             if (_context.OdontoPlanos.Join(_context.Odontos,OdontoPlano => OdontoPlano.OdontoCod, Odonto => Odonto.OdontoCod, (OdontoPlano, Odonto) => new {OdontoPlano, Odonto})
                                                     .Where(h => h.OdontoPlano.OdontoDenteCod == plano.OdontoDenteCod && 
-                                                                x.RtcConjuSmk.Contains(h.OdontoPlano.SmkCod) && 
+                                                                x.RtcConjuSmk == h.OdontoPlano.SmkCod && 
                                                                 h.OdontoPlano.PlanoDthrExecucao >= DthrHjIni && 
                                                                 h.OdontoPlano.PlanoDthrExecucao <= DthrHjFim && 
                                                                 h.OdontoPlano.PsvCod == psv &&
@@ -173,7 +173,7 @@ public partial class BLLRegrasOdontograma : BLL
                             //Verifica se a restrição ocorre para quem esta em Orçamento
                             if (_context.OdontoPlanos.Join(_context.Odontos,OdontoPlano => OdontoPlano.OdontoCod, Odonto => Odonto.OdontoCod, (OdontoPlano, Odonto) => new {OdontoPlano, Odonto})
                                                     .Where(h => h.OdontoPlano.OdontoDenteCod == plano.OdontoDenteCod && 
-                                                                x.RtcConjuSmk.Contains(h.OdontoPlano.SmkCod) && 
+                                                                x.RtcConjuSmk == h.OdontoPlano.SmkCod && 
                                                                 h.OdontoPlano.PlanoDthrInicioExecucao >= DthrHjIni && 
                                                                 h.OdontoPlano.PlanoDthrInicioExecucao <= DthrHjFim &&
                                                                 h.Odonto.OdontoCod == plano.OdontoCod)
@@ -186,7 +186,7 @@ public partial class BLLRegrasOdontograma : BLL
                             //Verifica se a restrição ocorre para quem esta em Executado                            
                             if (_context.OdontoPlanos.Join(_context.Odontos,OdontoPlano => OdontoPlano.OdontoCod, Odonto => Odonto.OdontoCod, (OdontoPlano, Odonto) => new {OdontoPlano, Odonto})
                                                     .Where(h => h.OdontoPlano.OdontoDenteCod == plano.OdontoDenteCod && 
-                                                                x.RtcConjuSmk.Contains(h.OdontoPlano.SmkCod) && 
+                                                                x.RtcConjuSmk == h.OdontoPlano.SmkCod && 
                                                                 h.OdontoPlano.PlanoDthrExecucao >= DthrHjIni && 
                                                                 h.OdontoPlano.PlanoDthrExecucao <= DthrHjFim &&                                         
                                                                 h.OdontoPlano.PsvCod == psv &&
