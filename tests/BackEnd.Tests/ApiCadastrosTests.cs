@@ -182,6 +182,21 @@ public class ApiCadastrosTests : IClassFixture<SmartApiFactory>
         Assert.Equal(new[] { "EXM1104", "PDF1104" }, servicos.RootElement.EnumerateArray().Select(s => s.GetProperty("smkCod").GetString()));
     }
 
+    /// <summary>A company's services for referral include the kit it is set up with (res0110.emp_com_servico).</summary>
+    [Fact]
+    public async Task Encaminhamento_ServicosDaEmpresa_TrazemOKitDaEmpresa()
+    {
+        Garantir(db => db.Smks.Any(s => s.SmkCod == "KIT1105"), db =>
+        {
+            db.Smks.Add(new Smk { SmkTipo = "KIT", SmkCod = "KIT1105", SmkNome = "KIT 1105", SmkRot = "KIT1105", SmkStatus = "A" });
+            db.Database.ExecuteSqlRaw("INSERT INTO res0110 (emp_cod, emp_rescod, emp_com_servico) VALUES (1105, 1105, 'KIT1105')");
+        });
+
+        using var servicos = await Json(await Cliente().GetAsync("/ServicoMaterialKit/servicos-encaminhamento?empCod=1105"));
+
+        Assert.Equal(new[] { "KIT1105" }, servicos.RootElement.EnumerateArray().Select(s => s.GetProperty("smkCod").GetString()));
+    }
+
     [Fact]
     public async Task Encaminhamento_EmpresaComEmail_RecebeOAvisoMontadoDoModelo()
     {
