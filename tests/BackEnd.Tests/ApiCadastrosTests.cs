@@ -126,6 +126,37 @@ public class ApiCadastrosTests : IClassFixture<SmartApiFactory>
         Assert.Equal(JsonValueKind.Null, resultado.GetProperty("msgErro").ValueKind);
     }
 
+    /// <summary>
+    /// With a contract of kind "O" the price is the lowest column 4 among the tables of the unit's
+    /// company's addendum contracts (ctr_ss_apt); those of another company (1 here, a smaller code) don't count.
+    /// </summary>
+    [Fact]
+    public async Task ValorPadraoContrato_OutrasTabelas_SoAsDaEmpresaDaUnidade()
+    {
+        Garantir(db => db.Strs.Any(s => s.StrCod == "118"), db =>
+        {
+            var hoje = DateTime.Today;
+            db.Emps.Add(new Emp { EmpCod = 1118, EmpNomeFantasia = "EMPRESA 1118", EmpStatus = "A" });
+            db.Cnvs.Add(new Cnv { CnvCod = "C118", CnvNome = "CONVENIO 118", CnvRsoc = "CONVENIO 118", CnvTab = "TAB", CnvTabm = "TAB", CnvBase = "TAB", CnvStat = "A", CnvTipo = "P", CnvEmpCod = 1118 });
+            db.Strs.Add(new Str { StrCod = "118", StrNome = "UNIDADE 118", StrResp = 1, StrEmpCod = 1118, StrCodorg = "118", StrStatus = "A" });
+            db.Tabs.Add(new Tab { TabCod = "T118", TabNome = "TABELA 118", TabSvmm = "N", TabDelLogica = "N" });
+            db.Smks.Add(new Smk { SmkTipo = "S", SmkCod = "PRECO118", SmkNome = "PRECO 118", SmkRot = "PRECO 118" });
+            db.Pres.Add(new Pre { PreTabCod = "TAB", PreSmkTipo = "S", PreSmkCod = "PRECO118", PreUmoSigla = "R$", PreVlrP4 = 200 });
+            db.Pres.Add(new Pre { PreTabCod = "T118", PreSmkTipo = "S", PreSmkCod = "PRECO118", PreUmoSigla = "R$", PreVlrP4 = 80 });
+            db.CtrSsApts.Add(new CtrSsApt { CtrSaEmpCod = 1118, CtrSaTpTab = "P", CtrSaCodTab = "TAB", CtrSaOrdem = 1, CtrSaDthrIni = hoje.AddYears(-1), CtrSaDthrVcto = hoje.AddYears(1) });
+            db.CtrSsApts.Add(new CtrSsApt { CtrSaEmpCod = 1, CtrSaTpTab = "P", CtrSaCodTab = "T118", CtrSaOrdem = 2, CtrSaDthrIni = hoje.AddYears(-1), CtrSaDthrVcto = hoje.AddYears(1) });
+            db.ClsPacs.Add(new ClsPac { ClsPPacReg = 1118, ClsPTpGrupo = "COM", ClsPTpCod = "001", ClsPCatCod = "001", ClsPClsCod = "001" });
+            db.PacEmps.Add(new PacEmp { PacEPacReg = 1118, PacEEmpCod = 1118, PacEDtreg = hoje, PacEIndDelLogica = "S" });
+            db.CtrSss.Add(new CtrSs { CtrSEmpCod = 1118, CtrSIndServProc = "O", CtrSDtVigIni = hoje.AddYears(-1), CtrSDtVigFim = hoje.AddYears(1) });
+            db.CtrSsStrs.Add(new CtrSsStr { CtrSsEmpCod = 1118, CtrSsStrCod = "118" });
+        });
+
+        using var json = await Json(await Cliente().PostAsJsonAsync("/TabelaDePreco/valor-padrao-contrato",
+            new[] { new { pacReg = 1118, smkTpCod = "S", smkCod = "PRECO118", strCod = "118" } }));
+
+        Assert.Equal(200m, Assert.Single(json.RootElement.EnumerateArray()).GetProperty("valor").GetDecimal());
+    }
+
     [Fact]
     public async Task Encaminhamento_CriaComContadorEAtualizaSoAcrescentandoServicosNovos()
     {
