@@ -54,7 +54,7 @@ namespace Smart.Business.BLL.OdontogramaMod
                                         if ((from OdontoPlano in context.OdontoPlanos
                                              join Odonto in context.Odontos on OdontoPlano.OdontoCod equals Odonto.OdontoCod
                                              where OdontoPlano.OdontoLocalCod == plano.OdontoLocalCod
-                                             && restr.RtcConjuSmk.Contains(OdontoPlano.SmkCod)
+                                             && restr.RtcConjuSmk == OdontoPlano.SmkCod
                                              && OdontoPlano.PlanoDthrInicioExecucao >= DthrHjIni
                                              && OdontoPlano.PlanoDthrInicioExecucao <= DthrHjFim
                                              && OdontoPlano.PsvCod == psv
@@ -66,7 +66,7 @@ namespace Smart.Business.BLL.OdontogramaMod
                                         else if ((from OdontoPlano in context.OdontoPlanos
                                                   join Odonto in context.Odontos on OdontoPlano.OdontoCod equals Odonto.OdontoCod
                                                   where OdontoPlano.OdontoLocalCod == plano.OdontoLocalCod
-                                             && restr.RtcConjuSmk.Contains(OdontoPlano.SmkCod)
+                                             && restr.RtcConjuSmk == OdontoPlano.SmkCod
                                                   && OdontoPlano.PlanoDthrExecucao >= DthrHjIni
                                                   && OdontoPlano.PlanoDthrExecucao <= DthrHjFim
                                                   && OdontoPlano.PsvCod == psv
@@ -90,7 +90,7 @@ namespace Smart.Business.BLL.OdontogramaMod
                                         if ((from OdontoPlano in context.OdontoPlanos
                                              join Odonto in context.Odontos on OdontoPlano.OdontoCod equals Odonto.OdontoCod
                                              where OdontoPlano.OdontoLocalCod == plano.OdontoLocalCod
-                                             && restr.RtcConjuSmk.Contains(OdontoPlano.SmkCod)
+                                             && restr.RtcConjuSmk == OdontoPlano.SmkCod
                                              && OdontoPlano.PlanoDthrInicioExecucao >= DthrHjIni
                                              && OdontoPlano.PlanoDthrInicioExecucao <= DthrHjFim
                                              && Odonto.OdontoCod == plano.OdontoCod
@@ -101,7 +101,7 @@ namespace Smart.Business.BLL.OdontogramaMod
                                         else if ((from OdontoPlano in context.OdontoPlanos
                                                   join Odonto in context.Odontos on OdontoPlano.OdontoCod equals Odonto.OdontoCod
                                                   where OdontoPlano.OdontoLocalCod == plano.OdontoLocalCod
-                                                  && restr.RtcConjuSmk.Contains(OdontoPlano.SmkCod)
+                                                  && restr.RtcConjuSmk == OdontoPlano.SmkCod
                                                   && OdontoPlano.PlanoDthrExecucao >= DthrHjIni
                                                   && OdontoPlano.PlanoDthrExecucao <= DthrHjFim
                                                   && Odonto.OdontoCod == plano.OdontoCod
@@ -136,7 +136,7 @@ namespace Smart.Business.BLL.OdontogramaMod
                                         if ((from OdontoPlano in context.OdontoPlanos
                                              join Odonto in context.Odontos on OdontoPlano.OdontoCod equals Odonto.OdontoCod
                                              where OdontoPlano.OdontoLocalCod == plano.OdontoLocalCod
-                                             && restr.RtcConjuSmk.Contains(OdontoPlano.SmkCod)
+                                             && restr.RtcConjuSmk == OdontoPlano.SmkCod
                                              && OdontoPlano.PlanoDthrInicioExecucao >= DthrHjIni
                                              && OdontoPlano.PlanoDthrInicioExecucao <= DthrHjFim
                                              && OdontoPlano.PsvCod == psv
@@ -148,7 +148,7 @@ namespace Smart.Business.BLL.OdontogramaMod
                                         else if ((from OdontoPlano in context.OdontoPlanos
                                                   join Odonto in context.Odontos on OdontoPlano.OdontoCod equals Odonto.OdontoCod
                                                   where OdontoPlano.OdontoLocalCod == plano.OdontoLocalCod
-                                                  && restr.RtcConjuSmk.Contains(OdontoPlano.SmkCod)
+                                                  && restr.RtcConjuSmk == OdontoPlano.SmkCod
                                                   && OdontoPlano.PlanoDthrExecucao >= DthrHjIni
                                                   && OdontoPlano.PlanoDthrExecucao <= DthrHjFim
                                                   && OdontoPlano.PsvCod == psv
@@ -168,7 +168,7 @@ namespace Smart.Business.BLL.OdontogramaMod
                                         if ((from OdontoPlano in context.OdontoPlanos
                                              join Odonto in context.Odontos on OdontoPlano.OdontoCod equals Odonto.OdontoCod
                                              where OdontoPlano.OdontoLocalCod == plano.OdontoLocalCod
-                                             && restr.RtcConjuSmk.Contains(OdontoPlano.SmkCod)
+                                             && restr.RtcConjuSmk == OdontoPlano.SmkCod
                                              && OdontoPlano.PlanoDthrInicioExecucao >= DthrHjIni
                                              && OdontoPlano.PlanoDthrInicioExecucao <= DthrHjFim
                                              && Odonto.OdontoCod == plano.OdontoCod
@@ -179,7 +179,7 @@ namespace Smart.Business.BLL.OdontogramaMod
                                         else if ((from OdontoPlano in context.OdontoPlanos
                                                   join Odonto in context.Odontos on OdontoPlano.OdontoCod equals Odonto.OdontoCod
                                                   where OdontoPlano.OdontoLocalCod == plano.OdontoLocalCod
-                                                  && restr.RtcConjuSmk.Contains(OdontoPlano.SmkCod)
+                                                  && restr.RtcConjuSmk == OdontoPlano.SmkCod
                                                   && OdontoPlano.PlanoDthrExecucao >= DthrHjIni
                                                   && OdontoPlano.PlanoDthrExecucao <= DthrHjFim
                                                   && Odonto.OdontoCod == plano.OdontoCod

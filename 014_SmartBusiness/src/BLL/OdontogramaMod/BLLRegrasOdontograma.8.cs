@@ -54,7 +54,7 @@ namespace Smart.Business.BLL.OdontogramaMod
                                     // start time never match the range.
                                     if ((from OdontoPlano in db.OdontoPlanos
                                          join Odonto in db.Odontos on OdontoPlano.OdontoCod equals Odonto.OdontoCod
-                                         where OdontoPlano.OdontoArcadaCod == plano.OdontoArcadaCod && item2.RtcConjuSmk.Contains(OdontoPlano.SmkCod)
+                                         where OdontoPlano.OdontoArcadaCod == plano.OdontoArcadaCod && item2.RtcConjuSmk == OdontoPlano.SmkCod
                                          && OdontoPlano.PlanoDthrInicioExecucao >= DthrHjIni && OdontoPlano.PlanoDthrInicioExecucao <= DthrHjFim && OdontoPlano.PsvCod == Psv
                                          && Odonto.OdontoCod == plano.OdontoCod
                                          select OdontoPlano).Count() > 0)
@@ -65,7 +65,7 @@ namespace Smart.Business.BLL.OdontogramaMod
                                     // earlier day.
                                     if ((from OdontoPlano in db.OdontoPlanos
                                          join Odonto in db.Odontos on OdontoPlano.OdontoCod equals Odonto.OdontoCod
-                                         where OdontoPlano.OdontoArcadaCod == plano.OdontoArcadaCod && item2.RtcConjuSmk.Contains(OdontoPlano.SmkCod)
+                                         where OdontoPlano.OdontoArcadaCod == plano.OdontoArcadaCod && item2.RtcConjuSmk == OdontoPlano.SmkCod
                                          && OdontoPlano.PlanoDthrExecucao >= DthrHjIni && OdontoPlano.PlanoDthrExecucao <= DthrHjFim && OdontoPlano.PsvCod == Psv
                                          && Odonto.OdontoCod == plano.OdontoCod
                                          select OdontoPlano).Count() > 0)
@@ -80,7 +80,7 @@ namespace Smart.Business.BLL.OdontogramaMod
                                     // a start today by any provider blocks.
                                     if ((from OdontoPlano in db.OdontoPlanos
                                          join Odonto in db.Odontos on OdontoPlano.OdontoCod equals Odonto.OdontoCod
-                                         where OdontoPlano.OdontoArcadaCod == plano.OdontoArcadaCod && item2.RtcConjuSmk.Contains(OdontoPlano.SmkCod)
+                                         where OdontoPlano.OdontoArcadaCod == plano.OdontoArcadaCod && item2.RtcConjuSmk == OdontoPlano.SmkCod
                                          && OdontoPlano.PlanoDthrInicioExecucao >= DthrHjIni && OdontoPlano.PlanoDthrInicioExecucao <= DthrHjFim
                                          && Odonto.OdontoCod == plano.OdontoCod
                                          select OdontoPlano).Count() > 0)
@@ -89,7 +89,7 @@ namespace Smart.Business.BLL.OdontogramaMod
                                     // Execution today by any provider blocks as well.
                                     if ((from OdontoPlano in db.OdontoPlanos
                                          join Odonto in db.Odontos on OdontoPlano.OdontoCod equals Odonto.OdontoCod
-                                         where OdontoPlano.OdontoArcadaCod == plano.OdontoArcadaCod && item2.RtcConjuSmk.Contains(OdontoPlano.SmkCod)
+                                         where OdontoPlano.OdontoArcadaCod == plano.OdontoArcadaCod && item2.RtcConjuSmk == OdontoPlano.SmkCod
                                          && OdontoPlano.PlanoDthrExecucao >= DthrHjIni && OdontoPlano.PlanoDthrExecucao <= DthrHjFim
                                          && Odonto.OdontoCod == plano.OdontoCod
                                          select OdontoPlano).Count() > 0)
@@ -125,7 +125,7 @@ namespace Smart.Business.BLL.OdontogramaMod
                                     // partner's procedure codes.
                                     if ((from OdontoPlano in db.OdontoPlanos
                                          join Odonto in db.Odontos on OdontoPlano.OdontoCod equals Odonto.OdontoCod
-                                         where OdontoPlano.OdontoArcadaCod == plano.OdontoArcadaCod && item1.RtcConjuSmk.Contains(OdontoPlano.SmkCod)
+                                         where OdontoPlano.OdontoArcadaCod == plano.OdontoArcadaCod && item1.RtcConjuSmk == OdontoPlano.SmkCod
                                          && OdontoPlano.PlanoDthrInicioExecucao >= DthrHjIni && OdontoPlano.PlanoDthrInicioExecucao <= DthrHjFim && OdontoPlano.PsvCod == Psv
                                          && Odonto.OdontoCod == plano.OdontoCod
                                          select OdontoPlano).Count() > 0)
@@ -134,7 +134,7 @@ namespace Smart.Business.BLL.OdontogramaMod
                                     // Same provider and executed today.
                                     if ((from OdontoPlano in db.OdontoPlanos
                                          join Odonto in db.Odontos on OdontoPlano.OdontoCod equals Odonto.OdontoCod
-                                         where OdontoPlano.OdontoArcadaCod == plano.OdontoArcadaCod && item1.RtcConjuSmk.Contains(OdontoPlano.SmkCod)
+                                         where OdontoPlano.OdontoArcadaCod == plano.OdontoArcadaCod && item1.RtcConjuSmk == OdontoPlano.SmkCod
                                          && OdontoPlano.PlanoDthrExecucao >= DthrHjIni && OdontoPlano.PlanoDthrExecucao <= DthrHjFim && OdontoPlano.PsvCod == Psv
                                          && Odonto.OdontoCod == plano.OdontoCod
                                          select OdontoPlano).Count() > 0)
@@ -148,7 +148,7 @@ namespace Smart.Business.BLL.OdontogramaMod
                                     // Any provider and started today.
                                     if ((from OdontoPlano in db.OdontoPlanos
                                          join Odonto in db.Odontos on OdontoPlano.OdontoCod equals Odonto.OdontoCod
-                                         where OdontoPlano.OdontoArcadaCod == plano.OdontoArcadaCod && item1.RtcConjuSmk.Contains(OdontoPlano.SmkCod)
+                                         where OdontoPlano.OdontoArcadaCod == plano.OdontoArcadaCod && item1.RtcConjuSmk == OdontoPlano.SmkCod
                                          && OdontoPlano.PlanoDthrInicioExecucao >= DthrHjIni && OdontoPlano.PlanoDthrInicioExecucao <= DthrHjFim
                                          && Odonto.OdontoCod == plano.OdontoCod
                                          select OdontoPlano).Count() > 0)
@@ -157,7 +157,7 @@ namespace Smart.Business.BLL.OdontogramaMod
                                     // Any provider and executed today.
                                     if ((from OdontoPlano in db.OdontoPlanos
                                          join Odonto in db.Odontos on OdontoPlano.OdontoCod equals Odonto.OdontoCod
-                                         where OdontoPlano.OdontoArcadaCod == plano.OdontoArcadaCod && item1.RtcConjuSmk.Contains(OdontoPlano.SmkCod)
+                                         where OdontoPlano.OdontoArcadaCod == plano.OdontoArcadaCod && item1.RtcConjuSmk == OdontoPlano.SmkCod
                                          && OdontoPlano.PlanoDthrExecucao >= DthrHjIni && OdontoPlano.PlanoDthrExecucao <= DthrHjFim
                                          && Odonto.OdontoCod == plano.OdontoCod
                                          select OdontoPlano).Count() > 0)

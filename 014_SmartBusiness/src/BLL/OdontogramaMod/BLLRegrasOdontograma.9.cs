@@ -56,7 +56,7 @@ namespace Smart.Business.BLL.OdontogramaMod
                                     // the warning, so a procedure that was started but not
                                     // finished still blocks.
                                     if (db.OdontoPlanos.Join(db.Odontos, OdontoPlano => OdontoPlano.OdontoCod, Odonto => Odonto.OdontoCod, (OdontoPlano, Odonto) => new { OdontoPlano, Odonto })
-                                        .Where(h => h.OdontoPlano.OdontoHemiarcoCod == plano.OdontoHemiarcoCod && smk2.RtcConjuSmk.Contains(h.OdontoPlano.SmkCod)
+                                        .Where(h => h.OdontoPlano.OdontoHemiarcoCod == plano.OdontoHemiarcoCod && smk2.RtcConjuSmk == h.OdontoPlano.SmkCod
                                         && h.OdontoPlano.PlanoDthrInicioExecucao >= DthrHjIni && h.OdontoPlano.PlanoDthrInicioExecucao <= DthrHjFim
                                         && h.OdontoPlano.PsvCod == psv && h.Odonto.OdontoCod == plano.OdontoCod)
                                         .Select(h => h.OdontoPlano).Count() > 0)
@@ -65,7 +65,7 @@ namespace Smart.Business.BLL.OdontogramaMod
                                     }
 
                                     if (db.OdontoPlanos.Join(db.Odontos, OdontoPlano => OdontoPlano.OdontoCod, Odonto => Odonto.OdontoCod, (OdontoPlano, Odonto) => new { OdontoPlano, Odonto })
-                                        .Where(h => h.OdontoPlano.OdontoHemiarcoCod == plano.OdontoHemiarcoCod && smk2.RtcConjuSmk.Contains(h.OdontoPlano.SmkCod)
+                                        .Where(h => h.OdontoPlano.OdontoHemiarcoCod == plano.OdontoHemiarcoCod && smk2.RtcConjuSmk == h.OdontoPlano.SmkCod
                                         && h.OdontoPlano.PlanoDthrExecucao >= DthrHjIni && h.OdontoPlano.PlanoDthrExecucao <= DthrHjFim
                                         && h.OdontoPlano.PsvCod == psv && h.Odonto.OdontoCod == plano.OdontoCod)
                                         .Select(h => h.OdontoPlano).Count() > 0)
@@ -79,7 +79,7 @@ namespace Smart.Business.BLL.OdontogramaMod
                                     // the provider condition, so any provider's work on this
                                     // half-arch today blocks.
                                     if (db.OdontoPlanos.Join(db.Odontos, OdontoPlano => OdontoPlano.OdontoCod, Odonto => Odonto.OdontoCod, (OdontoPlano, Odonto) => new { OdontoPlano, Odonto })
-                                    .Where(h => h.OdontoPlano.OdontoHemiarcoCod == plano.OdontoHemiarcoCod && smk2.RtcConjuSmk.Contains(h.OdontoPlano.SmkCod)
+                                    .Where(h => h.OdontoPlano.OdontoHemiarcoCod == plano.OdontoHemiarcoCod && smk2.RtcConjuSmk == h.OdontoPlano.SmkCod
                                     && h.OdontoPlano.PlanoDthrInicioExecucao >= DthrHjIni && h.OdontoPlano.PlanoDthrInicioExecucao <= DthrHjFim
                                     && h.Odonto.OdontoCod == plano.OdontoCod)
                                     .Select(h => h.OdontoPlano).Count() > 0)
@@ -88,7 +88,7 @@ namespace Smart.Business.BLL.OdontogramaMod
                                     }
 
                                     if (db.OdontoPlanos.Join(db.Odontos, OdontoPlano => OdontoPlano.OdontoCod, Odonto => Odonto.OdontoCod, (OdontoPlano, Odonto) => new { OdontoPlano, Odonto })
-                                    .Where(h => h.OdontoPlano.OdontoHemiarcoCod == plano.OdontoHemiarcoCod && smk2.RtcConjuSmk.Contains(h.OdontoPlano.SmkCod)
+                                    .Where(h => h.OdontoPlano.OdontoHemiarcoCod == plano.OdontoHemiarcoCod && smk2.RtcConjuSmk == h.OdontoPlano.SmkCod
                                     && h.OdontoPlano.PlanoDthrExecucao >= DthrHjIni && h.OdontoPlano.PlanoDthrExecucao <= DthrHjFim
                                     && h.Odonto.OdontoCod == plano.OdontoCod)
                                     .Select(h => h.OdontoPlano).Count() > 0)
@@ -119,7 +119,7 @@ namespace Smart.Business.BLL.OdontogramaMod
                                 if (regraHemi == "M")
                                 {
                                     if (db.OdontoPlanos.Join(db.Odontos, OdontoPlano => OdontoPlano.OdontoCod, Odonto => Odonto.OdontoCod, (OdontoPlano, Odonto) => new { OdontoPlano, Odonto })
-                                        .Where(h => h.OdontoPlano.OdontoHemiarcoCod == plano.OdontoHemiarcoCod && smk1.RtcConjuSmk.Contains(h.OdontoPlano.SmkCod)
+                                        .Where(h => h.OdontoPlano.OdontoHemiarcoCod == plano.OdontoHemiarcoCod && smk1.RtcConjuSmk == h.OdontoPlano.SmkCod
                                         && h.OdontoPlano.PlanoDthrInicioExecucao >= DthrHjIni && h.OdontoPlano.PlanoDthrInicioExecucao <= DthrHjFim
                                         && h.OdontoPlano.PsvCod == psv && h.Odonto.OdontoCod == plano.OdontoCod)
                                         .Select(h => h.OdontoPlano).Count() > 0)
@@ -128,7 +128,7 @@ namespace Smart.Business.BLL.OdontogramaMod
                                     }
 
                                     if (db.OdontoPlanos.Join(db.Odontos, OdontoPlano => OdontoPlano.OdontoCod, Odonto => Odonto.OdontoCod, (OdontoPlano, Odonto) => new { OdontoPlano, Odonto })
-                                        .Where(h => h.OdontoPlano.OdontoHemiarcoCod == plano.OdontoHemiarcoCod && smk1.RtcConjuSmk.Contains(h.OdontoPlano.SmkCod)
+                                        .Where(h => h.OdontoPlano.OdontoHemiarcoCod == plano.OdontoHemiarcoCod && smk1.RtcConjuSmk == h.OdontoPlano.SmkCod
                                         && h.OdontoPlano.PlanoDthrExecucao >= DthrHjIni && h.OdontoPlano.PlanoDthrExecucao <= DthrHjFim
                                         && h.OdontoPlano.PsvCod == psv && h.Odonto.OdontoCod == plano.OdontoCod)
                                         .Select(h => h.OdontoPlano).Count() > 0)
@@ -139,7 +139,7 @@ namespace Smart.Business.BLL.OdontogramaMod
                                 else if (regraHemi == "D")
                                 {
                                     if (db.OdontoPlanos.Join(db.Odontos, OdontoPlano => OdontoPlano.OdontoCod, Odonto => Odonto.OdontoCod, (OdontoPlano, Odonto) => new { OdontoPlano, Odonto })
-                                    .Where(h => h.OdontoPlano.OdontoHemiarcoCod == plano.OdontoHemiarcoCod && smk1.RtcConjuSmk.Contains(h.OdontoPlano.SmkCod)
+                                    .Where(h => h.OdontoPlano.OdontoHemiarcoCod == plano.OdontoHemiarcoCod && smk1.RtcConjuSmk == h.OdontoPlano.SmkCod
                                     && h.OdontoPlano.PlanoDthrInicioExecucao >= DthrHjIni && h.OdontoPlano.PlanoDthrInicioExecucao <= DthrHjFim
                                     && h.Odonto.OdontoCod == plano.OdontoCod)
                                     .Select(h => h.OdontoPlano).Count() > 0)
@@ -148,7 +148,7 @@ namespace Smart.Business.BLL.OdontogramaMod
                                     }
 
                                     if (db.OdontoPlanos.Join(db.Odontos, OdontoPlano => OdontoPlano.OdontoCod, Odonto => Odonto.OdontoCod, (OdontoPlano, Odonto) => new { OdontoPlano, Odonto })
-                                    .Where(h => h.OdontoPlano.OdontoHemiarcoCod == plano.OdontoHemiarcoCod && smk1.RtcConjuSmk.Contains(h.OdontoPlano.SmkCod)
+                                    .Where(h => h.OdontoPlano.OdontoHemiarcoCod == plano.OdontoHemiarcoCod && smk1.RtcConjuSmk == h.OdontoPlano.SmkCod
                                     && h.OdontoPlano.PlanoDthrExecucao >= DthrHjIni && h.OdontoPlano.PlanoDthrExecucao <= DthrHjFim
                                     && h.Odonto.OdontoCod == plano.OdontoCod)
                                     .Select(h => h.OdontoPlano).Count() > 0)
