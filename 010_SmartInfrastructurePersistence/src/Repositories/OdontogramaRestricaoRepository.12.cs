@@ -23,7 +23,7 @@ namespace Smart.Infrastructure.Persistence.Repositories
             // A plan counts when its SmkCod is one of the comma-separated entries of rtcConjuSmk.
             // For example, with rtcConjuSmk "1020,3040", a plan with SmkCod "1020" matches and one
             // with "30" does not.
-            var smksConju = (rtcConjuSmk ?? string.Empty).Split(',', StringSplitOptions.TrimEntries | StringSplitOptions.RemoveEmptyEntries).ToList();
+            var smksConju = separarCodigosSmk(rtcConjuSmk);
             var query = from OdontoPlano in _context.OdontoPlanos
                         join Odonto in _context.Odontos on OdontoPlano.OdontoCod equals Odonto.OdontoCod
                         where OdontoPlano.OdontoHemiarcoCod == odontoHemiarcoCod
@@ -128,7 +128,7 @@ namespace Smart.Infrastructure.Persistence.Repositories
                 // When bloquear is true, the count covers plans whose code is not one of the
                 // comma-separated entries of listaSmk. Otherwise it covers plans whose code is one
                 // of them. Both cases use the same entry lookup.
-                var smksLocal = listaSmk.Split(',', StringSplitOptions.TrimEntries | StringSplitOptions.RemoveEmptyEntries).ToList();
+                var smksLocal = separarCodigosSmk(listaSmk);
                 query = bloquear
                     ? query.Where(p => !smksLocal.Contains(p.SmkCod))
                     : query.Where(p => smksLocal.Contains(p.SmkCod));
