@@ -29,8 +29,7 @@ public partial class BLLRegrasOdontograma : BLL
         // timed later today fall outside it.
         DateTime DthrHjIni = DataAgora.Date.Add(TimeSpan.Parse("00:00:00"));
         DateTime DthrHjFim = DataAgora;
-        // Reads the PsvCod of the odonto the plan belongs to. The "M" checks and the second Smk1
-        // check under "D" compare against it.
+        // Reads the PsvCod of the odonto the plan belongs to. The "M" checks compare against it.
         int psv = _context.Odontos.Where(s => s.OdontoCod == plano.OdontoCod).FirstOrDefault().OdontoPsvCod; 
 
         // An empty Smk1 skips this pass entirely. Smk2 is still checked below.
@@ -107,14 +106,9 @@ public partial class BLLRegrasOdontograma : BLL
                                                                 x.RtcConjuSmk == h.OdontoPlano.SmkCod && 
                                                                 h.OdontoPlano.PlanoDthrExecucao >= DthrHjIni && 
                                                                 h.OdontoPlano.PlanoDthrExecucao <= DthrHjFim &&
-                                                                h.OdontoPlano.PsvCod != psv &&
                                                                 h.Odonto.OdontoCod == plano.OdontoCod)
                                                     .Select(h => h.OdontoPlano).Count() > 0)
                             {  
-                                // In the Smk1 pass, the executed-today check under "D" counts only
-                                // plans whose PsvCod differs from the current odonto's psv. The
-                                // matching check in the Smk2 pass requires an equal PsvCod, so the
-                                // two passes do not select the same plans.
                                 return "Você não pode executar esse procedimento pois já foi executado um procedimento que esta em uma lista de restrição conjunta";
                             }
                         }
@@ -189,12 +183,9 @@ public partial class BLLRegrasOdontograma : BLL
                                                                 x.RtcConjuSmk == h.OdontoPlano.SmkCod && 
                                                                 h.OdontoPlano.PlanoDthrExecucao >= DthrHjIni && 
                                                                 h.OdontoPlano.PlanoDthrExecucao <= DthrHjFim &&                                         
-                                                                h.OdontoPlano.PsvCod == psv &&
                                                                 h.Odonto.OdontoCod == plano.OdontoCod)
                                                     .Select(h => h.OdontoPlano).Count() > 0)
                             {  
-                                // In this pass, the executed-today check under "D" keeps only
-                                // plans with the same PsvCod as the current odonto.
                                 return "Você não pode executar esse procedimento pois já foi executado um procedimento que esta em uma lista de restrição conjunta";
                             }
                         }
