@@ -41,9 +41,9 @@ namespace Smart.Business.BLL.Paciente
             
             var result = await db.Paciente(paciente).ToListAsync();
 
-            // A null or empty flag, or "N", gives the full view; any other value gives the short
-            // view built further below.
-            if (string.IsNullOrEmpty(paciente.buscaResumida) || paciente.buscaResumida == "N") return result.Select(item =>
+            // A null or empty flag, or "N", gives the full view built further below; any other
+            // value gives the short view.
+            if (!(string.IsNullOrEmpty(paciente.buscaResumida) || paciente.buscaResumida == "N")) return result.Select(item =>
             {
                 var pacienteFiltro = Mapper.Map<Pac, DTOPacienteFiltro>(item.Paciente);
                 pacienteFiltro.possuiImagem = item.Paciente.PacImgCodFoto > 0;
