@@ -84,8 +84,9 @@ namespace Smart.Business.BLL.Prescricao
                     ehEdicaoPsc = true;
                 }
             }
-            // An attendance record is opened only when no item carries a PscNum, so a save that
-            // mixes edits and new items reuses the record of the last edited item that was found.
+            // An attendance record is opened here only when no item carries a PscNum, so a save that
+            // mixes edits and new items reuses the record of the last edited item that was found,
+            // or opens one for the new items when no edited item was found.
             // The record is written by its own context and SaveChanges before the items, so it
             // stays even if saving the items fails.
             if (!ehEdicaoPsc)
@@ -119,9 +120,9 @@ namespace Smart.Business.BLL.Prescricao
                     {
                         // The medicine text is built from the incoming values before the
                         // missing-quantity defaults below are applied, so those defaults do not
-                        // appear in the text of an edited item. Only code and dose are copied from
-                        // psc to the stored row. The defaulted quantity goes on psc, not on
-                        // pscEdit, so it is not saved.
+                        // appear in the text of an edited item. Code and dose are copied from psc
+                        // to the stored row here; quantity and quantity unit are copied after the
+                        // defaults below.
                         var bul = _contexto.Buls.Where(x => x.BulMed == psc.PscCod).FirstOrDefault();
                         var pscTxt = obterPscTxtMedicamento(psc, bul);
 
@@ -143,6 +144,9 @@ namespace Smart.Business.BLL.Prescricao
                                 psc.PscUnidqt = bul.BulApr;
                             }
                         }
+
+                        pscEdit.PscQtd = psc.PscQtd;
+                        pscEdit.PscUnidqt = psc.PscUnidqt;
 
                         // Blank or whitespace-only values are stored as null rather than as empty
                         // strings.
@@ -209,9 +213,12 @@ namespace Smart.Business.BLL.Prescricao
                     }
                     else
                     {
-                        // apm1 is only filled when no item is an edit. If edits were present but
-                        // none matched a stored row, apm1 is still the empty Apm made at the
-                        // start.
+                        // apm1 is filled up front when no item is an edit. If edits were present
+                        // but none matched a stored row, a record is opened for the new items here.
+                        if (apm1.ApmNum == 0)
+                        {
+                            apm1 = novaAPM((int)item.PscPac, (int)item.PscHsp, (int)item.PscMed);
+                        }
                         psc.PscHsp = apm1.ApmHsp;
                         psc.PscApm = apm1.ApmNum;
                     }
