@@ -379,14 +379,38 @@ namespace Smart.Business.BLL.Prescricao
                 {
                     // Order matters: the NexoPsc header is saved first and NexoDoc and NexoReceita
                     // carry the same idPrescricao. Each step commits on its own, so if a later
-                    // step throws (for example a bad base64 PDF), the earlier rows stay and a
-                    // retry with the same id is skipped by the check above.
+                    // step throws (for example a bad base64 PDF), the Nexo rows already saved for
+                    // this id are removed before the exception is passed on, so a retry with the
+                    // same id is not skipped by the check above.
                     GravarNexoPsc(dtoReceitaMevo);
-                    GravarNexoDoc(dtoReceitaMevo);
-                    GravarNexoReceita(dtoReceitaMevo);
-                    GravarPsc(dtoReceitaMevo);
+                    try
+                    {
+                        GravarNexoDoc(dtoReceitaMevo);
+                        GravarNexoReceita(dtoReceitaMevo);
+                        GravarPsc(dtoReceitaMevo);
+                    }
+                    catch
+                    {
+                        RemoverNexoParcial(dtoReceitaMevo);
+                        throw;
+                    }
                 }
                 return dtoReceitaMevo;
+            }
+        }
+
+        private void RemoverNexoParcial(DTOReceitaMevoGravar dtoReceitaMevo)
+        {
+            using (var _pscContextFactory = this._pscContextFactory.CreateDbContext())
+            {
+                _auditoria.IniciaQuery();
+                _pscContextFactory.NexoReceitas.RemoveRange(_pscContextFactory.NexoReceitas.Where(x => x.NexoReceitaNexoPscId == dtoReceitaMevo.idPrescricao));
+                _pscContextFactory.SaveChanges();
+                _pscContextFactory.NexoDocs.RemoveRange(_pscContextFactory.NexoDocs.Where(x => x.NexoDocId == dtoReceitaMevo.idPrescricao));
+                _pscContextFactory.SaveChanges();
+                _pscContextFactory.NexoPscs.RemoveRange(_pscContextFactory.NexoPscs.Where(x => x.NexoPscId == dtoReceitaMevo.idPrescricao));
+                _pscContextFactory.SaveChanges();
+                _auditoria.RealizaAuditoria();
             }
         }
 
