@@ -10,8 +10,8 @@ namespace Smart.Business.BLL.RegistroClinico
     public partial class BLLRegistroClinico : BLL
     {
         /// <summary>
-        /// Returns up to 25 notes for one patient: the 20 oldest by ObsData from tables outside
-        /// listaTabSos, plus the 5 oldest from tables inside it. The final list is re-sorted by
+        /// Returns up to 25 notes for one patient: the 20 latest by ObsData from tables outside
+        /// listaTabSos, plus the 5 latest from tables inside it. The final list is re-sorted by
         /// ObsData, so the two groups end up interleaved.
         /// </summary>
         public async Task<List<DTORegistrosPaciente>> obterUltimosRegistrosPacienteAsync(int PacNumero)
@@ -33,17 +33,17 @@ namespace Smart.Business.BLL.RegistroClinico
 
             using (SmartDbServiceContext _smartDbServiceContext = _dbFactory.GetDatabaseFromStore<SmartDbServiceContext>(UTIL.BancoDadoUtilitario.LocalBancoEnum.service))
             {
-                // Both queries sort ascending and then take the first rows, so they return the
-                // earliest notes, not the latest.
+                // Both queries sort descending and then take the first rows, so they return the
+                // latest notes.
                 var registrosPaciente = _smartDbServiceContext.Observacaos.Where(
              p => p.PacNumero == PacNumero
                     && (!listaTabSos.Contains(p.ObsTabela))
-             ).OrderBy(o => o.ObsData).Take(20).ToList();
+             ).OrderByDescending(o => o.ObsData).Take(20).ToList();
 
                 var registrosPacienteSOS = _smartDbServiceContext.Observacaos.Where(
                     p => p.PacNumero == PacNumero
                          && (listaTabSos.Contains(p.ObsTabela))
-                    ).OrderBy(o => o.ObsData).Take(5).ToList();
+                    ).OrderByDescending(o => o.ObsData).Take(5).ToList();
                 // When the patient has no notes, both lists are empty and the method returns an
                 // empty list.
                 registrosPaciente.AddRange(registrosPacienteSOS);
