@@ -328,9 +328,9 @@ namespace Smart.Business.BLL.RegistroClinico
                 // have at least one step.
                 var menorDthr = rclFormulario.Etapas.Select(x => x.ExsDthr).Min();
                 // A signed report is set to situation "FN"; otherwise the situation is looked up
-                // from the highest step item id. Casting RclOsm and RclOsmSerie throws when they
-                // are null.
-                situacaoAtual = rcl.AssinarLaudo ? "FN" : eh.ObterSituacaoAtual(rcl.RclPac, (int)rcl.RclOsm, (short)rcl.RclOsmSerie, rclFormulario.Etapas.Select(x => x.ExsItemId).Max(), null);
+                // from the highest step item id. Without RclOsm or RclOsmSerie no situation is
+                // looked up.
+                situacaoAtual = rcl.AssinarLaudo ? "FN" : (rcl.RclOsm is null || rcl.RclOsmSerie is null) ? "" : eh.ObterSituacaoAtual(rcl.RclPac, (int)rcl.RclOsm, (short)rcl.RclOsmSerie, rclFormulario.Etapas.Select(x => x.ExsItemId).Max(), null);
             }
 
             htmlParaGravar = _htmlAgilityUtil.ConverterParaHtml(htmlParaGravar);
