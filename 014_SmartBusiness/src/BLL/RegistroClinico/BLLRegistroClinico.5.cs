@@ -160,7 +160,7 @@ public partial class BLLRegistroClinico : BLL
         var data = _fusoHorario.ObterHoraUnidade();
         string utcOffSet = _tempo.GetUtcOffset(_fusoHorario.ObterHoraUnidade());
 
-        DateTime dataUtc = data.ToUniversalTime();
+        DateTime dataUtc = DateTime.UtcNow;
 
         rcl.RclStat = registroClinico.RclStat;
 
