@@ -86,7 +86,7 @@ public partial class BLLRegistroClinico : BLL
                 {
                     Lwdw newLwdw = new Lwdw();
                     newLwdw.LwdwSmkCod = registro.Ldw.LdwSmkCod;
-                    newLwdw.LwdwSmkTipo = "S";
+                    newLwdw.LwdwSmkTipo = registro.Ldw.LdwSmkTipo;
                     newLwdw.LwdwSyntax = dwSyntax;
                     newLwdw.LwdwDthrRegistro = agora;
                     newLwdw.LwdwNum = registro.Ldw.LdwNum;
@@ -151,11 +151,11 @@ public partial class BLLRegistroClinico : BLL
 
                     if(atr != null)
                     {
-                        // `atr` is tracked by `_context`. A SaveChanges for a later layout in this
-                        // loop therefore also writes this converted AtrForm.
-                        atr.AtrForm = CompatibilidadeMascaraAngular(atr.AtrForm, atr.AtrTipo);
+                        // `atr` is tracked by `_context`. The converted mask is kept in a local,
+                        // so a SaveChanges for a later layout in this loop leaves AtrForm as is.
+                        string atrFormConvertido = CompatibilidadeMascaraAngular(atr.AtrForm, atr.AtrTipo);
                         field.atrSmk = new DTOAtributosDescritor(){
-                            atr_form = atr.AtrForm,
+                            atr_form = atrFormConvertido,
                             atr_formtab = atr.AtrFormtab,
                             atr_num = atr.AtrNum,
                             atr_rot = atr.AtrRot,
