@@ -62,7 +62,7 @@ namespace Smart.Business.BLL.RegistroClinico
 
                     // Either the record's physician or the login that auto-released it may toggle;
                     // anyone else gets a warning exception and nothing is saved.
-                    if (registro.rcl.RclMed != medicoLogado.PsvCod && registro.rcl.RclUsrLoginLibAuto != claim.Usuario)
+                    if (registro.rcl.RclMed != medicoLogado?.PsvCod && registro.rcl.RclUsrLoginLibAuto != claim.Usuario)
                     {
                         throw new SmartWarningException("Apenas o médico responsável pelo laudo pode bloquear/desbloquear o mesmo.");    
                     }
