@@ -127,6 +127,7 @@ public partial class BLLRegistroClinico : BLL
                 Smart.Database.Models.Smk smk = await context.Smks.Where(s => s.SmkCod == rcl.RclCod && s.SmkTipo == rcl.RclTpcod)!.FirstOrDefaultAsync()!;
 
                 string? RtfText;
+                string? TextoRcl = null;
                 List<Smart.Database.Models.Rcd> rcd = new();
                 if (!string.IsNullOrEmpty(rcl.RtfText))
                 {
@@ -138,9 +139,11 @@ public partial class BLLRegistroClinico : BLL
                     // Unlike the update branch, when no detail rows are parsed the converted RTF
                     // is kept instead of an empty text.
                     if (smk.SmkLd == "03")
-                        rcl.RtfText = rcl.RtfText;
+                        TextoRcl = rcl.RtfText;
                     else if (rcd.Count > 0)
-                        rcl.RtfText = CarregaTextoRclTxt(rcd);
+                        TextoRcl = CarregaTextoRclTxt(rcd);
+                    else
+                        TextoRcl = rcl.RtfText;
 
                     rcl.RclLaudoRtf = rcl.RtfText;
                 }
@@ -162,6 +165,7 @@ public partial class BLLRegistroClinico : BLL
                     RclCod = smk.SmkCod,
                     RclPac = rcl.RclPac,
                     RclLaudoRtf = rcl.RtfText,
+                    RclTxt = TextoRcl,
                     RclMed = psv == null ? 0 : psv.PsvCod,
                     RclEnviadoCspar = "N",
                     RclIndComplexidade = "N",
@@ -188,6 +192,7 @@ public partial class BLLRegistroClinico : BLL
                 _auditoria.IniciaQuery();
 
                 context.Rcls.Add(NovoRcl);
+                context.Rcds.AddRange(rcd);
 
                 await context.SaveChangesAsync();
 
