@@ -65,31 +65,31 @@ namespace Smart.Business.BLL.RegistroClinico
 
 
             // A row passes when all four date checks hold, or when it has no start date, or when
-            // the type filter is 0 or equals its type. A null bound, or an empty one with its Ref
-            // flag set, skips that check. Otherwise the text is parsed with Convert.ToDateTime and
+            // the type filter is 0 or equals its type. Only rows of the given patient are considered.
+            // A null or empty bound skips that check. Otherwise the text is parsed with Convert.ToDateTime and
             // compared by calendar date only.
-            var task = await Task.Run(() => CTX.CtxRegistroClinico.Search3(s => s.CdPaciente == cdPaciente &&
+            var task = await Task.Run(() => CTX.CtxRegistroClinico.Search3(s => s.CdPaciente == cdPaciente && (
 
-            (dtoRclFiltro.DtDe == null ||
+            (string.IsNullOrEmpty(dtoRclFiltro.DtDe) ||
             !string.IsNullOrEmpty(dtoRclFiltro.DtDe) && dtoRclFiltro.DeRef && s.DataRegistroDe >= Convert.ToDateTime(dtoRclFiltro.DtDe).Date ||
             string.IsNullOrEmpty(dtoRclFiltro.DtDe) && dtoRclFiltro.DeRef || !dtoRclFiltro.DeRef && s.DataRegistroDe >= Convert.ToDateTime(dtoRclFiltro.DtDe).Date) &&
 
-            (dtoRclFiltro.DtAte == null ||
+            (string.IsNullOrEmpty(dtoRclFiltro.DtAte) ||
             !string.IsNullOrEmpty(dtoRclFiltro.DtAte) && dtoRclFiltro.AteRef && s.DataRegistroDe <= Convert.ToDateTime(dtoRclFiltro.DtAte).Date ||
             string.IsNullOrEmpty(dtoRclFiltro.DtAte) && dtoRclFiltro.AteRef || !dtoRclFiltro.AteRef && s.DataRegistroDe <= Convert.ToDateTime(dtoRclFiltro.DtAte).Date) &&
 
-            (dtoRclFiltro.DtDe == null ||
+            (string.IsNullOrEmpty(dtoRclFiltro.DtDe) ||
             !string.IsNullOrEmpty(dtoRclFiltro.DtDe) && dtoRclFiltro.DeRef && s.DataRegistroAte >= Convert.ToDateTime(dtoRclFiltro.DtDe).Date ||
             string.IsNullOrEmpty(dtoRclFiltro.DtDe) && dtoRclFiltro.DeRef || !dtoRclFiltro.DeRef && s.DataRegistroAte >= Convert.ToDateTime(dtoRclFiltro.DtDe).Date) &&
 
-            (dtoRclFiltro.DtAte == null ||
+            (string.IsNullOrEmpty(dtoRclFiltro.DtAte) ||
             !string.IsNullOrEmpty(dtoRclFiltro.DtAte) && dtoRclFiltro.AteRef && s.DataRegistroAte <= Convert.ToDateTime(dtoRclFiltro.DtAte).Date ||
             string.IsNullOrEmpty(dtoRclFiltro.DtAte) && dtoRclFiltro.AteRef || !dtoRclFiltro.AteRef && s.DataRegistroAte <= Convert.ToDateTime(dtoRclFiltro.DtAte).Date) &&
 
             s.DataRegistroDe == null ||
 
             dtoRclFiltro.CdTipoRegistro == 0 ||
-            dtoRclFiltro.CdTipoRegistro > 0 && s.CdTipoRegistro == dtoRclFiltro.CdTipoRegistro, o => o.OrderByDescending(x => x.DataRegistroDe), null,
+            dtoRclFiltro.CdTipoRegistro > 0 && s.CdTipoRegistro == dtoRclFiltro.CdTipoRegistro), o => o.OrderByDescending(x => x.DataRegistroDe), null,
 
             x => new
             {
