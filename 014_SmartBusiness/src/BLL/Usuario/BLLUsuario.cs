@@ -72,11 +72,11 @@ namespace Smart.Business.BLL.Usuario
 
                     if (userDTO.UsrPsv.HasValue)
                     {
-                        // If no provider row matches the code, psv is null and reading PsvNome
-                        // throws.
+                        // If no provider row matches the code, psv is null and PsvNome is left
+                        // null.
                         var psv = _smartDb.Psvs.Where(p => p.PsvCod == userDTO.UsrPsv).FirstOrDefault();
 
-                        userDTO.PsvNome = psv.PsvNome;
+                        userDTO.PsvNome = psv?.PsvNome;
 
                     }
 
@@ -107,11 +107,12 @@ namespace Smart.Business.BLL.Usuario
                 }
                 if (!string.IsNullOrEmpty(grp.UsrLogin))
                 {
-                    // When no user has this login, usuario is null and the next filter throws
-                    // while the query is built.
+                    // When no user has this login, usuario is null and the next filter matches
+                    // no group.
                     var usuario = _smartDb.Usrs.Where(u => u.UsrLogin == grp.UsrLogin).FirstOrDefault();
                     
-                    grps = grps.Where(g => g.GrpCod == usuario.UsrGrp);
+                    var usrGrp = usuario?.UsrGrp;
+                    grps = grps.Where(g => g.GrpCod == usrGrp);
                 }
 
              
