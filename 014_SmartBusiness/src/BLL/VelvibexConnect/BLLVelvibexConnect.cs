@@ -277,7 +277,7 @@ namespace Smart.Business.BLL.VelvibexConnect
                                                                                 && x.RclDthr == rcl.RclDthr).FirstOrDefault();
                 // A clinical record with neither an order number nor an order series is rejected
                 // before the plan lookup.
-                if (rcl.RclOsm == null && rcl.RclOsmSerie == null)
+                if ((rcl.RclOsm == null && rcl.RclOsmSerie == null) || odontoPlanoRcl == null)
                 {
                     throw new SmartWarningException("O Registro clínico informado não possui vinculo com nenhum plano de tratamento.");
                 }
@@ -357,7 +357,7 @@ namespace Smart.Business.BLL.VelvibexConnect
                 // When the document is tied to a separate storage database, its text is read
                 // through a connection built for that database. If no matching row exists there,
                 // the text stays empty.
-                if (cdg.CdgCaxId != null && cdg.CdgCaxId > 0)
+                if (cdg?.CdgCaxId != null && cdg.CdgCaxId > 0)
                 {
                     Cax cax = _contexto.Caxes.Where(x => x.CaxId == cdg.CdgCaxId).FirstOrDefault();
                     ConexaoBanco conexaoBanco = new ConexaoBanco(cax, _infoBancoService._tipoBanco);
@@ -370,7 +370,7 @@ namespace Smart.Business.BLL.VelvibexConnect
                 }
                 else
                 {
-                    textoRcl = cdg.CdgTexto;
+                    textoRcl = cdg?.CdgTexto;
                 }
 
                 Ctf ctf = _contexto.Ctfs.Where(x => x.CtfCod == smk.SmkCtf && x.CtfTipo == odontoPlano.SmkTipo).FirstOrDefault();
