@@ -37,7 +37,7 @@ namespace Smart.Business.Service
             strCod = UtilFormatarDados.TryDecode(strCod.Trim());            
 
             if (!strCod.IsNullOrEmpty())          
-                strCod = strCod.Trim();
+                strCod = strCod.Trim().ToLower();
             
             if (_memoryCache.TryGetValue(cacheKey, out List<SetoresCache> listSetores))
             {
