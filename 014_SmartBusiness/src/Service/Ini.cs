@@ -162,9 +162,9 @@ public class Ini
     public string GetIni(DatabaseSmart database, string iniIngCod, string iniCod, string valorDefault)
     {
         var value = GetIni(database, iniIngCod, iniCod);
-        // The overload below never returns null, so an empty result comes back as "" and
-        // valorDefault is not used.
-        if (value == null)
+        // The overload below returns "" when nothing is found, so an empty result falls back to
+        // valorDefault.
+        if (string.IsNullOrEmpty(value))
         {
             return valorDefault;
         }
