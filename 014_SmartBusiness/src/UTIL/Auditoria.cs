@@ -1,5 +1,6 @@
 using System.Text.RegularExpressions;
 using System.Text;
+using System.Threading;
 using Smart.Database;
 using Smart.Database.Context;
 using Smart.Database.Models;
@@ -8,18 +9,18 @@ using Smart.Database.Models;
 namespace Smart.Business.UTIL;
 
 /// <summary>
-/// Static audit helper: it holds one unit and one set of claims for the whole process, so the last
-/// SetUnidade call decides which database and user every later audit uses.
+/// Static audit helper: it holds one unit and one set of claims per asynchronous flow, so the last
+/// SetUnidade call in that flow decides which database and user its later audits use.
 /// </summary>
 public static class Auditoria
 {
-    private static Unidade? _unidade;
-    private static ClaimsSmart? _claimsSmart;
+    private static readonly AsyncLocal<Unidade?> _unidade = new AsyncLocal<Unidade?>();
+    private static readonly AsyncLocal<ClaimsSmart?> _claimsSmart = new AsyncLocal<ClaimsSmart?>();
 
     public static void SetUnidade(Unidade unidade, ClaimsSmart claim)
     {
-        _unidade = unidade;
-        _claimsSmart = claim;
+        _unidade.Value = unidade;
+        _claimsSmart.Value = claim;
     }
 
     public static bool IniciaQuery()
@@ -42,7 +43,7 @@ public static class Auditoria
             string tipoQuery = QueryInterceptor.IdentificarTipoQuery(sql);
             // The audit context is built from the stored unit, so SetUnidade must run before this;
             // otherwise the unit passed in is null.
-            var contexto = new SmartDbAudContext(_unidade);
+            var contexto = new SmartDbAudContext(_unidade.Value);
 
             // The series is the year offset from 1900, for example 2024 gives 124. It is also the
             // counter series, so numbering restarts each year.
@@ -60,7 +61,7 @@ public static class Auditoria
                 AudSerie = serie,
                 AudNum = numero,
                 AudPadNum = 999,
-                AudUsrLogin = _claimsSmart.Usuario,
+                AudUsrLogin = _claimsSmart.Value.Usuario,
                 AudDthr = FusoHorario.ObterHoraUnidade(),
                 AudTipo = tipoQuery,
                 AudSqlsyntax = sql,
