@@ -37,10 +37,10 @@ namespace Smart.Business.UTIL
 
             // ponteiro is 1-based and indexes the character after the current one. Each
             // TrataLetra* helper edits nome at index ponteiro, which is the letter after the one
-            // being examined, and moves ponteiro by ref to skip or revisit characters. comprimento
-            // is read again on every pass, so helpers that grow the string must bump it through
-            // ref; helpers that shrink it do not.
-            for (ponteiro = 1; ponteiro < comprimento; ponteiro++)
+            // being examined, and moves ponteiro by ref to skip or revisit characters. The loop
+            // bound is nome.Length, read again on every pass, so it follows every helper that
+            // grows or shrinks the string.
+            for (ponteiro = 1; ponteiro < nome.Length; ponteiro++)
             {
                 int posicao = ponteiro - 1;
                 // For the first letter there is no predecessor, so the letter itself stands in as
@@ -169,17 +169,16 @@ namespace Smart.Business.UTIL
                 if (letra3 == " ")
                 {
 
-                    // IndexOf finds the first occurrence of letra2 anywhere in nome, not the one
-                    // after the current A. In a name such as "ANA M" the wrong letter can be
-                    // rewritten.
-                    int j = nome.IndexOf(letra2);
+                    // IndexOf finds the first A followed by letra2 and a space. Earlier matches
+                    // were rewritten on previous passes, so this is the current A.
+                    int j = nome.IndexOf("A" + letra2 + " ");
 
                     if (j >= 0)
                     {
 
                         // Replaces the nasal or O and the following space with a single "N". For
                         // example, "JOAM " becomes "JOAN".
-                        nome = nome.Substring(0, j) + "N" + nome.Substring(j + 2);
+                        nome = nome.Substring(0, j + 1) + "N" + nome.Substring(j + 3);
 
                     }
 
@@ -345,9 +344,9 @@ namespace Smart.Business.UTIL
 
         private static string TrataLetraG(string nome, string letra2, string letra3, ref int posicao, bool isVogal, bool isLetraMuda)
         {
-            // Substring(posicao + 1, 3) throws when fewer than three characters follow. A G near
-            // the end of the name can raise ArgumentOutOfRangeException.
-            if (nome.Substring(posicao + 1, 3) == "UIN")
+            // Mid returns a shorter slice when fewer than three characters follow, which never
+            // equals "UIN".
+            if (Mid(nome, posicao + 2, 3) == "UIN")
             {
                 nome = nome.Substring(0, posicao) + nome.Substring(posicao + 3);
             }
@@ -505,18 +504,17 @@ namespace Smart.Business.UTIL
 
             if ("IR-IT-".Contains(letrasProximas))
             {
-                // Remove(posicao - 1, 2) starts at the O itself and then inserts at posicao, which
-                // is now the shifted index.
-                nome = nome.Remove(posicao - 1, 2).Insert(posicao, "OU");
-                posicao -= 1;
+                // Remove(posicao - 1, 2) starts at the O itself, and "OU" is inserted at that same
+                // index.
+                nome = nome.Remove(posicao - 1, 2).Insert(posicao - 1, "OU");
             }
             else
             {
                 if (lAntepenultima)
                 {
-                    // Substring(posicao + 1, 2) throws when fewer than two characters follow
-                    // posicao + 1.
-                    letrasProximas = nome.Substring(posicao + 1, 2) + "-";
+                    // Mid returns a shorter slice, padded with spaces, when fewer than two
+                    // characters follow posicao + 1.
+                    letrasProximas = Mid(nome, posicao + 2, 2).PadRight(2) + "-";
                     if ("ES-NS-IM-IN-EN-EM-".Contains(letrasProximas))
                     {
                         nome = nome.Remove(posicao - 1, 3).Insert(posicao, "N");
@@ -524,7 +522,7 @@ namespace Smart.Business.UTIL
                     }
                 }
 
-                letrasProximas = nome.Substring(posicao + 1, 2) + "-";
+                letrasProximas = Mid(nome, posicao + 2, 2).PadRight(2) + "-";
                 if ("EIM-EIN-IEN-IEM-".Contains(letrasProximas))
                 {
                     nome = nome.Remove(posicao - 1, 4).Insert(posicao, "N");
@@ -643,7 +641,7 @@ namespace Smart.Business.UTIL
             {
                 if (!vogal)
                 {
-                    nome = nome.Remove(posicao, 1).Insert(posicao, "IS");
+                    nome = nome.Insert(posicao - 1, "I");
                     posicao -= 1;
                     comprimento += 1;
                 }
@@ -659,7 +657,7 @@ namespace Smart.Business.UTIL
                 {
                     nome = nome.Remove(posicao, 3).Insert(posicao, "X");
                 }
-                else if (nome.Substring(posicao + 2, 2) == "CH")
+                else if (Mid(nome, posicao + 3, 2) == "CH")
                 {
                     nome = nome.Remove(posicao, 4).Insert(posicao, "X");
                 }
@@ -683,9 +681,9 @@ namespace Smart.Business.UTIL
             }
             else if (letra2 == "R")
             {
-                if (letra3.Contains("EI"))
+                if (letra3 == "E" || letra3 == "I")
                 {
-                    nome = nome.Remove(posicao, 3).Insert(posicao, "TER");
+                    nome = nome.Remove(posicao - 1, 3).Insert(posicao - 1, "TER");
                     posicao -= 1;
                 }
                 else if (letra3 == "A")
@@ -704,9 +702,8 @@ namespace Smart.Business.UTIL
                 nome = nome.Remove(posicao, 2).Insert(posicao, "TI");
                 posicao += 1;
             }
-            // This check runs after the branches above and uses the flags computed before they
-            // changed nome, so it can apply on top of an earlier rewrite.
-            if (!vogal && !muda)
+            // This check runs only when none of the branches above applied.
+            else if (!vogal && !muda)
             {
                 nome = nome.Remove(posicao, 1).Insert(posicao, "TI");
                 posicao += 1;
@@ -716,15 +713,13 @@ namespace Smart.Business.UTIL
 
         private static string TrataLetraU(string nome, ref int posicao, string letra2, bool antepenultima, bool entreVC, bool muda)
         {
-            // Contains is tested against the whole pattern string, so a two-letter slice plus "-"
-            // never contains the longer pattern.
-            if (antepenultima && (nome.Substring(posicao, 2) + "-").Contains("IM-IN-EN-EM-"))
+            if (antepenultima && posicao + 3 <= nome.Length && "IM-IN-EN-EM-".Contains(nome.Substring(posicao, 2) + "-"))
             {
                 nome = nome.Remove(posicao, 3).Insert(posicao, "N");
                 posicao -= 1;
             }
 
-            if ((nome.Substring(posicao, 3) + "-").Contains("EIM-EIN-IEN-IEM-"))
+            if (posicao + 4 <= nome.Length && "EIM-EIN-IEN-IEM-".Contains(nome.Substring(posicao, 3) + "-"))
             {
                 nome = nome.Remove(posicao, 4).Insert(posicao, "N");
                 posicao -= 1;
