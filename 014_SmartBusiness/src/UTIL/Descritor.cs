@@ -48,9 +48,9 @@ public static class Descritor
 
         var parts = input.Split(['@', '#', 'Q'], StringSplitOptions.RemoveEmptyEntries);
         var desc = parts.Length > 0 ? parts[0] : string.Empty;        
-        var atr = parts.Length > 1 ? parts[1].Substring(0, 2) : string.Empty; // Pegar apenas os dois primeiros dígitos de atr
+        var atr = parts.Length > 1 ? parts[1].Substring(0, Math.Min(2, parts[1].Length)) : string.Empty; // Pegar apenas os dois primeiros dígitos de atr
         
-        return (int.Parse(desc), int.Parse(atr));
+        return (int.Parse(desc), string.IsNullOrEmpty(atr) ? 0 : int.Parse(atr));
     }
 
 }
