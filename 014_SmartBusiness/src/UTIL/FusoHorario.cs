@@ -7,16 +7,21 @@ using Smart.Database.Models;
 namespace Smart.Business.UTIL;
 
 /// <summary>
-/// Static time-zone state: one sector and one UTC offset for the whole process, overwritten by each
-/// SetSetor call.
+/// Time-zone state kept per asynchronous flow: one sector and one UTC offset for the current call chain,
+/// overwritten by each SetSetor call.
 /// </summary>
 public static class FusoHorario
 {
-    private static Unidade? _unidade = null;
-    private static ClaimsSmart? _claimsSmart = null;
+    private static readonly AsyncLocal<Unidade?> _unidadeLocal = new();
+    private static readonly AsyncLocal<ClaimsSmart?> _claimsSmartLocal = new();
+    private static readonly AsyncLocal<string?> _strCodLocal = new();
+    private static readonly AsyncLocal<int?> _utcLocal = new();
 
-    private static string? _strCod;
-    private static int? _utc;
+    private static Unidade? _unidade { get => _unidadeLocal.Value; set => _unidadeLocal.Value = value; }
+    private static ClaimsSmart? _claimsSmart { get => _claimsSmartLocal.Value; set => _claimsSmartLocal.Value = value; }
+
+    private static string? _strCod { get => _strCodLocal.Value; set => _strCodLocal.Value = value; }
+    private static int? _utc { get => _utcLocal.Value; set => _utcLocal.Value = value; }
 
     public static void SetUnidade(Unidade unidade, ClaimsSmart claim)
     {
