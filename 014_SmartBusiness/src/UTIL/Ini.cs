@@ -1,3 +1,4 @@
+using System.Threading;
 using Dapper;
 using Smart.Business.Extensao;
 using Smart.Database;
@@ -11,8 +12,10 @@ namespace Smart.Business.UTIL;
 /// </summary>
 public static class Ini
 {
-    private static Unidade? _unidade;
-    private static ClaimsSmart? _claimsSmart;
+    private static readonly AsyncLocal<Unidade?> _unidadeAtual = new();
+    private static readonly AsyncLocal<ClaimsSmart?> _claimsSmartAtual = new();
+    private static Unidade? _unidade { get => _unidadeAtual.Value; set => _unidadeAtual.Value = value; }
+    private static ClaimsSmart? _claimsSmart { get => _claimsSmartAtual.Value; set => _claimsSmartAtual.Value = value; }
 
     public static void SetUnidade(Unidade unidade, ClaimsSmart claim)
     {
@@ -114,13 +117,13 @@ public static class Ini
     }
 
     /// <summary>
-    /// The inner overload returns "" and never null when nothing is found, so valorDefault is never
-    /// returned here.
+    /// The inner overload returns "" and never null when nothing is found, so an empty result
+    /// falls back to valorDefault.
     /// </summary>
     public static string GetIni(DatabaseSmart database, string iniIngCod, string iniCod, string valorDefault)
     {
         string retorno = GetIni(database, iniIngCod, iniCod);
-        if (retorno == null)
+        if (string.IsNullOrEmpty(retorno))
             return valorDefault;
 
         return retorno;
