@@ -44,7 +44,7 @@ public static class Mapper
                         {
                             value = Convert.ChangeType(value, destinationProperty.PropertyType);
                         }
-                        catch (InvalidCastException)
+                        catch (Exception ex) when (ex is InvalidCastException or FormatException)
                         {
                             continue; // Skip property if conversion is not possible
                         }
