@@ -1,6 +1,7 @@
 using Smart.Database;
 using Smart.Database.Context;
 using Smart.Database.Models;
+using System.Threading;
 
 namespace Smart.Business.UTIL;
 
@@ -9,19 +10,20 @@ namespace Smart.Business.UTIL;
 /// </summary>
 public static class MsgCorreio
 {
-    private static Unidade? _unidade = null;
-    private static ClaimsSmart? _claimsSmart = null;
+    private static readonly AsyncLocal<Unidade?> _unidade = new();
+    private static readonly AsyncLocal<ClaimsSmart?> _claimsSmart = new();
     public static void SetUnidade(Unidade unidade, ClaimsSmart claim)
     {
-        _unidade = unidade;
-        _claimsSmart = claim;
+        _unidade.Value = unidade;
+        _claimsSmart.Value = claim;
     }
 
 
     public static void Enviar(string Assunto, string Texto, string[] Users, string [] TipoDestino,
                               string TipoEspecial, string DadoEspecial)
     {
-        var contexto = new SmartDbPedidoExameContext(_unidade);
+        var contexto = new SmartDbPedidoExameContext(_unidade.Value);
+        var claimsSmart = _claimsSmart.Value;
 
         // This call takes one MSG number and throws it away before the loop, so each send skips
         // one number.
@@ -35,10 +37,10 @@ public static class MsgCorreio
             {
                 MsgId = ContadorTabela.ObterContador("MSG", 0),
                 MsgDthr =  FusoHorario.ObterHoraUnidade(),
-                MsgRemetente =  _claimsSmart.Usuario,
+                MsgRemetente =  claimsSmart.Usuario,
                 MsgDestinatario = user,
                 MsgTexto =  Texto,
-                MsgStatus = user.Trim() == _claimsSmart.Usuario ? "L" : "E",
+                MsgStatus = user.Trim() == claimsSmart.Usuario ? "L" : "E",
                 MsgConfirmar = "S",
                 MsgEntregaAoGrupo = "S",
                 MsgTipoEspecial =  TipoEspecial,
