@@ -29,7 +29,7 @@ public static class SuperficieCorporea
                 sc = 0.0235 * Math.Pow((altura * 100), 0.42246) * Math.Pow(peso, 0.51456);
                 break;
             case "BOYD":
-                sc = 0.0003207 * (Math.Pow((altura * 100), 0.3)) * (Math.Pow((peso * 1000), (0.7097 * Math.Log10(peso * 1000))));
+                sc = 0.0003207 * (Math.Pow((altura * 100), 0.3)) * (Math.Pow((peso * 1000), (0.7285 - 0.0188 * Math.Log10(peso * 1000))));
                 break;
             default:
                 throw new ArgumentException("Método desconhecido.");
