@@ -58,7 +58,8 @@ public static class Imagens
             var picWpx = Math.Max(1, (int)Math.Round(larguraTwips * 2032.0 / 1440.0));
             var picHpx = Math.Max(1, (int)Math.Round(alturaTwips * 1439.0 / 1020.0));
 
-            return $"{{\\pict\\wmetafile8\\picw{picWpx}\\pich{picHpx}\\picwgoal{larguraTwips}\\pichgoal{alturaTwips}\\picscalex100\\picscaley100\\blipupi120 {wmfHex}}}";
+            var tipoMetafile = OperatingSystem.IsWindows() ? "\\emfblip" : "\\wmetafile8";
+            return $"{{\\pict{tipoMetafile}\\picw{picWpx}\\pich{picHpx}\\picwgoal{larguraTwips}\\pichgoal{alturaTwips}\\picscalex100\\picscaley100\\blipupi120 {wmfHex}}}";
         }
         catch
         {
