@@ -19,7 +19,7 @@ namespace Smart.Util
                 if (prop.PropertyType == typeof(string))
                 {
                     var value = prop.GetValue(obj) as string;
-                    if (value != null)
+                    if (value != null && prop.CanWrite)
                         prop.SetValue(obj, value.Trim());
                 }
                 else if (prop.PropertyType.IsClass && !prop.PropertyType.IsPrimitive && prop.PropertyType != typeof(string))
