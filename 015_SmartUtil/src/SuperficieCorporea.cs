@@ -45,7 +45,7 @@ public static class SuperficieCorporea
 				break;
 			case "BOYD":
 				// 5.  Boyd
-				result = 0.0003207 * Math.Pow(altura * 100, 0.3) * Math.Pow(peso * 1000, 0.7097 * Math.Log10(peso * 1000));
+				result = 0.0003207 * Math.Pow(altura * 100, 0.3) * Math.Pow(peso * 1000, 0.7285 - 0.0188 * Math.Log10(peso * 1000));
 				break;
 			default:
 				throw new ArgumentException("Método desconhecido.");
