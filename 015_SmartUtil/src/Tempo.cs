@@ -10,10 +10,7 @@ public class Tempo
 
 	public int CalcularMinutosDecorridos(DateTime dataHoraInicial, DateTime dataHoraFinal)
 	{
-		TimeSpan horaInicial = dataHoraInicial.TimeOfDay;
-		TimeSpan horaFinal = dataHoraFinal.TimeOfDay;
-
-		TimeSpan diferencaHoras = horaFinal - horaInicial;
+		TimeSpan diferencaHoras = dataHoraFinal - dataHoraInicial;
 
 		var minutosDecorridos = (int)(diferencaHoras.TotalSeconds / 60);
 
