@@ -370,11 +370,11 @@ public partial class OdontogramaRestricaoRepository : IOdontogramaRestricaoRepos
 
         if (!string.IsNullOrEmpty(listaSmk))
         {
-            // listaSmk is one procedure code, matched whole. When bloquear is true, that code is
-            // excluded; otherwise only that code is counted. An empty or null code skips the
-            // procedure filter.
+            // Codes are matched whole. When bloquear is true, listaSmk holds the group's codes
+            // joined by commas and each of them is excluded; otherwise it is one code and only
+            // that code is counted. An empty or null value skips the procedure filter.
             if (bloquear)
-                query = query.Where(p => p.SmkCod != listaSmk);
+                query = query.Where(p => !separarCodigosSmk(listaSmk).Contains(p.SmkCod));
             else
                 query = query.Where(p => p.SmkCod == listaSmk);
         }
@@ -423,7 +423,7 @@ public partial class OdontogramaRestricaoRepository : IOdontogramaRestricaoRepos
         if (!string.IsNullOrEmpty(listaSmk))
         {
             if (bloquear)
-                query = query.Where(p => p.SmkCod != listaSmk);
+                query = query.Where(p => !separarCodigosSmk(listaSmk).Contains(p.SmkCod));
             else
                 query = query.Where(p => p.SmkCod == listaSmk);
         }
@@ -469,7 +469,7 @@ public partial class OdontogramaRestricaoRepository : IOdontogramaRestricaoRepos
         if (!string.IsNullOrEmpty(listaSmk))
         {
             if (bloquear)
-                query = query.Where(p => p.SmkCod != listaSmk);
+                query = query.Where(p => !separarCodigosSmk(listaSmk).Contains(p.SmkCod));
             else
                 query = query.Where(p => p.SmkCod == listaSmk);
         }
@@ -515,7 +515,7 @@ public partial class OdontogramaRestricaoRepository : IOdontogramaRestricaoRepos
         if (!string.IsNullOrEmpty(listaSmk))
         {
             if (bloquear)
-                query = query.Where(p => p.SmkCod != listaSmk);
+                query = query.Where(p => !separarCodigosSmk(listaSmk).Contains(p.SmkCod));
             else
                 query = query.Where(p => p.SmkCod == listaSmk);
         }
@@ -557,7 +557,7 @@ public partial class OdontogramaRestricaoRepository : IOdontogramaRestricaoRepos
         if (!string.IsNullOrEmpty(listaSmk))
         {
             if (bloquear)
-                query = query.Where(p => p.SmkCod != listaSmk);
+                query = query.Where(p => !separarCodigosSmk(listaSmk).Contains(p.SmkCod));
             else
                 query = query.Where(p => p.SmkCod == listaSmk);
         }

@@ -109,6 +109,7 @@ public sealed class RegrasOdontogramaArcadaRestricoesService
         // An empty list for this joint id never blocks.
         if (restricoes.Count == 0) return string.Empty;
 
+        var lista = string.Join(",", restricoes.Select(x => x.RtcConjuSmk1));
         foreach (var rest in restricoes.Select(x => x.RtcConjuSmk1))
         {
             // Null or empty SMK entries in the list are skipped rather than matched.
@@ -120,10 +121,10 @@ public sealed class RegrasOdontogramaArcadaRestricoesService
                 // Each entry is counted twice, with the final flag true and then false. A plan
                 // found by either count blocks the procedure.
                 if (await _restricaoRepository.ContarPlanosArcadaConjuntoAsync(
-                        plano.OdontoCod, plano.OdontoArcadaCod, conju.RtcConjuArcada, rest,
+                        plano.OdontoCod, plano.OdontoArcadaCod, conju.RtcConjuArcada, lista,
                         true, psv, dthrIni, fechaActual, true) > 0) return "Você não pode executar esse procedimento pois já foi executado um procedimento que esta em uma lista de restrição conjunta";
                 if (await _restricaoRepository.ContarPlanosArcadaConjuntoAsync(
-                        plano.OdontoCod, plano.OdontoArcadaCod, conju.RtcConjuArcada, rest,
+                        plano.OdontoCod, plano.OdontoArcadaCod, conju.RtcConjuArcada, lista,
                         true, psv, dthrIni, fechaActual, false) > 0) return "Você não pode executar esse procedimento pois já foi executado um procedimento que esta em uma lista de restrição conjunta";
             }
             else if (conju.RtcConjuBloq == "N")
@@ -148,6 +149,7 @@ public sealed class RegrasOdontogramaArcadaRestricoesService
         var restricoes = await _restricaoRepository.BuscarArcadaConjuntoPorConjuIdAsync(conju.RtcConjuId);
         if (restricoes.Count == 0) return string.Empty;
 
+        var lista = string.Join(",", restricoes.Select(x => x.RtcConjuSmk1));
         foreach (var rest in restricoes.Select(x => x.RtcConjuSmk1))
         {
             if (string.IsNullOrEmpty(rest)) continue;
@@ -155,10 +157,10 @@ public sealed class RegrasOdontogramaArcadaRestricoesService
             {
                 // This mirrors ResConjuAMAsync, but passes null instead of the psv code.
                 if (await _restricaoRepository.ContarPlanosArcadaConjuntoAsync(
-                        plano.OdontoCod, plano.OdontoArcadaCod, conju.RtcConjuArcada, rest,
+                        plano.OdontoCod, plano.OdontoArcadaCod, conju.RtcConjuArcada, lista,
                         true, null, dthrIni, fechaActual, true) > 0) return "Você não pode executar esse procedimento pois já foi executado um procedimento que esta em uma lista de restrição conjunta";
                 if (await _restricaoRepository.ContarPlanosArcadaConjuntoAsync(
-                        plano.OdontoCod, plano.OdontoArcadaCod, conju.RtcConjuArcada, rest,
+                        plano.OdontoCod, plano.OdontoArcadaCod, conju.RtcConjuArcada, lista,
                         true, null, dthrIni, fechaActual, false) > 0) return "Você não pode executar esse procedimento pois já foi executado um procedimento que esta em uma lista de restrição conjunta";
             }
             else if (conju.RtcConjuBloq == "N")

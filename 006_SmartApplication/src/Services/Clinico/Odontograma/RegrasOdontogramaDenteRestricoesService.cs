@@ -360,6 +360,7 @@ public sealed class RegrasOdontogramaDenteRestricoesService
         // A conju with no procedures listed never blocks.
         if (smks.Count == 0) return string.Empty;
 
+        var lista = string.Join(",", smks.Select(x => x.RtcConjuSmk1));
         // Each procedure in the joint list is checked on its own. Empty codes are skipped, so a
         // list made only of blanks never blocks.
         foreach (var item in smks.Select(x => x.RtcConjuSmk1))
@@ -373,11 +374,11 @@ public sealed class RegrasOdontogramaDenteRestricoesService
                 // The final flag selects which of the two date columns is filtered. Both columns
                 // are checked, and any single match (count > 0) blocks.
                 if (await _restricaoRepository.ContarPlanosDenteConjuntoAsync(
-                        plano.OdontoCod, plano.DenteCod!.Value, item, true, psv, dthrIni, fechaActual, true) > 0)
+                        plano.OdontoCod, plano.DenteCod!.Value, lista, true, psv, dthrIni, fechaActual, true) > 0)
                     return "Você não pode executar esse procedimento pois já foi executado um procedimento que esta em uma lista de restrição conjunta";
 
                 if (await _restricaoRepository.ContarPlanosDenteConjuntoAsync(
-                        plano.OdontoCod, plano.DenteCod!.Value, item, true, psv, dthrIni, fechaActual, false) > 0)
+                        plano.OdontoCod, plano.DenteCod!.Value, lista, true, psv, dthrIni, fechaActual, false) > 0)
                     return "Você não pode executar esse procedimento pois já foi executado um procedimento que esta em uma lista de restrição conjunta";
             }
             else if (conju.RtcConjuBloq == "N")
@@ -406,6 +407,7 @@ public sealed class RegrasOdontogramaDenteRestricoesService
         var smks = await _restricaoRepository.BuscarDenteConjuntoPorConjuIdAsync(conju.RtcConjuId);
         if (smks.Count == 0) return string.Empty;
 
+        var lista = string.Join(",", smks.Select(x => x.RtcConjuSmk1));
         foreach (var item in smks.Select(x => x.RtcConjuSmk1))
         {
             if (string.IsNullOrEmpty(item)) continue;
@@ -414,11 +416,11 @@ public sealed class RegrasOdontogramaDenteRestricoesService
             {
                 // profissional: null — sem filtro de profissional
                 if (await _restricaoRepository.ContarPlanosDenteConjuntoAsync(
-                        plano.OdontoCod, plano.DenteCod!.Value, item, true, null, dthrIni, fechaActual, true) > 0)
+                        plano.OdontoCod, plano.DenteCod!.Value, lista, true, null, dthrIni, fechaActual, true) > 0)
                     return "Você não pode executar esse procedimento pois já foi executado um procedimento que esta em uma lista de restrição conjunta";
 
                 if (await _restricaoRepository.ContarPlanosDenteConjuntoAsync(
-                        plano.OdontoCod, plano.DenteCod!.Value, item, true, null, dthrIni, fechaActual, false) > 0)
+                        plano.OdontoCod, plano.DenteCod!.Value, lista, true, null, dthrIni, fechaActual, false) > 0)
                     return "Você não pode executar esse procedimento pois já foi executado um procedimento que esta em uma lista de restrição conjunta";
             }
             else if (conju.RtcConjuBloq == "N")

@@ -328,6 +328,7 @@ public sealed class RegrasOdontogramaHemiarcoRestricoesService
 			return string.Empty;
 		}
 
+		var lista = string.Join(",", conju2.Select(x => x.RtcConjuSmk1));
 		foreach (var item in conju2.Select(x => x.RtcConjuSmk1))
 		{
 			// Rows with an empty procedure code are skipped so that no count runs on an empty
@@ -342,14 +343,14 @@ public sealed class RegrasOdontogramaHemiarcoRestricoesService
 				// The final argument alternates true/false, so two separate counts are made.
 				// Either one being positive blocks the procedure.
 				var cmS = await _restricaoRepository.ContarPlanosHemiarcoConjuntoAsync(
-					plano.OdontoCod, plano.OdontoHemiarcoCod, conju.RtcConjuHemiarco, item, true, psv, dthrIni, fechaActual, true);
+					plano.OdontoCod, plano.OdontoHemiarcoCod, conju.RtcConjuHemiarco, lista, true, psv, dthrIni, fechaActual, true);
 				if (cmS > 0)
 				{
 					return "Você não pode executar esse procedimento pois já foi executado um procedimento que esta em uma lista de restrição conjunta";
 				}
 
 				var cmS2 = await _restricaoRepository.ContarPlanosHemiarcoConjuntoAsync(
-					plano.OdontoCod, plano.OdontoHemiarcoCod, conju.RtcConjuHemiarco, item, true, psv, dthrIni, fechaActual, false);
+					plano.OdontoCod, plano.OdontoHemiarcoCod, conju.RtcConjuHemiarco, lista, true, psv, dthrIni, fechaActual, false);
 				if (cmS2 > 0)
 				{
 					return "Você não pode executar esse procedimento pois já foi executado um procedimento que esta em uma lista de restrição conjunta";
@@ -391,6 +392,7 @@ public sealed class RegrasOdontogramaHemiarcoRestricoesService
 			return string.Empty;
 		}
 
+		var lista = string.Join(",", conju2.Select(x => x.RtcConjuSmk1));
 		foreach (var item in conju2.Select(x => x.RtcConjuSmk1))
 		{
 			if (string.IsNullOrEmpty(item))
@@ -401,14 +403,14 @@ public sealed class RegrasOdontogramaHemiarcoRestricoesService
 			if (conju.RtcConjuBloq == "S")
 			{
 				var cmS = await _restricaoRepository.ContarPlanosHemiarcoConjuntoAsync(
-					plano.OdontoCod, plano.OdontoHemiarcoCod, conju.RtcConjuHemiarco, item, true, null, dthrIni, fechaActual, true);
+					plano.OdontoCod, plano.OdontoHemiarcoCod, conju.RtcConjuHemiarco, lista, true, null, dthrIni, fechaActual, true);
 				if (cmS > 0)
 				{
 					return "Você não pode executar esse procedimento pois já foi executado um procedimento que esta em uma lista de restrição conjunta";
 				}
 
 				var cmS2 = await _restricaoRepository.ContarPlanosHemiarcoConjuntoAsync(
-					plano.OdontoCod, plano.OdontoHemiarcoCod, conju.RtcConjuHemiarco, item, true, null, dthrIni, fechaActual, false);
+					plano.OdontoCod, plano.OdontoHemiarcoCod, conju.RtcConjuHemiarco, lista, true, null, dthrIni, fechaActual, false);
 				if (cmS2 > 0)
 				{
 					return "Você não pode executar esse procedimento pois já foi executado um procedimento que esta em uma lista de restrição conjunta";

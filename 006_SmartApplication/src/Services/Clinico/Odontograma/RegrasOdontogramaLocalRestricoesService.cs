@@ -535,6 +535,7 @@ public sealed class RegrasOdontogramaLocalRestricoesService
             return string.Empty;
         }
 
+        var lista = string.Join(",", listaSmk.Select(x => x.RtcConjuSmk1));
         foreach (var smkCod in listaSmk.Select(x => x.RtcConjuSmk1))
         {
             // Null or empty codes in the list are skipped rather than matched.
@@ -552,7 +553,7 @@ public sealed class RegrasOdontogramaLocalRestricoesService
                 var vigencia = await _restricaoRepository.ContarPlanosLocalConjuntoAsync(
                     plano.OdontoCod,
                     plano.OdontoLocalCod,
-                    smkCod,
+                    lista,
                     true,
                     psv,
                     dthrIni,
@@ -567,7 +568,7 @@ public sealed class RegrasOdontogramaLocalRestricoesService
                 var execucao = await _restricaoRepository.ContarPlanosLocalConjuntoAsync(
                     plano.OdontoCod,
                     plano.OdontoLocalCod,
-                    smkCod,
+                    lista,
                     true,
                     psv,
                     dthrIni,
@@ -633,6 +634,7 @@ public sealed class RegrasOdontogramaLocalRestricoesService
             return string.Empty;
         }
 
+        var lista = string.Join(",", listaSmk.Select(x => x.RtcConjuSmk1));
         foreach (var smkCod in listaSmk.Select(x => x.RtcConjuSmk1))
         {
             if (string.IsNullOrEmpty(smkCod))
@@ -645,7 +647,7 @@ public sealed class RegrasOdontogramaLocalRestricoesService
                 var vigencia = await _restricaoRepository.ContarPlanosLocalConjuntoAsync(
                     plano.OdontoCod,
                     plano.OdontoLocalCod,
-                    smkCod,
+                    lista,
                     true,
                     null,
                     dthrIni,
@@ -660,7 +662,7 @@ public sealed class RegrasOdontogramaLocalRestricoesService
                 var execucao = await _restricaoRepository.ContarPlanosLocalConjuntoAsync(
                     plano.OdontoCod,
                     plano.OdontoLocalCod,
-                    smkCod,
+                    lista,
                     true,
                     null,
                     dthrIni,

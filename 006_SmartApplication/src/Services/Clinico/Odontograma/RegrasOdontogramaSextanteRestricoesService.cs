@@ -294,6 +294,7 @@ public sealed class RegrasOdontogramaSextanteRestricoesService
         // A list with no items imposes nothing.
         if (itens.Count == 0) return string.Empty;
 
+        var lista = string.Join(",", itens.Select(x => x.RtcConjuSmk1));
         foreach (var item in itens.Select(x => x.RtcConjuSmk1))
         {
             // Items without a procedure code are ignored rather than matched.
@@ -307,12 +308,12 @@ public sealed class RegrasOdontogramaSextanteRestricoesService
                 // zero for the plan to pass.
                 var contEx = await _restricaoRepository.ContarPlanosSextanteConjuntoAsync(
                     plano.OdontoCod, plano.OdontoSextanteCod, conju.RtcConjuSextante,
-                    item, true, psv, dthrIni, fechaActual, true);
+                    lista, true, psv, dthrIni, fechaActual, true);
                 if (contEx > 0) return "Você não pode executar esse procedimento pois já foi executado um procedimento que esta em uma lista de restrição conjunta";
 
                 var contAb = await _restricaoRepository.ContarPlanosSextanteConjuntoAsync(
                     plano.OdontoCod, plano.OdontoSextanteCod, conju.RtcConjuSextante,
-                    item, true, psv, dthrIni, fechaActual, false);
+                    lista, true, psv, dthrIni, fechaActual, false);
                 if (contAb > 0) return "Você não pode executar esse procedimento pois já foi executado um procedimento que esta em uma lista de restrição conjunta";
             }
             else if (conju.RtcConjuBloq == "N")
@@ -345,6 +346,7 @@ public sealed class RegrasOdontogramaSextanteRestricoesService
         var itens = await _restricaoRepository.BuscarSextanteConjuntoPorConjuIdAsync(conju.RtcConjuId);
         if (itens.Count == 0) return string.Empty;
 
+        var lista = string.Join(",", itens.Select(x => x.RtcConjuSmk1));
         foreach (var item in itens.Select(x => x.RtcConjuSmk1))
         {
             if (string.IsNullOrEmpty(item)) continue;
@@ -353,12 +355,12 @@ public sealed class RegrasOdontogramaSextanteRestricoesService
             {
                 var contEx = await _restricaoRepository.ContarPlanosSextanteConjuntoAsync(
                     plano.OdontoCod, plano.OdontoSextanteCod, conju.RtcConjuSextante,
-                    item, true, null, dthrIni, fechaActual, true);
+                    lista, true, null, dthrIni, fechaActual, true);
                 if (contEx > 0) return "Você não pode executar esse procedimento pois já foi executado um procedimento que esta em uma lista de restrição conjunta";
 
                 var contAb = await _restricaoRepository.ContarPlanosSextanteConjuntoAsync(
                     plano.OdontoCod, plano.OdontoSextanteCod, conju.RtcConjuSextante,
-                    item, true, null, dthrIni, fechaActual, false);
+                    lista, true, null, dthrIni, fechaActual, false);
                 if (contAb > 0) return "Você não pode executar esse procedimento pois já foi executado um procedimento que esta em uma lista de restrição conjunta";
             }
             else if (conju.RtcConjuBloq == "N")
