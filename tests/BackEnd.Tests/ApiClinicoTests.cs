@@ -482,6 +482,31 @@ public class ApiClinicoTests : IClassFixture<SmartApiFactory>
         Assert.Equal((1, 1), Banco(db => (db.Rcls.Count(r => r.RclPac == 6176), db.OdontoPlanoRcls.Count(l => l.RclPac == 6176))));
     }
 
+    /// <summary>
+    /// A blocking joint rule ("S") on the tooth lets its listed procedures share the day: FAV6,
+    /// listed with REST6, executed today (the seed's sector is UTC-3) does not stop REST6.
+    /// </summary>
+    [Fact]
+    public async Task Odontograma_ExecutarPlano_RestricaoConjuntaBloqueiaSoOQueNaoEstaNaLista()
+    {
+        var cliente = Cliente(Dentista);
+        cliente.DefaultRequestHeaders.Add("setorLogado", Setor);
+        NovoPaciente(6181, "LUCIA CONJUNTA", "F", 35);
+        var odontoCod = (await AbrirOdontograma(cliente, 6181)).GetProperty("odontoCod").GetInt32();
+        var plano = await GravarPlano(cliente, odontoCod, 11);
+        var feito = (await GravarPlanoEm(cliente, odontoCod, ("denteCod", 11), ("smkCod", "FAV6"))).GetProperty("planoCod").GetInt32();
+        Banco(db =>
+        {
+            db.RtcConjus.Add(new RtcConju { RtcConjuId = 6181, RtcConjuProfissional = "D", RtcConjuBloq = "S", RtcConjuAtivo = "S" });
+            foreach (var (id, smk) in new[] { (6181, "REST6"), (6182, "FAV6") })
+                db.RtcConjuSmks.Add(new RtcConjuSmk { RtcConjuSmkId = id, RtcConjuId = 6181, RtcConjuSmk1 = smk, OdontoDente = plano.GetProperty("odontoDenteCod").GetInt32(), ConjuAtivo = "S" });
+            db.OdontoPlanos.Where(p => p.PlanoCod == feito).ExecuteUpdate(s => s.SetProperty(p => p.PlanoDthrExecucao, DateTime.UtcNow.AddHours(-3).Date));
+            return db.SaveChanges();
+        });
+
+        await ExecutarPlano(cliente, plano);
+    }
+
     [Fact]
     public async Task Odontograma_Favoritos_ListaOProcedimentoGravadoParaODente()
     {
