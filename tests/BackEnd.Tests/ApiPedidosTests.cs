@@ -587,6 +587,26 @@ public class ApiPedidosTests : IClassFixture<SmartApiFactory>
             Assert.Equal(("JEJUM 77", solicitacao, "LEG77"), (achada.GetProperty("osmObs").GetString(), achada.GetProperty("osmDtSolic").GetDateTime(), achada.GetProperty("osmLegCod").GetString()));
     }
 
+    /// <summary>
+    /// A sector of type E, I or R takes an order with no stay for a patient whose second agreement
+    /// is the order's, without the outpatient check that refuses it otherwise.
+    /// </summary>
+    [Fact]
+    public async Task Os_SetorTipoESemInternacao_GravaParaOSegundoConvenioDoPaciente()
+    {
+        Gravar(db =>
+        {
+            if (db.Pacs.Any(p => p.PacReg == 7905))
+                return;
+            db.Strs.Add(new Str { StrCod = "773", StrNome = "TRATAMENTO 77", StrResp = Medico, StrEmpCod = 1, StrCodorg = "773", StrStatus = "A", StrTipoAtende = "E" });
+            db.Pacs.Add(new Pac { PacReg = 7905, PacDreg = DateTime.Today, PacNome = "PACIENTE 7905", PacSexo = "F", PacNasc = new DateTime(1990, 5, 10), PacCnv2 = "PAR" });
+        });
+
+        var gravar = await Cliente().PostAsJsonAsync("/Os", NovaOs(7905, "HEMO", setor: "773"));
+
+        Assert.Equal(HttpStatusCode.OK, gravar.StatusCode);
+    }
+
     // ---------- 10. Budgets ----------
 
     [Fact]
