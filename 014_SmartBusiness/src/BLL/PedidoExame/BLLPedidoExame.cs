@@ -122,7 +122,7 @@ namespace Smart.Business.BLL.PedidoExame
                             SmmSfat = "A",
                             SmmStr = claim.Setor,
                             SmmRep = claim.Usuario,
-                            SmmMed = psv.PsvCod,
+                            SmmMed = psv?.PsvCod,
                             SmmOsmSerie = osm.OsmSerie,
                             SmmOsm = osm.OsmNum,
                             SmmVlr = (float?)_tabelaDePreco.ObterValorPadraoContrato(_itemPedido.PexPac, exm.ExmSmkTipo, exm.ExmSmkCod).valor
@@ -179,14 +179,14 @@ namespace Smart.Business.BLL.PedidoExame
                     context.SaveChanges();
                     _auditoria.RealizaAuditoria();
 
-                    // The counter starts at zero for every call, so on an existing order new item
-                    // ids restart at 1 and are not continued from the ids already stored.
-                    int contadorItem = 0;
+                    // The counter starts at the highest item id already stored for the order, so
+                    // new item ids continue after the existing ones.
+                    int contadorItem = context.Exss.Where(p => p.ExsPexPac == _pedido.PexPac && p.ExsPexDthr == pex.PexDthr).Select(p => (int?)p.ExsItemId).Max() ?? 0;
                     foreach (var item in _pedido.exss)
                     {
                         // Items are matched by exam code only, so when several rows share the same
                         // exam code the first one found is the one that gets updated.
-                        var exs = context.Exss.FirstOrDefault(p => p.ExsPexPac == _pedido.PexPac && p.ExsPexDthr == _pedido.PexDthr && p.ExsExmCod == item.ExsExmCod);
+                        var exs = context.Exss.FirstOrDefault(p => p.ExsPexPac == _pedido.PexPac && p.ExsPexDthr == pex.PexDthr && p.ExsExmCod == item.ExsExmCod);
 
                         if (exs == null)
                         {
@@ -199,7 +199,7 @@ namespace Smart.Business.BLL.PedidoExame
 
                                 var novoExs = Mapper.Map<DTOItemExame, Exs>(item);
                                 novoExs.ExsPexPac = _pedido.PexPac;
-                                novoExs.ExsPexDthr = _pedido.PexDthr;
+                                novoExs.ExsPexDthr = pex.PexDthr;
                                 novoExs.ExsIndLiberado = "N";
                                 novoExs.ExsPedInt = item.ExsPedInt;
                                 novoExs.ExsItemId = contadorItem;
@@ -467,7 +467,7 @@ namespace Smart.Business.BLL.PedidoExame
                 {
                     var exame = context.Exms.FirstOrDefault(x => x.ExmCod == item.ExsExmCod);
 
-                    string msg = _medico.PsvApel + " solicitou em " +
+                    string msg = _medico?.PsvApel + " solicitou em " +
                       _pedido.PexDthr.ToString("dd/MM/yy") +
                                     " às " + _pedido.PexDthr.ToString("HH:mm") +
                                     " o(s) seguinte(s) exame(s) para o paciente " +
@@ -927,15 +927,14 @@ namespace Smart.Business.BLL.PedidoExame
                     context.Update(item);
                 }
 
-                // The query for the linked Gih rows runs during SaveChanges. The lines cancelled
-                // above are not saved yet at that point, so the filter SmmSfat == "C" only sees
-                // lines that were already stored as cancelled.
+                // The lines cancelled above are not saved yet when the linked Gih rows are
+                // queried, so the filter also matches the open lines being cancelled in this call.
                 var gihSmms = context.Gihs
                         .Join(context.Smms,
                             gih => new { GihOsmSerie = gih.GihOsmSerie ?? 0, GihOsmNum = gih.GihOsmNum ?? 0, GihSmmNum = gih.GihSmmNum ?? 0 },
                             smm => new { GihOsmSerie = smm.SmmOsmSerie, GihOsmNum = smm.SmmOsm, GihSmmNum = smm.SmmNum },
                             (gih, smm) => new { gih, smm })
-                        .Where(x => x.gih.GihOsmSerie == pex.PexOsmSerie && x.gih.GihOsmNum == pex.PexOsmNum && x.gih.GihSmmNum == x.smm.SmmNum && x.smm.SmmSfat == "C")
+                        .Where(x => x.gih.GihOsmSerie == pex.PexOsmSerie && x.gih.GihOsmNum == pex.PexOsmNum && x.gih.GihSmmNum == x.smm.SmmNum && (x.smm.SmmSfat == "C" || (pex.PexOsmSerie > 0 && pex.PexOsmNum > 0 && (x.smm.SmmTpcod == "S" || x.smm.SmmTpcod == "M") && (x.smm.SmmSfat == "A" || x.smm.SmmSfat == "P") && (x.smm.SmmExec == "A" || x.smm.SmmExec == "P"))))
                         .Select(x => x.gih);
                 context.Gihs.RemoveRange(gihSmms);
                 _auditoria.IniciaQuery();
