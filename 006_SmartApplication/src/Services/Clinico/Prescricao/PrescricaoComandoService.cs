@@ -234,6 +234,9 @@ public sealed class PrescricaoComandoService
             else
             {
                 pscNum++;
+                // With edits but no APM given, a new item that names no APM of its own gets one here.
+                if (apmAmostra == null && !(psc.PscApm > 0))
+                    apmAmostra = await NovaApmAsync(psc.PscPac, psc.PscHsp, aberturaApm?.PsvCodResp ?? itemDto.PscMed!.Value, receitaExterna, codIntegraNexodata, false, aberturaApm);
                 var ctx = new ContextoInsercaoPsc(
                     Apm: apmAmostra!,
                     ApmHsp: apmHsp,
