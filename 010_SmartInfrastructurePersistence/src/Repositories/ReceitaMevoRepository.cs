@@ -261,6 +261,14 @@ namespace Smart.Infrastructure.Persistence.Repositories
             await _context.NexoReceitas.AddAsync(nexoReceita);
         }
 
+        public async Task RemoverNexoAsync(int idPrescricao)
+        {
+            _context.ChangeTracker.Clear();
+            _context.NexoReceitas.RemoveRange(await _context.NexoReceitas.Where(x => x.NexoReceitaNexoPscId == idPrescricao).ToListAsync());
+            _context.NexoDocs.RemoveRange(await _context.NexoDocs.Where(x => x.NexoDocId == idPrescricao).ToListAsync());
+            _context.NexoPscs.RemoveRange(await _context.NexoPscs.Where(x => x.NexoPscId == idPrescricao).ToListAsync());
+        }
+
         /// <summary>
         /// Commits through the unit of work, not directly through this context, so every entity
         /// staged above is persisted by this single call.

@@ -35,5 +35,9 @@ public interface IReceitaMevoRepository
     Task AdicionarNexoPscAsync(NexoPsc nexoPsc);
     Task AdicionarNexoDocAsync(NexoDoc nexoDoc);
     Task AdicionarNexoReceitaAsync(NexoReceita nexoReceita);
+    /// <summary>
+    /// Drops what is still staged and stages the removal of the link, document and prescription rows of the id.
+    /// </summary>
+    Task RemoverNexoAsync(int idPrescricao);
     Task SalvarAlteracoesAsync();
 }

@@ -209,9 +209,21 @@ namespace Smart.Application.Services.Operacional
                 if (dtoReceitaMevo.tipoDocumento == "RECEITA")
                 {
                     await GravarNexoPscAsync(dtoReceitaMevo);
-                    await GravarNexoDocAsync(dtoReceitaMevo);
-                    await GravarNexoReceitaAsync(dtoReceitaMevo);
-                    await GravarPscAsync(dtoReceitaMevo);
+                    try
+                    {
+                        await GravarNexoDocAsync(dtoReceitaMevo);
+                        await GravarNexoReceitaAsync(dtoReceitaMevo);
+                        await GravarPscAsync(dtoReceitaMevo);
+                    }
+                    catch
+                    {
+                        // A later step failed (e.g. a bad base64 PDF): the rows saved for this id go, so a retry is not skipped.
+                        await _receitaMevoRepository.RemoverNexoAsync(dtoReceitaMevo.idPrescricao);
+                        await _auditoria.IniciaQuery();
+                        await _receitaMevoRepository.SalvarAlteracoesAsync();
+                        await _auditoria.RealizaAuditoria();
+                        throw;
+                    }
                 }
                 else if (dtoReceitaMevo.tipoDocumento == "ATESTADO")
                 {
