@@ -290,6 +290,21 @@ public class ApiPedidosTests : IClassFixture<SmartApiFactory>
         Assert.Equal(("N", (int?)null), (assinatura.ApmIndAss, assinatura.ApmCdgNum));
     }
 
+    /// <summary>A save with an edit whose row is gone and a new item opens an APM for the new item.</summary>
+    [Fact]
+    public async Task Prescricao_EdicaoNaoEncontradaEItemNovo_AbreApmParaOItemNovo()
+    {
+        NovoPaciente(7731, "F");
+        var novo = new { pscPac = 7731, pscHsp = 0, pscMed = Medico, pscTip = "D", pscAdp = "DIETA77", pscQtd = "1" };
+        var sumido = new { pscPac = 7731, pscHsp = 0, pscNum = 55, pscAsc = 0, pscMed = Medico, pscTip = "D", pscAdp = "DIETA77", pscQtd = "1" };
+
+        var resposta = await Cliente().PostAsJsonAsync("/Prescricao", new { itens = new object[] { sumido, novo } });
+
+        Assert.Equal(HttpStatusCode.OK, resposta.StatusCode);
+        var apm = Banco(db => db.Apms.AsNoTracking().Single(a => a.ApmPac == 7731));
+        Assert.Equal(apm.ApmNum, Banco(db => db.Pscs.AsNoTracking().Single(p => p.PscPac == 7731).PscApm));
+    }
+
     // ---------- 8. Exam orders ----------
 
     /// <summary>
