@@ -305,6 +305,26 @@ public class ApiPedidosTests : IClassFixture<SmartApiFactory>
         Assert.Equal(apm.ApmNum, Banco(db => db.Pscs.AsNoTracking().Single(p => p.PscPac == 7731).PscApm));
     }
 
+    /// <summary>An e-prescription whose PDF was not base64 is saved whole when sent again with the same id.</summary>
+    [Fact]
+    public async Task Prescricao_MevoGravarReceitaAposPdfInvalido_GravaNaNovaTentativa()
+    {
+        NovoPaciente(7732, "F");
+        object Receita(string pdf) => new
+        {
+            idPrescricao = 7732, docCertDigital = false, referenciaInterna = "REF-7732", pdfBase64 = pdf, urlModal = "http://127.0.0.1/receita",
+            pacReg = 7732, psvCod = Medico, hspNum = 0, tipoDocumento = "RECEITA",
+            medicamentos = new[] { new { idPrescricaoMedicamento = 7732, nome = "DIPIRONA", label = "DIPIRONA 500MG", posologia = "1 CP DE 6/6H", quantidade = 10, unidade = "CP" } }
+        };
+
+        Assert.False((await Cliente().PostAsJsonAsync("/Prescricao/mevo-gravar-receita", Receita("nao e base64"))).IsSuccessStatusCode);
+        var gravar = await Cliente().PostAsJsonAsync("/Prescricao/mevo-gravar-receita", Receita(Convert.ToBase64String(Encoding.ASCII.GetBytes("%PDF-1.4 receita"))));
+
+        Assert.Equal(HttpStatusCode.OK, gravar.StatusCode);
+        Assert.Equal(7732, Banco(db => db.Apms.AsNoTracking().Single(a => a.ApmPac == 7732).ApmCodIntegraNexodata));
+        Assert.True(Banco(db => db.NexoDocs.AsNoTracking().Any(d => d.NexoDocId == 7732)));
+    }
+
     // ---------- 8. Exam orders ----------
 
     /// <summary>
