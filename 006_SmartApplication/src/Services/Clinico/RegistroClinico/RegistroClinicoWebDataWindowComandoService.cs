@@ -80,7 +80,7 @@ namespace Smart.Application.Services.Clinico.RegistroClinico
                         Lwdw lwdw = new Lwdw
                         {
                             LwdwSmkCod = itemLdw.Item1.LdwSmkCod,
-                            LwdwSmkTipo = "S",
+                            LwdwSmkTipo = itemLdw.Item1.LdwSmkTipo,
                             LwdwSyntax = webDw,
                             LwdwDthrRegistro = dtAgora,
                             LwdwNum = itemLdw.Item1.LdwNum
