@@ -81,19 +81,16 @@ namespace Smart.Infrastructure.Persistence.Repositories
                 gruposQuery = gruposQuery.Where(g => g.GrpDescr.ToLower().Contains(filtro.GrpDescr.ToLower()));
             }
 
-            // When the login matches no user, this criterion is silently dropped and the other
-            // group filters still apply.
+            // When the login matches no user, no group matches either.
             if (!string.IsNullOrEmpty(filtro.UsrLogin))
             {
                 var usuario = await _context.Usrs
                             .AsNoTracking()
                             .FirstOrDefaultAsync(u => u.UsrLogin == filtro.UsrLogin);
-                if (usuario != null)
-                {
-                    // Narrows to the user's own group on top of any code or description filters,
-                    // so a conflicting GrpCod yields an empty list.
-                    gruposQuery = gruposQuery.Where(g => g.GrpCod == usuario.UsrGrp);
-                }
+                // Narrows to the user's own group on top of any code or description filters,
+                // so a conflicting GrpCod yields an empty list.
+                var usrGrp = usuario?.UsrGrp;
+                gruposQuery = gruposQuery.Where(g => g.GrpCod == usrGrp);
             }
 
             var grupos = await gruposQuery.ToListAsync();
