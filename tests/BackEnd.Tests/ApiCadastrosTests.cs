@@ -660,6 +660,14 @@ public class ApiCadastrosTests : IClassFixture<SmartApiFactory>
         Assert.Equal("ADM", Assert.Single(grupos.RootElement.EnumerateArray()).GetProperty("grpCod").GetString().Trim());
     }
 
+    [Fact]
+    public async Task Usuario_GruposDeLoginInexistente_NenhumGrupo()
+    {
+        var resposta = await Cliente().GetAsync("/Usuario/grupos?usrLogin=NINGUEM17");
+
+        Assert.Equal(HttpStatusCode.NoContent, resposta.StatusCode);
+    }
+
     // ---- helpers ----
 
     private HttpClient Cliente(string usuario = null) => _factory.Cliente(usuario ?? Admin, Unidade);
