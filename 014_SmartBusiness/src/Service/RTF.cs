@@ -41,20 +41,23 @@ namespace Smart.Business.Service
 
         /// <summary>
         /// Names recognised by BuscaCampo, searched in this order with a substring test. Some
-        /// entries repeat ("CONVENIO_EMPRESA", "MEDICO", "CRM", "CID", "CONSELHO"). A repeat never
+        /// entries repeat (for example "CONVENIO_EMPRESA", "MEDICO", "CRM", "CID", "CONSELHO"). A repeat never
         /// changes the result, because the first occurrence returns first.
         /// </summary>
         readonly List<string> campos = new List<string>
         {
+            "OBS_PACIENTE",
             "PACIENTE",
             "PESO",
             "ALTURA",
+            "IDADE_EXTENSO",
             "IDADE",
             "SEXO",
             "HOJE",
             "HOJE_CARTA",
             "AGORA",
             "IDENTIDADE",
+            "RG_ORGAO",
             "RG",
             "CPF",
             "PROFISSAO",
@@ -63,13 +66,17 @@ namespace Smart.Business.Service
             "NOME_DA_MAE",
             "NOME_DO_PAI",
             "INSTRUCAO",
+            "ENDERECO_NUM",
+            "ENDERECO",
             "END",
+            "COMPLEMENTO_EXTRA",
+            "COMPLEMENTO",
             "COMP",
             "CEP",
             "CIDADE",
             "UF",
-            "TELEFONE",
             "TELEFONE2",
+            "TELEFONE",
             "CELULAR",
             "PRONTUARIO",
             "CONVENIO",
@@ -92,6 +99,7 @@ namespace Smart.Business.Service
             "ESTADIAMENTO_ECOG",
             "SUP_CORP",
             "DT_ATEND",
+            "MEDICO_EMAIL",
             "MEDICO",
             "CRM",
             "REGISTRO",
@@ -125,9 +133,9 @@ namespace Smart.Business.Service
             "CONVENIO_EMPRESA",
             "NASC",
             "CONVENIO_EMPRESA",
-            "CID",
             "CID_COD",
             "CID_NOME",
+            "CID",
             "DT_FILA_INICIO",
             "DT_FILA_FIM",
             "INTERN_ADMISSAO",
