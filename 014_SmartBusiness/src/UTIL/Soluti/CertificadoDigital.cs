@@ -220,8 +220,8 @@ namespace Smart.Business.UTIL.Soluti
         }
 
         /// <summary>
-        /// Returns "OK" once the request is sent and the download has been started, not when the
-        /// signed file is on disk; the path from DocumentoToken is discarded.
+        /// Returns "OK" once the signed file is on disk, or "" if upload, signing or download
+        /// fails; the path from DocumentoToken is otherwise discarded.
         /// </summary>
         public async Task<string> AssinarDocumentoToken(string pdfPath)
         {
@@ -237,6 +237,7 @@ namespace Smart.Business.UTIL.Soluti
                     if (caminho.StartsWith("ERRO - ")) { return ""; }
                     var p = System.IO.Path.GetFileName(item);
                     pathFinal = await DocumentoToken(apiUrl, p, caminho);
+                    if (pathFinal == "") return "";
                 }
                 
                 return "OK";
@@ -267,12 +268,18 @@ namespace Smart.Business.UTIL.Soluti
                 ?.Attribute("TransactionId")?.Value;
 
 
-            // The status is queried once with no wait, so a transaction still in progress is not
-            // retried here.
+            // While the transaction is still in progress the status is queried again about once a
+            // second, up to 5 queries in all, as in AutorizarTokenAsync.
             string dadosValidar = validarTransactionId(transactionId);
             res = await ComunicarAsync(dadosValidar);
             
             doc = XDocument.Parse(res);
+            for (int tentativa = 1; tentativa < 5 && doc.Descendants("StatusMessage").FirstOrDefault()?.Value == "TRANSACTION_IN_PROGRESS"; tentativa++)
+            {
+                await Task.Delay(1000);
+                res = await ComunicarAsync(dadosValidar);
+                doc = XDocument.Parse(res);
+            }
 
             statusCode = doc.Descendants("StatusCode").FirstOrDefault()?.Value;
             statusMessage = doc.Descendants("StatusMessage").FirstOrDefault()?.Value;
@@ -291,16 +298,16 @@ namespace Smart.Business.UTIL.Soluti
             string secondStatusDetail = doc.Descendants("StatusDetail").Skip(1).FirstOrDefault()?.Value;
             string signature = doc.Descendants("Signature").FirstOrDefault()?.Value;
 
+            if (id == null) return "";
             string caminho = apiDownload + "/"+id;
             // Signed files always land under C:\smart\TEMP with a fresh GUID name; the folder must
             // already exist.
             string nome = $@"C:\smart\TEMP\{Guid.NewGuid()}.pdf";
 
-            // Not awaited: the caller gets the path before the file is written, and download
-            // errors are only logged to the console.
-            DownloadFileAsync(caminho, nome);
+            // Awaited: the path is returned only once the file is written, otherwise "".
+            await DownloadFileAsync(caminho, nome);
 
-            return nome;
+            return System.IO.File.Exists(nome) ? nome : "";
         }
 
 
