@@ -658,6 +658,8 @@ namespace Smart.Application.Services.Clinico
         public async Task<string> AssinarDocumento(string base64, string nomeArquivo)
         {
             var hash = await UploadAsync(base64);
+            if (hash.StartsWith("ERRO - "))
+                throw new SmartErrorException("Falha ao realizar assinatura!");
             var retornoAssinatura = await DocumentoToken(nomeArquivo, hash);
 
             if (string.IsNullOrWhiteSpace(retornoAssinatura))
@@ -785,8 +787,8 @@ namespace Smart.Application.Services.Clinico
             if (!response.IsSuccessStatusCode)
             {
                 Console.WriteLine($"Erro ao enviar PDF: {response.StatusCode} - {result}");
-                // A failed upload returns this text instead of throwing, and it is passed on as
-                // the document hash.
+                // A failed upload returns this text instead of throwing; AssinarDocumento stops on
+                // it.
                 return $"ERRO - {response.StatusCode}";
             }
 
