@@ -232,10 +232,9 @@ public partial class SyncFusion
 
             if (textoConvertido.IndexOf('@') > 0)
             {
-                // Takes a fixed 11 characters starting at '@', so the field name must have at
-                // least that many characters after it or Substring throws. Backslashes are then
-                // removed.
-                campoNome = textoConvertido.Substring(textoConvertido.IndexOf('@'), 11).Replace("\\", "");
+                // Takes up to 11 characters starting at '@', fewer when the text ends sooner.
+                // Backslashes are then removed.
+                campoNome = textoConvertido.Substring(textoConvertido.IndexOf('@'), Math.Min(11, textoConvertido.Length - textoConvertido.IndexOf('@'))).Replace("\\", "");
             }
             else
             {
@@ -271,9 +270,11 @@ public partial class SyncFusion
             else
             {
                 //Remover campos
-                int posInicial = rtf.IndexOf(campoNome);
+                int posInicial = string.IsNullOrEmpty(campoNome) ? rtf.IndexOf(textoOriginal) : rtf.IndexOf(campoNome);
 
-                int inicio = rtf.IndexOf(@"{\fldrslt", posInicial);
+                int inicio = posInicial < 0 ? -1 : rtf.IndexOf(@"{\fldrslt", posInicial);
+                if (inicio < 0)
+                    continue;
                 int fim = rtf.IndexOf("}", inicio);
                 string campo = rtf.Substring(inicio, fim - (inicio - 1));
                 string substituicaoCampo = @"{\fldrslt{ " + (valorFinal != null ? valorFinal : "") + " }";
