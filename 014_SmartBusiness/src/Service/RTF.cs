@@ -1283,17 +1283,16 @@ namespace Smart.Business.Service
         }
 
         /// <summary>
-        /// A name that starts with '@' is taken as exactly 11 characters from the first '@', with
-        /// backslashes removed afterwards. Fewer than 11 characters remaining after the '@' makes
-        /// Substring throw. An '@' at index 0 is not taken by this branch and falls through to
-        /// BuscaCampo.
+        /// A name that starts with '@' is taken as up to 11 characters from the first '@', fewer
+        /// when the text ends sooner, with backslashes removed afterwards. An '@' at index 0 is not
+        /// taken by this branch and falls through to BuscaCampo.
         /// </summary>
         private string ObterNomeCampo(string rtf)
         {
             string nomeCampo = "";
             if (rtf.IndexOf('@') > 0)
             {
-                nomeCampo = rtf.Substring(rtf.IndexOf('@'), 11).Replace("\\", "");
+                nomeCampo = rtf.Substring(rtf.IndexOf('@'), Math.Min(11, rtf.Length - rtf.IndexOf('@'))).Replace("\\", "");
             }
             else
             {

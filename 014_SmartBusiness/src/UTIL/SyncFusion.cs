@@ -314,7 +314,7 @@ public partial class SyncFusion
 
             if (textoConvertido.IndexOf('@') > 0)
             {
-                campoNome = textoConvertido.Substring(textoConvertido.IndexOf('@'), 11).Replace("\\", "");
+                campoNome = textoConvertido.Substring(textoConvertido.IndexOf('@'), Math.Min(11, textoConvertido.Length - textoConvertido.IndexOf('@'))).Replace("\\", "");
             }
             else
             {
