@@ -371,6 +371,38 @@ public class ApiDocumentosTests : IClassFixture<SmartApiFactory>
         Assert.Equal((cdg.CdgSerie, cdg.CdgNum), (apm.ApmCdgSerie, apm.ApmCdgNum));
     }
 
+    /// <summary>
+    /// assinar-laudo with the cloud certificate: once the token is released, an upload the REST
+    /// address refuses stops the signing with its own error instead of sending the error text on
+    /// as the document's hash.
+    /// </summary>
+    [Fact]
+    public async Task CertificarDigital_UploadRecusado_ParaSemPedirAssinatura()
+    {
+        const int prestador = 1405;
+        const string cpf = "39053344705";
+        using var servidorCertificado = new ServidorCertificadoNuvem(Maquina.PortaLivre(), new Dictionary<string, string> { [cpf] = "445566" });
+        using var servidorRecusa = new ServidorLicencaDitado(Maquina.PortaLivre());
+        Banco(db =>
+        {
+            db.Psvs.Add(new Psv { PsvCod = prestador, PsvNome = "DR NUVEM", PsvCpf = cpf });
+            db.CertPsvs.Add(new CertPsv { CertPsvPsvCod = prestador, CertPsvCertId = 3, CertPsvAtivo = "S" });
+            db.Apms.Add(new Apm { ApmPac = Paciente, ApmHsp = 1, ApmNum = 16, ApmMed = prestador, ApmDthr = new DateTime(2026, 3, 3, 8, 0, 0) });
+            db.Inis.RemoveRange(db.Inis.Where(i => i.IniIngCod == "OCUP" && i.IniCod.StartsWith("CERT_")));
+            db.Inis.AddRange(new Ini { IniIngCod = "OCUP", IniCod = "CERT_WS", IniValor = servidorCertificado.Endereco },
+                new Ini { IniIngCod = "OCUP", IniCod = "CERT_REST", IniValor = servidorRecusa.Endereco + "rest" },
+                new Ini { IniIngCod = "OCUP", IniCod = "CERT_APPID", IniValor = "smart" });
+            return db.SaveChanges();
+        });
+
+        var resposta = await Cliente().PostAsync($"/CertificarDigital/assinar-laudo?psvCod={prestador}&usrLogin=ADMIN&rclTipo=REC&token=445566",
+            Json(new { tipoRegistro = "REC", apmPac = Paciente, apmHsp = 1, apmNum = 16, apmDthr = new DateTime(2026, 3, 3, 8, 0, 0), strCod = "001" }));
+
+        Assert.Equal(491, (int)resposta.StatusCode);
+        Assert.Contains("Falha ao realizar assinatura", await resposta.Content.ReadAsStringAsync());
+        Assert.Equal("/rest", Assert.Single(servidorRecusa.Recebidos).Caminho);
+    }
+
     /// <summary>The cloud-certificate token check needs its addresses and the provider's CPF before any call goes out.</summary>
     [Theory]
     [InlineData(false, "12345678909", "Parâmetros de assinatura do Certillion não configurados")]
