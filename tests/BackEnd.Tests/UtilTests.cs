@@ -42,6 +42,7 @@ public class UtilTests
     [InlineData("DUBO", 1.70, 70, 1.81)]
     [InlineData("most", 1.70, 70, 1.82)]
     [InlineData("MOST", -1.70, 70, 0)]
+    [InlineData("BOYD", 1.75, 70, 1.85)]
     public void CalcularBSA_AplicaOMetodoPedido(string metodo, double altura, double peso, double esperado)
     {
         Assert.Equal(esperado, SuperficieCorporea.CalcularBSA(altura, peso, metodo));
