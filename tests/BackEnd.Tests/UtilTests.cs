@@ -54,6 +54,12 @@ public class UtilTests
         Assert.Throws<ArgumentException>(() => SuperficieCorporea.CalcularBSA(1.70, 70, "XXXX"));
     }
 
+    [Fact]
+    public void CalcularMinutosDecorridos_ContaOsMinutosAtravesDaMeiaNoite()
+    {
+        Assert.Equal(20, new Tempo().CalcularMinutosDecorridos(new DateTime(2024, 5, 1, 23, 50, 0), new DateTime(2024, 5, 2, 0, 10, 0)));
+    }
+
     [Theory]
     [InlineData("CPF", "529.982.247-25", true)]
     [InlineData("cpf", "52998224725", true)]
