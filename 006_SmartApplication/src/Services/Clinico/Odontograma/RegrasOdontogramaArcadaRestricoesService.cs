@@ -126,6 +126,8 @@ public sealed class RegrasOdontogramaArcadaRestricoesService
                 if (await _restricaoRepository.ContarPlanosArcadaConjuntoAsync(
                         plano.OdontoCod, plano.OdontoArcadaCod, conju.RtcConjuArcada, lista,
                         true, psv, dthrIni, fechaActual, false) > 0) return "Você não pode executar esse procedimento pois já foi executado um procedimento que esta em uma lista de restrição conjunta";
+                // The count took the whole list; the other codes would repeat it.
+                break;
             }
             else if (conju.RtcConjuBloq == "N")
             {
@@ -162,6 +164,8 @@ public sealed class RegrasOdontogramaArcadaRestricoesService
                 if (await _restricaoRepository.ContarPlanosArcadaConjuntoAsync(
                         plano.OdontoCod, plano.OdontoArcadaCod, conju.RtcConjuArcada, lista,
                         true, null, dthrIni, fechaActual, false) > 0) return "Você não pode executar esse procedimento pois já foi executado um procedimento que esta em uma lista de restrição conjunta";
+                // The count took the whole list; the other codes would repeat it.
+                break;
             }
             else if (conju.RtcConjuBloq == "N")
             {

@@ -361,7 +361,7 @@ public sealed class RegrasOdontogramaDenteRestricoesService
         if (smks.Count == 0) return string.Empty;
 
         var lista = string.Join(",", smks.Select(x => x.RtcConjuSmk1));
-        // Each procedure in the joint list is checked on its own. Empty codes are skipped, so a
+        // With "N" each procedure in the joint list is checked on its own. Empty codes are skipped, so a
         // list made only of blanks never blocks.
         foreach (var item in smks.Select(x => x.RtcConjuSmk1))
         {
@@ -380,6 +380,8 @@ public sealed class RegrasOdontogramaDenteRestricoesService
                 if (await _restricaoRepository.ContarPlanosDenteConjuntoAsync(
                         plano.OdontoCod, plano.DenteCod!.Value, lista, true, psv, dthrIni, fechaActual, false) > 0)
                     return "Você não pode executar esse procedimento pois já foi executado um procedimento que esta em uma lista de restrição conjunta";
+                // The count took the whole list; the other codes would repeat it.
+                break;
             }
             else if (conju.RtcConjuBloq == "N")
             {
@@ -422,6 +424,8 @@ public sealed class RegrasOdontogramaDenteRestricoesService
                 if (await _restricaoRepository.ContarPlanosDenteConjuntoAsync(
                         plano.OdontoCod, plano.DenteCod!.Value, lista, true, null, dthrIni, fechaActual, false) > 0)
                     return "Você não pode executar esse procedimento pois já foi executado um procedimento que esta em uma lista de restrição conjunta";
+                // The count took the whole list; the other codes would repeat it.
+                break;
             }
             else if (conju.RtcConjuBloq == "N")
             {

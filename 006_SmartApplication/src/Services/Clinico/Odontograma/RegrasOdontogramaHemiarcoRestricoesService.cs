@@ -355,6 +355,8 @@ public sealed class RegrasOdontogramaHemiarcoRestricoesService
 				{
 					return "Você não pode executar esse procedimento pois já foi executado um procedimento que esta em uma lista de restrição conjunta";
 				}
+				// The count took the whole list; the other codes would repeat it.
+				break;
 			}
 			else if (conju.RtcConjuBloq == "N")
 			{
@@ -415,6 +417,8 @@ public sealed class RegrasOdontogramaHemiarcoRestricoesService
 				{
 					return "Você não pode executar esse procedimento pois já foi executado um procedimento que esta em uma lista de restrição conjunta";
 				}
+				// The count took the whole list; the other codes would repeat it.
+				break;
 			}
 			else if (conju.RtcConjuBloq == "N")
 			{

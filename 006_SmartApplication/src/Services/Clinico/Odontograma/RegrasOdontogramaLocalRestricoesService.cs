@@ -579,6 +579,8 @@ public sealed class RegrasOdontogramaLocalRestricoesService
                 {
                     return "Você não pode executar esse procedimento pois já foi executado um procedimento que esta em uma lista de restrição conjunta";
                 }
+                // The count took the whole list; the other codes would repeat it.
+                break;
             }
             else if (conju.RtcConjuBloq == "N")
             {
@@ -673,6 +675,8 @@ public sealed class RegrasOdontogramaLocalRestricoesService
                 {
                     return "Você não pode executar esse procedimento pois já foi executado um procedimento que esta em uma lista de restrição conjunta";
                 }
+                // The count took the whole list; the other codes would repeat it.
+                break;
             }
             else if (conju.RtcConjuBloq == "N")
             {

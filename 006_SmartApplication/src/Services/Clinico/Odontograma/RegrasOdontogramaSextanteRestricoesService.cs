@@ -315,6 +315,8 @@ public sealed class RegrasOdontogramaSextanteRestricoesService
                     plano.OdontoCod, plano.OdontoSextanteCod, conju.RtcConjuSextante,
                     lista, true, psv, dthrIni, fechaActual, false);
                 if (contAb > 0) return "Você não pode executar esse procedimento pois já foi executado um procedimento que esta em uma lista de restrição conjunta";
+                // The count took the whole list; the other codes would repeat it.
+                break;
             }
             else if (conju.RtcConjuBloq == "N")
             {
@@ -362,6 +364,8 @@ public sealed class RegrasOdontogramaSextanteRestricoesService
                     plano.OdontoCod, plano.OdontoSextanteCod, conju.RtcConjuSextante,
                     lista, true, null, dthrIni, fechaActual, false);
                 if (contAb > 0) return "Você não pode executar esse procedimento pois já foi executado um procedimento que esta em uma lista de restrição conjunta";
+                // The count took the whole list; the other codes would repeat it.
+                break;
             }
             else if (conju.RtcConjuBloq == "N")
             {
