@@ -58,8 +58,7 @@ public static class Imagens
             var picWpx = Math.Max(1, (int)Math.Round(larguraTwips * 2032.0 / 1440.0));
             var picHpx = Math.Max(1, (int)Math.Round(alturaTwips * 1439.0 / 1020.0));
 
-            var tipoMetafile = OperatingSystem.IsWindows() ? "\\emfblip" : "\\wmetafile8";
-            return $"{{\\pict{tipoMetafile}\\picw{picWpx}\\pich{picHpx}\\picwgoal{larguraTwips}\\pichgoal{alturaTwips}\\picscalex100\\picscaley100\\blipupi120 {wmfHex}}}";
+            return $"{{\\pict{TipoPictMetafile}\\picw{picWpx}\\pich{picHpx}\\picwgoal{larguraTwips}\\pichgoal{alturaTwips}\\picscalex100\\picscaley100\\blipupi120 {wmfHex}}}";
         }
         catch
         {
@@ -354,6 +353,9 @@ public static class Imagens
             return imagemOriginal;
         }
     }
+
+    /// <summary>The RTF picture keyword for what ConverterParaWMF returns: EMF on Windows, WMF elsewhere.</summary>
+    public static string TipoPictMetafile => OperatingSystem.IsWindows() ? "\\emfblip" : "\\wmetafile8";
 
     public static byte[] ConverterParaWMF(byte[] pngBytes)
     {

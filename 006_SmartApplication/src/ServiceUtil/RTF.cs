@@ -454,7 +454,7 @@ namespace Smart.Application.ServiceUtil
                                 // The signature image is converted to a WMF and embedded as hex in
                                 // a \pict group; the picture dimensions are fixed whatever the
                                 // image size.
-                                dados = @"{\pict" + (OperatingSystem.IsWindows() ? @"\emfblip" : @"\wmetafile8") + @"\picw2032\pich1439\picwgoal1440\pichgoal1020\picscalex100\picscaley100\blipupi120 " + img + "}";
+                                dados = @"{\pict" + Imagens.TipoPictMetafile + @"\picw2032\pich1439\picwgoal1440\pichgoal1020\picscalex100\picscaley100\blipupi120 " + img + "}";
                             }
                             break;
                         case "ASS_ELETRONICA":
@@ -607,7 +607,7 @@ namespace Smart.Application.ServiceUtil
                                                 using (SkiaSharp.SKData data = imagemQr.Encode(SkiaSharp.SKEncodedImageFormat.Png, 100))
                                                 {
                                                     string resultado = Imagens.ConverterImagemParaHex(Imagens.ConverterParaWMF(data.ToArray()));
-                                                    dados = @"{\pict" + (OperatingSystem.IsWindows() ? @"\emfblip" : @"\wmetafile8") + @"\picw2032\pich1439\picwgoal1440\pichgoal1020\picscalex100\picscaley100\blipupi120 " + resultado + "}";
+                                                    dados = @"{\pict" + Imagens.TipoPictMetafile + @"\picw2032\pich1439\picwgoal1440\pichgoal1020\picscalex100\picscaley100\blipupi120 " + resultado + "}";
                                                 }
                                             }
                                         }
