@@ -16,7 +16,7 @@ using System.ComponentModel.DataAnnotations;
 
 namespace Smart.Business.BLL.FilaDeEspera
 {
-    public class BLLFilaDeEspera : BLL
+    public partial class BLLFilaDeEspera : BLL
     {
         public BLLFilaDeEspera()
         {

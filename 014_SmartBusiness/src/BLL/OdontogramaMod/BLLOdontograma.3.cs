@@ -9,7 +9,7 @@ using System.Text;
 
 namespace Smart.Business.BLL.OdontogramaMod
 {
-    public class BLLOdontograma: BLL
+    public partial class BLLOdontograma: BLL
     {
         #region Dependencias
         private readonly IDbContextFactory<SmartDbOdontoContext> _smartDbOdontoContext;

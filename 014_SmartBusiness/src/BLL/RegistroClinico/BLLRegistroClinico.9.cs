@@ -19,7 +19,7 @@ using Smart.Database.Models;
 
 namespace Smart.Business.BLL.RegistroClinico
 {
-    public class BLLRegistroClinico : BLL
+    public partial class BLLRegistroClinico : BLL
     {
         #region Métodos públicos
         public async Task<DTORegistroClinico?> LoadRegistroClinicoByPaciente(int? cdPaciente, DTOUsuarioSessao usu)
