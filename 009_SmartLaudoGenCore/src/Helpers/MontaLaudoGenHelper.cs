@@ -612,8 +612,8 @@ namespace Smart.LaudoGen.Core.Helpers
                 {
                     if (await reader.ReadAsync())
                     {
-                        refMin = reader.IsDBNull(0) ? (double?)null : Convert.ToDouble(reader.GetValue(0));
-                        refMax = reader.IsDBNull(1) ? (double?)null : Convert.ToDouble(reader.GetValue(1));
+                        refMin = reader.IsDBNull(0) ? null : Convert.ToDouble(reader.GetValue(0));
+                        refMax = reader.IsDBNull(1) ? null : Convert.ToDouble(reader.GetValue(1));
                         refTxtExata = reader.IsDBNull(2) ? null : reader.GetString(2);
                     }
                     else
@@ -647,8 +647,8 @@ namespace Smart.LaudoGen.Core.Helpers
                         using var reader2 = await command.ExecuteReaderAsync();
                         if (await reader2.ReadAsync())
                         {
-                            refMin = reader2.IsDBNull(0) ? (double?)null : Convert.ToDouble(reader2.GetValue(0));
-                            refMax = reader2.IsDBNull(1) ? (double?)null : Convert.ToDouble(reader2.GetValue(1));
+                            refMin = reader2.IsDBNull(0) ? null : Convert.ToDouble(reader2.GetValue(0));
+                            refMax = reader2.IsDBNull(1) ? null : Convert.ToDouble(reader2.GetValue(1));
                             refTxtExata = reader2.IsDBNull(2) ? null : reader2.GetString(2);
                         }
                     }

@@ -289,7 +289,7 @@ public class LaudoImpressaoService : ILaudoImpressaoService
         if (rcl.RclOsm.HasValue)
         {
             var osm = await descritorContext.Osms.AsNoTracking()
-                .FirstOrDefaultAsync(p => (int)p.OsmSerie == rcl.RclOsmSerie && p.OsmNum == rcl.RclOsm);
+                .FirstOrDefaultAsync(p => p.OsmSerie == rcl.RclOsmSerie && p.OsmNum == rcl.RclOsm);
             if (osm != null)
             {
                 sOsmAtend = osm.OsmAtend ?? "LDO";
@@ -330,8 +330,8 @@ public class LaudoImpressaoService : ILaudoImpressaoService
             {
                 sSetorExec = rcl.RclOsm.HasValue
                     ? await descritorContext.Smms.AsNoTracking()
-                        .Where(s => (int)s.SmmOsmSerie == rcl.RclOsmSerie && s.SmmOsm == rcl.RclOsm && s.SmmNum == rcl.RclSmm)
-                        .Select(s => (string)s.SmmStr)
+                        .Where(s => s.SmmOsmSerie == rcl.RclOsmSerie && s.SmmOsm == rcl.RclOsm && s.SmmNum == rcl.RclSmm)
+                        .Select(s => s.SmmStr)
                         .FirstOrDefaultAsync() ?? "999"
                     : "999";
             }

@@ -48,7 +48,7 @@ public class ControleSinaisVitaisRepository : IControleSinaisVitaisRepository
                 (x, usr) => new
                 {
                     Ctl = x.ctl,
-                    NomeUsuario = (string?)usr.UsrNome
+                    NomeUsuario = usr.UsrNome
                 }
             )
             .ToListAsync();

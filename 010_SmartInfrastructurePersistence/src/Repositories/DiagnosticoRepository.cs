@@ -87,10 +87,10 @@ namespace Smart.Infrastructure.Persistence.Repositories
 
         public async Task<DateTime?> ObterDataNascimentoPacienteAsync(int pacReg)
 {
-    // The nullable cast makes an unknown patient return null instead of DateTime.MinValue.
+    // PacNasc is nullable, so an unknown patient returns null instead of DateTime.MinValue.
     return await _context.Pacs
         .Where(p => p.PacReg == pacReg)
-        .Select(p => (DateTime?)p.PacNasc)
+        .Select(p => p.PacNasc)
         .FirstOrDefaultAsync();
 }
 
@@ -141,7 +141,7 @@ namespace Smart.Infrastructure.Persistence.Repositories
 
             return listaBruta.Select(c => new DTOVacinaPaciente
             {
-                Id = (int)c.VcnAId,
+                Id = c.VcnAId,
                 DT_SISTEMA = c.VcnAData,
                 Lote = c.VcnALoteNum.ToString(),
                 Dose = c.VcnADosagemQtd?.ToString(),

@@ -493,7 +493,7 @@ public class FilaEsperaRepository : IFilaEsperaRepository
                     PsvNome = p.PsvNome,
                     PsvApel = p.PsvApel,
                     PsvFilaNome = string.IsNullOrEmpty(p.PsvFilaNome) ? p.PsvApel : p.PsvFilaNome,
-                    PsvCrm = p.PsvCrm != null ? (decimal?)p.PsvCrm : null
+                    PsvCrm = p.PsvCrm != null ? p.PsvCrm : null
                 })
                 .ToListAsync();
 
@@ -906,7 +906,7 @@ public class FilaEsperaRepository : IFilaEsperaRepository
         // Data de Ultima Alteração
         var ultimaData = await _context.PsvTotems
             .Where(psv => psv.PsvTPsvCod == psvCod)
-            .MaxAsync(psv => (DateTime?)psv.PsvTDthrAlteracao);
+            .MaxAsync(psv => psv.PsvTDthrAlteracao);
 
         // A reset is done only when a change date exists and is not today's date. A provider with
         // no dates skips the daily reset.
@@ -1053,7 +1053,7 @@ public class FilaEsperaRepository : IFilaEsperaRepository
         // Data de Ultima Alteração
         var ultimaData = await _context.PsvTotems
             .Where(psv => psv.PsvTPsvCod == psvCod)
-            .MaxAsync(psv => (DateTime?)psv.PsvTDthrAlteracao);
+            .MaxAsync(psv => psv.PsvTDthrAlteracao);
 
         // Unlike the method above, a missing change date also triggers the daily reset.
         if (ultimaData == null || ultimaData.Value.Date != DateTime.Today)

@@ -20,10 +20,10 @@ public class InternacaoRepository : Application.Interfaces.Repositories.IInterna
         // null or 0 returns every stay of the patient, and condAtiva limits results to status "A".
         // The tuples are built after the query has run.
         return await _context.Hsps
-            .Join(_context.Psvs, hsp => (int)hsp.HspMde!, psv => (int)psv.PsvCod!, (hsp, psv) => new { hsp, psv })
+            .Join(_context.Psvs, hsp => hsp.HspMde!, psv => psv.PsvCod!, (hsp, psv) => new { hsp, psv })
             .Where(x => x.hsp.HspPac == pacReg
                 && (!condAtiva || x.hsp.HspStat == "A") // Somente se condicional for true, inicial apenas frase igual "A"
-                && ((int?)x.hsp.HspNum == hspNum || hspNum == null || hspNum == 0)) // Se hspNum 0 ou null, buscar todos
+                && (x.hsp.HspNum == hspNum || hspNum == null || hspNum == 0)) // Se hspNum 0 ou null, buscar todos
             .AsNoTracking()
             .Select(x => new { x.hsp, x.psv })
             .ToListAsync()
@@ -38,7 +38,7 @@ public class InternacaoRepository : Application.Interfaces.Repositories.IInterna
     {
         var resultado = await (
             from hsp in _context.Hsps
-            join psv in _context.Psvs on (int)hsp.HspMde! equals psv.PsvCod
+            join psv in _context.Psvs on hsp.HspMde! equals psv.PsvCod
             join cnv in _context.Cnvs on hsp.HspCnv equals cnv.CnvCod
             where hsp.HspPac == pacReg
                   && (inicioDia == null || hsp.HspDthre >= inicioDia)
@@ -100,12 +100,12 @@ public class InternacaoRepository : Application.Interfaces.Repositories.IInterna
     /// </summary>
     public async Task<string> BuscarEsquemaAdpAsync(int hspPac, short hspNum)
     {
-        // Joins on the type and code pair together. The nullable casts give both key shapes the
-        // same types.
+        // Joins on the type and code pair together. Both key shapes are pairs of strings, so
+        // their types match.
         return await _context.Gihs
             .Join(_context.Adps,
-                gih => new { Tipo = (string?)gih.GihEsquemaAdpTipo, Cod = (string?)gih.GihEsquemaAdpCod },
-                adp => new { Tipo = (string?)adp.AdpTipo, Cod = (string?)adp.AdpCod },
+                gih => new { Tipo = gih.GihEsquemaAdpTipo, Cod = gih.GihEsquemaAdpCod },
+                adp => new { Tipo = adp.AdpTipo, Cod = adp.AdpCod },
                 (gih, adp) => new { gih, adp })
             .Where(x => x.gih.GihPacReg == hspPac && x.gih.GihHspNum == hspNum)
             .AsNoTracking()

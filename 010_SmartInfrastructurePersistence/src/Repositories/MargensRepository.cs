@@ -87,7 +87,7 @@ namespace Smart.Infrastructure.Persistence.Repositories
             var setorExec = "999";
             // Sector "999" is used when series or order is missing or the series is not positive,
             // and also when no matching row is found.
-            if ((int?)consulta.RclOsmSerie > 0 && consulta.RclOsm.HasValue)
+            if (consulta.RclOsmSerie > 0 && consulta.RclOsm.HasValue)
             {
                 var smm = await context.Smms
                     .AsNoTracking()

@@ -236,7 +236,7 @@ namespace Smart.Infrastructure.Persistence.Repositories
         {
             return await _context.Osms
                .AsNoTracking()
-               .FirstOrDefaultAsync(x => x.OsmPac == pacReg && x.OsmHspNum == (int?)hspNum);
+               .FirstOrDefaultAsync(x => x.OsmPac == pacReg && x.OsmHspNum == hspNum);
         }
 
         public async Task<List<(string StrCod, string StrNome)>> BuscarStrsAtendimentoAsync()
@@ -379,7 +379,7 @@ namespace Smart.Infrastructure.Persistence.Repositories
             // Busca o Pex vinculado ao serviço
             var validaPex = await _context.Pexs
                 .AsNoTracking()
-                .FirstOrDefaultAsync(x => x.PexOsmSerie == (int?)osmSerie && x.PexOsmNum == (int?)osmNum);
+                .FirstOrDefaultAsync(x => x.PexOsmSerie == osmSerie && x.PexOsmNum == osmNum);
 
             if (validaPex == null)
                 return null;

@@ -179,7 +179,7 @@ namespace Smart.Infrastructure.Persistence.Repositories
         {
             return await _context.Cths
                 .AsNoTracking()
-                .Where(x => x.CthPacReg == pacReg && (int)x.CthHspNum == hspNum && x.CthNum == cthNum)
+                .Where(x => x.CthPacReg == pacReg && x.CthHspNum == hspNum && x.CthNum == cthNum)
                 .FirstOrDefaultAsync();
         }
 
@@ -201,7 +201,7 @@ namespace Smart.Infrastructure.Persistence.Repositories
                 };
 
             if (filtro.OsmSerie.HasValue)
-                query = query.Where(o => (int)o.osm.OsmSerie == filtro.OsmSerie);
+                query = query.Where(o => o.osm.OsmSerie == filtro.OsmSerie);
 
             if (filtro.OsmNum.HasValue)
                 query = query.Where(o => o.osm.OsmNum == filtro.OsmNum);
@@ -309,7 +309,7 @@ namespace Smart.Infrastructure.Persistence.Repositories
                     on smm.SmmCod equals smk.SmkCod
                 where
                     smm.SmmTpcod == smk.SmkTipo &&
-                    (int?)smm.SmmOsmSerie == osmSerie &&
+                    smm.SmmOsmSerie == osmSerie &&
                     smm.SmmOsm == osmNum &&
                     smm.SmmExec != "C" &&          // NUNCA trocar procedimentos cancelados
                     smm.SmmSfat != "C"
@@ -425,7 +425,7 @@ namespace Smart.Infrastructure.Persistence.Repositories
         {
             return await _context.Dlls
                 .AsNoTracking()
-                .Where(s => (int?)s.DllOsmSerie == osmSerie && s.DllOsmNum == osmNum && s.DllSmmNum == SmmNum)
+                .Where(s => s.DllOsmSerie == osmSerie && s.DllOsmNum == osmNum && s.DllSmmNum == SmmNum)
                 .Select(s => s.DllUsrLogin)
                 .FirstOrDefaultAsync();
         }
@@ -434,7 +434,7 @@ namespace Smart.Infrastructure.Persistence.Repositories
         {
             return await _context.Dlgs
                 .AsNoTracking()
-                .Where(s => s.DlgPacReg == pacReg && (int?)s.DlgOsmSerie == osmSerie && s.DlgOsmNum == osmNum)
+                .Where(s => s.DlgPacReg == pacReg && s.DlgOsmSerie == osmSerie && s.DlgOsmNum == osmNum)
                 .Select(s => s.DlgUsrLogin)
                 .FirstOrDefaultAsync();
         }
@@ -451,7 +451,7 @@ namespace Smart.Infrastructure.Persistence.Repositories
                 .AnyAsync(x =>
                     x.GlfOsmSerie == osmSerie &&
                     x.GlfOsmNum == osmNum &&
-                    (x.GlfSmmNum == (decimal?)smmNum || x.GlfSmmNum == 0) &&
+                    (x.GlfSmmNum == smmNum || x.GlfSmmNum == 0) &&
                     x.GlfTipo == "I" &&
                     x.GlfDthrSol == null);
         }
@@ -588,7 +588,7 @@ namespace Smart.Infrastructure.Persistence.Repositories
                      x.RclTpcod == SmkTipo &&
                      x.RclCod == SmkCod &&
                      x.RclOsm == OsmNum &&
-                     (int?)x.RclOsmSerie == (int)OsmSerie &&
+                     x.RclOsmSerie == OsmSerie &&
                      x.RclSmm == SmmNum)
                  .FirstOrDefaultAsync();
         }

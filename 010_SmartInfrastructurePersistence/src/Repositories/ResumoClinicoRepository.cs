@@ -310,8 +310,8 @@ namespace Smart.Infrastructure.Persistence.Repositories
                     x.d.DiaPevNum,
                     x.c.CidCod,
                     x.c.CidNome,
-                    TemTemDscCod = temp != null ? temp.TemTemDscCod : (int?)null,
-                    TemNum = temp != null ? temp.TemNum : (int?)null,
+                    TemTemDscCod = temp != null ? temp.TemTemDscCod : null,
+                    TemNum = temp != null ? temp.TemNum : null,
                     TemDescr = temp != null ? temp.TemDscr : null
                 })
                 .GroupJoin(_context.Lets.AsNoTracking(),
@@ -471,7 +471,7 @@ namespace Smart.Infrastructure.Persistence.Repositories
                     x.i.InaDSaida,
                     x.i.InaNum,
                     PrvDscr = x.pr.PrvDscr,
-                    AltPasDth = a != null ? (DateTime?)a.AltPasDth : null
+                    AltPasDth = a != null ? a.AltPasDth : null
                 })
                 .OrderBy(x => x.InaDEntrada)
                 .ThenBy(x => x.AltPasDth)

@@ -279,11 +279,11 @@ public class RtfRepository : IRtfRepository
             return null;
         }
         
-        // The cast to DateTime? lets MaxAsync return null when no sample of the order has a
-        // collection time, instead of throwing on an empty sequence.
+        // The collection time is nullable, so MaxAsync returns null when no sample of the order
+        // has one, instead of throwing on an empty sequence.
         return await _context.Smms.AsNoTracking()
             .Where(s => s.SmmOsmSerie == osmSerie && s.SmmOsm == osmNum && s.SmmDthrColeta != null)
-            .MaxAsync(s => (DateTime?)s.SmmDthrColeta);
+            .MaxAsync(s => s.SmmDthrColeta);
     }
 
     /// <summary>

@@ -59,7 +59,7 @@ namespace Smart.Infrastructure.Persistence.Repositories
                 {
                     var psv = await _context.Psvs
                                 .AsNoTracking()
-                                .FirstOrDefaultAsync(p => (int?)p.PsvCod == usuario.UsrPsv);
+                                .FirstOrDefaultAsync(p => p.PsvCod == usuario.UsrPsv);
                     if (psv != null)
                         usuario.PsvNome = psv.PsvNome;
                 }

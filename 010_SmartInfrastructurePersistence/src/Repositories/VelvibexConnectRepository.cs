@@ -265,13 +265,13 @@ namespace Smart.Infrastructure.Persistence.Repositories
                             AGM_DTHR_FIM = a.AgmDthrFim.Date.AddDays(-1) + a.AgmDthrFim.TimeOfDay,
                             AGM_DTHR_CONFIRMADA = (a.AgmDthrConfirmada.HasValue)
                                 ? a.AgmDthrConfirmada.Value.Date.AddDays(-1) + a.AgmDthrConfirmada.Value.TimeOfDay
-                                : (DateTime?)null,
+                                : null,
                             AGM_DTHR_CHEGADA = (a.AgmDthrChegada.HasValue)
                                 ? a.AgmDthrChegada.Value.Date.AddDays(-1) + a.AgmDthrChegada.Value.TimeOfDay
-                                : (DateTime?)null,
+                                : null,
                             AGM_DTHR_ATEND = (a.AgmDthrAtend.HasValue)
                                 ? a.AgmDthrAtend.Value.Date.AddDays(-1) + a.AgmDthrAtend.Value.TimeOfDay
-                                : (DateTime?)null,
+                                : null,
                             PLANO_NOME = p.PlanoNome,
                             CNV_NOME = x.CnvNome,
                             CNV_CRT_CODIGO = Convert.ToInt32(a.AgmCrtId)
@@ -674,7 +674,7 @@ namespace Smart.Infrastructure.Persistence.Repositories
                 .FirstOrDefaultAsync();
 
             var osm = await _context.Osms
-                .Where(x => (int)x.OsmSerie == odontoPlano.OsmSerie && x.OsmNum == odontoPlano.OsmNum)
+                .Where(x => x.OsmSerie == odontoPlano.OsmSerie && x.OsmNum == odontoPlano.OsmNum)
                 .FirstOrDefaultAsync();
 
             var psvNome = await _context.Psvs
@@ -1227,7 +1227,7 @@ namespace Smart.Infrastructure.Persistence.Repositories
                     QtdAprov = i.IopQtdeAprov,
                     IopQtde = i.IopQtde,
                     QtdProgr = i.IopQtdeProgr,
-                    Total = (decimal)i.IopQtde * i.IopValor,
+                    Total = i.IopQtde * i.IopValor,
                     IopStatus = i.IopStatus,
                     IopSituacao = i.IopSituacao,
                     PctMcnCod = i.IopPctMCod,
