@@ -46,8 +46,7 @@ public class Tempo
 	{
 		var utcDateTime = dateTime.ToUniversalTime();
 		var localOffset = DateTimeOffset.Now.Offset;
-		var currentOffset = localOffset;
-		return string.Format("{0}{1:D2}:{2:D2}", currentOffset.TotalMinutes >= 0 ? "+" : "-", Math.Abs(currentOffset.Hours), Math.Abs(currentOffset.Minutes));
+		return string.Format("{0}{1:D2}:{2:D2}", localOffset.TotalMinutes >= 0 ? "+" : "-", Math.Abs(localOffset.Hours), Math.Abs(localOffset.Minutes));
 	}
 
 	public DateTime RelativeTime(DateTime dthr, TimeSpan time_diff, int days_diff, bool subtract)
@@ -133,8 +132,6 @@ public class Tempo
 
 		DateTime newDate = data.AddDays(days_diff);
 		var tempo_novo = new TimeSpan(horas, minutos, segundos);
-		var dthr_modificada = newDate.Add(tempo_novo);
-
-		return dthr_modificada;
+		return newDate.Add(tempo_novo);
 	}
 }

@@ -51,8 +51,7 @@ public static class UtilFormatarDados
 			var numBytes = fInfo.Length;
 			using var fStream = new FileStream(sPath, FileMode.Open, FileAccess.Read);
 			using var br = new BinaryReader(fStream);
-			var data = br.ReadBytes((int)numBytes);
-			return data;
+			return br.ReadBytes((int)numBytes);
 		}
 		catch (Exception ex)
 		{

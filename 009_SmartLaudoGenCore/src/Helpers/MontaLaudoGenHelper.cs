@@ -1003,8 +1003,7 @@ namespace Smart.LaudoGen.Core.Helpers
                     return "";
 
                 // Retorna o valor extraído
-                var valor = textoComDivisor.Substring(inicio, fim - inicio);
-                return valor;
+                return textoComDivisor.Substring(inicio, fim - inicio);
             }
             catch
             {

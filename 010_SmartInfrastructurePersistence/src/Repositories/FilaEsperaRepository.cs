@@ -582,8 +582,7 @@ public class FilaEsperaRepository : IFilaEsperaRepository
                   fle.FleStatus == "A"
             select new { psv, fle };
 
-        int qtde = await query.CountAsync();
-        return qtde;
+        return await query.CountAsync();
     }
 
     public async Task<Fle?> ObterFila(DateTime dthrChegada, int pacReg, string setor, int psvCod)

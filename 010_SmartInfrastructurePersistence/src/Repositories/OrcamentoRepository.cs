@@ -333,8 +333,7 @@ namespace Smart.Infrastructure.Persistence.Repositories
                 query = query.Where(x => x.TdcCod == tdcCod);
             }
 
-            var data = await query.AsNoTracking().ToListAsync();
-            return data;
+            return await query.AsNoTracking().ToListAsync();
         }
 
         public async Task<List<TdcMtv>> BuscarTdcMtvsAsync(string tdcCod)

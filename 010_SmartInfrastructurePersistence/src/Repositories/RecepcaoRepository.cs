@@ -122,8 +122,7 @@ namespace Smart.Infrastructure.Persistence.Repositories
         {
             // True when any Ssc row has the agreement flag "S", ignoring case and surrounding
             // spaces.
-            bool resultado = await _context.Ssc.AsNoTracking().AnyAsync(x => x.SscIndConvenio.Trim().ToUpper() == "S");
-            return resultado;
+            return await _context.Ssc.AsNoTracking().AnyAsync(x => x.SscIndConvenio.Trim().ToUpper() == "S");
         }
 
         public async Task<List<DTOMotivos>> BuscaMotivos(string motTipo)

@@ -283,8 +283,7 @@ namespace Smart.Infrastructure.Persistence.Repositories
         public async Task<string> ObterCategoriaNomeAsync(int csmkCod)
         {
             // A missing category gives an empty string rather than null.
-            string categoria = await _context.Csmks.AsNoTracking().Where(x => x.CsmkCod == csmkCod).Select(x => x.CsmkDesc).FirstOrDefaultAsync() ?? "";
-            return categoria;
+            return await _context.Csmks.AsNoTracking().Where(x => x.CsmkCod == csmkCod).Select(x => x.CsmkDesc).FirstOrDefaultAsync() ?? "";
         }
         public async Task<string> ObterProjetoNomeAsync(int empCod)
         {
