@@ -1,6 +1,5 @@
 using Microsoft.EntityFrameworkCore;
 using Smart.Domain.Entities;
-using Dlg = Smart.Domain.Entities.Dll;
 
 namespace Smart.Infrastructure.Persistence.ModelBuilderExtensions;
 

@@ -951,11 +951,11 @@ public class FilaEsperaRepository : IFilaEsperaRepository
             {
                 // When the last called prefix has no waiting rows, its order is read from the
                 // table so the search can still move past it.
-                var nTeste = await _context.PsvTotems
+                var ultimoTotem = await _context.PsvTotems
                 .FirstOrDefaultAsync(t => t.PsvTPsvCod == psvCod && t.PsvTPrefixo == ultimo);
-                if (nTeste?.PsvTOrdem > 0)
+                if (ultimoTotem?.PsvTOrdem > 0)
                 {
-                    inicio = listaTotens.FindIndex(p => p.PsvTQdt > p.PsvTCnt && p.PsvTOrdem > nTeste.PsvTOrdem);
+                    inicio = listaTotens.FindIndex(p => p.PsvTQdt > p.PsvTCnt && p.PsvTOrdem > ultimoTotem.PsvTOrdem);
                     if (inicio != -1)
                         indiceAtual = inicio;
                 }
@@ -1104,11 +1104,11 @@ public class FilaEsperaRepository : IFilaEsperaRepository
             }
             else
             {
-                var nTeste = await _context.PsvTotems
+                var ultimoTotem = await _context.PsvTotems
                 .FirstOrDefaultAsync(t => t.PsvTPsvCod == psvCod && t.PsvTPrefixo == ultimo);
-                if (nTeste?.PsvTOrdem > 0)
+                if (ultimoTotem?.PsvTOrdem > 0)
                 {
-                    inicio = listaTotens.FindIndex(p => p.PsvTQdt > p.PsvTCnt && p.PsvTOrdem > nTeste.PsvTOrdem);
+                    inicio = listaTotens.FindIndex(p => p.PsvTQdt > p.PsvTCnt && p.PsvTOrdem > ultimoTotem.PsvTOrdem);
                     if (inicio != -1)
                         indiceAtual = inicio;
                 }

@@ -32,18 +32,18 @@ namespace Smart.Infrastructure.Persistence.Repositories
         {
             // Filters below are optional and combine with AND; with no code, name or search text
             // every sector is returned.
-            IQueryable<Str>? stuff = _context.Strs.AsQueryable();
+            IQueryable<Str>? query = _context.Strs.AsQueryable();
 
             if (!string.IsNullOrEmpty(str.StrCod))
             {
                 // The code filter matches StrCodorg exactly, while the free-text search below
                 // matches StrCod by substring.
-                stuff = stuff.Where(s => s.StrCodorg == str.StrCod);
+                query = query.Where(s => s.StrCodorg == str.StrCod);
             }
 
             if (!string.IsNullOrEmpty(str.StrNome))
             {
-                stuff = stuff.Where(s => s.StrNome.ToLower().Contains(str.StrNome.ToLower()));
+                query = query.Where(s => s.StrNome.ToLower().Contains(str.StrNome.ToLower()));
             }
 
             if (!string.IsNullOrEmpty(busca))
@@ -51,12 +51,12 @@ namespace Smart.Infrastructure.Persistence.Repositories
                 // Free text matches either the name or the code, case-insensitively, after
                 // trimming; a blank busca is skipped, but whitespace-only text trims to empty and
                 // matches every row.
-                stuff = stuff
+                query = query
                     .Where(x => x.StrNome.ToUpper().Contains(busca.Trim().ToUpper())
                                 || x.StrCod.ToUpper().Contains(busca.Trim().ToUpper()));
             }
 
-            var result = await stuff.AsNoTracking().ToListAsync();
+            var result = await query.AsNoTracking().ToListAsync();
             List<DTORecepcao> listRecep = new List<DTORecepcao>();
             foreach (var item in result)
             {

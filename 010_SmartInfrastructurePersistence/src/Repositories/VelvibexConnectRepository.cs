@@ -142,7 +142,7 @@ namespace Smart.Infrastructure.Persistence.Repositories
                 // The join key on the tooth side is the plan's tooth code, not the row's own code.
                 // The Where clause then keeps only teeth that match an odontogram tooth of this
                 // plan's odontogram.
-                Dente detente = await _context.Dentes
+                Dente dente = await _context.Dentes
                     .Join(_context.OdontoDentes,
                         d => odontoPlano.DenteCod,
                         o => o.DenteCod,
@@ -157,34 +157,34 @@ namespace Smart.Infrastructure.Persistence.Repositories
                 // face flagged on the plan but missing on the tooth adds an empty string.
                 if (dto.FaceLeft)
                 {
-                    string stringFace = await ObterFaceNome(detente?.DenteFaceLeft);
+                    string stringFace = await ObterFaceNome(dente?.DenteFaceLeft);
                     faces.Add(stringFace);
                 }
                 if (dto.FaceRight)
                 {
-                    string stringFace = await ObterFaceNome(detente?.DenteFaceRight);
+                    string stringFace = await ObterFaceNome(dente?.DenteFaceRight);
                     faces.Add(stringFace);
                 }
                 if (dto.FaceTop)
                 {
-                    var stringFace = await ObterFaceNome(detente?.DenteFaceTop);
+                    var stringFace = await ObterFaceNome(dente?.DenteFaceTop);
                     faces.Add(stringFace);
 
                 }
                 if (dto.FaceLow)
                 {
-                    var stringFace = await ObterFaceNome(detente?.DenteFaceLow);
+                    var stringFace = await ObterFaceNome(dente?.DenteFaceLow);
                     faces.Add(stringFace);
                 }
                 if (dto.FaceCenter)
                 {
-                    var stringFace = await ObterFaceNome(detente?.DenteFaceCenter);
+                    var stringFace = await ObterFaceNome(dente?.DenteFaceCenter);
                     faces.Add(stringFace);
 
                 }
                 if (dto.FaceFundo)
                 {
-                    var stringFace = await ObterFaceNome(detente?.DenteFaceFundo);
+                    var stringFace = await ObterFaceNome(dente?.DenteFaceFundo);
                     faces.Add(stringFace);
                 }
             }
@@ -909,7 +909,7 @@ namespace Smart.Infrastructure.Persistence.Repositories
             if (face != null)
             {
                 DTOOdontoPlanoDenteFace dto = OdontoPlanoDenteFaceDTOOdontoPlanoDenteFace.ToDto(face);
-                Dente detente = await _context.Dentes
+                Dente dente = await _context.Dentes
                     .Join(_context.OdontoDentes,
                         d => plano.DenteCod,
                         o => o.DenteCod,
@@ -922,33 +922,33 @@ namespace Smart.Infrastructure.Persistence.Repositories
 
                 if (dto.FaceLeft)
                 {
-                    string stringFace = await ObterFaceNome(detente?.DenteFaceLeft);
+                    string stringFace = await ObterFaceNome(dente?.DenteFaceLeft);
                     localPlano += stringFace;
                 }
                 if (dto.FaceRight)
                 {
-                    string stringFace = await ObterFaceNome(detente?.DenteFaceRight);
+                    string stringFace = await ObterFaceNome(dente?.DenteFaceRight);
                     localPlano += stringFace;
                 }
                 if (dto.FaceTop)
                 {
-                    var stringFace = await ObterFaceNome(detente?.DenteFaceTop);
+                    var stringFace = await ObterFaceNome(dente?.DenteFaceTop);
                     localPlano += stringFace;
                 }
                 if (dto.FaceLow)
                 {
-                    var stringFace = await ObterFaceNome(detente?.DenteFaceLow);
+                    var stringFace = await ObterFaceNome(dente?.DenteFaceLow);
                     localPlano += stringFace;
                 }
                 if (dto.FaceCenter)
                 {
-                    var stringFace = await ObterFaceNome(detente?.DenteFaceCenter);
+                    var stringFace = await ObterFaceNome(dente?.DenteFaceCenter);
                     localPlano += stringFace;
 
                 }
                 if (dto.FaceFundo)
                 {
-                    var stringFace = await ObterFaceNome(detente?.DenteFaceFundo);
+                    var stringFace = await ObterFaceNome(dente?.DenteFaceFundo);
                     localPlano += stringFace;
                 }
 
