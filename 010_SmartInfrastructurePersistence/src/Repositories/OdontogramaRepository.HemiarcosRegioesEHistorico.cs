@@ -137,12 +137,12 @@ public partial class OdontogramaRepository : IOdontogramaRepository
                                     .Where(x => x.OgodontogramaCod == odontoCod
                                     && x.OrSituacao == "S"
                                     && x.TipoRegiaoNome!.Trim().ToUpper() != "HEMIARCO")
-                                    .Select(odontoHemiarcoComNome =>
+                                    .Select(regiao =>
                                             new
                                             {
-                                                OdontoCod = odontoHemiarcoComNome.OgodontogramaCod,
-                                                OdontoDenteCod = odontoHemiarcoComNome.OgodontodenteCod,
-                                                FaceNome = odontoHemiarcoComNome.TipoRegiaoNome
+                                                OdontoCod = regiao.OgodontogramaCod,
+                                                OdontoDenteCod = regiao.OgodontodenteCod,
+                                                FaceNome = regiao.TipoRegiaoNome
                                             })
                                      .AsNoTracking()
                                      .OrderBy(x => x.FaceNome)

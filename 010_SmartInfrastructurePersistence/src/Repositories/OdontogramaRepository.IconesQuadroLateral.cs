@@ -16,18 +16,18 @@ public partial class OdontogramaRepository : IOdontogramaRepository
     /// </summary>
     public async Task<DTOQuadroLateralOdontograma> ObterK(int odontoCod, bool? deciduo, string tipoConsulta)
     {
-        var list = new DTOQuadroLateralOdontograma
+        var quadro = new DTOQuadroLateralOdontograma
         {
             C1 = new List<DTOQuadroLateralIcone>(),
             C2 = new List<DTOQuadroLateralIcone>(),
             C3 = new List<DTOQuadroLateralIcone>()
         };
 
-        var descricao = new DynamicParameters();
-        descricao.Add("@odontoCod", odontoCod);
+        var parametros = new DynamicParameters();
+        parametros.Add("@odontoCod", odontoCod);
         // Only an explicit false selects "N". Both null and true select "S", so a null deciduo
         // filters for the "S" teeth.
-        descricao.Add("@deciduo", deciduo == false ? "N" : "S");
+        parametros.Add("@deciduo", deciduo == false ? "N" : "S");
 
         // Tipo 0 means both arches, and 1 and 2 are the arch codes. Each tipo goes to a fixed
         // column, so the loop order only sets the order of the queries. The same parameter set is
@@ -86,8 +86,8 @@ public partial class OdontogramaRepository : IOdontogramaRepository
                     // @tipoAlternativo is the opposite arch: 1 gives 2 and 2 gives 1. The not
                     // exists drops icons also planned there, because the tipo 0 pass already lists
                     // them in C2.
-                    descricao.Add("@tipo", tipo);
-                    descricao.Add("@tipoAlternativo", tipo == 1 ? 2 : 1);
+                    parametros.Add("@tipo", tipo);
+                    parametros.Add("@tipoAlternativo", tipo == 1 ? 2 : 1);
                 }
             }
             else if (tipoConsulta == "Arcada")
@@ -135,20 +135,20 @@ public partial class OdontogramaRepository : IOdontogramaRepository
                         )");
                     // These values must stay in step with the ones in the tooth branch. The not
                     // exists keeps C1 and C3 from repeating icons that are already in C2.
-                    descricao.Add("@tipo", tipo);
-                    descricao.Add("@tipoAlternativo", tipo == 1 ? 2 : 1);
+                    parametros.Add("@tipo", tipo);
+                    parametros.Add("@tipoAlternativo", tipo == 1 ? 2 : 1);
                 }
             }
 
-            var lAtividadesDescricao2 = _databaseSmart.QueryDynamic<dynamic>(sql.ToString(), descricao);
+            var grupos = _databaseSmart.QueryDynamic<dynamic>(sql.ToString(), parametros);
 
-            foreach (var item in lAtividadesDescricao2)
+            foreach (var item in grupos)
             {
                 // Only rows with a non-blank image whose location trims to "Q" reach the panel.
                 // Other rows are skipped without an error.
                 if (!string.IsNullOrWhiteSpace(item.ogp_img) && item.ogp_local_img.Trim() == "Q")
                 {
-                    var objeto = new DTOQuadroLateralIcone
+                    var icone = new DTOQuadroLateralIcone
                     {
                         Icone = ((string)item.ogp_img).Trim()
                     };
@@ -156,22 +156,22 @@ public partial class OdontogramaRepository : IOdontogramaRepository
                     // The procedures are fetched again for each icon, passing the same tipo. The
                     // bool tells the lookup to go through teeth (true) or arches (false), matching
                     // the query that found the icon.
-                    objeto.procedimentos = tipoConsulta == "Dentes"
+                    icone.procedimentos = tipoConsulta == "Dentes"
                         ? await BuscarProcedimentosQuadroLateralAsync(odontoCod, item.ogp_id, tipo, true)
                         : await BuscarProcedimentosQuadroLateralAsync(odontoCod, item.ogp_id, tipo, false);
 
                     // Tipo picks the column: 1 goes to C1, 0 to C2 and 2 to C3.
                     if (tipo == 1)
-                        list.C1.Add(objeto);
+                        quadro.C1.Add(icone);
                     else if (tipo == 0)
-                        list.C2.Add(objeto);
+                        quadro.C2.Add(icone);
                     else if (tipo == 2)
-                        list.C3.Add(objeto);
+                        quadro.C3.Add(icone);
                 }
             }
         }
 
         // Each column is always a list, and it is empty when nothing matched.
-        return list;
+        return quadro;
     }
 }

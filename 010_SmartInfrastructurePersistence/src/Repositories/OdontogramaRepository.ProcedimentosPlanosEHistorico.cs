@@ -106,9 +106,9 @@ namespace Smart.Infrastructure.Persistence.Repositories
             Console.WriteLine("=== Query Completa - BuscarProcedimentosPorDenteAsync ===");
             Console.WriteLine($"Filtros: denteSu={denteSu}, psvCod={psvCod}");
 
-            var Outros = await query.ToListAsync();
+            var procedimentos = await query.ToListAsync();
 
-            return Outros ?? new List<DTOOdontoProcedimento>();
+            return procedimentos ?? new List<DTOOdontoProcedimento>();
         }
 
         /// <summary>
@@ -168,9 +168,9 @@ namespace Smart.Infrastructure.Persistence.Repositories
             Console.WriteLine("=== Query Completa - BuscarProcedimentosPorArcadaAsync ===");
             Console.WriteLine($"Filtros: arcadaCod={arcadaCod}, psvCod={psvCod}");
 
-            var Outros = await query.ToListAsync();
+            var procedimentos = await query.ToListAsync();
 
-            return Outros ?? new List<DTOOdontoProcedimento>();
+            return procedimentos ?? new List<DTOOdontoProcedimento>();
         }
 
         /// <summary>
@@ -230,9 +230,9 @@ namespace Smart.Infrastructure.Persistence.Repositories
             Console.WriteLine("=== Query Completa - BuscarProcedimentosPorHemiarcoAsync ===");
             Console.WriteLine($"Filtros: hemiarcoCod={hemiarcoCod}, psvCod={psvCod}");
 
-            var Outros = await query.ToListAsync();
+            var procedimentos = await query.ToListAsync();
 
-            return Outros ?? new List<DTOOdontoProcedimento>();
+            return procedimentos ?? new List<DTOOdontoProcedimento>();
         }
 
         /// <summary>
@@ -292,9 +292,9 @@ namespace Smart.Infrastructure.Persistence.Repositories
             Console.WriteLine("=== Query Completa - BuscarProcedimentosPorSextanteAsync ===");
             Console.WriteLine($"Filtros: sextanteCod={sextanteCod}, psvCod={psvCod}");
 
-            var Outros = await query.ToListAsync();
+            var procedimentos = await query.ToListAsync();
 
-            return Outros ?? new List<DTOOdontoProcedimento>();
+            return procedimentos ?? new List<DTOOdontoProcedimento>();
         }
 
         /// <summary>
@@ -370,9 +370,9 @@ namespace Smart.Infrastructure.Persistence.Repositories
             Console.WriteLine("=== Query Completa - BuscarProcedimentosOutrosAsync ===");
             Console.WriteLine($"Filtros: psvCod={psvCod}");
 
-            var Outros = await query.ToListAsync();
+            var procedimentos = await query.ToListAsync();
 
-            return Outros ?? new List<DTOOdontoProcedimento>();
+            return procedimentos ?? new List<DTOOdontoProcedimento>();
         }
 
         /// <summary>

@@ -39,7 +39,7 @@ public partial class OdontogramaRepository : IOdontogramaRepository
         {
            // DenteRaizCod and DenteCod both take the joined tooth code, which equals the root's
            // DenteRaizCod through the join condition.
-           var situacao = new DTOOdontoRaizBusca()
+           var raiz = new DTOOdontoRaizBusca()
             {
                 OdontoRaizCod = item.OdontoRaizCod,
                 DenteRaizCod = item.DenteCod,
@@ -48,7 +48,7 @@ public partial class OdontogramaRepository : IOdontogramaRepository
                 Obs = item.Obs
             };
     
-            resultado.Add(situacao);
+            resultado.Add(raiz);
         }
     
         return resultado;

@@ -139,8 +139,8 @@ namespace Smart.Infrastructure.Persistence.Repositories
             var listaOdontoHemiArco = await _context.OdontoHemiarcos.AsNoTracking().Where(h => h.OdontoCod == odontoCod).ToListAsync();
             var listaSinal = await _context.TabelaSinais.AsNoTracking().Where(s => s.Posicao == 1 || s.Posicao == 2 || s.Posicao == 3 || s.Posicao == 4).ToListAsync();
 
-            var listaOdontoDenteArcaSup = await _context.OdontoArcadas.AsNoTracking().FirstOrDefaultAsync(a => a.OdontoCod == odontoCod && a.ArcadaCod == 1);
-            var listaOdontoDenteArcaInf = await _context.OdontoArcadas.AsNoTracking().FirstOrDefaultAsync(a => a.OdontoCod == odontoCod && a.ArcadaCod == 2);
+            var odontoArcadaSup = await _context.OdontoArcadas.AsNoTracking().FirstOrDefaultAsync(a => a.OdontoCod == odontoCod && a.ArcadaCod == 1);
+            var odontoArcadaInf = await _context.OdontoArcadas.AsNoTracking().FirstOrDefaultAsync(a => a.OdontoCod == odontoCod && a.ArcadaCod == 2);
 
             var listaArcaDentes = await _context.DenteArcada.AsNoTracking().ToListAsync();
             var odontoDentes = await BuscarDenteArcadas(odontoCod);
@@ -153,7 +153,7 @@ namespace Smart.Infrastructure.Persistence.Repositories
                 // to half-arch 2 and the lower arch.
                 int hemiarcoCod = item.Posicao == 1 || item.Posicao == 2 ? 1 : 2;
 
-                int odontoArcadaCod = hemiarcoCod == 1 ? (listaOdontoDenteArcaSup?.OdontoArcadaCod ?? 0) : (listaOdontoDenteArcaInf?.OdontoArcadaCod ?? 0);
+                int odontoArcadaCod = hemiarcoCod == 1 ? (odontoArcadaSup?.OdontoArcadaCod ?? 0) : (odontoArcadaInf?.OdontoArcadaCod ?? 0);
                 int arcaCod = hemiarcoCod == 1 ? 1 : 2;
 
                 var odontoHemiarco = listaOdontoHemiArco.FirstOrDefault(h => h.HemiarcoCod == hemiarcoCod);
@@ -188,8 +188,8 @@ namespace Smart.Infrastructure.Persistence.Repositories
             var listaOdontoSet = await _context.OdontoSextantes.AsNoTracking().Where(s => s.OdontoCod == odontoCod).ToListAsync();
             var listaSinal = await _context.TabelaSinais.AsNoTracking().Where(s => s.Posicao == 1 || s.Posicao == 2 || s.Posicao == 3 || s.Posicao == 4).ToListAsync();
 
-            var listaOdontoDenteArcaSup = await _context.OdontoArcadas.AsNoTracking().FirstOrDefaultAsync(a => a.OdontoCod == odontoCod && a.ArcadaCod == 1);
-            var listaOdontoDenteArcaInf = await _context.OdontoArcadas.AsNoTracking().FirstOrDefaultAsync(a => a.OdontoCod == odontoCod && a.ArcadaCod == 2);
+            var odontoArcadaSup = await _context.OdontoArcadas.AsNoTracking().FirstOrDefaultAsync(a => a.OdontoCod == odontoCod && a.ArcadaCod == 1);
+            var odontoArcadaInf = await _context.OdontoArcadas.AsNoTracking().FirstOrDefaultAsync(a => a.OdontoCod == odontoCod && a.ArcadaCod == 2);
 
             var listaArcaDentes = await _context.DenteArcada.AsNoTracking().ToListAsync();
             var odontoDentes = await BuscarDenteArcadas(odontoCod);
@@ -198,23 +198,23 @@ namespace Smart.Infrastructure.Persistence.Repositories
 
             // The six arrays are read in parallel by index, so each column i describes one
             // sextant. All six must keep the same length and order.
-            var arrayHemirco = new int[] { 1, 1, 1, 2, 2, 2 };
-            var arryaArcado = new int[] { 1, 1, 2, 1, 2, 2 };
+            var arrayHemiarco = new int[] { 1, 1, 1, 2, 2, 2 };
+            var arrayArcada = new int[] { 1, 1, 2, 1, 2, 2 };
             var arrayInicio = new int[] { 4, 1, 1, 4, 1, 1 };
             var arrayFinal = new int[] { 6, 3, 1, 6, 3, 1 };
             var arrayDenteCod = new int[] { 0, 0, 0, 281, 280, 279 };
 
             for (int i = 0; i < 6; i++)
             {
-                int hemiarcoCod = arrayHemirco[i];
-                int arcadaCod = arryaArcado[i];
+                int hemiarcoCod = arrayHemiarco[i];
+                int arcadaCod = arrayArcada[i];
                 int inicio = arrayInicio[i];
                 int final = arrayFinal[i];
                 var denteCod = arrayDenteCod[i];
 
                 var odontoSextante = listaOdontoSet.FirstOrDefault(s => s.HemiarcoCod == hemiarcoCod && s.ArcadaCod == arcadaCod);
 
-                int odontoArcadaCod = arcadaCod == 1 ? (listaOdontoDenteArcaSup?.OdontoArcadaCod ?? 0) : (listaOdontoDenteArcaInf?.OdontoArcadaCod ?? 0);
+                int odontoArcadaCod = arcadaCod == 1 ? (odontoArcadaSup?.OdontoArcadaCod ?? 0) : (odontoArcadaInf?.OdontoArcadaCod ?? 0);
 
                 // The range is inclusive at both ends. Only signs with Posicao 1–4 were loaded, so
                 // a sextant gets only those signs whose position falls inside its inicio..final

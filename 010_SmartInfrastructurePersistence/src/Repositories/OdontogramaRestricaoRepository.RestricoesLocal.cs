@@ -67,7 +67,7 @@ namespace Smart.Infrastructure.Persistence.Repositories
         {
             // Join duplicates: a rule row appears once per matching RtcConjuPrts row, and a null
             // RtcConjuLocal fails the greater-than-zero test.
-            var resp1 = await _context.RestricaoSmk1s
+            var restricoes1 = await _context.RestricaoSmk1s
                 .Join(_context.RtcConjuPrts,
                       r1 => r1.RtcConjuId,
                       prt => prt.RtcConjuId,
@@ -79,8 +79,8 @@ namespace Smart.Infrastructure.Persistence.Repositories
                 .AsNoTracking()
                 .ToListAsync();
 
-            // Same filters as resp1; both lists share the same join duplication.
-            var resp2 = await _context.RestricaoSmk2s
+            // Same filters as restricoes1; both lists share the same join duplication.
+            var restricoes2 = await _context.RestricaoSmk2s
                 .Join(_context.RtcConjuPrts,
                       r2 => r2.RtcConjuId,
                       prt => prt.RtcConjuId,
@@ -92,7 +92,7 @@ namespace Smart.Infrastructure.Persistence.Repositories
                 .AsNoTracking()
                 .ToListAsync();
 
-            return (resp1, resp2);
+            return (restricoes1, restricoes2);
         }
 
     }
