@@ -31,7 +31,7 @@ namespace Smart.Infrastructure.Persistence.Repositories
         {
             // The join uses only RclDthr. The Where then also requires matching patient, type and
             // code, so rows pair on all four keys together.
-            var rclPurge = await _context.OdontoPlanoRcls
+            return await _context.OdontoPlanoRcls
                 .Join(_context.Rcls,
                         odontoPlano => odontoPlano.RclDthr,
                         rcl => rcl.RclDthr,
@@ -47,8 +47,6 @@ namespace Smart.Infrastructure.Persistence.Repositories
                 .Select(x => x.odontoPlano)
                 .AsNoTracking()
                 .FirstOrDefaultAsync();
-
-            return rclPurge;
         }
     }
 }

@@ -14,10 +14,8 @@ namespace Smart.Infrastructure.Persistence.Repositories
         {
             // Inner join on DenteCod: a chart row whose tooth code has no entry in Dentes is
             // dropped. Only deciduous teeth ("S") marked absent on the given chart are kept.
-            var query = _context.OdontoDentes.Join(_context.Dentes, odontodente => odontodente.DenteCod, dentes => dentes.DenteCod, (odontodente, dentes) => new { odontodente, dentes })
+            return await _context.OdontoDentes.Join(_context.Dentes, odontodente => odontodente.DenteCod, dentes => dentes.DenteCod, (odontodente, dentes) => new { odontodente, dentes })
                 .Where(h => h.odontodente.OdontogramaCod == odontoCod && h.dentes.DenteDeciduo == "S" && h.odontodente.Ausente == true).Select(h => h.odontodente).AsNoTracking().ToListAsync();
-
-            return await query;
         }
 
          /// <summary>
@@ -30,7 +28,7 @@ namespace Smart.Infrastructure.Persistence.Repositories
             // AsNoTracking sits after the projection to a DTO, which is never tracked, so it
             // changes nothing here. Sorting is done by the database on OgpDescr, and ties keep no
             // guaranteed order.
-            var query = await (from ogp in _context.Ogps
+            return await (from ogp in _context.Ogps
                                join ogpArcada in _context.OgpArcada on ogp.OgpId equals ogpArcada.OgpId
                                where ogpArcada.OgpArcadaCod == arcadaCod && ogp.OgpStatus == "S"
                                select new DTOOdontoGrupoProcedimento
@@ -39,8 +37,6 @@ namespace Smart.Infrastructure.Persistence.Repositories
                                    OgpDescr = ogp.OgpDescr,
                                    OgpStatus = ogp.OgpStatus
                                }).OrderBy(x => x.OgpDescr).AsNoTracking().ToListAsync();
-
-            return query;
         }
 
         /// <summary>
@@ -49,7 +45,7 @@ namespace Smart.Infrastructure.Persistence.Repositories
         /// </summary>
         public async Task<List<DTOOdontoGrupoProcedimento>> ListarDentalArracociadoDente(int denteSu)
         {
-            var query = await (from ogp in _context.Ogps
+            return await (from ogp in _context.Ogps
                                join ogpDente in _context.OgpDentes on ogp.OgpId equals ogpDente.OgpId
                                where ogpDente.OgpDenteCod == denteSu && ogp.OgpStatus == "S"
                                select new DTOOdontoGrupoProcedimento
@@ -61,8 +57,6 @@ namespace Smart.Infrastructure.Persistence.Repositories
                                 .OrderBy(x => x.OgpDescr)
                                 .AsNoTracking()
                                 .ToListAsync();
-
-            return query;
         }
 
         /// <summary>
@@ -71,7 +65,7 @@ namespace Smart.Infrastructure.Persistence.Repositories
         /// </summary>
         public async Task<List<DTOOdontoGrupoProcedimento>> ListarDentalArracociadoHemiarco(int hemiarcoCod)
         {
-            var query = await (from ogp in _context.Ogps
+            return await (from ogp in _context.Ogps
                                join ogphemiarco in _context.OgpDenteHemiarcos on ogp.OgpId equals ogphemiarco.OgpId
                                where ogphemiarco.OgpHemiarcoCod == hemiarcoCod && ogp.OgpStatus == "S"
                                select new DTOOdontoGrupoProcedimento
@@ -80,8 +74,6 @@ namespace Smart.Infrastructure.Persistence.Repositories
                                    OgpDescr = ogp.OgpDescr,
                                    OgpStatus = ogp.OgpStatus
                                }).OrderBy(x => x.OgpDescr).AsNoTracking().ToListAsync();
-
-            return query;
         }
 
     }

@@ -95,9 +95,7 @@ public partial class OdontogramaRepository : IOdontogramaRepository
 
         // Turns the anonymous rows into value tuples in memory for the same reason as the face
         // query: value tuples cannot be built inside the database projection.
-        List<(int odontoCod, int odontoHemiarcoCod, string hemiarcoNome)> data = lista.Select(x => (x.OdontoCod, x.OdontoHemiarcoCod, x.HemiarcoNome)).ToList();
-
-        return data;
+        return lista.Select(x => (x.OdontoCod, x.OdontoHemiarcoCod, x.HemiarcoNome)).ToList();
     }
     /// <summary>
     /// Lists a patient's chart history, leaving out charts of the Padrao type by comparing against
@@ -106,7 +104,7 @@ public partial class OdontogramaRepository : IOdontogramaRepository
     /// </summary>
     public async Task<List<DTOHistoricoOdontograma>> ObterHistoricoOdontoPaciente(int pacReg, DateTime? dataInicio, DateTime? dataFim)
     {
-        var hist = await _context.OdontoHistGeral
+        return await _context.OdontoHistGeral
                              .Where(x => x.PacReg == pacReg
                              && x.TipoOdon != Generico.OdontoTipo.Padrao.ObterDisplayDescription()
                              && (dataInicio == null || x.DataIns >= dataInicio)
@@ -120,9 +118,6 @@ public partial class OdontogramaRepository : IOdontogramaRepository
                              })
                              .AsNoTracking()
                              .ToListAsync();
-
-        return hist;
-
     }
 
     /// <summary>
@@ -150,8 +145,6 @@ public partial class OdontogramaRepository : IOdontogramaRepository
 
         // Turns the anonymous rows into named tuples after the query has run. EF Core cannot
         // project straight into value tuples, so this step stays in memory.
-        var data = lista.Select(x => (x.OdontoCod, x.OdontoDenteCod, x.FaceNome)).ToList();
-
-        return data;
+        return lista.Select(x => (x.OdontoCod, x.OdontoDenteCod, x.FaceNome)).ToList();
     }
 }

@@ -38,12 +38,9 @@ namespace Smart.Infrastructure.Persistence.Repositories
                 .ThenBy(grupo => grupo.OdontoGrupoProcedimentoDescricao);
 
             // Prints the generated SQL on every call.
-            var queryN4 = query.ToQueryString();
-            Console.WriteLine(queryN4);
+            Console.WriteLine(query.ToQueryString());
 
-            var buscarPrincipal = await query.ToListAsync();
-
-            return buscarPrincipal;
+            return await query.ToListAsync();
         }
 
         /// <summary>
@@ -563,7 +560,7 @@ namespace Smart.Infrastructure.Persistence.Repositories
 
             // The professional's name and the procedure's short name and name come from PSV and
             // SMK; the clinical-record fields are filled by the caller from the order keys.
-            var result = await query
+            return await query
                 .Select(p => new DTOOdontoPlano
                 {
                     PlanoCod = p.PlanoCod,
@@ -600,8 +597,6 @@ namespace Smart.Infrastructure.Persistence.Repositories
                     SincronizadoOrpPagamento = p.SincronizadoOrpPagamento
                 })
                 .ToListAsync();
-
-            return result;
         }
 
         /// <summary>
@@ -940,11 +935,9 @@ namespace Smart.Infrastructure.Persistence.Repositories
 
             // Panoramic and RCL-based entries are merged and sorted newest first. An odontograma
             // found in both parts appears twice.
-            var resultado = panoramicos.Concat(historicoRclFantasma)
+            return panoramicos.Concat(historicoRclFantasma)
                 .OrderByDescending(h => h.DataHora)
                 .ToList();
-
-            return resultado;
         }
 
         /// <summary>

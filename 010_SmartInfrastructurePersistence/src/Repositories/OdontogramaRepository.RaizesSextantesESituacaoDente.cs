@@ -105,9 +105,7 @@ public partial class OdontogramaRepository : IOdontogramaRepository
                 odontoSextanteSituacao = h.odontoSextante.SextanteSituacao
             });
     
-        var result = await query.AsNoTracking().ToListAsync();
-    
-        return result;
+        return await query.AsNoTracking().ToListAsync();
     }
     
     /// <summary>

@@ -519,14 +519,12 @@ namespace Smart.Infrastructure.Persistence.Repositories
                 }
             }
 
-            var rawQuery = sql.ToString();
-
             // Executa a query com a string construída dinamicamente
-            var listRaw = _databaseSmart.QueryDynamic<object>(rawQuery, param).ToList();
+            var listRaw = _databaseSmart.QueryDynamic<object>(sql.ToString(), param).ToList();
 
             // Rows come back dynamic, so a column alias renamed in the SQL fails only when it is
             // read here, at run time.
-            var result = listRaw.Select((dynamic item) =>
+            return listRaw.Select((dynamic item) =>
             {
                 var dto = new DTOQuadroLateralItem();
                 dto.NomeProcedimento = item.NomeProcedimento;
@@ -548,8 +546,6 @@ namespace Smart.Infrastructure.Persistence.Repositories
 
                 return dto;
             }).ToList();
-
-            return result;
         }
         /// <summary>
         /// Dentes já registrados no odontograma, pelo código do dente.

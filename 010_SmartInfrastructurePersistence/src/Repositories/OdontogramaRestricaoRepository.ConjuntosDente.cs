@@ -35,7 +35,7 @@ public partial class OdontogramaRestricaoRepository : IOdontogramaRestricaoRepos
     public async Task<List<RtcConjuSmk>> ListarRestricaoConjuntoAtivoSmkPorIdAsync(int rtcConjuId)
     {
         // An unknown, inactive or non-"P" id gives an empty list, not null.
-        var rtcSmkList = await (
+        return await (
             from rtcSmk in _context.RtcConjuSmks
             join rtc in _context.RtcConjus on rtcSmk.RtcConjuId equals rtc.RtcConjuId
             where rtc.RtcConjuAtivo == "S"
@@ -43,7 +43,5 @@ public partial class OdontogramaRestricaoRepository : IOdontogramaRestricaoRepos
             && rtc.RtcConjuId == rtcConjuId
             select rtcSmk
         ).AsNoTracking().ToListAsync();
-
-        return rtcSmkList;
     }
 }

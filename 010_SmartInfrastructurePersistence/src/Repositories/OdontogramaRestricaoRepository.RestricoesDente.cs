@@ -17,7 +17,7 @@ namespace Smart.Infrastructure.Persistence.Repositories
         {
             // Results are untracked, so changes to the returned entities are not saved by this
             // context.
-            var rtcConjuSmklista = await (
+            return await (
                 from rtcSmk in _context.RtcConjuSmks.AsNoTracking()
                 join rtc in _context.RtcConjus on rtcSmk.RtcConjuId equals rtc.RtcConjuId
                 where rtc.RtcConjuAtivo == "S"
@@ -25,8 +25,6 @@ namespace Smart.Infrastructure.Persistence.Repositories
                       && rtc.RtcConjuId == rtcConjuId
                 select rtcSmk
             ).ToListAsync();
-
-            return rtcConjuSmklista;
         }
 
         /// <summary>
