@@ -974,7 +974,7 @@ namespace Smart.Infrastructure.Persistence.Repositories
         public async Task<OdontoPlanoRcl?> BuscarOdontoPlanoRclAbertoAsync(int planoCod, short? osmSerie, int? osmNum, int? smmNum)
         {
             return await _context.OdontoPlanoRcls
-                .FirstOrDefaultAsync(x => x.PlanoCod == planoCod && x.OsmSerie == (int?)osmSerie && x.OsmNum == osmNum && x.SmmNum == smmNum);
+                .FirstOrDefaultAsync(x => x.PlanoCod == planoCod && x.OsmSerie == osmSerie && x.OsmNum == osmNum && x.SmmNum == smmNum);
         }
 
         /// <summary>
@@ -995,7 +995,7 @@ namespace Smart.Infrastructure.Persistence.Repositories
         {
             return await _context.Osms
                 .AsNoTracking()
-                .FirstOrDefaultAsync(x => x.OsmPac == pacReg && (int?)x.OsmHspNum == hspNum);
+                .FirstOrDefaultAsync(x => x.OsmPac == pacReg && x.OsmHspNum == hspNum);
         }
 
         /// <summary>
@@ -1016,7 +1016,7 @@ namespace Smart.Infrastructure.Persistence.Repositories
             return await _context.Smms
                 .AsNoTracking()
                 .FirstOrDefaultAsync(o => o.SmmOsm == osmNum
-                    && (int?)o.SmmOsmSerie == osmSerie
+                    && o.SmmOsmSerie == osmSerie
                     && o.SmmNum == smmNum);
         }
 

@@ -73,7 +73,7 @@ namespace Smart.Infrastructure.Persistence.Repositories
                       prt => prt.RtcConjuId,
                       (r1, prt) => new { r1, prt })
                 .Where(x => x.r1.RtcConjuSmk == plano.SmkCod &&
-                            x.prt.RtcConjuLocal > (int?)0 &&
+                            x.prt.RtcConjuLocal > 0 &&
                             x.prt.RtcConjuAtivo == "S")
                 .Select(x => x.r1)
                 .AsNoTracking()
@@ -86,7 +86,7 @@ namespace Smart.Infrastructure.Persistence.Repositories
                       prt => prt.RtcConjuId,
                       (r2, prt) => new { r2, prt })
                 .Where(x => x.r2.RtcConjuSmk == plano.SmkCod &&
-                            x.prt.RtcConjuLocal > (int?)0 &&
+                            x.prt.RtcConjuLocal > 0 &&
                             x.prt.RtcConjuAtivo == "S")
                 .Select(x => x.r2)
                 .AsNoTracking()
