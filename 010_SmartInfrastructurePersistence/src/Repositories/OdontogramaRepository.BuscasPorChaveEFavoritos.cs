@@ -349,11 +349,11 @@ namespace Smart.Infrastructure.Persistence.Repositories
                     // --- NOVO FILTRO GLOBAL PARA "OUTROS" ---
                     // true  = Possui missing teeth em OdontoValidacaoOdonto para o paciente (Bloqueado)
                     // false = NÃO possui missing teeth (Liberado)
-                    bool pdcMissing = await ValidacaoOdontoMissingTeeth(smk.SmkCod);
+                    bool bloqueado = await ValidacaoOdontoMissingTeeth(smk.SmkCod);
                     // True means the procedure is blocked by missing teeth and false means it is
                     // allowed. Unlike the tooth, arch, half-arch and sextant lists, which leave
                     // SmkValido null, this list always fills it.
-                    smk.SmkValido = pdcMissing;
+                    smk.SmkValido = bloqueado;
                 }
             }
 

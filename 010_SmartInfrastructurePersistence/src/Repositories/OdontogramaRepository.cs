@@ -185,7 +185,7 @@ namespace Smart.Infrastructure.Persistence.Repositories
 
         public async Task<List<DTOOdontoSextante>> BuscarSextantesAsync(int odontoCod)
         {
-            var listaOdontoSet = await _context.OdontoSextantes.AsNoTracking().Where(s => s.OdontoCod == odontoCod).ToListAsync();
+            var listaOdontoSextante = await _context.OdontoSextantes.AsNoTracking().Where(s => s.OdontoCod == odontoCod).ToListAsync();
             var listaSinal = await _context.TabelaSinais.AsNoTracking().Where(s => s.Posicao == 1 || s.Posicao == 2 || s.Posicao == 3 || s.Posicao == 4).ToListAsync();
 
             var odontoArcadaSup = await _context.OdontoArcadas.AsNoTracking().FirstOrDefaultAsync(a => a.OdontoCod == odontoCod && a.ArcadaCod == 1);
@@ -212,7 +212,7 @@ namespace Smart.Infrastructure.Persistence.Repositories
                 int final = arrayFinal[i];
                 var denteCod = arrayDenteCod[i];
 
-                var odontoSextante = listaOdontoSet.FirstOrDefault(s => s.HemiarcoCod == hemiarcoCod && s.ArcadaCod == arcadaCod);
+                var odontoSextante = listaOdontoSextante.FirstOrDefault(s => s.HemiarcoCod == hemiarcoCod && s.ArcadaCod == arcadaCod);
 
                 int odontoArcadaCod = arcadaCod == 1 ? (odontoArcadaSup?.OdontoArcadaCod ?? 0) : (odontoArcadaInf?.OdontoArcadaCod ?? 0);
 
