@@ -1,7 +1,7 @@
 -- Objects outside the model that the given SQL reads, with the columns it reads; empty, but for the
 -- views, which show the rows they are over.
 
--- The items of the patient's exam orders, and the exam groups (PedidoExameRepository.2.cs
+-- The items of the patient's exam orders, and the exam groups (PedidoExameRepository.ConsultasAuxiliares.cs
 -- BuscarItemExamesAsync and BuscarClassificacaoRiscoNomeAsync, which end each POST and GET
 -- /PedidoExame).
 CREATE VIEW va_item_exame AS
@@ -51,7 +51,7 @@ ALTER TABLE bul ADD COLUMN bul_apat TEXT;
 
 -- What an exam order reads when it creates its service order (CONSULT/PEX_GERAOS 'S'):
 -- the exam's queue by specialty, variants and increments by observation, the sample by
--- observation, the service's category and the patient's protocols (PedidoExameRepository.2.cs
+-- observation, the service's category and the patient's protocols (PedidoExameRepository.ConsultasAuxiliares.cs
 -- BuscarExmEPsvFilaAsync, BuscarFilaPsvDistintosNaoGeraOsAsync, BuscarVarianteNaoComplAsync,
 -- BuscarVarianteComplAsync, ExisteIncrementoAsync,
 -- BuscarIncrementoPorQtAsync, BuscarCtfCategPorSmkAsync, BuscarAmoCodPorSmkEObsAsync,

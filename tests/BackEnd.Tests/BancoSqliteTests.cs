@@ -75,7 +75,7 @@ public class BancoSqliteTests : IDisposable
 
     /// <summary>
     /// TOP n (MontaLaudoGenHelper BuscarReferencia), FETCH FIRST n ROWS ONLY and ROWNUM = n
-    /// (PedidoExameRepository.2.cs) run as LIMIT n, in Dapper's commands on a context's connection.
+    /// (PedidoExameRepository.ConsultasAuxiliares.cs) run as LIMIT n, in Dapper's commands on a context's connection.
     /// </summary>
     [Fact]
     public void Reescrita_TopFetchFirstERownum_LimitamAsLinhas()
