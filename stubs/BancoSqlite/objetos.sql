@@ -38,7 +38,7 @@ CREATE VIEW smk_kit AS SELECT smk_cod, smk_rot, smk_nome, smk_tipo, smk_status F
 CREATE TABLE res0058 (mol_foi_cod TEXT, mol_status TEXT, smk_cod TEXT, smk_rot TEXT, smk_nome TEXT, smk_tipo TEXT);
 
 -- Active ingredients, their dose adjustments and diagnosis restrictions, checked when a drug is
--- prescribed (PrescricaoRepository.2.cs ObterRestricoesPorPatAsync, BuscarLimitesDvdAsync,
+-- prescribed (PrescricaoRepository.ValidacoesEGravacao.cs ObterRestricoesPorPatAsync, BuscarLimitesDvdAsync,
 -- BuscarPatCidRestricaoAsync), and the drug's active ingredient.
 CREATE TABLE apat (
   pat_cod TEXT PRIMARY KEY, pat_des TEXT, pat_res TEXT, pat_res_pct TEXT, pat_res_med TEXT, pat_alerta TEXT, pat_silencio TEXT,

@@ -140,7 +140,7 @@ public class BancoSqliteTests : IDisposable
     }
 
     /// <summary>
-    /// The schema smart (PrescricaoRepository.2.cs) is the same database.
+    /// The schema smart (PrescricaoRepository.ValidacoesEGravacao.cs) is the same database.
     /// </summary>
     [Fact]
     public async Task Reescrita_EsquemaSmart_LeAsTabelasDoMesmoBanco()
