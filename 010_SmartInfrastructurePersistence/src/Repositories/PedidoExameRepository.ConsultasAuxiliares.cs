@@ -789,13 +789,11 @@ public partial class PedidoExameRepository : IPedidoExameRepository
     public async Task<decimal> BuscarMaxFleOrdemAsync(int psvCod, DateTime dtIni, DateTime dtFim)
     {
         // The period bounds are inclusive on both ends, the same as in the queue presence check.
-        var val = await _context.Fles
+        return await _context.Fles
             .Where(f => f.FlePsvCod == psvCod && f.FleDthrChegada >= dtIni && f.FleDthrChegada <= dtFim)
             .Select(f => f.FleOrdem)
             .DefaultIfEmpty(0)
             .MaxAsync();
-
-        return val;
     }
 
     /// <summary>Insere FLE no contexto.</summary>

@@ -96,15 +96,13 @@ namespace Smart.Infrastructure.Persistence.Repositories
                                select new { exs, exm, pex })
         .ToListAsync();
 
-            var resultado = itens.Select(x => new DTOItemExame
+            return itens.Select(x => new DTOItemExame
             {
                 Exame = x.exm,
                 Pex = x.pex,
                 Exs = x.exs
                 
             }).ToList();
-
-            return resultado;
         }
 
         /// <summary>

@@ -47,12 +47,10 @@ public partial class PedidoExameRepository : IPedidoExameRepository
 
         // The colour is found again by priority alone, so if several colours share that priority,
         // any one of them may be returned.
-        var crCor = await _context.CrCors
+        return await _context.CrCors
             .Where(c => c.CrCorPrioridade == minPrioridade)
             .Select(c => c.CrCorNome)
             .FirstOrDefaultAsync();
-
-        return crCor;
     }
 
     #region OS - Ordem de Servico

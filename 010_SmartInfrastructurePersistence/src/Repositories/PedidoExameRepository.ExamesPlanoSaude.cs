@@ -15,14 +15,12 @@ namespace Smart.Infrastructure.Persistence.Repositories
         {
             // DefaultIfEmpty plus MinAsync yields null when no active exam matches instead of
             // throwing, and picks the lowest code when several match.
-            int? labId = await _context.Exms
+            return await _context.Exms
                 .AsNoTracking()
                 .Where(e => e.ExmNome == "?" && e.ExmTipo != "INA")
                 .Select(e => (int?)(int)e.ExmCod)  // Converte explicitamente para nullable int
                 .DefaultIfEmpty()
                 .MinAsync();
-
-            return labId;
         }
 
         public async Task<List<DTOExames>> GetExamesPlanoSaudePorFiltro(DTOExames filtro)
@@ -53,13 +51,11 @@ namespace Smart.Infrastructure.Persistence.Repositories
                 // When a form id is given, the query is replaced by a join on the form's exam
                 // links, so the scope, type, status, code, name and billing filters built above no
                 // longer apply; only exams linked to that form are returned.
-                var exame = _context.Exms.Join(_context.FdiExms, exm => exm.ExmCod, fdiExm => fdiExm.FdiExmCod,
+                query = _context.Exms.Join(_context.FdiExms, exm => exm.ExmCod, fdiExm => fdiExm.FdiExmCod,
                         (exm, fdiExm) =>
                             new { exm, fdiExm })
                     .Where(exm => exm.fdiExm.FdiFdlId == filtro.FdlId)
                     .Select(exm => exm.exm);
-
-                query = exame;
             }
 
             var entities = await query.AsNoTracking().ToListAsync();
@@ -90,13 +86,11 @@ namespace Smart.Infrastructure.Persistence.Repositories
             // As above, a positive form id discards every earlier filter.
             if (filtro.FdlId is > 0)
             {
-                var exame = _context.Exms.Join(_context.FdiExms, exm => exm.ExmCod, fdiExm => fdiExm.FdiExmCod,
+                query = _context.Exms.Join(_context.FdiExms, exm => exm.ExmCod, fdiExm => fdiExm.FdiExmCod,
                         (exm, fdiExm) =>
                             new { exm, fdiExm })
                     .Where(exm => exm.fdiExm.FdiFdlId == filtro.FdlId)
                     .Select(exm => exm.exm);
-
-                query = exame;
             }
 
             var entities = await query.AsNoTracking().ToListAsync();

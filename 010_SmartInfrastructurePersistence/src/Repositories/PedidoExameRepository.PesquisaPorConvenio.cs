@@ -58,11 +58,9 @@ namespace Smart.Infrastructure.Persistence.Repositories
                 return resultados2;
 
             // Last fallback compares the trimmed code directly against the exam code.
-            var resultados = await ExecutarBuscaPorCodigoAsync(ExamesAtivos()
+            return await ExecutarBuscaPorCodigoAsync(ExamesAtivos()
             .Where(x => x.ExmSmkCod == codConv), codConv)
        ;
-
-            return resultados;
 
 
         }
@@ -79,7 +77,7 @@ namespace Smart.Infrastructure.Persistence.Repositories
         /// </summary>
         public async Task<int?> ObterUltimoPsvFilaPorExmCod(decimal exmCod, string strSolic)
         {
-            var result = await _context.ExmStrs
+            return await _context.ExmStrs
             .Where(e => e.ExmEExmCod == exmCod
                  && e.ExmEStrSolic == strSolic
                  && e.ExmEPsvFila > 0
@@ -87,8 +85,6 @@ namespace Smart.Infrastructure.Persistence.Repositories
             .Select(e => e.ExmEPsvFila)
              .FirstOrDefaultAsync()
              ;
-
-            return result;
 
         }
     }

@@ -407,8 +407,7 @@ public partial class PedidoExameRepository : IPedidoExameRepository
 
         // The selected column names have to line up with the properties of DTOExames for SqlQuery
         // to fill them.
-        var items = await _context.Database.SqlQuery<DTOExames>(sql).ToListAsync();
-        return items;
+        return await _context.Database.SqlQuery<DTOExames>(sql).ToListAsync();
     }
 
     /// <summary>
@@ -645,9 +644,8 @@ public partial class PedidoExameRepository : IPedidoExameRepository
         // Only the first row is used, even when the joins yield several. No row gives an empty
         // DTORegistroClinico, never null.
         var listResult = await _context.Database.SqlQuery<DTORegistroClinico>(sql).ToListAsync();
-        var registroClinico = listResult.FirstOrDefault();
 
-        return registroClinico ?? new DTORegistroClinico();
+        return listResult.FirstOrDefault() ?? new DTORegistroClinico();
     }
 
     public async Task<PexRcl?> BuscarPexRclAsync(int pexPac, DateTime pexDthr, int itemId)

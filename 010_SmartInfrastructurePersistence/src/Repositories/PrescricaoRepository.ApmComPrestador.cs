@@ -65,7 +65,7 @@ namespace Smart.Infrastructure.Persistence.Repositories
         {
             // The same Psvs inner join applies. Only rows with ApmIP set and intervention type 10,
             // 50 or 60 are kept, and the result is an empty list when none match.
-            var a = await _context.Apms
+            return await _context.Apms
                 .Join(_context.Psvs,
                       apm => apm.ApmMed,
                       psv => psv.PsvCod,
@@ -76,8 +76,6 @@ namespace Smart.Infrastructure.Persistence.Repositories
                             && (r.apm.ApmTipoIntervencao == "10" || r.apm.ApmTipoIntervencao == "60" || r.apm.ApmTipoIntervencao == "50"))
                 .Select(r => r.apm)
                 .ToListAsync();
-
-            return a;
         }
     }
 }

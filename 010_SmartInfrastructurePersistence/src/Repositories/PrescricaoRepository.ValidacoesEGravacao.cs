@@ -461,7 +461,7 @@ WHERE (apm_pac_reg = psc_pac) AND (apm_hsp_num = psc_hsp)
         public async Task<List<DTOGrupoEsquema>> BuscarGruposEsquemaAsync()
         {
             // Joins every esq row, so a group used by several items appears once per item.
-            var resultado = await _context.Database
+            return await _context.Database
                 .SqlQuery<DTOGrupoEsquema>(
                     $@"SELECT en.enum_cod_num_1  AS ""Codigo"",
                               en.enum_texto       AS ""Descricao"",
@@ -473,8 +473,6 @@ WHERE (apm_pac_reg = psc_pac) AND (apm_hsp_num = psc_hsp)
                        ORDER BY en.enum_processo, en.enum_cod_num_2"
                 )
                 .ToListAsync();
-
-            return resultado;
         }
 
         public async Task<IEnumerable<Lmed>> BuscarLmedItensAsync(string tipo, string codigo)
@@ -537,7 +535,7 @@ WHERE (apm_pac_reg = psc_pac) AND (apm_hsp_num = psc_hsp)
         {
             // Maps columns by alias onto Psc, so each alias must equal a Psc property name. The
             // rows are not tracked. Newest psc_num comes first.
-            var rows = await _context.Database
+            return await _context.Database
                 .SqlQuery<Psc>(
                     $@"SELECT pscp.psc_pac        AS ""PscPac"",
                               pscp.psc_hsp        AS ""PscHsp"",
@@ -584,8 +582,6 @@ WHERE (apm_pac_reg = psc_pac) AND (apm_hsp_num = psc_hsp)
                         ORDER BY pscp.psc_num DESC, pscp.psc_pscmae DESC, onc.psc_cod DESC"
                 )
                 .ToListAsync();
-
-            return rows;
         }
 
         // ─────────────────────────────────────────────────────────────────────────

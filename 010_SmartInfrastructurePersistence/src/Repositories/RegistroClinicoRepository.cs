@@ -100,12 +100,11 @@ namespace Smart.Infrastructure.Persistence.Repositories
         /// </summary>
         public async Task<Pac?> GetPacByPedidoAsync(Pex pedido)
         {
-            var pac = await (from p in _context.Pacs
+            return await (from p in _context.Pacs
                              where p.PacReg == pedido.PexPac
                              select p)
                              .AsNoTracking()
                              .FirstOrDefaultAsync();
-            return pac;
         }
     }
 }
