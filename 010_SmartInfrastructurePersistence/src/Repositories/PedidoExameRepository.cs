@@ -76,12 +76,12 @@ public partial class PedidoExameRepository : IPedidoExameRepository
         // Left joins keep orders that have no exam lines, so they still show in the history with a
         // null exam.
         var qryBase =
-            from psv in _context.Pexs
+            from pex in _context.Pexs
             join exs in _context.Exss
                 on new
                 {
-                    Pac = psv.PexPac,
-                    Dthr = psv.PexDthr
+                    Pac = pex.PexPac,
+                    Dthr = pex.PexDthr
                 }
                     equals new
                     {
@@ -92,12 +92,12 @@ public partial class PedidoExameRepository : IPedidoExameRepository
             from j in joinExs.DefaultIfEmpty()
             join exm in _context.Exms on j.ExsExmCod equals exm.ExmCod into joinExm
             from exm in joinExm.DefaultIfEmpty()
-            where psv.PexPac == pacReg
+            where pex.PexPac == pacReg
             select new
             {
-                psv.PexPac,
-                psv.PexDthr,
-                psv.PexSolic,
+                pex.PexPac,
+                pex.PexDthr,
+                pex.PexSolic,
                 exm.ExmNome,
                 exm.ExmCod
             };
@@ -445,14 +445,14 @@ public partial class PedidoExameRepository : IPedidoExameRepository
 
     public async Task<List<DTOExames>> BuscarExamesMarcacaoAsync(DTOExames filtro)
     {
-        var sql =
+        var query =
             from e in _context.Exms.AsNoTracking()
             join gm in _context.Exgm.AsNoTracking()
                 on e.ExmCod equals gm.ExgmCod
             where gm.ExgmCod == filtro.ExmCod
             select e;
 
-        return await ExecutarBuscaPorCodigoAsync(sql, filtro.ExmCodConv!);
+        return await ExecutarBuscaPorCodigoAsync(query, filtro.ExmCodConv!);
     }
 
     public async Task<int?> BuscarExameAvulsoAsync()

@@ -11,22 +11,22 @@ public partial class PrescricaoRepository : IPrescricaoRepository
 {
     public async Task<List<DTOHistoricoPrescricao>> ObterHistoricoPrescricoes(int pacReg, DateTime? dtIni, DateTime? dtFin)
     {
-        var s = _context.Apms
+        var apms = _context.Apms
             .Where(apm => apm.ApmPac == pacReg && apm.ApmDelLogica != "S");
 
         if (dtIni.HasValue)
         {
-            s = s.Where(apm => apm.ApmDthr >= dtIni.Value.Date);
+            apms = apms.Where(apm => apm.ApmDthr >= dtIni.Value.Date);
         }
 
         if (dtFin.HasValue)
         {
-            s = s.Where(apm => apm.ApmDthr < dtFin.Value.Date.AddDays(1));
+            apms = apms.Where(apm => apm.ApmDthr < dtFin.Value.Date.AddDays(1));
         }
 
-        s = s.OrderByDescending(apm => apm.ApmDthr);
+        apms = apms.OrderByDescending(apm => apm.ApmDthr);
         
-        return await s.Select(apm => new DTOHistoricoPrescricao
+        return await apms.Select(apm => new DTOHistoricoPrescricao
         {
             ApmNum = apm.ApmNum,
             ApmPac = apm.ApmPac,

@@ -182,13 +182,13 @@ where psc.pscPac=:pacReg and psc.pscHsp=:hspNum and axmStatus in ('PE','AP') and
             // more than once in the result.
             foreach (var severidade in Severidades)
             {
-                var x = _listaAntesAnalise.Where(w => w.Severidade == severidade).ToList();
+                var mesmaSeveridade = _listaAntesAnalise.Where(w => w.Severidade == severidade).ToList();
 
-                if (x.Count > 0)
+                if (mesmaSeveridade.Count > 0)
                 {
-                    foreach (var emp in outrosBulMed)
+                    foreach (var bulMedUso in outrosBulMed)
                     {
-                        var _existente = x.Where(w => w.BulMedUso == emp).FirstOrDefault();
+                        var _existente = mesmaSeveridade.Where(w => w.BulMedUso == bulMedUso).FirstOrDefault();
 
                         if (_existente == null)
                             continue;
@@ -196,12 +196,12 @@ where psc.pscPac=:pacReg and psc.pscHsp=:hspNum and axmStatus in ('PE','AP') and
                         listaRetorno.Add(GetInteracoesImd(_existente));
 
                         //Comparar caso a caso
-                        foreach (var empX in outrosBulMed)
+                        foreach (var outroBulMedUso in outrosBulMed)
                         {
-                            if (emp == empX)
+                            if (bulMedUso == outroBulMedUso)
                                 continue;
 
-                            var _novo = x.Where(w => w.BulMedUso == empX).FirstOrDefault();
+                            var _novo = mesmaSeveridade.Where(w => w.BulMedUso == outroBulMedUso).FirstOrDefault();
 
                             if (_novo == null || _novo.Interacoes == null || _novo.Interacoes.Length == 0)
                             {
@@ -221,9 +221,9 @@ where psc.pscPac=:pacReg and psc.pscHsp=:hspNum and axmStatus in ('PE','AP') and
                             
                         }
 
-                        // Removing the processed entry from x means it is no longer found as _novo
-                        // when later drugs of the same severity are compared.
-                        x.Remove(_existente);
+                        // Removing the processed entry from mesmaSeveridade means it is no longer found as
+                        // _novo when later drugs of the same severity are compared.
+                        mesmaSeveridade.Remove(_existente);
                     }
                 }
             }
@@ -308,32 +308,32 @@ where psc.pscPac=:pacReg and psc.pscHsp=:hspNum and axmStatus in ('PE','AP') and
 
             foreach (var severidade in Severidades)
             {
-                var x = _listaAntesAnalise.Where(w => w.Severidade == severidade).ToList();
+                var mesmaSeveridade = _listaAntesAnalise.Where(w => w.Severidade == severidade).ToList();
 
-                if (x.Count > 0)
+                if (mesmaSeveridade.Count > 0)
                 {
-                    // Iterates over a copy because x shrinks inside the loop. Entries already
-                    // removed are still visited from the copy.
-                    foreach (var item in x.ToList())
+                    // Iterates over a copy because mesmaSeveridade shrinks inside the loop. Entries
+                    // already removed are still visited from the copy.
+                    foreach (var item in mesmaSeveridade.ToList())
                     {
                         listaRetorno.Add(GetInteracoesImdMed(item));
 
-                        for (var ix = x.Count - 1; ix >= 0; ix--)
+                        for (var ix = mesmaSeveridade.Count - 1; ix >= 0; ix--)
                         {
-                            if (x[ix].BulMedUso == item.BulMedUso)
+                            if (mesmaSeveridade[ix].BulMedUso == item.BulMedUso)
                                 continue;
 
                             foreach (var interacao in item.Interacoes)
                             {
-                                if (!x[ix].Interacoes.Contains(interacao))
+                                if (!mesmaSeveridade[ix].Interacoes.Contains(interacao))
                                 {
-                                    listaRetorno.Add(GetInteracoesImdMed(x[ix]));
+                                    listaRetorno.Add(GetInteracoesImdMed(mesmaSeveridade[ix]));
                                     break;
                                 }
                             }
                         }
 
-                        x.Remove(item);
+                        mesmaSeveridade.Remove(item);
                     }
 
                 }
@@ -508,7 +508,7 @@ where psc.pscPac=:pacReg and psc.pscHsp=:hspNum and axmStatus in ('PE','AP') and
 
         public async Task<(string PscUso, string PscVia)> GetUsoViaPrescricaoAsync(int pacReg, int hspNum, short numPai)
         {
-            var x = await _context.Pscs
+            var usoVia = await _context.Pscs
                 .Where(x => x.PscPac == pacReg && x.PscHsp == hspNum && x.PscNum == numPai)
                 .Select(x => new
                 {
@@ -520,7 +520,7 @@ where psc.pscPac=:pacReg and psc.pscHsp=:hspNum and axmStatus in ('PE','AP') and
 
             // When no prescription matches, both values are null, even though the tuple is
             // declared non-nullable.
-            return (x?.PscUso!, x?.PscVia!);
+            return (usoVia?.PscUso!, usoVia?.PscVia!);
         }
 
 

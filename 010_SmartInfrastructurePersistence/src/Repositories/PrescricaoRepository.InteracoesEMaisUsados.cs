@@ -211,7 +211,7 @@ public partial class PrescricaoRepository : IPrescricaoRepository
             .Distinct()
             .ToList();
         // Types E and P are both resolved through Movi.
-        var codigosMove = codigosApm
+        var codigosMovi = codigosApm
             .Where(c => c.ApmTipo is "E" or "P")
             .Select(c => c.ApmCod)
             .Distinct()
@@ -234,9 +234,9 @@ public partial class PrescricaoRepository : IPrescricaoRepository
             .Where(b => b.MatCod is not null)
             .ToDictionary(b => b.MatCod!.Trim(), b => b);
 
-        var moveMedicamentos = codigosMove.Count == 0 ? new Dictionary<string, Movi>() : (await _context
+        var moviMedicamentos = codigosMovi.Count == 0 ? new Dictionary<string, Movi>() : (await _context
             .Movi
-            .Where(b => codigosMove.Contains(b.MoviCod))
+            .Where(b => codigosMovi.Contains(b.MoviCod))
             .ToListAsync())
             .Where(b => b.MoviCod is not null)
             .ToDictionary(b => b.MoviCod!.Trim(), b => b);
@@ -247,7 +247,7 @@ public partial class PrescricaoRepository : IPrescricaoRepository
         var list = (from a in codigosApm
                    let bul = bulMedicamentos.GetValueOrDefault(a.ApmCod)
                    let matEsp = matEspMedicamentos.GetValueOrDefault(a.ApmCod)
-                   let movi = moveMedicamentos.GetValueOrDefault(a.ApmCod)
+                   let movi = moviMedicamentos.GetValueOrDefault(a.ApmCod)
                    let nome = a.ApmTipo == "O" ? bul?.BulNome : a.ApmTipo == "D" ? matEsp?.MatDescricao : movi?.MoviNom
                    let nomeGenerico = a.ApmTipo == "O" ? bul?.BulNomGen : a.ApmTipo == "D" ? null : movi?.MoviNomGen
                    where nome is not null && !nome.ToUpper().Contains("DILUENTE")

@@ -59,7 +59,7 @@ public partial class PrescricaoRepository : IPrescricaoRepository
     private async Task<List<DTOEsqItemDetalhe>> ObterEsquemaDetalhadoAsync(string tipo, string codigo)
     {
         // Rows are ordered by EsqAsc, then EsqNum, and the output keeps that order.
-        var esqueci = await _context.Esqs.AsNoTracking()
+        var esqs = await _context.Esqs.AsNoTracking()
             .Where(e => e.EsqAdpTipo == tipo && e.EsqAdpCod == codigo)
             .OrderBy(e => e.EsqAsc)
             .ThenBy(e => e.EsqNum)
@@ -67,7 +67,7 @@ public partial class PrescricaoRepository : IPrescricaoRepository
 
         var resultado = new List<DTOEsqItemDetalhe>();
 
-        foreach (var esq in esqueci)
+        foreach (var esq in esqs)
         {
             string? nome;
             string? indMav = null;

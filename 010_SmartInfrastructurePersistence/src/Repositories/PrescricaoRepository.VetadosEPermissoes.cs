@@ -63,12 +63,12 @@ public partial class PrescricaoRepository : IPrescricaoRepository
         {
             // Matches on the exact description; a description with no match is skipped, and if
             // several match only the first is used.
-            var cdg = await _context.Pats.AsNoTracking().FirstOrDefaultAsync(x => x.PatDescri == pat);
-            if (cdg is not null)
+            var patEncontrado = await _context.Pats.AsNoTracking().FirstOrDefaultAsync(x => x.PatDescri == pat);
+            if (patEncontrado is not null)
             {
                 lista.Add(new DTORestricaoPat
                 {
-                    PatCod = cdg.PatCod,
+                    PatCod = patEncontrado.PatCod,
                     PatDescri = pat
                 });
             }

@@ -172,9 +172,9 @@ namespace Smart.Infrastructure.Persistence.Repositories
         public async Task<Cdg> BuscarCdgEmCaxAsync(Cax cax, short? cdgSerie, int? cdgNum)
         {
             var conexao = new ConexaoBanco(cax, _infoBancoService._tipoBanco);
-            using var _smartCax = new SmartDbCaxContext(conexao);
+            using var smartCax = new SmartDbCaxContext(conexao);
 
-            return await _smartCax.Cdg
+            return await smartCax.Cdg
                 .AsNoTracking()
                 .Where(x => x.CdgSerie == cdgSerie && x.CdgNum == cdgNum)
                 .FirstOrDefaultAsync();
