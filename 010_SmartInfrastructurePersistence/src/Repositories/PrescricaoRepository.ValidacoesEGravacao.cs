@@ -1057,9 +1057,9 @@ WHERE (apm_pac_reg = psc_pac) AND (apm_hsp_num = psc_hsp)
                 ? "UNI" + cndeqLocConfig
                 : (cnDeDemaisEquipes?.CndeqNome ?? "TRecebidaEquipeaz");
 
-            var valorEquipeIMDResp = await getClientInfoAsync();
+            var valorEquipeIMDResp = await ObterEquipeImdAsync();
 
-            // Without client info no alert is produced.
+            // Without the IMD team setting no alert is produced.
             if (valorEquipeIMDResp is null)
                 return resultado;
 
@@ -1330,7 +1330,7 @@ WHERE (apm_pac_reg = psc_pac) AND (apm_hsp_num = psc_hsp)
         /// The client's responsible IMD team, from its settings (ASSIST / IMD_EQUIPE); null when the
         /// setting is missing.
         /// </summary>
-        private async Task<string> getClientInfoAsync()
+        private async Task<string> ObterEquipeImdAsync()
             => await _context.Inis
                 .AsNoTracking()
                 .Where(i => i.IniIngCod == "ASSIST" && i.IniCod == "IMD_EQUIPE")
