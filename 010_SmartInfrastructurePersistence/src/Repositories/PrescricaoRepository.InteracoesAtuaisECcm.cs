@@ -18,7 +18,7 @@ namespace Smart.Infrastructure.Persistence.Repositories
 {
     public partial class PrescricaoRepository : IPrescricaoRepository
     {
-        #region PXM516.08 - Buscar interações medicamentosas atuais   #CompletedTask
+        #region Buscar interações medicamentosas atuais
         
         /// <summary>
         /// Returns an empty list when the drug being prescribed is not found on any pending or
@@ -407,7 +407,7 @@ where psc.pscPac=:pacReg and psc.pscHsp=:hspNum and axmStatus in ('PE','AP') and
         #endregion
 
 
-        #region PXM635 - Buscar informações de posologia #CompletedTask
+        #region Buscar informações de posologia
 
         public async Task<IEnumerable<(string DvdBunCod, string DvdBviCod, decimal DoseMinima, decimal DoseMaxima, decimal FatorConv)>> GetInformacoesPosologiaAsync(string pscCod)
         {
@@ -434,7 +434,7 @@ where psc.pscPac=:pacReg and psc.pscHsp=:hspNum and axmStatus in ('PE','AP') and
         #endregion
 
 
-        #region PXM644.1 - Buscar dados de materiais padronizados   #CompletedTask
+        #region Buscar dados de materiais padronizados
         public async Task<IEnumerable<(string DvdBunCod, string DvdBviCod, string PscApres, string PscViaL, string PscViaEnt, string DvdDosLib)>> GetMaterialPadronizadoAsync(string bulMed)
         {
 
@@ -458,7 +458,7 @@ where psc.pscPac=:pacReg and psc.pscHsp=:hspNum and axmStatus in ('PE','AP') and
         #endregion
 
 
-        #region PXM508.10 - Preencher dados de prescrições antigas (re-uso)   #CompletedTask
+        #region Preencher dados de prescrições antigas (re-uso)
         public async Task<DTOHistoricoPrescricaoPaginado> ListarReUsoPrescricaoPaginadoAsync(int apmNum, int apmPac, short apmHsp, int pagina, int tamPagina)
         {
             // The apm row sets the patient, hospital and the start time. Only approved
@@ -504,7 +504,7 @@ where psc.pscPac=:pacReg and psc.pscHsp=:hspNum and axmStatus in ('PE','AP') and
         #endregion
 
 
-        #region CST - PXM501.13 - RetornaTodosEventosItemPrescrito    #CompletedTask
+        #region CST - RetornaTodosEventosItemPrescrito
 
         public async Task<(string PscUso, string PscVia)> GetUsoViaPrescricaoAsync(int pacReg, int hspNum, short numPai)
         {
@@ -555,7 +555,7 @@ where psc.pscPac=:pacReg and psc.pscHsp=:hspNum and axmStatus in ('PE','AP') and
         #endregion
 
 
-        #region MensagemBloqueio    #CompletedTask
+        #region MensagemBloqueio
         /// <summary>
         /// Runs the procedure once per pat and opens a new connection each time. Returns false at
         /// the first pat flagged as GMR or expert-prescriber without a release. An empty pats list
@@ -622,7 +622,7 @@ where psc.pscPac=:pacReg and psc.pscHsp=:hspNum and axmStatus in ('PE','AP') and
         #endregion
 
 
-        #region DataMinimaAsync     #CompletedTask
+        #region DataMinimaAsync
         public async Task<DateTime> DataMinimaAsync()
         {
             // The inner query turns the date to text in the same dd/mm/yyyy hh24:mi:ss form as
@@ -801,7 +801,7 @@ JOIN PPG_CCM.PPG_CCM_RELATORIO_USO_MEDICAMENTOS on (
         #endregion
 
 
-        #region - IsPsvPha - FARMACEUTICO    #CompletedTask
+        #region - IsPsvPha - FARMACEUTICO
         /// <summary>
         /// True only when the council code is exactly "CRF". A missing professional or a null code
         /// gives false.
