@@ -36,7 +36,7 @@ namespace Smart.Infrastructure.Persistence.Repositories
             var found = await ExecutarBuscaPorCodigoAsync(ExamesAtivos()
             .Join(_context.Pres,
                exm => new { Tipo = exm.ExmSmkTipo, Cod = exm.ExmSmkCod },
-               pre => new { Tipo = (string)pre.PreSmkTipo, Cod = (string)pre.PreSmkCod },
+               pre => new { Tipo = pre.PreSmkTipo, Cod = pre.PreSmkCod },
                (exm, pre) => new { exm, pre })
             .Where(x => x.pre.PreCcv == codConv && (x.pre.PreTabCod == cnvTab || x.pre.PreTabCod == cnvBase))
             .Select(x => x.exm), codConv);
@@ -49,7 +49,7 @@ namespace Smart.Infrastructure.Persistence.Repositories
             var resultados2 = await ExecutarBuscaPorCodigoAsync(ExamesAtivos()
             .Join(_context.Pres,
                   exm => new { Tipo = exm.ExmSmkTipo, Cod = exm.ExmSmkCod },
-                  pre => new { Tipo = (string)pre.PreSmkTipo, Cod = (string)pre.PreSmkCod },
+                  pre => new { Tipo = pre.PreSmkTipo, Cod = pre.PreSmkCod },
                   (exm, pre) => new { exm, pre })
             .Where(x => x.pre.PreCcv == codConv)
             .Select(x => x.exm), codConv);

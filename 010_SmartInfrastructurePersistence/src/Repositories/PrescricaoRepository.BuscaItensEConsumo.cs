@@ -98,13 +98,12 @@ namespace Smart.Infrastructure.Persistence.Repositories
         public async Task<decimal> RetornaConsumoContinuo(int pacCod, int hspCod, string patCod, DateTime dataInicio)
         {
             decimal consumoContinuo = 0;
-            var pacCodInt = Convert.ToInt32(pacCod);
             // Grouping on a constant makes one group, so the sum runs in the database. With no
             // matching rows there is no group and FirstOrDefault yields 0 rather than throwing.
             consumoContinuo = await _context.PrescricaoItems
             .Where(p => p.PrisPatCod == patCod 
              && p.PrisHspCod == hspCod
-             && p.PrisPacCod == pacCodInt
+             && p.PrisPacCod == pacCod
              && p.PresSituacao == "A")
             .GroupBy(p => true)
             .Select(p => p.Sum(p => p.PrisConsumo))
@@ -115,13 +114,13 @@ namespace Smart.Infrastructure.Persistence.Repositories
             var consumoContinuo2 = _context.PrescricaoItems
             .Where(p => p.PrisPatCod == patCod
              && p.PrisHspCod == hspCod
-             && p.PrisPacCod == pacCodInt
+             && p.PrisPacCod == pacCod
              && p.PresSituacao == "S").GroupBy(p => true)
             .Select(p => p.Sum(p => p.PrisConsumo)).FirstOrDefaultAsync();
             consumoContinuo += await consumoContinuo2;
             // Adds the dose of the active ingredient applied in the period (from 24 hours before
             // dataInicio).
-            consumoContinuo += await ObterDosePeriodoPacienteAsync(pacCodInt, hspCod, patCod, dataInicio);
+            consumoContinuo += await ObterDosePeriodoPacienteAsync(pacCod, hspCod, patCod, dataInicio);
 
             return consumoContinuo;
         }

@@ -41,7 +41,7 @@ namespace Smart.Infrastructure.Persistence.Repositories
                 ApmNum = apm.ApmNum,
                 ApmPac = apm.ApmPac,
                 ApmDthr = apm.ApmDthr,
-                ApmHsp = (short?)apm.ApmHsp,
+                ApmHsp = apm.ApmHsp,
                 ApmTipo = apm.ApmTipo,
                 ApmCodIntegraNexodata = apm.ApmCodIntegraNexodata,
                 Prestador = _context.Psvs

@@ -653,7 +653,7 @@ WHERE (apm_pac_reg = psc_pac) AND (apm_hsp_num = psc_hsp)
             {
                 PitPacReg = psc.PscPac,
                 PitHspNum = psc.PscHsp,
-                PitNum = (int)psc.PscNum,
+                PitNum = psc.PscNum,
                 PitAdpTipo = psc.PscTip,
                 PitAdpCod = psc.PscAdp,
                 PitDthr = agora,

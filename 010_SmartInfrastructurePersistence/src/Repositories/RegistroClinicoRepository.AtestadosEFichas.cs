@@ -301,7 +301,7 @@ namespace Smart.Infrastructure.Persistence.Repositories
                                    .ToListAsync();
 
             return atributos
-                .Select(a => (a.AtrDsc, (short)a.AtrNum, a.AtrTipo, a.AtrMetCod, a.DscRot ?? ""))
+                .Select(a => (a.AtrDsc, a.AtrNum, a.AtrTipo, a.AtrMetCod, a.DscRot ?? ""))
                 .ToList();
         }
 

@@ -294,7 +294,7 @@ namespace Smart.Infrastructure.Persistence.Repositories
 
             var resultado = new Dictionary<(int dscCod, short atrNum), string>();
             foreach (var a in atrs)
-                resultado[(a.AtrDsc, (short)a.AtrNum)] = a.AtrTipo;
+                resultado[(a.AtrDsc, a.AtrNum)] = a.AtrTipo;
             return resultado;
         }
 

@@ -388,7 +388,7 @@ namespace Smart.Infrastructure.Persistence.Repositories
 
             return atributos
                 .OrderBy(a => a.AtrDsc).ThenBy(a => a.AtrNum)
-                .Select(a => (a.AtrDsc, (short)a.AtrNum, a.AtrApiDePara.Trim(), a.AtrTipo))
+                .Select(a => (a.AtrDsc, a.AtrNum, a.AtrApiDePara.Trim(), a.AtrTipo))
                 .ToList();
         }
 
