@@ -539,9 +539,9 @@ public class ImpressaoService
                 try
                 {
                     TdcMtv? tdcMtv = await _impressaoRepository.BuscarTdcMtvPorCodAsync(orp.OrpTdcMtvCod.Value);
-                    Tdc? tdid = await _impressaoRepository.BuscarTdcPorCodAsync(tdcMtv.TdcCod);
+                    Tdc? tdc = await _impressaoRepository.BuscarTdcPorCodAsync(tdcMtv.TdcCod);
 
-                    string detalhes = $"<strong>Tipo: </strong>{WebUtility.HtmlEncode(tdid.TdcNome)}";
+                    string detalhes = $"<strong>Tipo: </strong>{WebUtility.HtmlEncode(tdc.TdcNome)}";
 
                     if (!string.IsNullOrEmpty(tdcMtv.TdcMtvDsc))
                     {

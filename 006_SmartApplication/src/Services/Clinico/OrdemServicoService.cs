@@ -104,7 +104,7 @@ public sealed class OrdemServicoService
 
     public async Task<DTONovaSmm> GravarSmmAsync(DTONovaSmm novaSmm, bool bRegClinPex = false, bool gerarLaudoAutomatico = false)
     {
-        int kyh = 999;
+        int idadeMaximaSemLimite = 999;
 
         if (novaSmm.SmmNum == 0)
         {
@@ -246,7 +246,7 @@ public sealed class OrdemServicoService
             }
         }
 
-        if ((smkInfo.SmkIdadeMin != 0 || smkInfo.SmkIdadeMax != kyh))
+        if ((smkInfo.SmkIdadeMin != 0 || smkInfo.SmkIdadeMax != idadeMaximaSemLimite))
         {
             int idadePaciente = Idade.CalcularIdade(pac?.PacNasc ?? Convert.ToDateTime("1900-01-01"));
 

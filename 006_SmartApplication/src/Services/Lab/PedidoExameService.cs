@@ -526,27 +526,27 @@ public sealed class PedidoExameService
 
     // With PEX_GERAOS "S", a new service order is created. Otherwise the request is attached to an
     // existing order found by patient and admission, if there is one.
-    var ctx = await _ini.GetIni("CONSULT", "PEX_GERAOS", "N");
+    var pexGeraOs = await _ini.GetIni("CONSULT", "PEX_GERAOS", "N");
     short? osmSerie = 0;
     int? osmNum = 0;
 
     if (_pedido.exss != null && _pedido.exss.Any(EhPedidoInterno))
     {
-      if (ctx == "S")
+      if (pexGeraOs == "S")
       {
         var ret = await GeraOsPexAsync(_pedido);
 
-        var end = await _pedidoExameRepository.BuscarPexPorChaveAsync(pedido.PexPac, pedido.PexDthr);
+        var pexGravado = await _pedidoExameRepository.BuscarPexPorChaveAsync(pedido.PexPac, pedido.PexDthr);
 
-        if (end != null)
+        if (pexGravado != null)
         {
-          end.PexOsmSerie = ret.OsmSerie;
-          end.PexOsmNum = ret.OsmNum;
+          pexGravado.PexOsmSerie = ret.OsmSerie;
+          pexGravado.PexOsmNum = ret.OsmNum;
 
           osmSerie = ret.OsmSerie;
           osmNum = ret.OsmNum;
 
-          _pedidoExameRepository.AtualizarPex(end);
+          _pedidoExameRepository.AtualizarPex(pexGravado);
           await PersistirComAuditoriaAsync();
         }
       }
@@ -558,16 +558,16 @@ public sealed class PedidoExameService
         {
           ret.OsmSerie = osms.OsmSerie;
           ret.OsmNum = osms.OsmNum;
-          var exf = await _pedidoExameRepository.BuscarPexPorChaveAsync(pedido.PexPac, pedido.PexDthr);
+          var pexGravado = await _pedidoExameRepository.BuscarPexPorChaveAsync(pedido.PexPac, pedido.PexDthr);
 
-          if (exf != null)
+          if (pexGravado != null)
           {
-            exf.PexOsmSerie = osms.OsmSerie;
-            exf.PexOsmNum = osms.OsmNum;
+            pexGravado.PexOsmSerie = osms.OsmSerie;
+            pexGravado.PexOsmNum = osms.OsmNum;
             osmSerie = osms.OsmSerie;
             osmNum = osms.OsmNum;
 
-            _pedidoExameRepository.AtualizarPex(exf);
+            _pedidoExameRepository.AtualizarPex(pexGravado);
             await PersistirComAuditoriaAsync();
           }
         }

@@ -85,7 +85,7 @@ public sealed class OdontogramaPlanoConsultaService(IOdontogramaRepository repos
         bool? outros,
         bool? procedimentoExterno)
     {
-        List<DTOOdontoPlano> reds = await _repository.BuscarPlanoAsync(
+        List<DTOOdontoPlano> planos = await _repository.BuscarPlanoAsync(
             odontogramaCod,
             planoCod,
             odontoDenteCod,
@@ -96,15 +96,15 @@ public sealed class OdontogramaPlanoConsultaService(IOdontogramaRepository repos
             outros,
             procedimentoExterno);
 
-        foreach (DTOOdontoPlano red in reds)
+        foreach (DTOOdontoPlano plano in planos)
         {
             // Tooth, face and icon enrichment apply only to plans tied to a tooth; linked clinical
             // records are loaded for every plan.
-            if (red.DenteCod > 0)
+            if (plano.DenteCod > 0)
             {
                 OdontoDente? dente = await _repository.BuscarOdontoDentePorCodComTrackingAsync(
-                    red.OdontoCod,
-                    red.DenteCod!.Value);
+                    plano.OdontoCod,
+                    plano.DenteCod!.Value);
 
                 if (dente is not null)
                 {
@@ -114,24 +114,24 @@ public sealed class OdontogramaPlanoConsultaService(IOdontogramaRepository repos
 
                     if (denteBuscar is not null)
                     {
-                        red.DenteCod = denteBuscar.DenteCod;
+                        plano.DenteCod = denteBuscar.DenteCod;
                         List<OdontoPlanoDenteFace>? odontoPlanoDenteFaces =
-                            await _repository.BuscarOdontoPlanoDenteFacesPorPlanoAsync(red.PlanoCod);
+                            await _repository.BuscarOdontoPlanoDenteFacesPorPlanoAsync(plano.PlanoCod);
 
                         // Only the first face row of the plan is used to build the location text
                         // and face letters.
                         if (odontoPlanoDenteFaces != null && odontoPlanoDenteFaces.Count > 0)
                         {
                             var dto = OdontoPlanoDenteFaceDTOOdontoPlanoDenteFace.ToDto(odontoPlanoDenteFaces[0]);
-                            red.Local = await FormataNomeLocalDenteAsync(dto, denteBuscar);
-                            red.facesProcedimento = await BuscaCaracterFacesAsync(dto, denteBuscar);
+                            plano.Local = await FormataNomeLocalDenteAsync(dto, denteBuscar);
+                            plano.facesProcedimento = await BuscaCaracterFacesAsync(dto, denteBuscar);
                         }
                     }
                 }
 
-                if (red.OgpCod > 0)
+                if (plano.OgpCod > 0)
                 {
-                    Ogp? ogp = await _repository.BuscarOgpPorCodAsync(red.OgpCod);
+                    Ogp? ogp = await _repository.BuscarOgpPorCodAsync(plano.OgpCod);
 
                     // An icon is set only when the procedure has an image and its location flag is
                     // "D" or "P"; otherwise iconeProcedimento is left untouched.
@@ -140,23 +140,23 @@ public sealed class OdontogramaPlanoConsultaService(IOdontogramaRepository repos
                     {
                         // Status "E" keeps the plain image; any other status uses the "_red"
                         // variant, e.g. "x.png" becomes "x_red.png".
-                        if (red.PlanoStatus == "E")
+                        if (plano.PlanoStatus == "E")
                         {
-                            red.iconeProcedimento = ogp.OgpImg.Trim();
+                            plano.iconeProcedimento = ogp.OgpImg.Trim();
                         }
                         else
                         {
-                            red.iconeProcedimento = ogp.OgpImg.Replace(".png", "_red.png").Trim();
+                            plano.iconeProcedimento = ogp.OgpImg.Replace(".png", "_red.png").Trim();
                         }
                     }
                 }
 
             }
 
-            red.registrosClinicos = await BuscarRegistroClinicoPlanoAsync(red);
+            plano.registrosClinicos = await BuscarRegistroClinicoPlanoAsync(plano);
         }
 
-        return reds;
+        return planos;
     }
 
     /// <summary>

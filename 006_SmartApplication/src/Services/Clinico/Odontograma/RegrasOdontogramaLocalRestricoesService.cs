@@ -213,7 +213,7 @@ public sealed class RegrasOdontogramaLocalRestricoesService
 
                 // The same day window is counted twice, once in each date-pair position of the
                 // repository call. Either count reaching RtcQtdDia blocks the plan.
-                var agenda = await _restricaoRepository.ContarPlanosLocalRestricaoAsync(
+                var contarDiaVigencia = await _restricaoRepository.ContarPlanosLocalRestricaoAsync(
                     plano.OdontoCod,
                     plano.OdontoLocalCod,
                     plano.SmkCod,
@@ -224,12 +224,12 @@ public sealed class RegrasOdontogramaLocalRestricoesService
                     null,
                     false);
 
-                if (agenda >= item.RtcQtdDia)
+                if (contarDiaVigencia >= item.RtcQtdDia)
                 {
                     return "Você atingiu o limite diário desse procedimento conforme parametrização de restrição";
                 }
 
-                var budget = await _restricaoRepository.ContarPlanosLocalRestricaoAsync(
+                var contarDiaExec = await _restricaoRepository.ContarPlanosLocalRestricaoAsync(
                     plano.OdontoCod,
                     plano.OdontoLocalCod,
                     plano.SmkCod,
@@ -240,7 +240,7 @@ public sealed class RegrasOdontogramaLocalRestricoesService
                     dthrFim,
                     false);
 
-                if (budget >= item.RtcQtdDia)
+                if (contarDiaExec >= item.RtcQtdDia)
                 {
                     return "Você atingiu o limite diário desse procedimento conforme parametrização de restrição";
                 }
@@ -392,7 +392,7 @@ public sealed class RegrasOdontogramaLocalRestricoesService
                 var dthrIni = dtAgora.Date.Add(TimeSpan.Parse("00:00:00"));
                 var dthrFim = dthrIni.Date.Add(TimeSpan.Parse("23:59:59"));
 
-                var agenda = await _restricaoRepository.ContarPlanosLocalRestricaoAsync(
+                var contarDiaVigencia = await _restricaoRepository.ContarPlanosLocalRestricaoAsync(
                     plano.OdontoCod,
                     plano.OdontoLocalCod,
                     plano.SmkCod,
@@ -403,12 +403,12 @@ public sealed class RegrasOdontogramaLocalRestricoesService
                     null,
                     false);
 
-                if (agenda >= item.RtcQtdDia)
+                if (contarDiaVigencia >= item.RtcQtdDia)
                 {
                     return "Você atingiu o limite diário desse procedimento conforme parametrização de restrição";
                 }
 
-                var budget = await _restricaoRepository.ContarPlanosLocalRestricaoAsync(
+                var contarDiaExec = await _restricaoRepository.ContarPlanosLocalRestricaoAsync(
                     plano.OdontoCod,
                     plano.OdontoLocalCod,
                     plano.SmkCod,
@@ -419,7 +419,7 @@ public sealed class RegrasOdontogramaLocalRestricoesService
                     dthrFim,
                     false);
 
-                if (budget >= item.RtcQtdDia)
+                if (contarDiaExec >= item.RtcQtdDia)
                 {
                     return "Você atingiu o limite diário desse procedimento conforme parametrização de restrição";
                 }
