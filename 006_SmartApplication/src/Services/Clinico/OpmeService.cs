@@ -288,7 +288,7 @@ public sealed class OpmeService
             {
                 PeoPexPac = dto.PexPac,
                 PeoPexDthr = dto.PexDthr,
-                PeoNum = (int)proximoNum,
+                PeoNum = proximoNum,
                 PeoTabPadrao = dto.Tabela,
                 PeoCodOpm = dto.CodOpm,
                 PeoDescr = dto.Descricao ?? dto.SmkCod ?? string.Empty,

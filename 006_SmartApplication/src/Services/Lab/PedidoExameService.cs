@@ -1569,7 +1569,7 @@ public sealed class PedidoExameService
       }
 
       var listaSmm = await _pedidoExameRepository.BuscarSmmParaCancelamentoAsync(
-          (short)pex.PexOsmSerie!.Value, pex.PexOsmNum.Value);
+          pex.PexOsmSerie!.Value, pex.PexOsmNum.Value);
 
       foreach (var itSmm in listaSmm)
       {
@@ -1583,7 +1583,7 @@ public sealed class PedidoExameService
       }
 
       var listaRcl = await _pedidoExameRepository.BuscarRclPorOsmAsync(
-          (short)pex.PexOsmSerie.Value, pex.PexOsmNum.Value);
+          pex.PexOsmSerie.Value, pex.PexOsmNum.Value);
       if (listaRcl != null)
       {
         foreach (var itRcl in listaRcl)
