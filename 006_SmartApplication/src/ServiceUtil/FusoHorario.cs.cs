@@ -88,9 +88,7 @@ namespace Smart.Application.ServiceUtil
 
         public async Task<List<SetoresCache>> BuscarSetores()
         {
-            var result = await _fusoHorarioRepository.BuscarSetores();
-
-            return result;
+            return await _fusoHorarioRepository.BuscarSetores();
         }
 
         public async Task<DateTime> ConverterParaHoraUnidade(DateTime dtRegistro)

@@ -113,7 +113,6 @@ public sealed class BularioService
         if (string.IsNullOrEmpty(bulMed))
             throw new SmartWarningException(@"É necessário informar o código do medicamento.");
 
-        var entidade = await _repository.BuscarBulPorMedAsync(bulMed);
-        return entidade;
+        return await _repository.BuscarBulPorMedAsync(bulMed);
     }
 }

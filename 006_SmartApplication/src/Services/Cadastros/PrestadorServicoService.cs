@@ -51,8 +51,7 @@ namespace Smart.Application.Services.Cadastros
 
         public async Task<List<DTOEspecialidadeMedica>> BuscarEspecialidadeAsync(int prestador)
         {
-            var result = await _prestadorServicoRepository.BuscarEspecialidade(prestador);
-            return result;
+            return await _prestadorServicoRepository.BuscarEspecialidade(prestador);
         }
 
         public async Task<List<DTOExames>> BuscarExamesFavoritosAsync()

@@ -606,8 +606,7 @@ namespace Smart.Application.Services.Clinico
 
             if (await _unitOfWork.CommitAsync() == 1)
             {
-                var dto = MapperPeso.ToDto(hpe);
-                return dto;
+                return MapperPeso.ToDto(hpe);
             }
 
             return null;
@@ -634,8 +633,7 @@ namespace Smart.Application.Services.Clinico
 
             if (await _unitOfWork.CommitAsync() == 1)
             {
-                var dto = MapperPeso.ToDto(hpe);
-                return dto;
+                return MapperPeso.ToDto(hpe);
             }
 
             return null;

@@ -466,9 +466,7 @@ public sealed class DiagnosticoService
             var lista = await _diagnosticoRepository
                 .BuscarDiagnosticosAtivosAsync(dto.PdgPac, dto.PdgHsp);
 
-            string resultado = MontarTextoDiagnosticos(lista);
-
-            return resultado;
+            return MontarTextoDiagnosticos(lista);
         }
 
         public async Task<bool> IncluirAsync(DTOGlasgow dto)

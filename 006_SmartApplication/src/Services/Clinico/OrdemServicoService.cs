@@ -996,8 +996,7 @@ public sealed class OrdemServicoService
 
         osPai.itens = new() { itemPai };
 
-        var retorno = await GravarAsync(osPai, gerarLaudoAutomatico: false, osmProc: "O");
-        return retorno;
+        return await GravarAsync(osPai, gerarLaudoAutomatico: false, osmProc: "O");
     }
 
     private async Task<List<DTONovaSmm>> BuscarItensOsAsync(short? osmSerie, int? osmNum)
