@@ -4,6 +4,7 @@ using System.Security.Cryptography.X509Certificates;
 using Smart.Application.DTO.AssinaturaDigital;
 using Smart.Application.Extensao;
 using Smart.Domain.Entities;
+using Smart.Domain.Enums;
 using Smart.Application.Interfaces.Repositories;
 using Smart.Application.UTIL;
 using Smart.Util;
@@ -77,7 +78,7 @@ namespace Smart.Application.Services.Clinico
 
             var definicao = await _certPsvRepository.ObterAtivoPorPsvCodAsync(psvCod);
 
-            if (definicao == null || definicao.CertPsvCertId != 4)
+            if (definicao == null || definicao.CertPsvCertId != (int)TipoCertificadora.A1)
             {
                 throw new SmartWarningException("Este prestador não está configurado para assinar com certificado A1.");
             }
