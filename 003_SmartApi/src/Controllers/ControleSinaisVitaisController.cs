@@ -196,7 +196,7 @@ public class ControleSinaisVitaisController : ControllerBase
     {
         try
         {
-            var resultado = await _controleSinaisVitaisService.DeletarBalancoHidrico(dto.Pac, (int)dto.Hsp, dto.Liq, dto.Dthr);
+            var resultado = await _controleSinaisVitaisService.DeletarBalancoHidrico(dto.Pac, dto.Hsp, dto.Liq, dto.Dthr);
             if (!resultado)
                 return BadRequest("Erro ao deletar balanço hídrico.");
 
@@ -233,7 +233,7 @@ public class ControleSinaisVitaisController : ControllerBase
         try
         {
             var linhas = await _controleSinaisVitaisService.ReabrirBalancoAsync(
-                request.Pac, (int)request.Hsp, request.Dthr, request.Usuario, request.Obs);
+                request.Pac, request.Hsp, request.Dthr, request.Usuario, request.Obs);
 
             if (linhas == 0)
                 return NotFound("Fechamento não encontrado.");
