@@ -58,7 +58,7 @@ namespace SmartLabApoio.Controllers
             }
             catch (Exception)
             {
-                return StatusCode(500, new DTOAuthResponse
+                return StatusCode(StatusCodes.Status500InternalServerError, new DTOAuthResponse
                 {
                     CodigoErro = "EXC001",
                     Mensagem = "Erro interno ao processar a autenticação."

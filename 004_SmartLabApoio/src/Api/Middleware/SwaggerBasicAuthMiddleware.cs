@@ -52,7 +52,7 @@ namespace SmartLabApoio.Api.Middleware
                 // The challenge header makes browsers show a login prompt; the request is not
                 // passed on.
                 context.Response.Headers["WWW-Authenticate"] = new StringValues("Basic");
-                context.Response.StatusCode = 401;
+                context.Response.StatusCode = StatusCodes.Status401Unauthorized;
                 return;
             }
 
