@@ -156,8 +156,7 @@ internal class Program
         builder.Services.AddSingleton(new Meter("Smart.Infrastructure"));
         // The counter is created on ApplicationMetrics.PacienteMeter, not on the Meter registered
         // on the line above.
-        var yourCounter = ApplicationMetrics.PacienteMeter.CreateCounter<int>("paciente_buscas_total", "{buscas}", "Número total de consulta de pacientes realizadas.");
-        builder.Services.AddSingleton(yourCounter);
+        builder.Services.AddSingleton(ApplicationMetrics.PacienteMeter.CreateCounter<int>("paciente_buscas_total", "{buscas}", "Número total de consulta de pacientes realizadas."));
         builder.Services.AddScoped<ILaudoService, LaudoService>();
 
         // PacienteMetrics is a singleton built on the shared PacienteMeter; IPacienteMetrics is
