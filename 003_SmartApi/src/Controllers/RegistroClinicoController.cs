@@ -173,9 +173,9 @@ namespace Smart.Api.Controllers
             rcl.RclDthr = Convert.ToDateTime(filtro.rclDthr);
 
             var response = await _registroClinicoService.BuscarAsync(rcl);
-            var response2 = await _registroClinicoService.ObterLaudoRegistroClinicoAsync(response);
+            var registrosComLaudo = await _registroClinicoService.ObterLaudoRegistroClinicoAsync(response);
 
-            return Ok(response2);
+            return Ok(registrosComLaudo);
         }
 
         [HttpGet]
