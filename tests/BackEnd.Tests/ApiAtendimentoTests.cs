@@ -13,9 +13,10 @@ using Smart.Token;
 namespace BackEnd.Tests;
 
 /// <summary>
-/// Smart.Api jobs 1-4 (Paciente, Internacao, FilaDeEspera, Recepcao and Util) through the real
-/// program on the SQLite stand-in. Rows a job reads but does not create are added here through the
-/// program's own SmartDbContext; registers start at 7000 so they stay apart from the seed.
+/// Smart.Api's patient search, inpatient stays, waiting queue and reception (Paciente, Internacao,
+/// FilaDeEspera, Recepcao and Util) through the real program on the SQLite stand-in. Rows a job
+/// reads but does not create are added here through the program's own SmartDbContext; registers
+/// start at 7000 so they stay apart from the seed.
 /// </summary>
 [Collection("Programas")]
 public class ApiAtendimentoTests : IClassFixture<SmartApiFactory>
@@ -29,7 +30,7 @@ public class ApiAtendimentoTests : IClassFixture<SmartApiFactory>
         _factory = factory;
     }
 
-    // ---------- 1. Patient search and summary ----------
+    // ---------- Patient search and summary ----------
 
     [Fact]
     public async Task Paciente_BuscaPorNome_RespondeOsPacientesDoFiltroComOResumoClinico()
@@ -153,7 +154,7 @@ public class ApiAtendimentoTests : IClassFixture<SmartApiFactory>
         Assert.Equal(Convert.ToBase64String(foto), json.RootElement.GetProperty("imgImagem").GetString());
     }
 
-    // ---------- 2. Inpatient stays ----------
+    // ---------- Inpatient stays ----------
 
     [Fact]
     public async Task Internacao_Ativa_RespondeSoAsInternacoesAtivasComOMedico()
@@ -259,7 +260,7 @@ public class ApiAtendimentoTests : IClassFixture<SmartApiFactory>
         Assert.Equal("MOTIVO 7141", internacao.GetProperty("motivoInternacao").GetString());
     }
 
-    // ---------- 3. Waiting queue and attendance ----------
+    // ---------- Waiting queue and attendance ----------
 
     [Fact]
     public async Task Fila_AdicionarChamarIniciarEEncerrar_PercorreOAtendimento()
@@ -457,7 +458,7 @@ public class ApiAtendimentoTests : IClassFixture<SmartApiFactory>
         }
     }
 
-    // ---------- 4. Reception and unit utilities ----------
+    // ---------- Reception and unit utilities ----------
 
     [Theory]
     [InlineData("/Recepcao?busca=recep")]

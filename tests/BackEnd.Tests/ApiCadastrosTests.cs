@@ -10,10 +10,10 @@ using Smart.Infrastructure.Persistence.Context;
 namespace BackEnd.Tests;
 
 /// <summary>
-/// Smart.Api jobs 11 (prices, catalogue, outside referrals), 12 (vital signs, fluid balance,
-/// weight), 16 (provider workspace, diagnosis codes) and 17 (users, access, settings, colours),
+/// Smart.Api's prices, catalogue, outside referrals; vital signs, fluid balance, weight; provider
+/// workspace, diagnosis codes; and users, access, settings, colours,
 /// through the real program on the SQLite stand-in. Rows no job creates are added through the
-/// program's own SmartDbContext; codes start with the job's number.
+/// program's own SmartDbContext; codes carry 11, 12, 16 or 17 so they stay apart from the seed.
 /// </summary>
 [Collection("Programas")]
 public class ApiCadastrosTests : IClassFixture<SmartApiFactory>
@@ -35,7 +35,7 @@ public class ApiCadastrosTests : IClassFixture<SmartApiFactory>
         }));
     }
 
-    // ---- 11 Prices, catalogue and outside referrals -------------------------------------------
+    // ---- Prices, catalogue and outside referrals -------------------------------------------
 
     [Fact]
     public async Task TabelaDePreco_TabelaItemEPrecoDoConvenio_GravadosSaoLidosDeVolta()
@@ -312,7 +312,7 @@ public class ApiCadastrosTests : IClassFixture<SmartApiFactory>
         Assert.Equal(new[] { 1101 }, json.RootElement.EnumerateArray().Select(e => e.GetProperty("empCod").GetInt32()).ToArray());
     }
 
-    // ---- 12 Vital signs, fluid balance, weight -------------------------------------------------
+    // ---- Vital signs, fluid balance, weight -------------------------------------------------
 
     [Fact]
     public async Task SinaisVitais_IncluidoELidoDeVoltaComOUsuarioDoToken()
@@ -462,7 +462,7 @@ public class ApiCadastrosTests : IClassFixture<SmartApiFactory>
         Assert.Equal((2, 69.0m), (peso.GetProperty("id").GetInt32(), peso.GetProperty("peso").GetDecimal()));
     }
 
-    // ---- 16 Provider workspace and diagnosis codes ---------------------------------------------
+    // ---- Provider workspace and diagnosis codes ---------------------------------------------
 
     [Fact]
     public async Task Prestador_ExameFavoritoAlternaEntreIncluirERemover()
@@ -532,7 +532,7 @@ public class ApiCadastrosTests : IClassFixture<SmartApiFactory>
         Assert.Equal("S", Assert.Single(busca.RootElement.EnumerateArray()).GetProperty("cidTip").GetString()?.Trim());
     }
 
-    // ---- 17 Users, access, settings, colours ---------------------------------------------------
+    // ---- Users, access, settings, colours ---------------------------------------------------
 
     [Fact]
     public async Task Ini_ParametroGravadoSubstituidoELidoDeVoltaComPadraoParaOAusente()

@@ -10,10 +10,11 @@ using Smart.ServidorIntegracao;
 namespace BackEnd.Tests;
 
 /// <summary>
-/// Smart.Api jobs 5 (RegistroClinico, Descritor) and 6 (Odontograma, Dente) through the real
-/// program on the SQLite stand-in. The records and charts are made through the API; what the jobs
-/// only read (a dentist with his user and qualification, services, teeth, procedure groups, the
-/// report model) is added here through the program's SmartDbContext. Codes start with 5 or 6.
+/// Smart.Api's clinical records (RegistroClinico, Descritor) and odontogram (Odontograma, Dente)
+/// through the real program on the SQLite stand-in. The records and charts are made through the
+/// API; what the jobs only read (a dentist with his user and qualification, services, teeth,
+/// procedure groups, the report model) is added here through the program's SmartDbContext. Codes
+/// start with 5 or 6.
 /// </summary>
 [Collection("Programas")]
 public class ApiClinicoTests : IClassFixture<SmartApiFactory>
@@ -31,7 +32,7 @@ public class ApiClinicoTests : IClassFixture<SmartApiFactory>
         PrepararOdontograma();
     }
 
-    // ---------- 5. Clinical records and reports ----------
+    // ---------- Clinical records and reports ----------
 
     [Fact]
     public async Task RegistroClinico_GravaEBusca_OLaudoSaiDoModeloComOsDadosDoRegistro()
@@ -188,7 +189,7 @@ public class ApiClinicoTests : IClassFixture<SmartApiFactory>
         Assert.Contains("SplitAtr", await resposta.Content.ReadAsStringAsync());
     }
 
-    // ---------- 6. Odontogram and dental plans ----------
+    // ---------- Odontogram and dental plans ----------
 
     [Fact]
     public async Task Odontograma_AbreOOdontogramaEPlanejaUmProcedimentoNoDente()

@@ -17,8 +17,8 @@ using UglyToad.PdfPig;
 namespace BackEnd.Tests;
 
 /// <summary>
-/// Smart.Api jobs 13 (printing, e-mail, text templates), 14 (digital signature) and 15 (dictation
-/// licence and webhook), through the real program on the SQLite stand-in.
+/// Smart.Api's printing, e-mail, text templates, digital signature, dictation licence and webhook,
+/// through the real program on the SQLite stand-in.
 /// </summary>
 [Collection("Programas")]
 public class ApiDocumentosTests : IClassFixture<SmartApiFactory>
@@ -42,7 +42,7 @@ public class ApiDocumentosTests : IClassFixture<SmartApiFactory>
         });
     }
 
-    // ---- 13. Printing, e-mail, text templates ----
+    // ---- Printing, e-mail, text templates ----
 
     [Fact]
     public async Task Impressao_Orcamento_GeraPdfComItensESubtotalMenosDesconto()
@@ -298,7 +298,7 @@ public class ApiDocumentosTests : IClassFixture<SmartApiFactory>
         Assert.Equal(antes, Banco(db => db.EnvEmails.Count()));
     }
 
-    // ---- 14. Digital signature ----
+    // ---- Digital signature ----
 
     /// <summary>A record counts as signed only when it links a signed document (series and number above 0).</summary>
     [Theory]
@@ -477,7 +477,7 @@ public class ApiDocumentosTests : IClassFixture<SmartApiFactory>
         }
     }
 
-    // ---- 15. Dictation licence and webhook ----
+    // ---- Dictation licence and webhook ----
 
     [Fact]
     public async Task Daai_LicencaRecusadaPeloServidor_PendenciasSeguemGuardadas()

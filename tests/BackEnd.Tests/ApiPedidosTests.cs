@@ -11,10 +11,11 @@ using Smart.ServidorIntegracao;
 namespace BackEnd.Tests;
 
 /// <summary>
-/// Smart.Api jobs 7-10 (Prescricao with the e-prescription calls, PedidoExame, Os, Orcamento)
-/// through the real program on the SQLite stand-in. The catalogue rows a job reads but no job
-/// creates (patient, attending sector, drugs, exams) are added here through the program's own
-/// SmartDbContext; registers and codes start at 77 so they stay apart from the seed.
+/// Smart.Api's prescriptions, exam orders, service orders and budgets (Prescricao with the
+/// e-prescription calls, PedidoExame, Os, Orcamento) through the real program on the SQLite
+/// stand-in. The catalogue rows a job reads but no job creates (patient, attending sector, drugs,
+/// exams) are added here through the program's own SmartDbContext; registers and codes start at 77
+/// so they stay apart from the seed.
 /// </summary>
 [Collection("Programas")]
 public class ApiPedidosTests : IClassFixture<SmartApiFactory>
@@ -32,7 +33,7 @@ public class ApiPedidosTests : IClassFixture<SmartApiFactory>
         Catalogo();
     }
 
-    // ---------- 7. Prescriptions ----------
+    // ---------- Prescriptions ----------
 
     [Fact]
     public async Task Prescricao_GravaReceitaEmNovaApm_EListaOsItensDaApm()
@@ -325,7 +326,7 @@ public class ApiPedidosTests : IClassFixture<SmartApiFactory>
         Assert.True(Banco(db => db.NexoDocs.AsNoTracking().Any(d => d.NexoDocId == 7732)));
     }
 
-    // ---------- 8. Exam orders ----------
+    // ---------- Exam orders ----------
 
     /// <summary>
     /// The save ends by reading the order's items back through the view VA_ITEM_EXAME (made by the
@@ -531,7 +532,7 @@ public class ApiPedidosTests : IClassFixture<SmartApiFactory>
         Assert.Equal(new[] { "GLI", "HEMO" }, Banco(db => db.Smms.AsNoTracking().Where(s => s.SmmOsm == numero).OrderBy(s => s.SmmNum).Select(s => s.SmmCod).ToList()));
     }
 
-    // ---------- 9. Service orders ----------
+    // ---------- Service orders ----------
 
     [Fact]
     public async Task Os_GravaOsComItem_AcrescentaItemEBuscaPeloNumero()
@@ -642,7 +643,7 @@ public class ApiPedidosTests : IClassFixture<SmartApiFactory>
         Assert.Equal(HttpStatusCode.OK, gravar.StatusCode);
     }
 
-    // ---------- 10. Budgets ----------
+    // ---------- Budgets ----------
 
     [Fact]
     public async Task Orcamento_SalvaBuscaECancela()

@@ -4,7 +4,7 @@ namespace BackEnd.Tests;
 
 public class PartogramaTests
 {
-    // Job 23: `PartogramaDllPB USER PASSWORD` prints the password encrypted with the upper-cased login.
+    // `PartogramaDllPB USER PASSWORD` prints the password encrypted with the upper-cased login.
     // By hand, login MARIA (M77 A65 R82 I73 A65), password SENHA123: character i (from 1) becomes
     // 138 - c - ((i + login[i % 5]) % 10): S83 -> 138-83-6 = '1', E69 -> 65 'A', N78 -> 54 '6',
     // H72 -> 57 '9', A65 -> 71 'G', '1'49 -> 88 'X', '2'50 -> 79 'O', '3'51 -> 86 'V'.
