@@ -158,8 +158,7 @@ namespace Smart.Api.Shared.Extensoes
                 {
                     if (context.Request.Headers.TryGetValue("setorLogado", out var setorLogado))
                     {
-                        var setorLogadoUnescaped = UtilFormatarDados.Decrypt(Uri.UnescapeDataString(setorLogado));
-                        claimReturn.Setor = setorLogadoUnescaped;
+                        claimReturn.Setor = UtilFormatarDados.Decrypt(Uri.UnescapeDataString(setorLogado));
                     }
                 }
                 catch (Exception)
@@ -195,7 +194,7 @@ namespace Smart.Api.Shared.Extensoes
                 }
             }
 
-            var tmp = JsonSerializer.Serialize(new
+            return JsonSerializer.Serialize(new
             {
                 Url = context.Request.Path.ToString(),
                 query = context.Request.Query.ToDictionary(k => k.Key, v => v.Value.ToString()),
@@ -208,8 +207,6 @@ namespace Smart.Api.Shared.Extensoes
                 StackErro = stack,
                 MethodUrl = context.Request.Method.ToString()
             }, new JsonSerializerOptions { WriteIndented = true });
-
-            return tmp;
         }
 
         public static ClaimsIdentity? GetClaimsIdentity(ControllerBase controller)
