@@ -33,7 +33,7 @@ namespace SmartLabApoio.Api.Middleware
                     // as the password.
                     var credentials = Encoding.UTF8.GetString(credentialsByteArray).Split(':');
                     var user = credentials[0];
-                    var ps = credentials[1];
+                    var password = credentials[1];
 
                     var userConfig = _configuration["SwaggerAuth:User"];
                     var passwordConfig = _configuration["SwaggerAuth:Password"];
@@ -41,7 +41,7 @@ namespace SmartLabApoio.Api.Middleware
                     // Both values must match configuration exactly and case-sensitively; a missing
                     // configuration value never matches.
                     if (user.Equals(userConfig) &&
-                        ps.Equals(passwordConfig))
+                        password.Equals(passwordConfig))
                     {
                         await next.Invoke(context).ConfigureAwait(false);
                         return;
