@@ -23,7 +23,7 @@ namespace Smart.Infrastructure.Persistence.Repositories
          /// sorted by OgpDescr. No match gives an empty list, never null. A group linked to the
          /// same arch more than once appears once per link row.
          /// </summary>
-         public async Task<List<DTOOdontoGrupoProcedimento>> ListarDentalArracociado(int arcadaCod)
+         public async Task<List<DTOOdontoGrupoProcedimento>> ListarDentalAssociado(int arcadaCod)
         {
             // AsNoTracking sits after the projection to a DTO, which is never tracked, so it
             // changes nothing here. Sorting is done by the database on OgpDescr, and ties keep no
@@ -43,7 +43,7 @@ namespace Smart.Infrastructure.Persistence.Repositories
         /// Same filter and order as the arch lookup, matched on OgpDenteCod against the tooth code
         /// passed in.
         /// </summary>
-        public async Task<List<DTOOdontoGrupoProcedimento>> ListarDentalArracociadoDente(int denteSu)
+        public async Task<List<DTOOdontoGrupoProcedimento>> ListarDentalAssociadoDente(int denteSu)
         {
             return await (from ogp in _context.Ogps
                                join ogpDente in _context.OgpDentes on ogp.OgpId equals ogpDente.OgpId
@@ -63,7 +63,7 @@ namespace Smart.Infrastructure.Persistence.Repositories
         /// Same filter and order as the arch lookup, matched on OgpHemiarcoCod through the
         /// half-arch link table.
         /// </summary>
-        public async Task<List<DTOOdontoGrupoProcedimento>> ListarDentalArracociadoHemiarco(int hemiarcoCod)
+        public async Task<List<DTOOdontoGrupoProcedimento>> ListarDentalAssociadoHemiarco(int hemiarcoCod)
         {
             return await (from ogp in _context.Ogps
                                join ogphemiarco in _context.OgpDenteHemiarcos on ogp.OgpId equals ogphemiarco.OgpId

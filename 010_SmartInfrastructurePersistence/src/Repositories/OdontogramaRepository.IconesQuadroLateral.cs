@@ -14,7 +14,7 @@ public partial class OdontogramaRepository : IOdontogramaRepository
     /// arches and C3 holds arch 2. tipoConsulta picks whether plans are matched through teeth
     /// ("Dentes") or through whole arches ("Arcada").
     /// </summary>
-    public async Task<DTOQuadroLateralOdontograma> ObterK(int odontoCod, bool? deciduo, string tipoConsulta)
+    public async Task<DTOQuadroLateralOdontograma> ObterQuadroLateral(int odontoCod, bool? deciduo, string tipoConsulta)
     {
         var quadro = new DTOQuadroLateralOdontograma
         {

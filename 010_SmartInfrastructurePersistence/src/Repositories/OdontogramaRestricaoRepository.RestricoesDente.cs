@@ -13,7 +13,7 @@ namespace Smart.Infrastructure.Persistence.Repositories
         /// Returns an empty list when the set is missing, inactive ("S" is required) or not for
         /// permanent teeth ("P"), so callers cannot tell these cases apart.
         /// </summary>
-        public async Task<List<RtcConjuSmk>> RarobuscaSmkConjuAsync(int rtcConjuId)
+        public async Task<List<RtcConjuSmk>> BuscarSmkConjuAsync(int rtcConjuId)
         {
             // Results are untracked, so changes to the returned entities are not saved by this
             // context.
@@ -31,7 +31,7 @@ namespace Smart.Infrastructure.Persistence.Repositories
         /// The two queries are awaited one after the other because a single DbContext does not
         /// allow concurrent operations.
         /// </summary>
-        public async Task<(List<RestricaoSmk1> r1, List<RestricaoSmk2> r2)> RarobuscaRestricaoSmkConjuAsync(DTOOdontoPlano plano)
+        public async Task<(List<RestricaoSmk1> r1, List<RestricaoSmk2> r2)> BuscarRestricaoSmkConjuAsync(DTOOdontoPlano plano)
         {
             // 1) Carrega as restrições filtradas pelo SmkCod do plano e dentes "P"
             var restricoes1 = await (
