@@ -1,10 +1,10 @@
 // Stand-in for the sign-in service: prints a bearer token for Smart.Api (see TokenSmart).
-// usage: Token [--settings 003_SmartApi/appsettings.json] AMBIENTE USUARIO UNIDADE
+// usage: Token [--settings Smart.Api/appsettings.json] AMBIENTE USUARIO UNIDADE
 // Jwt:Issuer/Audience come from the settings file, Jwt:Secret from the environment (Jwt__Secret).
 using Microsoft.Extensions.Configuration;
 using Smart.Token;
 
-var settings = "003_SmartApi/appsettings.json";
+var settings = "Smart.Api/appsettings.json";
 var argumentos = args.ToList();
 int i = argumentos.IndexOf("--settings");
 if (i >= 0 && i + 1 < argumentos.Count)

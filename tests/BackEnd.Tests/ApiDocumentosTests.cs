@@ -452,7 +452,7 @@ public class ApiDocumentosTests : IClassFixture<SmartApiFactory>
             return db.SaveChanges();
         });
         var endereco = $"http://127.0.0.1:{Maquina.PortaLivre()}";
-        var inicio = new System.Diagnostics.ProcessStartInfo("dotnet") { RedirectStandardOutput = true, WorkingDirectory = Path.Combine(Maquina.Raiz(), "003_SmartApi") };
+        var inicio = new System.Diagnostics.ProcessStartInfo("dotnet") { RedirectStandardOutput = true, WorkingDirectory = Path.Combine(Maquina.Raiz(), "Smart.Api") };
         foreach (var argumento in new[] { Path.Combine(AppContext.BaseDirectory, "Smart.Api.dll"), "--urls", endereco })
             inicio.ArgumentList.Add(argumento);
         inicio.Environment["SMART_CONEXAO"] = Banco(db => db.Database.GetConnectionString());

@@ -16,7 +16,7 @@ public class WinFormsTests
     {
         string pasta = CriarPasta();
 
-        Assert.True(ExecutarAte(Exe("005_PararPools", "PararPools"), pasta, "stop_pools.cmd",
+        Assert.True(ExecutarAte(Exe("PararPools", "PararPools"), pasta, "stop_pools.cmd",
             conteudo => Pools.All(p => conteudo.Contains($"appcmd stop apppool /apppool.name:\"{p}\""))));
     }
 
@@ -32,7 +32,7 @@ public class WinFormsTests
         File.WriteAllText(Path.Combine(pasta, "Smart.Frontend", "index.html"),
             "<head>XXXX________CHAVE_INDEX________XXXXXX</head>");
 
-        Assert.True(ExecutarAte(Exe("007_atualizacao", "atualizacao"), pasta, "iniciar_pools.cmd",
+        Assert.True(ExecutarAte(Exe("atualizacao", "atualizacao"), pasta, "iniciar_pools.cmd",
             conteudo => Pools.All(p => conteudo.Contains($"appcmd start apppool /apppool.name:\"{p}\""))));
         Assert.Equal("{ \"Routes\": [ { \"DownstreamScheme\": \"http\", \"DownstreamHost\": \"http://127.0.0.1:5000\" } ] }",
             File.ReadAllText(Path.Combine(pasta, "Smart.ApiGateway", "configuration.json")));
