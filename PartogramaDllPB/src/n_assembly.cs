@@ -3,7 +3,7 @@ using Smart.Util;
 namespace velvibex
 {
     /// <summary>
-    /// Encrypts a user's password keyed by the login; the rule is 015's MD5Crypt.FCripSenha.
+    /// Encrypts a user's password keyed by the login; the rule is Smart.Util's MD5Crypt.FCripSenha.
     /// </summary>
     public class n_assembly
     {

@@ -1,5 +1,5 @@
 // Stand-in for the sign-in service that issues Smart.Api's bearer tokens (not part of the code):
-// signs a token with the API's Jwt settings carrying the "dados" claim that 001's TokenMiddleware
+// signs a token with the API's Jwt settings carrying the "dados" claim that Smart.Api.Shared's TokenMiddleware
 // and RequestContextMiddleware read (environment, usr, unidade, encrypted with UtilFormatarDados.Encrypt).
 using Microsoft.Extensions.Configuration;
 using Microsoft.IdentityModel.Tokens;

@@ -20,7 +20,7 @@ namespace BackEnd.Tests;
 
 /// <summary>
 /// Points the programs at a new seeded SQLite stand-in (stubs/BancoSqlite). The settings name
-/// environment variables (003/004 appsettings.json), so the values are set there, in plain text
+/// environment variables (Smart.Api's and SmartLabApoio's appsettings.json), so the values are set there, in plain text
 /// (UtilFormatarDados.Decrypt passes plain text through).
 /// </summary>
 internal static class BancoDeTeste
@@ -97,7 +97,7 @@ public abstract class ProgramaFactory<TControlador> : WebApplicationFactory<TCon
     }
 }
 
-/// <summary>Smart.Api (003) through its real Program.</summary>
+/// <summary>Smart.Api through its real Program.</summary>
 public sealed class SmartApiFactory : ProgramaFactory<VersaoController>
 {
     /// <summary>A client with the sign-in stand-in's token of the user in the sector.</summary>

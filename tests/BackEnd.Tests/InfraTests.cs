@@ -40,7 +40,7 @@ public sealed class BancoInfra : IDisposable
 }
 
 /// <summary>
-/// Rules of 010's repositories that the clinical-record, price and lab-partner jobs rest on, run
+/// Rules of Smart.Infrastructure's repositories that the clinical-record, price and lab-partner jobs rest on, run
 /// on the SQLite stand-in with rows made in each test.
 /// </summary>
 public class InfraTests : IClassFixture<BancoInfra>

@@ -16,7 +16,7 @@ using SmartLabApoio.Api.Controllers;
 
 namespace BackEnd.Tests;
 
-/// <summary>SmartLabApoio (004) through its real Program.</summary>
+/// <summary>SmartLabApoio through its real Program.</summary>
 public sealed class LabApoioFactory : ProgramaFactory<HealthCheckController> { }
 
 [Collection("Programas")]

@@ -3,7 +3,7 @@ using System.Diagnostics;
 namespace BackEnd.Tests;
 
 /// <summary>
-/// 005 PararPools and 007 atualizacao: their net48 builds run under Mono with Xvfb, as the README
+/// PararPools and atualizacao: their net48 builds run under Mono with Xvfb, as the README
 /// starts them, in a temporary folder laid out as each expects. Both end on a MessageBox, so the
 /// test ends the program once what it writes is there.
 /// </summary>
