@@ -264,7 +264,7 @@ public partial class Psc
     public string PscSoliNom { get; set; }
     public bool IsPrescrFeitaFarmacia { get; set; }
     public DateTime? PscDataInt { get; set; }
-    public List<yx<string, decimal, string, string, string, string, string>> Composicoes { get; set; }
+    public List<Tupla<string, decimal, string, string, string, string, string>> Composicoes { get; set; }
     public DateTime? PscDth { get; set; }
     public string PscNumRef { get; set; }
     public string PscUsoVia { get; set; }

@@ -92,16 +92,16 @@ public partial class PrescricaoRepository : IPrescricaoRepository
             // non-deleted order row is therefore kept, and when no view row matches, the view
             // columns come back null. The column aliases must match the Item1..Item7 names for the
             // mapping to work.
-            item.Composicoes = await _context.Database.SqlQueryRaw<yx<string, decimal, string, string, string, string, string>>(
+            item.Composicoes = await _context.Database.SqlQueryRaw<Tupla<string, decimal, string, string, string, string, string>>(
                 $@"
                             Select 
-                                PSS_PRD_NUM as ""{nameof(yx<string, decimal, string, string, string, string, string>.Item1)}"",
-                                PSS_QUANT as ""{nameof(yx<string, decimal, string, string, string, string, string>.Item2)}"",
-                                PSE_CATEGORIA as ""{nameof(yx<string, decimal, string, string, string, string, string>.Item3)}"",
-                                PSE_SUBCATEGORIA as ""{nameof(yx<string, decimal, string, string, string, string, string>.Item4)}"",
-                                PSE_DESCR_PRODUTOS as ""{nameof(yx<string, decimal, string, string, string, string, string>.Item5)}"",
-                                PSE_CODTIPOCOMPOSICAO as ""{nameof(yx<string, decimal, string, string, string, string, string>.Item6)}"",
-                                PSE_DESCR_TIPOCOMPOSICAO as ""{nameof(yx<string, decimal, string, string, string, string, string>.Item7)}""
+                                PSS_PRD_NUM as ""{nameof(Tupla<string, decimal, string, string, string, string, string>.Item1)}"",
+                                PSS_QUANT as ""{nameof(Tupla<string, decimal, string, string, string, string, string>.Item2)}"",
+                                PSE_CATEGORIA as ""{nameof(Tupla<string, decimal, string, string, string, string, string>.Item3)}"",
+                                PSE_SUBCATEGORIA as ""{nameof(Tupla<string, decimal, string, string, string, string, string>.Item4)}"",
+                                PSE_DESCR_PRODUTOS as ""{nameof(Tupla<string, decimal, string, string, string, string, string>.Item5)}"",
+                                PSE_CODTIPOCOMPOSICAO as ""{nameof(Tupla<string, decimal, string, string, string, string, string>.Item6)}"",
+                                PSE_DESCR_TIPOCOMPOSICAO as ""{nameof(Tupla<string, decimal, string, string, string, string, string>.Item7)}""
                             from PSS_PSC_SOL_PEDIDO pe 
                             left join VW_PSS_PRD vw
                             on pe.PSS_PRD_NUM = vw.PSE_COD_COMPOSICAO

@@ -3,7 +3,7 @@ namespace Smart.Domain.Entities;
 /// <summary>
 /// Linha de sete colunas lida por SQL, com as colunas nomeadas Item1..Item7.
 /// </summary>
-public class yx<T1, T2, T3, T4, T5, T6, T7>
+public class Tupla<T1, T2, T3, T4, T5, T6, T7>
 {
     public T1 Item1 { get; set; }
     public T2 Item2 { get; set; }
