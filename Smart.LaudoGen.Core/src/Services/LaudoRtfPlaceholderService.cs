@@ -34,6 +34,8 @@ public class LaudoRtfPlaceholderService : ILaudoRtfPlaceholderService
 
     private const int LimiteNiveisSetorSuperior = 10;
 
+    private const int TamanhoMaximoRg = 10;
+
     private static readonly string[] CamposPrestador = new[] { "ESPECIALIDADE_RQE", "ASSINATURA", "ASS_ELETRONICA", "QRCODE_ASS_DIGITAL_ITI", "CO_ASSINATURA", "MEDICO", "CRM", "CONSELHO", "CRM_UF", "CRM_COMPLETO", "UF_CRM", "MEDICO_CPF", "CPF_MEDICO", "TRAT_MEDICO", "MEDICO_TRAT",
         "LIBTEC_NOME_PROF", "LIBTEC_CONSELHO", "LIBTEC_NUM_CR", "LIBTEC_UF_CR" };
 
@@ -1662,9 +1664,9 @@ public class LaudoRtfPlaceholderService : ILaudoRtfPlaceholderService
 
         rg = rg.Trim();
 
-        // Values longer than LimiteNiveisSetorSuperior (10) or non-numeric are returned only
+        // Values longer than TamanhoMaximoRg (10) or non-numeric are returned only
         // trimmed. Parsing removes leading zeros, for example "0123456789" becomes "12345678 9".
-        if (rg.Length > LimiteNiveisSetorSuperior || !ulong.TryParse(rg, out ulong numero))
+        if (rg.Length > TamanhoMaximoRg || !ulong.TryParse(rg, out ulong numero))
             return rg;
 
         var numeroFormatado = numero.ToString();
