@@ -146,10 +146,9 @@ public partial class OdontogramaRepository : IOdontogramaRepository
             };
         }
 
-        // Faces are filtered by tooth code only, not by odontogramaCod, so face rows for the same
-        // tooth on other charts are included as well.
+        // The face rows of this tooth on this chart only.
         var denteFaces = await _context.OdontoDenteFaces
-            .Where(df => df.DenteCod == denteCod)
+            .Where(df => df.DenteCod == denteCod && df.OdontoCod == odontogramaCod)
     .AsNoTracking()
             .ToListAsync();
 
