@@ -70,9 +70,9 @@ public class SmartDbControleAcessoContext : DbContext
 
             // These values are copied after provider setup so that model building can branch on
             // the database type.
-            _connectionString = unidade.ConnectioString;
-            _tipoBanco = unidade.Tipobanco;
-            _versaoOracle = unidade.Versaooracle;
+            _connectionString = unidade?.ConnectioString;
+            _tipoBanco = unidade?.Tipobanco;
+            _versaoOracle = unidade?.Versaooracle;
         }
     }
 
