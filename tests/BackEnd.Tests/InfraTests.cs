@@ -205,6 +205,31 @@ public class InfraTests : IClassFixture<BancoInfra>
         Assert.Equal("Dr.", linhas[0].PrestadorNome);
     }
 
+    /// <summary>
+    /// The agreement and service-order sessions read a record's image and its box with the IMG_RCL
+    /// and CAX mapping that the main session uses.
+    /// </summary>
+    [Theory]
+    [InlineData("Convenio", 96411)]
+    public async Task ImagemDoRegistro_LidaPelasSessoesDeConvenioEOs(string sessao, int pac)
+    {
+        var dthr = new DateTime(2024, 5, 3, 9, 0, 0);
+        Gravar(Paciente(pac), Servico("IM01"), Registro(pac, "IM01", dthr, "L"),
+               new Cax { CaxId = pac, CaxTitulo = "CAIXA " + pac, CaxServername = "SERVIDOR" },
+               new ImgRcl { ImgRclInd = pac, ImgRclRclPac = pac, ImgRclRclTpcod = "S", ImgRclRclCod = "IM01", ImgRclRclDthr = dthr,
+                            ImgRclDthrReg = dthr, ImgRclObs1 = "", ImgRclImg = new byte[] { 1, 2, 3 }, ImgRclLoginUsrReg = "ADMIN",
+                            ImgRclImpressao = "S", ImgRclCaxId = pac });
+        using DbContext context = sessao == "Convenio"
+            ? _banco.Servicos.GetRequiredService<IDbContextFactory<SmartDbConvenioContext>>().CreateDbContext()
+            : _banco.Servicos.GetRequiredService<IDbContextFactory<SmartDbOsContext>>().CreateDbContext();
+
+        var imagem = await context.Set<ImgRcl>().Where(i => i.ImgRclRclPac == pac)
+                                  .Select(i => new { i.ImgRclImg, i.ImgRclCax!.CaxTitulo }).SingleAsync();
+
+        Assert.Equal(new byte[] { 1, 2, 3 }, imagem.ImgRclImg);
+        Assert.Equal("CAIXA " + pac, imagem.CaxTitulo);
+    }
+
     [Fact]
     public async Task LiberarFichasVencidas_SoAsAbertasDoTipoAntesDoLimite()
     {

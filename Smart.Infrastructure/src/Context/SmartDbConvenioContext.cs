@@ -56,8 +56,8 @@ namespace Smart.Infrastructure.Persistence.Context
 
         protected override void OnModelCreating(ModelBuilder modelBuilder)
         {
-            // Binary column type passed to ConfigureImgRcl and ConfigureImg. It is "image" unless
-            // the kind is exactly "ORACLE", and a null kind keeps "image".
+            // Binary column type passed to ConfigureImgRcl, ConfigureCax and ConfigureImg. It is
+            // "image" unless the kind is exactly "ORACLE", and a null kind keeps "image".
             string tipoCampo = "image";
 
             if ("ORACLE".Equals(_infoBancoService._tipoBanco))
@@ -72,6 +72,7 @@ namespace Smart.Infrastructure.Persistence.Context
             modelBuilder.ConfigureAgd();
             modelBuilder.ConfigureAgm();
             modelBuilder.ConfigureImgRcl(tipoCampo);
+            modelBuilder.ConfigureCax(tipoCampo);
             modelBuilder.ConfigureOsm();
             modelBuilder.ConfigurePac();
             modelBuilder.ConfigurePsv();
