@@ -211,6 +211,7 @@ public class InfraTests : IClassFixture<BancoInfra>
     /// </summary>
     [Theory]
     [InlineData("Convenio", 96411)]
+    [InlineData("Os", 96412)]
     public async Task ImagemDoRegistro_LidaPelasSessoesDeConvenioEOs(string sessao, int pac)
     {
         var dthr = new DateTime(2024, 5, 3, 9, 0, 0);

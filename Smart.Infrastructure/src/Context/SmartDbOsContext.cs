@@ -73,6 +73,8 @@ namespace Smart.Infrastructure.Persistence.Context
             modelBuilder.ConfigureCnv();
             modelBuilder.ConfigureAgd();
             modelBuilder.ConfigureAgm();
+            modelBuilder.ConfigureImgRcl(tipo_dado_binario);
+            modelBuilder.ConfigureCax(tipo_dado_binario);
             modelBuilder.ConfigureOsm();
             modelBuilder.ConfigurePac();
             modelBuilder.ConfigurePsv();
