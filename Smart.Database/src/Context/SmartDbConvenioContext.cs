@@ -128,7 +128,8 @@ public class SmartDbConvenioContext : DbContext
 
     protected override void OnModelCreating(ModelBuilder modelBuilder)
     {
-        // Store type for image columns, passed only to ConfigureImg. "LONG RAW" is used on Oracle.
+        // Store type for image columns, passed to ConfigureImgRcl, ConfigureCax and ConfigureImg.
+        // "LONG RAW" is used on Oracle.
         string tipoJoinTableculaPacImg = "image";
 
         if ("ORACLE".Equals(_tipoBanco))
@@ -142,6 +143,8 @@ public class SmartDbConvenioContext : DbContext
         modelBuilder.ConfigureCnv();
         modelBuilder.ConfigureAgd();
         modelBuilder.ConfigureAgm();
+        modelBuilder.ConfigureImgRcl(tipoJoinTableculaPacImg);
+        modelBuilder.ConfigureCax(tipoJoinTableculaPacImg);
         modelBuilder.ConfigureOsm();
         modelBuilder.ConfigurePac();
         modelBuilder.ConfigurePsv();

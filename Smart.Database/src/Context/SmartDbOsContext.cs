@@ -126,7 +126,8 @@ public partial class SmartDbOsContext : DbContext
 
     protected override void OnModelCreating(ModelBuilder modelBuilder)
     {
-        // Image column type for ConfigureImg: "image" on SQL Server, "LONG RAW" on Oracle.
+        // Image column type for ConfigureImgRcl, ConfigureCax and ConfigureImg: "image" on SQL
+        // Server, "LONG RAW" on Oracle.
         string imageType = "image";     //Padrão SQL-Server
 
         if ("ORACLE".Equals(_tipoBanco))
@@ -138,6 +139,8 @@ public partial class SmartDbOsContext : DbContext
         modelBuilder.ConfigureCnv();
         modelBuilder.ConfigureAgd();
         modelBuilder.ConfigureAgm();
+        modelBuilder.ConfigureImgRcl(imageType);
+        modelBuilder.ConfigureCax(imageType);
         modelBuilder.ConfigureOsm();
         modelBuilder.ConfigurePac();
         modelBuilder.ConfigurePsv();
