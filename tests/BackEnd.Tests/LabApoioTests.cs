@@ -172,7 +172,7 @@ public class LabApoioTests : IClassFixture<LabApoioFactory>
     }
 
     /// <summary>
-    /// A second order for the same partner patient (external record, slot 1) and the same CRM
+    /// A second order for the same partner patient (its code's npp row) and the same CRM
     /// updates that patient and reuses that doctor instead of registering them again.
     /// </summary>
     [Fact]
@@ -194,7 +194,7 @@ public class LabApoioTests : IClassFixture<LabApoioFactory>
             Assert.Equal(2, ordens.Count);
             Assert.Single(ordens.Select(o => o.OsmPac).Distinct());
             Assert.Single(ordens.Select(o => o.OsmMreq).Distinct());
-            Assert.Single(db.Pacs.AsNoTracking().Where(p => p.PacRegExterno1 == 1880500));
+            Assert.Single(db.Npp.AsNoTracking().Where(n => n.NppPront == 1880500 && n.NppProntAlfa == "1880500"));
             Assert.Single(db.Psvs.AsNoTracking().Where(p => p.PsvCrm == 771234));
             return 0;
         });
@@ -268,7 +268,7 @@ public class LabApoioTests : IClassFixture<LabApoioFactory>
 
     /// <summary>
     /// A returning patient whose external code starts with 2 to 9 is found again: the code is
-    /// written where the search looks (slot 3 for "3…", an npp row for "7…").
+    /// written where the search looks, an npp row of its whole number.
     /// </summary>
     [Theory]
     [InlineData("3880700", "880701", "880702")]
@@ -287,6 +287,26 @@ public class LabApoioTests : IClassFixture<LabApoioFactory>
         var numeros = new[] { int.Parse(primeiraLis), int.Parse(segundaLis) };
         Assert.Single(Banco(db => db.Osms.AsNoTracking().Where(o => numeros.Contains(o.OsmNum)).Select(o => o.OsmPac).Distinct().ToList()));
         Assert.Single(Banco(db => db.Pacs.AsNoTracking().Where(p => p.PacNome == "PACIENTE QUE VOLTA " + codigoPaciente).ToList()));
+    }
+
+    /// <summary>
+    /// Two partner patients of the same name whose codes differ only in the first digit are two
+    /// patients: the whole code is the npp number, no digit is taken as a prefix and cut.
+    /// </summary>
+    [Fact]
+    public async Task ImportarRequisicao_HomonimosComCodigosQueSoDiferemNoPrimeiroDigito_CriaDoisPacientes()
+    {
+        var dados = await DadosDoSeedAsync();
+        var cliente = await ClienteAsync();
+
+        foreach (var (codigoLis, codigoPaciente) in new[] { ("881101", "5881100"), ("881102", "6881100") })
+        {
+            var resposta = await cliente.PostAsync("/LabApoio/importar-requisicao", Requisicao(dados, codigoLis, "PACIENTE HOMONIMO", codigoPaciente: codigoPaciente));
+            Assert.True(resposta.StatusCode == HttpStatusCode.OK, await resposta.Content.ReadAsStringAsync());
+        }
+
+        Assert.Equal(2, Banco(db => db.Osms.AsNoTracking().Where(o => o.OsmNum == 881101 || o.OsmNum == 881102).Select(o => o.OsmPac).Distinct().Count()));
+        Assert.Equal(new[] { 5881100, 6881100 }, Banco(db => db.Npp.AsNoTracking().Where(n => n.NppPront == 5881100 || n.NppPront == 6881100).Select(n => n.NppPront).OrderBy(n => n).ToList()));
     }
 
     /// <summary>

@@ -195,8 +195,8 @@ namespace Smart.Application.Services.SmartLabApoio
                 if (string.IsNullOrEmpty(nppNum))
                     throw new SmartErrorException($"Paciente {nome} inválido (registro origem).");
 
-                // The leading "0" makes the chart number parse as a single int whose first digit
-                // is 0. CadastrarOuObterPacienteAsync reads that first digit as the origin prefix.
+                // The leading "0" is the origin prefix that CadastrarOuObterPacienteAsync reads: the
+                // partner's code is looked up, and written, as an npp row of its whole number.
                 nppNum = "0" + nppNum;
 
                 try
@@ -738,9 +738,9 @@ namespace Smart.Application.Services.SmartLabApoio
             int? registroOrigem = null;
             string? prontAlfa = null;
 
-            // PacPront is an int, so its string never has the leading "0" added by the caller. The
-            // first digit of the number itself is read as the prefix.
-            var prontStrParaParse = p.PacPront.ToString();
+            // PacPront is an int, which drops the leading "0" added by the caller; it is put back so
+            // that the prefix read is that 0, not the first digit of the number itself.
+            var prontStrParaParse = "0" + p.PacPront;
 
             if (!string.IsNullOrEmpty(prontStrParaParse))
             {
