@@ -81,6 +81,17 @@ public class ApplicationTests
         Assert.Equal(esperado, pre.PreUmoSigla);
     }
 
+    [Fact]
+    public void ImgDTOPacienteImagem_ToEntity_do_ToDto_devolve_os_bytes_da_imagem()
+    {
+        var bytes = new byte[] { 0x89, 0x50, 0x4E, 0x47, 0x00, 0xFF };
+
+        var img = Smart.Application.Mapper.Imagem.ImgDTOPacienteImagem.ToEntity(
+            Smart.Application.Mapper.Imagem.ImgDTOPacienteImagem.ToDto(new Img { ImgNome = "FOTO", ImgImagem = bytes }));
+
+        Assert.Equal(bytes, img.ImgImagem);
+    }
+
     [Theory]
     [InlineData("S", true)]
     [InlineData("T", true)]

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Linq;
-using System.Text;
 using Smart.Application.DTO.Paciente;
 using Smart.Domain.Entities;
 using Smart.Util;
@@ -8,7 +7,7 @@ using Smart.Util;
 namespace Smart.Application.Mapper.Imagem
 {
     /// <summary>
-    /// Maps patient images; the bytes become hex text on the way out and UTF-8 bytes on the way in.
+    /// Maps patient images; the bytes become hex text on the way out, and back on the way in.
     /// </summary>
     public static class ImgDTOPacienteImagem
     {
@@ -28,8 +27,8 @@ namespace Smart.Application.Mapper.Imagem
         }
 
         /// <summary>
-        /// The text is encoded as UTF-8 and not decoded from hex, so mapping a mapped image back
-        /// does not give the first bytes. Passing a null ImgImagem makes GetBytes throw.
+        /// The text is decoded from hex, so mapping a mapped image back gives the first bytes.
+        /// Passing a null ImgImagem makes FromHexString throw.
         /// </summary>
         public static Img ToEntity(DTOPacienteImagem dto)
         {
@@ -40,7 +39,7 @@ namespace Smart.Application.Mapper.Imagem
                 ImgAltura = dto.ImgAltura,
                 ImgNome = dto.ImgNome,
                 ImgLargura = dto.ImgLargura,
-                ImgImagem = Encoding.UTF8.GetBytes(dto.ImgImagem)
+                ImgImagem = Convert.FromHexString(dto.ImgImagem)
             };
         }
 
