@@ -188,8 +188,8 @@ namespace Smart.Application.UTIL.Soluti
         }
 
         /// <summary>
-        /// Returns "OK" once every file is uploaded and submitted, even though the downloaded
-        /// signed file path from DocumentoToken is not returned.
+        /// Returns "OK" once every file is signed and downloaded, or "" if upload, signing or
+        /// download fails; the signed file path from DocumentoToken is not returned.
         /// </summary>
         public async Task<string> AssinarDocumentoToken(string pdfPath)
         {
@@ -207,7 +207,7 @@ namespace Smart.Application.UTIL.Soluti
 
                     var nomeDocumento = Path.GetFileName(item);
 
-                    await DocumentoToken(apiUrl, nomeDocumento, hash);
+                    if (await DocumentoToken(apiUrl, nomeDocumento, hash) == "") { return ""; }
                 }
 
                 return "OK";
@@ -219,8 +219,9 @@ namespace Smart.Application.UTIL.Soluti
         }
 
         /// <summary>
-        /// Submits the batch signature, queries the transaction status once, then downloads the
-        /// result by TransactionId into a new GUID-named file.
+        /// Submits the batch signature, queries the transaction status until it is no longer in
+        /// progress (5 queries at most), then, once signed (status code 100), downloads the result
+        /// by TransactionId into a new GUID-named file.
         /// </summary>
         public async Task<string> DocumentoToken(string url, string documento, string hash)
         {
@@ -242,6 +243,13 @@ namespace Smart.Application.UTIL.Soluti
 
             var respostaXML1 = await ComunicarAsync(dadosTransacao);
             var xml1 = XDocument.Parse(respostaXML1);
+            // While the transaction is still in progress the status is queried again about once a
+            // second, up to 5 queries in all, as in AutorizarTokenAsync.
+            for (int tentativa = 1; tentativa < 5 && xml1.Descendants("StatusMessage").FirstOrDefault()?.Value == "TRANSACTION_IN_PROGRESS"; tentativa++)
+            {
+                await Task.Delay(1000);
+                xml1 = XDocument.Parse(await ComunicarAsync(dadosTransacao));
+            }
             var xml1statusCode = xml1.Descendants("StatusCode").FirstOrDefault()?.Value;
             var xml1statusMessage = xml1.Descendants("StatusMessage").FirstOrDefault()?.Value;
             var xml1statusDetail = xml1.Descendants("StatusDetail").FirstOrDefault()?.Value;
@@ -260,16 +268,17 @@ namespace Smart.Application.UTIL.Soluti
 
             var xml1Signature = xml1.Descendants("Signature").FirstOrDefault()?.Value;
 
+            if (xml1statusCode != "100") return "";
             var urlDownload = apiDownload + "/" + TransactionId;
 
             string tempFileP = $@"C:\smart\TEMP\{Guid.NewGuid()}.pdf";
 
-            // The returned path points to a file only if the download worked, because
+            // The path is returned only once the file is written, otherwise "", because
             // DownloadFileAsync logs errors instead of throwing.
             await DownloadFileAsync(urlDownload, tempFileP);
 
 
-            return tempFileP;
+            return File.Exists(tempFileP) ? tempFileP : "";
         }
 
         public async Task DownloadFileAsync(string url, string filePath)
