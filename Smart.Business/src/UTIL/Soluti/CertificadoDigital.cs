@@ -298,7 +298,7 @@ namespace Smart.Business.UTIL.Soluti
             string secondStatusDetail = doc.Descendants("StatusDetail").Skip(1).FirstOrDefault()?.Value;
             string signature = doc.Descendants("Signature").FirstOrDefault()?.Value;
 
-            if (id == null) return "";
+            if (id == null || statusCode != "100") return "";
             string caminho = apiDownload + "/"+id;
             // Signed files always land under C:\smart\TEMP with a fresh GUID name; the folder must
             // already exist.
