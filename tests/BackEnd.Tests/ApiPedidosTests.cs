@@ -506,6 +506,44 @@ public class ApiPedidosTests : IClassFixture<SmartApiFactory>
     }
 
     /// <summary>
+    /// For an inpatient in TAM treatment each exam's service is looked up for its attendance type;
+    /// a service attended as '2' whose code is not a number (TAM77) takes the default and the line
+    /// is created.
+    /// </summary>
+    [Fact]
+    public async Task PedidoExame_GeraOsDeInternadoEmTam_AceitaServicoDeCodigoNaoNumerico()
+    {
+        NovoPaciente(7808, "F");
+        Gravar(db =>
+        {
+            db.Pacs.Single(p => p.PacReg == 7808).PacCnv = "PAR";
+            if (db.Hsps.Any(h => h.HspPac == 7808))
+                return;
+            db.Smks.Add(new Smk { SmkTipo = "S", SmkCod = "TAM77", SmkNome = "UREIA 77", SmkRot = "UREIA", SmkStr = Setor, SmkIndAtende = "2", SmkIndPendDefault = "N" });
+            db.Exms.Add(new Exm { ExmCod = 774, ExmNome = "UREIA 77", ExmOrdem = 4, ExmSmkTipo = "S", ExmSmkCod = "TAM77" });
+            db.Hsps.Add(new Hsp { HspPac = 7808, HspNum = 1, HspStat = "A", HspTipo = "E", HspTratInt = "T", HspMde = Medico, HspCnv = "PAR", HspStrCod = Setor, HspDthre = DateTime.Today, HspDthreAtual = DateTime.Today, HspMot = "TAM" });
+        });
+        var dthr = Segundos(DateTime.Today.AddDays(1).AddHours(10));
+        Ini("CONSULT", "PEX_GERAOS", "S");
+        try
+        {
+            var resposta = await Cliente().PostAsJsonAsync("/PedidoExame", new
+            {
+                pexPac = 7808, pexHsp = 1, pexMed = Medico, pexDthr = dthr, pexDthrAgenda = dthr, strCod = Setor,
+                exss = new[] { new { exsExmCod = 774m, exsPedInt = "S" } }
+            });
+
+            Assert.True(resposta.StatusCode == HttpStatusCode.OK, await resposta.Content.ReadAsStringAsync());
+            var pex = Banco(db => db.Pexs.AsNoTracking().Single(p => p.PexPac == 7808));
+            Assert.Equal(new[] { "TAM77" }, Banco(db => db.Smms.AsNoTracking().Where(s => s.SmmOsmSerie == pex.PexOsmSerie && s.SmmOsm == pex.PexOsmNum).Select(s => s.SmmCod).ToList()));
+        }
+        finally
+        {
+            Ini("CONSULT", "PEX_GERAOS", "N");
+        }
+    }
+
+    /// <summary>
     /// An outpatient order without a linked service order executes on the patient's outpatient one,
     /// by the signed-in user's provider.
     /// </summary>

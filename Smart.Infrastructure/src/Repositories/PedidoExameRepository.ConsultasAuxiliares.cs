@@ -143,13 +143,13 @@ public partial class PedidoExameRepository : IPedidoExameRepository
             }
 
             // Fallback: tenta variante
-            var varPai = await _context.Set<ExmVar>()
-                .Where(ev => ev.ExmVExmCod == decimal.Parse(smkCod) && ev.ExmPadrao == "S")
+            var varPai = !decimal.TryParse(smkCod, out var exmCod) ? null : await _context.Set<ExmVar>()
+                .Where(ev => ev.ExmVExmCod == exmCod && ev.ExmPadrao == "S")
                 .Select(ev => ev.ExmPai)
                 .FirstOrDefaultAsync();
 
-            // The variant lookup is tried only when the component path gave no answer. It uses the
-            // parent of the default variant (EXM_PADRAO = 'S').
+            // The variant lookup is tried only when the component path gave no answer and the code
+            // is a number. It uses the parent of the default variant (EXM_PADRAO = 'S').
             if (!string.IsNullOrEmpty(varPai))
             {
                 var varSmk = await _context.Smks
