@@ -100,6 +100,27 @@ public class ApiAtendimentoTests : IClassFixture<SmartApiFactory>
         Assert.Equal("DIPIRONA 41", Assert.Single(json.RootElement.EnumerateArray()).GetProperty("alergiasAtivasTexto").GetString());
     }
 
+    // Listed with no stay number, a patient-level alert (code 8000, no stay) is of level lv2.
+    [Fact]
+    public async Task Paciente_AlertasSemInternacao_AlertaDoPacienteEhLv2()
+    {
+        NovoPaciente(7042, "FABIANA ALERTA", null);
+        Banco(db =>
+        {
+            if (db.Apps.Any(a => a.AppId == 7042))
+                return 0;
+            db.Taps.Add(new Tap { TapCod = "8000", TapDescr = "ALERTA DO PACIENTE", TapTipo = "A", TapDelLogica = "N", TapIndDefinitivo = "S", TapAcao = "N", TapUtc = "-03:00", TapIndVerao = "N", TapSexo = "A" });
+            db.Apps.Add(new App { AppId = 7042, AppPacReg = 7042, AppHspNum = null, AppTipoReg = "TAP", AppTipo = "A", AppTapCod = "8000", AppChv = "7042", AppInativo = "N", AppRegDthr = DateTime.Today, AppRegUsrLogin = "ADMIN" });
+            return db.SaveChanges();
+        });
+
+        using var scope = _factory.Services.CreateScope();
+        var alertas = await new Smart.Infrastructure.Persistence.Repositories.Clinico.AlertaRepository(scope.ServiceProvider.GetRequiredService<SmartDbContext>())
+            .ListarPorPacienteAsync(7042, null, false);
+
+        Assert.Equal("lv2", Assert.Single(alertas).NivelApp);
+    }
+
     // The diagnoses of /Paciente/diagnostico are rows without a table of their own, read through
     // SQL that needs SQL Server's dbo.ObterPaciente; here only the program's model is looked at.
     [Fact]

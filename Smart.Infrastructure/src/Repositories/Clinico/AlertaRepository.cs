@@ -63,7 +63,7 @@ namespace Smart.Infrastructure.Persistence.Repositories.Clinico
                     TipoDescricao = ta.TapDescr ?? "",
                     Tipo = (ta.TapTipo == "I" ? Tipo.Intolerancia : Tipo.Alergia).ToString(),
                     Detalhe = a.AppDesc,
-                    NivelApp = a.AppHspNum == hspNum ? "lv1" : "lv2",
+                    NivelApp = hspNum != null && a.AppHspNum == hspNum ? "lv1" : "lv2",
                     CodigoSubstancia = a.AppPatCod,
                     SubstanciaDescricao = _context.Pats.Where(p => p.PatCod == a.AppPatCod).Select(p => p.PatNome).FirstOrDefault(),
                     CodigoCid = a.CidCod,
