@@ -93,6 +93,7 @@ public class AlergiaRepository : IAlergiaRepository
             LEFT JOIN dadosPedidoDesfechoPaciente j ON a.pdgNum = j.dpdPdgNum
             LEFT JOIN dbo.ObterPaciente(@pacReg) m ON 1=1
             LEFT JOIN cidcompativelwindows c ON j.dpdCiaCodigo = c.cidCodigo
+            WHERE a.pdgPac = @pacReg
             ORDER BY a.pdgNum DESC, j.dpdSequencia
             """;
 
