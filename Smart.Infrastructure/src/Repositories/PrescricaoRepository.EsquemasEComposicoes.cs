@@ -49,10 +49,11 @@ public partial class PrescricaoRepository : IPrescricaoRepository
     /// </summary>
     public async Task<IEnumerable<Psc>> GetItensSolicitadoAsync(short hspNum, int pacReg)
     {
-        // Takes the first matching PSO row without any ordering. A patient with no PSO row gets an
-        // empty list and no further queries run.
+        // Takes the latest matching PSO row, the one with the highest number. A patient with no PSO
+        // row gets an empty list and no further queries run.
         int? solUltAtd = await _context.Psos
             .Where(p => p.PsoHspNum == hspNum && p.PsoPacReg == pacReg)
+            .OrderByDescending(p => p.PsoNum)
             .Select(p => (int?)p.PsoNum)
             .FirstOrDefaultAsync();
 
