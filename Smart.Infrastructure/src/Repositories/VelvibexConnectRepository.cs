@@ -544,7 +544,7 @@ namespace Smart.Infrastructure.Persistence.Repositories
 
             return req;
         }
-        public async Task EnviaOdontologiaSigop(Rcl rcl)
+        public async Task<DTORequisicao> EnviaOdontologiaSigop(Rcl rcl)
         {
             string url = await _ini.GetIni("WEB", "PXCON_URL", "");
             if (string.IsNullOrEmpty(url))
@@ -862,6 +862,8 @@ namespace Smart.Infrastructure.Persistence.Repositories
                     Encoder = JavaScriptEncoder.UnsafeRelaxedJsonEscaping
                 })
             };
+
+            return req;
         }
 
         public async Task<string> ObterFaceNome(int? faceCod)

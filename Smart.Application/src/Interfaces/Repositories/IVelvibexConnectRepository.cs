@@ -32,9 +32,9 @@ namespace Smart.Application.Interfaces.Repositories
         Task<decimal> BuscarTotalOrcamento(int orpNum);
         Task<decimal> BuscarValorLiquidoOrcamento(int orpNum);
         /// <summary>
-        /// Sends the dental record for the given entity.
+        /// Builds the request that sends the dental record for the given entity; the caller sends it.
         /// </summary>
-        Task EnviaOdontologiaSigop(Rcl rcl);
+        Task<DTORequisicao> EnviaOdontologiaSigop(Rcl rcl);
         /// <summary>
         /// Returns object, so callers must know the concrete shape.
         /// </summary>
