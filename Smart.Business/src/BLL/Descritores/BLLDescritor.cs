@@ -667,7 +667,7 @@ namespace Smart.Business.BLL.Descritores
                 // correction number are printed. This keeps a corrected record looking the way it
                 // was issued, not like the current configuration. With no corrections the maximum
                 // is null and becomes 0, so the current configuration is used.
-                int nRetNum = SmartDbDescritorContext.RclRets.Where(r => r.RetRclDthr == Rcl.RclDthr).Max(r => (int?)r.RetNum) ?? 0;
+                int nRetNum = SmartDbDescritorContext.RclRets.Where(r => r.RetRclPac == Rcl.RclPac && r.RetRclTpcod == Rcl.RclTpcod && r.RetRclCod == Rcl.RclCod && r.RetRclDthr == Rcl.RclDthr).Max(r => (int?)r.RetNum) ?? 0;
                 if (nRetNum > 0)
                 {
 
