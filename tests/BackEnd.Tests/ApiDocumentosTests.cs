@@ -4,8 +4,11 @@ using System.Security.Cryptography.X509Certificates;
 using System.Text;
 using System.Text.Json;
 using Microsoft.EntityFrameworkCore;
+using Microsoft.Extensions.DependencyInjection;
 using netDumbster.smtp;
 using Smart.Application.DTO.AssinaturaDigital;
+using Smart.Application.DTO.Impressao;
+using Smart.Application.Services.Cadastros;
 using Smart.Application.Services.Clinico;
 using Smart.Application.UTIL;
 using Smart.CertificadoNuvem;
@@ -171,6 +174,36 @@ public class ApiDocumentosTests : IClassFixture<SmartApiFactory>
         Assert.Equal(14800, papel.RootElement.GetProperty("larguraPapel").GetInt32());
         Assert.Equal("DOCUMENTO", atestado.RootElement.GetProperty("origem").GetString());
         Assert.True(atestado.RootElement.GetProperty("preservarDoDocumento").GetBoolean());
+    }
+
+    /// <summary>
+    /// A corrected record prints the header and footer stored with its own latest correction, not
+    /// those of another record of the patient saved at the same time with a later correction.
+    /// Asked of DescritorService itself: the print routes hand it only prescriptions and exam orders.
+    /// </summary>
+    [Fact]
+    public async Task Impressao_CabecalhoDaCorrecao_DoProprioRegistro()
+    {
+        var dthr = new DateTime(2026, 1, 13, 10, 0, 0);
+        Banco(db =>
+        {
+            db.Rcls.Add(new Rcl { RclPac = Paciente, RclTpcod = "S", RclCod = "HEMO", RclDthr = dthr, RclStat = "L", RclMed = 1 });
+            db.Rcls.Add(new Rcl { RclPac = Paciente, RclTpcod = "S", RclCod = "GLI", RclDthr = dthr, RclStat = "L", RclMed = 1 });
+            db.RclRets.Add(new RclRet { RetNum = 1301, RetRclPac = Paciente, RetRclTpcod = "S", RetRclCod = "HEMO", RetRclDthr = dthr });
+            db.RclRets.Add(new RclRet { RetNum = 1302, RetRclPac = Paciente, RetRclTpcod = "S", RetRclCod = "GLI", RetRclDthr = dthr });
+            db.RetCabs.Add(new RetCab { CabRetNum = 1301, CabTipo = "C", CabRte = "CABECALHO HEMO" });
+            db.RetCabs.Add(new RetCab { CabRetNum = 1301, CabTipo = "R", CabRte = "RODAPE HEMO" });
+            db.RetCabs.Add(new RetCab { CabRetNum = 1302, CabTipo = "C", CabRte = "CABECALHO GLI" });
+            db.RetCabs.Add(new RetCab { CabRetNum = 1302, CabTipo = "R", CabRte = "RODAPE GLI" });
+            return db.SaveChanges();
+        });
+        using var scope = _factory.Services.CreateScope();
+
+        var impressao = await scope.ServiceProvider.GetRequiredService<DescritorService>().BuscaCabecalhoAsync(
+            new DTOImpressao { RclPac = Paciente, RclTpcod = "S", RclCod = "HEMO", RclDthr = dthr });
+
+        Assert.Equal("CABECALHO HEMO", impressao.regCab);
+        Assert.Equal("RODAPE HEMO", impressao.regRod);
     }
 
     [Fact]

@@ -650,11 +650,11 @@ namespace Smart.Infrastructure.Persistence.Repositories
         /// The nullable cast lets MaxAsync return null on an empty set instead of throwing, so no
         /// rows gives 0 and a caller adding 1 starts at 1.
         /// </summary>
-        public async Task<int> BuscarMaxRetNumPorDthrAsync(DateTime rclDthr)
+        public async Task<int> BuscarMaxRetNumPorRclAsync(int rclPac, string rclTpcod, string rclCod, DateTime rclDthr)
         {
             var retNum = await _context.RclRets
                 .AsNoTracking()
-                .Where(r => r.RetRclDthr == rclDthr)
+                .Where(r => r.RetRclPac == rclPac && r.RetRclTpcod == rclTpcod && r.RetRclCod == rclCod && r.RetRclDthr == rclDthr)
                 .MaxAsync(r => (int?)r.RetNum);
 
             return retNum ?? 0;

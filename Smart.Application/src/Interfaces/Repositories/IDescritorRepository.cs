@@ -49,9 +49,9 @@ public interface IDescritorRepository
 	Task<(string cabNome, DateTime? cabDthrUltAlter, int? cabPplId)?> BuscarCabPorTipoBandaNomeAsync(string? cabTipo, string? cabBanda, string? cabNome);
 	Task<(string cabNome, DateTime? cabDthrUltAlter, int? cabPplId)?> BuscarCabPorTipoBandaSetorAsync(string? cabTipo, string? cabBanda, string? cabStrCod);
 	/// <summary>
-	/// Highest RET number for the given report date-time.
+	/// Highest RET number of the given report (patient, type, code and date-time).
 	/// </summary>
-	Task<int> BuscarMaxRetNumPorDthrAsync(DateTime rclDthr);
+	Task<int> BuscarMaxRetNumPorRclAsync(int rclPac, string rclTpcod, string rclCod, DateTime rclDthr);
 	Task<String?> BuscarRetCabPorTipoERetNumAsync(string? cabTipo, int retNum);
 	/// <summary>
 	/// Joins RCL to its SMK, so the result carries the SMK keys of the report.

@@ -515,9 +515,9 @@ public sealed class DescritorService
         if (sOsmAtend != "RVA")
             sAmo = sOsmAtend.Substring(0, 1);
 
-        // A stored reprint for this record's date and time takes precedence. Its texts are
-        // returned instead of the current header texts.
-        int nRegNum = await _repository.BuscarMaxRetNumPorDthrAsync(rcl.RclDthr);
+        // A stored reprint of this record takes precedence. Its texts are returned instead of
+        // the current header texts.
+        int nRegNum = await _repository.BuscarMaxRetNumPorRclAsync(rcl.RclPac, rcl.RclTpcod, rcl.RclCod, rcl.RclDthr);
         int nRetNum = nRegNum;
 
         if (nRetNum > 0)
