@@ -224,7 +224,7 @@ namespace Smart.Business.BLL.FilaDeEspera
                             }
 
                             string comando =
-                          $@"SELECT COALESCE(SEC_TO_TIME(TIMESTAMPDIFF(SECOND, MAX(FLE_DTHR_CHAMADA), CURRENT_TIMESTAMP)), '00m00s') TEMPO_DECORRIDO 
+                          $@"SELECT COALESCE(SEC_TO_TIME(TIMESTAMPDIFF(SECOND, MAX(FLE_DTHR_CHAMADA), CURRENT_TIMESTAMP)), '00:00:00') TEMPO_DECORRIDO 
 FROM FLE WHERE FLE_DTHR_CHEGADA >='{comparacaoDataIni.ToString("yyyy-MM-dd HH:mm:ss")}' 
 AND FLE_DTHR_CHEGADA <='{comparacaoDataFim.ToString("yyyy-MM-dd HH:mm:ss")}' AND FLE_PAC_REG= '{_fila.PacReg}'";
 
@@ -234,7 +234,7 @@ AND FLE_DTHR_CHEGADA <='{comparacaoDataFim.ToString("yyyy-MM-dd HH:mm:ss")}' AND
                             int diferenca = 0;
 
                             string aux = (result[0].TempoDecorrido.Substring(3, 2));
-                            string aux2 = (result[0].TempoDecorrido.Substring(8, 2));
+                            string aux2 = (result[0].TempoDecorrido.Substring(6, 2));
 
                             if (int.TryParse(aux, out int minutos))
                                 diferenca = minutos * 60;
