@@ -4,6 +4,8 @@ using System.Text.Json;
 using Microsoft.EntityFrameworkCore;
 using Microsoft.Extensions.DependencyInjection;
 using netDumbster.smtp;
+using Smart.Application.DTO.TabelaDePreco;
+using Smart.Application.Services.Cadastros;
 using Smart.Domain.Entities;
 using Smart.Infrastructure.Persistence.Context;
 
@@ -155,6 +157,30 @@ public class ApiCadastrosTests : IClassFixture<SmartApiFactory>
             new[] { new { pacReg = 1118, smkTpCod = "S", smkCod = "PRECO118", strCod = "118" } }));
 
         Assert.Equal(200m, Assert.Single(json.RootElement.EnumerateArray()).GetProperty("valor").GetDecimal());
+    }
+
+    /// <summary>
+    /// TabelaDePrecoService.CalcPrecoAsync on a kit (asked of the service itself; the lab import prices
+    /// only plain services): the kit's own value is -1 and its component lines come back priced, per
+    /// kit unit (3 per kit, 2 kits, at 12).
+    /// </summary>
+    [Fact]
+    public async Task CalculoDePreco_Kit_DevolveOsComponentesPrecificados()
+    {
+        Garantir(db => db.Smks.Any(s => s.SmkCod == "COMP11"), db =>
+        {
+            db.Smks.Add(new Smk { SmkTipo = "S", SmkCod = "COMP11", SmkNome = "COMPONENTE 11", SmkRot = "COMPONENTE 11", SmkStr = Unidade });
+            db.Pres.Add(new Pre { PreTabCod = "TAB", PreSmkTipo = "S", PreSmkCod = "COMP11", PreUmoSigla = "R$", PreVlrP1 = 12 });
+        });
+        using var scope = _factory.Services.CreateScope();
+
+        var calculo = await scope.ServiceProvider.GetRequiredService<TabelaDePrecoService>().CalcPrecoAsync(
+            "K", "KIT11", 2, "PAR", new DateTime(2026, 1, 14, 10, 0, 0), Unidade, Unidade,
+            componentes: new[] { new DTOComponenteCalculoPreco { Tipo = "S", Codigo = "COMP11", Quantidade = 3 } });
+
+        Assert.Equal(-1m, calculo.ValorReal);
+        var linha = Assert.Single(calculo.ItensExplodidos);
+        Assert.Equal(("COMP11", 6m, 72f), (linha.SmmCod, linha.SmmQt, linha.SmmVlr));
     }
 
     [Fact]

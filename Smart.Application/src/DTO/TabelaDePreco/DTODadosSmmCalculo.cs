@@ -1,3 +1,5 @@
+using Smart.Application.DTO.OrdemDeServico;
+
 namespace Smart.Application.DTO.TabelaDePreco;
 
 /// <summary>
@@ -14,4 +16,8 @@ public class DTODadosSmmCalculo
     public decimal ValorReal { get; set; }
     public bool HoraEspecial { get; set; }
     public string TabelaPrincipal { get; set; }
+    /// <summary>
+    /// The priced lines of an exploded kit, or service with components or X-ray; empty otherwise.
+    /// </summary>
+    public IReadOnlyList<DTONovaSmm> ItensExplodidos { get; set; } = Array.Empty<DTONovaSmm>();
 }

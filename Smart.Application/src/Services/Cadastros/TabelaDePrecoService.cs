@@ -523,7 +523,7 @@ namespace Smart.Application.Services.Cadastros
         /// <summary>
         /// Prices one item under an agreement. Services use quantity × exchange rate × price (with
         /// urgency), and materials use quantity × price. Kits, and services with components or
-        /// X-ray, are exploded and their own value set to -1.
+        /// X-ray, are exploded into ItensExplodidos and their own value set to -1.
         /// </summary>
         public async Task<DTODadosSmmCalculo> CalcPrecoAsync(
             string smmTpCod,
@@ -585,7 +585,7 @@ namespace Smart.Application.Services.Cadastros
 
                     if (qtdCmp > 0 || raioX > 0)
                     {
-                        await ExplosaoAsync(
+                        dados.ItensExplodidos = await ExplosaoAsync(
                             smmTpCod,
                             valor,
                             quantidade,
@@ -619,7 +619,7 @@ namespace Smart.Application.Services.Cadastros
                     break;
 
                 case "K":
-                    await ExplosaoAsync(
+                    dados.ItensExplodidos = await ExplosaoAsync(
                         smmTpCod,
                         0m,
                         quantidade,
