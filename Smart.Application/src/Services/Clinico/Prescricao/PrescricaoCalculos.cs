@@ -38,8 +38,9 @@ namespace Smart.Application.Services.Clinico.Prescricao
             foreach (var item in hora.Split(',', StringSplitOptions.RemoveEmptyEntries))
             {
                 // For several doses a day, the schedule is anchored on the first default hour
-                // later than the prescription time. If none is later, nothing is returned.
-                if (TimeSpan.TryParse(item.Trim(), out var ts) && ts > dtApm.TimeOfDay)
+                // later than the prescription time. If none is later, nothing is returned. A bare
+                // hour such as "14" is read as 14:00, not as days.
+                if (TimeSpan.TryParse(item.Contains(':') ? item.Trim() : item.Trim() + ":00", out var ts) && ts > dtApm.TimeOfDay)
                 {
                     return DefinirHorAplic(item.Trim() + ",", usoCod, qtDia, dtApm);
                 }
