@@ -126,4 +126,14 @@ public class ApplicationTests
 
         Assert.Equal((5 * (141 * Math.Pow(0.993, 60) * 1.018 + 25)).ToString("0.0##"), dose);
     }
+
+    [Fact]
+    public void GerarHorarioAplicacao_com_horas_padrao_sem_minutos_parte_da_primeira_depois_da_prescricao()
+    {
+        // Three a day with default hours 06, 14 and 22, prescribed at 10:00: the schedule starts at
+        // 14 and steps 8 hours.
+        var horario = PrescricaoCalculos.GerarHorarioAplicacao("8/8", new DateTime(2026, 1, 15, 10, 0, 0), 3, "06,14,22");
+
+        Assert.Equal("14, 22, 06", horario);
+    }
 }

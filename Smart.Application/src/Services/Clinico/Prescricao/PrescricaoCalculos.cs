@@ -185,7 +185,8 @@ namespace Smart.Application.Services.Clinico.Prescricao
                 }
 
                 var horarioSel = restante.Substring(0, idx).Trim();
-                if (TimeSpan.TryParse(horarioSel, out var hor))
+                // A bare hour such as "14" is read as 14:00, not as days.
+                if (TimeSpan.TryParse(horarioSel.Contains(":") ? horarioSel : horarioSel + ":00", out var hor))
                 {
                     var iHor = horarioSel.Contains(":")
                         ? int.Parse(horarioSel.Split(':')[0])
