@@ -38,9 +38,8 @@ namespace Smart.Application.Services.Clinico.Prescricao
             foreach (var item in hora.Split(',', StringSplitOptions.RemoveEmptyEntries))
             {
                 // For several doses a day, the schedule is anchored on the first default hour
-                // later than the prescription time. If none is later, nothing is returned. A bare
-                // hour such as "14" is read as 14:00, not as days.
-                if (TimeSpan.TryParse(item.Contains(':') ? item.Trim() : item.Trim() + ":00", out var ts) && ts > dtApm.TimeOfDay)
+                // later than the prescription time. If none is later, nothing is returned.
+                if (LerHorario(item.Trim(), out var ts) && ts > dtApm.TimeOfDay)
                 {
                     return DefinirHorAplic(item.Trim() + ",", usoCod, qtDia, dtApm);
                 }
@@ -48,6 +47,10 @@ namespace Smart.Application.Services.Clinico.Prescricao
 
             return string.Empty;
         }
+
+        // A bare hour such as "14" is read as 14:00, not as days.
+        private static bool LerHorario(string horario, out TimeSpan hora) =>
+            TimeSpan.TryParse(horario.Contains(':') ? horario : horario + ":00", out hora);
 
         private static string DefinirHorAplic(string shoraplic, string pscUso, double qtDia, DateTime i_dtApm)
         {
@@ -185,8 +188,7 @@ namespace Smart.Application.Services.Clinico.Prescricao
                 }
 
                 var horarioSel = restante.Substring(0, idx).Trim();
-                // A bare hour such as "14" is read as 14:00, not as days.
-                if (TimeSpan.TryParse(horarioSel.Contains(":") ? horarioSel : horarioSel + ":00", out var hor))
+                if (LerHorario(horarioSel, out var hor))
                 {
                     var iHor = horarioSel.Contains(":")
                         ? int.Parse(horarioSel.Split(':')[0])
