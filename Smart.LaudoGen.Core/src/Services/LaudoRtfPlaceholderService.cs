@@ -720,9 +720,7 @@ public class LaudoRtfPlaceholderService : ILaudoRtfPlaceholderService
                     break;
             }
 
-            // In this loop the field name is passed as the item to find, so the replacement
-            // targets the name text rather than the full field path.
-            cabTexto = AjustaCampoRtf(cabTexto, campo, campo, valor);
+            cabTexto = AjustaCampoRtf(cabTexto, caminho, campo, valor);
         }
 
         // Após o processamento, preenche campos em branco que deveriam ter assinatura basicamente e passa um base de formatação para não ferir as regras de assinatura
