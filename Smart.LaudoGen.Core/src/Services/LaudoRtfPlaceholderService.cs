@@ -557,9 +557,9 @@ public class LaudoRtfPlaceholderService : ILaudoRtfPlaceholderService
                     if (string.IsNullOrEmpty(imgLog))
                         continue;
                     // Realiza a substituição direta pq nunca será X_X_X
-                    var cabTxtFin = cabTexto?.Replace(campo, imgLog);
+                    var cabTxtFin = cabTexto?.Replace(caminho, imgLog);
                     cabTexto = cabTxtFin;
-                    return cabTexto; // Retorna agora, para não cair na verificação lá em baixo.
+                    continue; // Segue para o próximo campo, sem passar pelo ajuste lá em baixo.
                 case "DATA_ATUAL":
                 case "LIVRE_DATA_ATUAL":
                     var dthr = await _fusoHorario.ObterHoraUnidade();
