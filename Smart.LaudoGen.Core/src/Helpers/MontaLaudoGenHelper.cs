@@ -782,9 +782,9 @@ namespace Smart.LaudoGen.Core.Helpers
                 }
                 else
                 {
-                    // With no decimals and no thousands separator, the value is truncated toward
-                    // zero rather than rounded: 4.9 becomes 4.
-                    valorFormatado = ((long)valor).ToString(culture);
+                    // With no decimals and no thousands separator, the value is rounded to a whole
+                    // number, as the formats above round to their decimals: 4.6 becomes 5.
+                    valorFormatado = ((long)Math.Round(valor)).ToString(culture);
                 }
 
                 return valorFormatado;
