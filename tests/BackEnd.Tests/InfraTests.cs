@@ -1,6 +1,7 @@
 using Microsoft.Data.Sqlite;
 using Microsoft.EntityFrameworkCore;
 using Microsoft.Extensions.DependencyInjection;
+using Smart.Application;
 using Smart.Application.ServiceUtil;
 using Smart.BancoSqlite;
 using Smart.Domain.Entities;
@@ -10,6 +11,7 @@ using Smart.Infrastructure.Persistence.Context;
 using Smart.Infrastructure.Persistence.Repositories;
 using Smart.Infrastructure.Persistence.Repositories.LabApoio;
 using Smart.Infrastructure.Persistence.Uow;
+using System.Text.Json;
 
 namespace BackEnd.Tests;
 
@@ -414,5 +416,46 @@ public class InfraTests : IClassFixture<BancoInfra>
         Assert.Equal((3, 2), (pagina1.Total, pagina1.TotalPages));
         Assert.Equal(new[] { 96803, 96802 }, pagina1.Items.Select(i => i.OsmNum));
         Assert.Equal(new[] { 96801 }, pagina2.Items.Select(i => i.OsmNum));
+    }
+
+    // ---- VelvibexConnectRepository ----
+
+    /// <summary>The repository, with the WEB/PXCON_* settings of the integration server.</summary>
+    private VelvibexConnectRepository VelvibexConnect(SmartDbContext context)
+    {
+        foreach (var (cod, valor) in new[] { ("PXCON_URL", "http://127.0.0.1:5091"), ("PXUSR", "smart"), ("PXPWD", "segredo") })
+            if (!context.Inis.Any(i => i.IniIngCod == "WEB" && i.IniCod == cod))
+                context.Inis.Add(new Smart.Domain.Entities.Ini { IniIngCod = "WEB", IniCod = cod, IniValor = valor });
+        context.SaveChanges();
+        var requisicao = new RequestContext();
+        var uow = new UnitOfWork(context);
+        return new(context, uow, new Smart.Application.ServiceUtil.Ini(uow, new IniRepository(context, uow, requisicao), requisicao), requisicao,
+                   _banco.Servicos.GetRequiredService<InfoBancoService>(), null, null);
+    }
+
+    /// <summary>Closing an appointment sends its service (class CL, not the service's own code) and the service's category.</summary>
+    [Theory]
+    [InlineData(96901, "ORTODONTIA", false)]
+    public async Task EncerramentoDaAgenda_ServicoDeOutraClasseComSuaCategoria(int pac, string categoria, bool exclusao)
+    {
+        var (cod, inicio) = ("V" + pac, new DateTime(2024, 6, 3, 10, 0, 0));
+        var servico = Servico(cod);
+        (servico.SmkCtf, servico.SmkCsmkCod) = ("CL" + pac, pac);
+        Gravar(Paciente(pac), new ClsPac { ClsPPacReg = pac }, new Cnv { CnvCod = cod, CnvNome = "CONVENIO " + pac }, new Pln { PlnCnvCod = cod, PlnCod = cod, PlanoNome = "PLANO" },
+               new Gcc { GccCod = cod, GccDescr = "UNIDADE", GCpCnv = cod, GCpSmkCodigoOdo = cod, GccAgeHml = "N" }, servico,
+               new Ctf { CtfTipo = "S", CtfCod = "CL" + pac, CtfNome = "CLASSE" }, new Csmk { CsmkCod = pac, CsmkDesc = categoria },
+               new Fle { FleCod = pac, FleNome = "FALE", FleDthrChegada = inicio, FlePsvCod = 1, FleStrCod = "001", FlePacReg = pac, FleUsrLogin = "ADMIN", FleLocCod = "SALA01" },
+               new Agm { AgmMed = 1, AgmLoc = "SALA01", AgmHini = inicio, AgmExt = "N", AgmPac = pac, AgmReg = cod, Agm_cod = cod, AgmCrtId = cod, PlanoCod = cod,
+                         AgmCenagPacFle = pac, AgmPacReg = pac, AgmDthrIni = inicio, AgmDthrFim = inicio.AddHours(1) },
+               new Usr { UsrLogin = cod, UsrCod = 96, UsrNome = "USUARIO " + pac, UsrReg = cod, UsrAtivoSn = true });
+        using var context = _banco.Contexto();
+
+        var requisicao = await VelvibexConnect(context).EnviaEncerramentoAgendaAsync(new() { AgenReg = cod, AgenValCod = 1, AgenQtdeExecutada = 1, AgenLoc = "SALA01",
+            UsrLogin = cod, AgenDthrIni = inicio, AgenPac = pac, AgenDtipo = inicio });
+
+        using var json = JsonDocument.Parse(requisicao.body);
+        var item = json.RootElement.GetProperty("guia").GetProperty("itens")[0];
+        Assert.Equal((cod, categoria), (item.GetProperty("servicoCodigo").GetString(), item.GetProperty("nomeCategoria").GetString()));
+        Assert.Equal(exclusao, json.RootElement.GetProperty("convenio").GetProperty("exclusao").GetBoolean());
     }
 }

@@ -336,7 +336,7 @@ namespace Smart.Infrastructure.Persistence.Repositories
                                                           into smkJoin
                              from Smk in smkJoin.DefaultIfEmpty()
 
-                             join Ctf in _context.Ctfs on Smk.SmkCod equals Ctf.CtfCod
+                             join Ctf in _context.Ctfs on Smk.SmkCtf equals Ctf.CtfCod
                              join Fle in _context.Fles on Agm.AgmCenagPacFle equals Fle.FleCod
                              join Psv in _context.Psvs on Agm.AgmMed equals Psv.PsvCod
                              where Agm.AgmReg == fila.AgenReg
