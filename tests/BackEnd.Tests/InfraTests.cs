@@ -433,12 +433,14 @@ public class InfraTests : IClassFixture<BancoInfra>
                    _banco.Servicos.GetRequiredService<InfoBancoService>(), null, null);
     }
 
-    /// <summary>Closing an appointment sends its service (class CL, not the service's own code) and the service's category.</summary>
+    /// <summary>Closing an appointment sends its service (class CL, not the service's own code) and the service's category; an exemption category sets exclusao.</summary>
     [Theory]
     [InlineData(96901, "ORTODONTIA", false)]
+    [InlineData(96902, "ISENÇÃO EXPRESSA DE PAGAMENTO", true)]
+    [InlineData(96903, "ISENÇÃO ESPECIAL COM VALIDADE", true)]
     public async Task EncerramentoDaAgenda_ServicoDeOutraClasseComSuaCategoria(int pac, string categoria, bool exclusao)
     {
-        var (cod, inicio) = ("V" + pac, new DateTime(2024, 6, 3, 10, 0, 0));
+        var (cod, inicio) = ("V" + pac, new DateTime(2024, 6, 3, 10, 0, 0).AddDays(pac - 96900));
         var servico = Servico(cod);
         (servico.SmkCtf, servico.SmkCsmkCod) = ("CL" + pac, pac);
         Gravar(Paciente(pac), new ClsPac { ClsPPacReg = pac }, new Cnv { CnvCod = cod, CnvNome = "CONVENIO " + pac }, new Pln { PlnCnvCod = cod, PlnCod = cod, PlanoNome = "PLANO" },
@@ -447,7 +449,7 @@ public class InfraTests : IClassFixture<BancoInfra>
                new Fle { FleCod = pac, FleNome = "FALE", FleDthrChegada = inicio, FlePsvCod = 1, FleStrCod = "001", FlePacReg = pac, FleUsrLogin = "ADMIN", FleLocCod = "SALA01" },
                new Agm { AgmMed = 1, AgmLoc = "SALA01", AgmHini = inicio, AgmExt = "N", AgmPac = pac, AgmReg = cod, Agm_cod = cod, AgmCrtId = cod, PlanoCod = cod,
                          AgmCenagPacFle = pac, AgmPacReg = pac, AgmDthrIni = inicio, AgmDthrFim = inicio.AddHours(1) },
-               new Usr { UsrLogin = cod, UsrCod = 96, UsrNome = "USUARIO " + pac, UsrReg = cod, UsrAtivoSn = true });
+               new Usr { UsrLogin = cod, UsrCod = (short)(pac - 96800), UsrNome = "USUARIO " + pac, UsrReg = cod, UsrAtivoSn = true });
         using var context = _banco.Contexto();
 
         var requisicao = await VelvibexConnect(context).EnviaEncerramentoAgendaAsync(new() { AgenReg = cod, AgenValCod = 1, AgenQtdeExecutada = 1, AgenLoc = "SALA01",

@@ -421,7 +421,8 @@ namespace Smart.Infrastructure.Persistence.Repositories
                 planoNome = agm.Pln.PlanoNome,
 
                 faleCerteMtr = agm.Agm.AgmMatriculaFle ?? "6754897",
-                faleCerteNome = agm.Fle.FleNome
+                faleCerteNome = agm.Fle.FleNome,
+                nomeCategoria = agm.Smk?.SmkCsmkCod == null ? agm.Ctf.CtfNome : await ObterCategoriaNomeAsync((int)agm.Smk.SmkCsmkCod)
             };
 
             if (msg.convenio.nomeCategoria == "ISENÇÃO EXPRESSA DE PAGAMENTO" || msg.convenio.nomeCategoria == "ISENÇÃO ESPECIAL COM VALIDADE")
