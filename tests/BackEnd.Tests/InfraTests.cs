@@ -2,6 +2,7 @@ using Microsoft.Data.Sqlite;
 using Microsoft.EntityFrameworkCore;
 using Microsoft.Extensions.DependencyInjection;
 using Smart.Application;
+using Smart.Application.Extensao;
 using Smart.Application.ServiceUtil;
 using Smart.BancoSqlite;
 using Smart.Domain.Entities;
@@ -459,5 +460,18 @@ public class InfraTests : IClassFixture<BancoInfra>
         var item = json.RootElement.GetProperty("guia").GetProperty("itens")[0];
         Assert.Equal((cod, categoria), (item.GetProperty("servicoCodigo").GetString(), item.GetProperty("nomeCategoria").GetString()));
         Assert.Equal(exclusao, json.RootElement.GetProperty("convenio").GetProperty("exclusao").GetBoolean());
+    }
+
+    /// <summary>A record of a service order that no plan-link row ties to a plan is refused with the warning.</summary>
+    [Fact]
+    public async Task EnvioOdontologia_RegistroSemVinculoComPlano_Aviso()
+    {
+        var rcl = Registro(96911, "IT01", new DateTime(2024, 6, 1, 9, 0, 0), "L");
+        (rcl.RclOsmSerie, rcl.RclOsm) = (96, 96911);
+        using var context = _banco.Contexto();
+
+        var erro = await Assert.ThrowsAsync<SmartWarningException>(() => VelvibexConnect(context).EnviaOdontologiaSigop(rcl));
+
+        Assert.Equal("O Registro clínico informado não possui vinculo com nenhum plano de tratamento.", erro.Message);
     }
 }

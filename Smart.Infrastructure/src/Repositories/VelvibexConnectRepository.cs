@@ -559,9 +559,9 @@ namespace Smart.Infrastructure.Persistence.Repositories
                 .FirstOrDefaultAsync();
 
 
-            // A clinical record with neither a treatment series nor a number cannot be tied to a
-            // plan, so it is rejected.
-            if (!rcl.RclOsm.HasValue && !rcl.RclOsmSerie.HasValue)
+            // A clinical record with neither a treatment series nor a number, or with no plan-link
+            // row, cannot be tied to a plan, so it is rejected.
+            if ((!rcl.RclOsm.HasValue && !rcl.RclOsmSerie.HasValue) || odontoPlanoRcl == null)
             {
                 throw new SmartWarningException("O Registro clínico informado não possui vinculo com nenhum plano de tratamento.");
             }
