@@ -298,9 +298,9 @@ namespace Smart.Infrastructure.Persistence.Repositories
 
             // Rows are ordered by start time, newest first, so FirstOrDefault picks the latest
             // one. The result is null when there is no match.
-            return await _context.Database.SqlQuery<DtoAgendamentoSlot>(
+            return (await _context.Database.SqlQuery<DtoAgendamentoSlot>(
                 $"SELECT AGM.AGM_HFIN as DataAgendamento_DataHoraFim, AGM.AGM_PSV as DataAgendamento_PrestadorCodigo, PSV_NOME as DataAgendamento_PrestadorNome, LOC_COD as DataAgendamento_Local, LOC_NOME DataAgendamento_NomeLocal FROM AGM INNER JOIN PSV ON AGM.AGM_PSV = PSV.PSV_COD INNER JOIN LOC ON AGM.AGM_LOC = LOC.LOC_COD WHERE AGM_PSV = {prestador} AND AGM_MED = {codigoProcedimento} AND AGM_HINI > {inicio} AND AGM_HINI > {datahojeinicio} ORDER BY AGM_HINI Desc"
-                ).FirstOrDefaultAsync();
+                ).ToListAsync()).FirstOrDefault();
         }
 
         public async Task<List<Horario>> BuscarGradeHorariosAsync(int prestador, string classe)
