@@ -1,5 +1,6 @@
 using Microsoft.Data.Sqlite;
 using Microsoft.EntityFrameworkCore;
+using Microsoft.Extensions.Caching.Memory;
 using Microsoft.Extensions.DependencyInjection;
 using Smart.Application;
 using Smart.Application.Extensao;
@@ -421,8 +422,8 @@ public class InfraTests : IClassFixture<BancoInfra>
 
     // ---- VelvibexConnectRepository ----
 
-    /// <summary>The repository, with the WEB/PXCON_* settings of the integration server.</summary>
-    private VelvibexConnectRepository VelvibexConnect(SmartDbContext context)
+    /// <summary>The repository, with the WEB/PXCON_* settings of the integration server and sector 001's time zone.</summary>
+    private async Task<VelvibexConnectRepository> VelvibexConnect(SmartDbContext context)
     {
         foreach (var (cod, valor) in new[] { ("PXCON_URL", "http://127.0.0.1:5091"), ("PXUSR", "smart"), ("PXPWD", "segredo") })
             if (!context.Inis.Any(i => i.IniIngCod == "WEB" && i.IniCod == cod))
@@ -430,8 +431,10 @@ public class InfraTests : IClassFixture<BancoInfra>
         context.SaveChanges();
         var requisicao = new RequestContext();
         var uow = new UnitOfWork(context);
+        var fuso = new FusoHorario(new MemoryCache(new MemoryCacheOptions()), new FusoHorarioRepository(_banco.Servicos.GetRequiredService<IDbContextFactory<SmartDbContext>>(), uow));
+        await fuso.SetUtc("001");
         return new(context, uow, new Smart.Application.ServiceUtil.Ini(uow, new IniRepository(context, uow, requisicao), requisicao), requisicao,
-                   _banco.Servicos.GetRequiredService<InfoBancoService>(), null, null);
+                   _banco.Servicos.GetRequiredService<InfoBancoService>(), fuso, null);
     }
 
     /// <summary>Closing an appointment sends its service (class CL, not the service's own code) and the service's category; an exemption category sets exclusao.</summary>
@@ -453,7 +456,7 @@ public class InfraTests : IClassFixture<BancoInfra>
                new Usr { UsrLogin = cod, UsrCod = (short)(pac - 96800), UsrNome = "USUARIO " + pac, UsrReg = cod, UsrAtivoSn = true });
         using var context = _banco.Contexto();
 
-        var requisicao = await VelvibexConnect(context).EnviaEncerramentoAgendaAsync(new() { AgenReg = cod, AgenValCod = 1, AgenQtdeExecutada = 1, AgenLoc = "SALA01",
+        var requisicao = await (await VelvibexConnect(context)).EnviaEncerramentoAgendaAsync(new() { AgenReg = cod, AgenValCod = 1, AgenQtdeExecutada = 1, AgenLoc = "SALA01",
             UsrLogin = cod, AgenDthrIni = inicio, AgenPac = pac, AgenDtipo = inicio });
 
         using var json = JsonDocument.Parse(requisicao.body);
@@ -470,8 +473,31 @@ public class InfraTests : IClassFixture<BancoInfra>
         (rcl.RclOsmSerie, rcl.RclOsm) = (96, 96911);
         using var context = _banco.Contexto();
 
-        var erro = await Assert.ThrowsAsync<SmartWarningException>(() => VelvibexConnect(context).EnviaOdontologiaSigop(rcl));
+        var erro = await Assert.ThrowsAsync<SmartWarningException>(async () => await (await VelvibexConnect(context)).EnviaOdontologiaSigop(rcl));
 
         Assert.Equal("O Registro clínico informado não possui vinculo com nenhum plano de tratamento.", erro.Message);
+    }
+
+    /// <summary>A record with no document yet is sent with its own text, as the service and the older layer do.</summary>
+    [Fact]
+    public async Task EnvioOdontologia_RegistroSemDocumento_MandaOTextoDoRegistro()
+    {
+        const int pac = 96921;
+        var (dthr, servico) = (new DateTime(2024, 6, 1, 9, 0, 0), Servico("IT21"));
+        servico.SmkCtf = "CL21";
+        Gravar(Paciente(pac), servico, new Ctf { CtfTipo = "S", CtfCod = "CL21", CtfNome = "CLASSE" }, new Ogp { OgpId = pac },
+               new Osm { OsmSerie = 96, OsmNum = pac, OsmPac = pac, OsmDthr = dthr, OsmStr = "001", OsmMreq = 1, OsmDtResult = dthr },
+               new Odonto { OdontoCod = pac, OdontoDthr = dthr, OdontoPsvCod = 1, OdontoPac = pac, OdontoStatus = "A" },
+               new OdontoPlano { PlanoCod = pac, PlanoDthr = dthr, PlanoDthrExecucao = dthr, OdontoCod = pac, PsvCod = 1, OgpCod = pac, SmkTipo = "S", SmkCod = "IT21", OsmSerie = 96, OsmNum = pac },
+               new OdontoPlanoRcl { Id = pac, PlanoCod = pac, RclPac = pac, RclTpcod = "S", RclCod = "IT21", RclDthr = dthr });
+        var rcl = Registro(pac, "IT21", dthr, "L", "texto livre");
+        (rcl.RclOsmSerie, rcl.RclOsm) = (96, pac);
+        using var context = _banco.Contexto();
+
+        var requisicao = await (await VelvibexConnect(context)).EnviaOdontologiaSigop(rcl);
+
+        using var json = JsonDocument.Parse(requisicao.body);
+        var tratamento = json.RootElement.GetProperty("tratamento")[0];
+        Assert.Equal(("", "texto livre"), (tratamento.GetProperty("base64").GetString(), tratamento.GetProperty("resultado")[0].GetProperty("valor").GetString()));
     }
 }

@@ -700,7 +700,7 @@ namespace Smart.Infrastructure.Persistence.Repositories
             // A positive CdgCaxId means the document text is read from the database that Caxs row
             // points to, using a separate context. If the document is not found there, the text
             // stays empty.
-            if (cdg.CdgCaxId != null && cdg.CdgCaxId > 0)
+            if (cdg?.CdgCaxId != null && cdg.CdgCaxId > 0)
             {
                 var caxBanco = await _context.Caxs.Where(x => x.CaxId == cdg.CdgCaxId).FirstOrDefaultAsync();
                 var conexaoBanco = new ConexaoBanco(caxBanco,_infoBancoService._tipoBanco);
@@ -713,7 +713,7 @@ namespace Smart.Infrastructure.Persistence.Repositories
             }
             else
             {
-                cdgTexto = cdg.CdgTexto;
+                cdgTexto = cdg?.CdgTexto;
             }
 
             var ctf = await _context.Ctfs.Where(x => x.CtfCod == smk.SmkCtf && x.CtfTipo == odontoPlano.SmkTipo).FirstOrDefaultAsync();
