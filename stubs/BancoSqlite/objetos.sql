@@ -20,6 +20,7 @@ CREATE TABLE usrm (usrm_cod INTEGER PRIMARY KEY, usrm_stat TEXT);
 ALTER TABLE exs ADD COLUMN exs_coleta_usrm INTEGER;
 ALTER TABLE exs ADD COLUMN exs_usr_resp INTEGER;
 ALTER TABLE exs ADD COLUMN exs_str_grp TEXT;
+ALTER TABLE usr ADD COLUMN usr_ug TEXT;
 
 -- Outside referrals and the services of outside companies (SmkRepository.cs
 -- ListarEncaminhamentosAsync, ListarServicosExternosPorEmpresaAsync,

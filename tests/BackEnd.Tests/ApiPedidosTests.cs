@@ -419,6 +419,39 @@ public class ApiPedidosTests : IClassFixture<SmartApiFactory>
         Assert.Equal((773, "TSH 77"), (item.GetProperty("exsExmCod").GetInt32(), item.GetProperty("exmNome").GetString()));
     }
 
+    /// <summary>
+    /// An internal exam notifies the collectors and those responsible for the exams of its sector,
+    /// leaving out the users of the exam's excluded message groups, collectors too.
+    /// </summary>
+    [Fact]
+    public async Task PedidoExame_AvisoDoExameInterno_DeixaDeForaOsGruposExcluidos()
+    {
+        NovoPaciente(7809, "F");
+        var dthr = Segundos(DateTime.Today.AddDays(1).AddHours(11));
+        Gravar(db =>
+        {
+            db.Pacs.Single(p => p.PacReg == 7809).PacCnv = "PAR";
+            db.Exms.Add(new Exm { ExmCod = 779, ExmNome = "HEMOGRAMA 79", ExmOrdem = 9, ExmSmkTipo = "S", ExmSmkCod = "HEMO", ExmMsgGrpDestino = "'GRP79'" });
+            db.Pexs.Add(new Pex { PexPac = 7809, PexDthr = dthr.AddDays(-9), PexMed = Medico });
+            db.Exss.Add(new Exs { ExsPexPac = 7809, ExsPexDthr = dthr.AddDays(-9), ExsExmCod = 779, ExsItemId = 1, ExsQtde = 1 });
+        });
+        Gravar(db => db.Database.ExecuteSqlRaw("""
+            INSERT INTO usr (usr_login, usr_cod, usr_grp, usr_nome, usr_senha, usr_status, usr_login_fail_count, usr_ativo_sn, usr_ug)
+            VALUES ('COLETA79', 7901, 'ADM', 'COLETOR 79', '-', 'A', 0, 1, 'GRP79'), ('RESP79', 7902, 'ADM', 'RESPONSAVEL 79', '-', 'A', 0, 1, 'GRP80');
+            INSERT INTO usrm (usrm_cod, usrm_stat) VALUES (7901, 'A'), (7902, 'A');
+            UPDATE exs SET exs_coleta_usrm = 7901, exs_usr_resp = 7902, exs_str_grp = '001' WHERE exs_pex_pac = 7809;
+            """));
+
+        var resposta = await Cliente().PostAsJsonAsync("/PedidoExame", new
+        {
+            pexPac = 7809, pexHsp = 0, pexMed = Medico, pexDthr = dthr, pexDthrAgenda = dthr, strCod = Setor,
+            exss = new[] { new { exsExmCod = 779m, exsPedInt = "S" } }
+        });
+
+        Assert.True(resposta.StatusCode == HttpStatusCode.OK, await resposta.Content.ReadAsStringAsync());
+        Assert.Equal(new[] { "RESPONSAVEL 79" }, Banco(db => db.Msg.AsNoTracking().Where(m => m.MsgDestinatario.EndsWith(" 79")).Select(m => m.MsgDestinatario).ToList()));
+    }
+
     /// <summary>Each filter the controller fills narrows the list: date window, prescriber, booking orders.</summary>
     [Theory]
     [InlineData("datainicio=2024-04-01&datafim=2024-04-30", 4)]

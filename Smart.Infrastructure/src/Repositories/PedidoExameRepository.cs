@@ -707,10 +707,11 @@ public partial class PedidoExameRepository : IPedidoExameRepository
             {
                 // Placeholder indexes start at 1 because {0} is already taken by strCod, which
                 // both UNION branches reuse. For example, grpDestino "'A', 'B'" becomes the groups
-                // A and B, the markers {1} and {2}, and the parameters [strCod, A, B].
+                // A and B, the markers {1} and {2}, and the parameters [strCod, A, B]. The
+                // exclusion goes into the WHERE of both branches, collectors and responsibles.
                 var marcadores = grupos.Select((_, i) => $"{{{i + 1}}}");
                 parametros.AddRange(grupos);
-                sql += $" AND usr_ug NOT IN ({string.Join(", ", marcadores)})";
+                sql = sql.Replace("WHERE exs_str_grp = {0}", $"WHERE exs_str_grp = {{0}} AND usr_ug NOT IN ({string.Join(", ", marcadores)})");
             }
         }
 
