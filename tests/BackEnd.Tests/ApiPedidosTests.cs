@@ -4,6 +4,7 @@ using System.Text;
 using System.Text.Json;
 using Microsoft.EntityFrameworkCore;
 using Microsoft.Extensions.DependencyInjection;
+using Smart.Application.Interfaces.Repositories;
 using Smart.Domain.Entities;
 using Smart.Infrastructure.Persistence.Context;
 using Smart.ServidorIntegracao;
@@ -202,6 +203,28 @@ public class ApiPedidosTests : IClassFixture<SmartApiFactory>
         await GravarReceita(7706, new { pscPac = 7706, pscHsp = 0, pscMed = Medico, pscTip = "M", pscCod = "DIPI77", pscDose = "1 CP", pscUnid = "CP77", pscVia = "VO77", pscUso = "6H77" });
 
         Assert.Equal("1 CP", Banco(db => db.Pscs.AsNoTracking().Single(p => p.PscPac == 7706).PscDose));
+    }
+
+    /// <summary>
+    /// The IMD check of a drug for an admitted patient whose team is active reads the team's rules
+    /// by date and the patient's IPs: with no IP there is no notice.
+    /// </summary>
+    [Fact]
+    public async Task Prescricao_InteracoesImd_PacienteSemIpNaoTemAviso()
+    {
+        NovoPaciente(7710, "F");
+        Ini("ASSIST", "IMD_EQUIPE", "EQIMD77");
+        Gravar(db =>
+        {
+            db.Apms.Add(new Apm { ApmPac = 7710, ApmHsp = 0, ApmNum = 77, ApmMed = Medico, ApmDthr = DateTime.Today });
+            db.Adps.Add(new Adp { AdpTipo = "EQP", AdpCod = "EQ77", AdpNome = "EQUIPE 77", AdpInd = "A" });
+            db.Database.ExecuteSql($"INSERT INTO paga (paga_apm, paga_dthr, paga_num, paga_equipe) VALUES (77, {DateTime.Today}, 1, 'EQ77')");
+        });
+
+        using var scope = _factory.Services.CreateScope();
+        var interacoes = await scope.ServiceProvider.GetRequiredService<IPrescricaoRepository>().BuscarInteracoesImdAsync("DIPI77", 7710, 0);
+
+        Assert.Empty(interacoes);
     }
 
     /// <summary>A procedure item keeps its code in PscAdp: the APM's items show that code and its catalogue label.</summary>

@@ -1036,7 +1036,7 @@ WHERE (apm_pac_reg = psc_pac) AND (apm_hsp_num = psc_hsp)
                             && e.CndeqAtivoInativoAll == "Ativo"
                             && ((datacorteAceitouAntiga != null && datacorteAceitouAntiga < e.CndeqHistoricoData)
                                 || (e.CndeqHistoricoDataFim == null && datacorte <= e.CndeqHistoricoData)
-                                || (e.CndeqHistoricoDataFim != null && (datacorte.Value.CompareTo(e.CndeqHistoricoData) >= 0 && datacorte.Value.CompareTo(e.CndeqHistoricoDataFim) <= 0))
+                                || (e.CndeqHistoricoDataFim != null && datacorte >= e.CndeqHistoricoData && datacorte <= e.CndeqHistoricoDataFim)
                                 || (e.CndeqHistoricoDataFim == null && dtIni <= e.CndeqHistoricoData)
                                 || (e.CndeqHistoricoDataFim != null && dtIni >= e.CndeqHistoricoData && dtIni <= e.CndeqHistoricoDataFim)
                                 || (e.CndeqHistoricoDataFim == null && dtIniAjuste <= e.CndeqHistoricoData)
