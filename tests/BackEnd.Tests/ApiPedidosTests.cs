@@ -207,7 +207,8 @@ public class ApiPedidosTests : IClassFixture<SmartApiFactory>
 
     /// <summary>
     /// The IMD check of a drug for an admitted patient whose team is active reads the team's rules
-    /// by date and the patient's IPs: with no IP there is no notice.
+    /// by date and the patient's IPs: with no IP there is no notice, even when another patient's IP
+    /// has a notice rule.
     /// </summary>
     [Fact]
     public async Task Prescricao_InteracoesImd_PacienteSemIpNaoTemAviso()
@@ -218,7 +219,10 @@ public class ApiPedidosTests : IClassFixture<SmartApiFactory>
         {
             db.Apms.Add(new Apm { ApmPac = 7710, ApmHsp = 0, ApmNum = 77, ApmMed = Medico, ApmDthr = DateTime.Today });
             db.Adps.Add(new Adp { AdpTipo = "EQP", AdpCod = "EQ77", AdpNome = "EQUIPE 77", AdpInd = "A" });
-            db.Database.ExecuteSql($"INSERT INTO paga (paga_apm, paga_dthr, paga_num, paga_equipe) VALUES (77, {DateTime.Today}, 1, 'EQ77')");
+            db.Database.ExecuteSql($"INSERT INTO paga (paga_apm, paga_dthr, paga_num, paga_equipe, paga_str_cod) VALUES (77, {DateTime.Today}, 1, 'EQ77', '771')");
+            db.Database.ExecuteSqlRaw("INSERT INTO apcp (apcp_filial_praptor_str_cod) VALUES ('771')");
+            db.Database.ExecuteSqlRaw("INSERT INTO ip (ip_rio_id, ip_hepid, ip_pac_reg, ip_num, ip_observacao) VALUES (7711, '99970', 7711, 1, 'TICKET77')");
+            db.Database.ExecuteSqlRaw("INSERT INTO optip (optip_ticket, optip_interacao, optip_ticket2) VALUES ('TICKET77', 'DCAVISAR', 'AVISO 77')");
         });
 
         using var scope = _factory.Services.CreateScope();

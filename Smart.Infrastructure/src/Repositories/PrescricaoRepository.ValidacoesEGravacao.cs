@@ -1070,8 +1070,12 @@ WHERE (apm_pac_reg = psc_pac) AND (apm_hsp_num = psc_hsp)
             var paraMedico2                = paraMedico;
             var equipeAdp2                 = equipeAdp;
 
+            // The patient's IPs, linked through PacRioId as in VerificarAlergiasPacienteAsync,
+            // newest first.
             var ipsCandidatos = await _context.Ips
                 .Where(ip => ip.IpHepid != null && ip.IpHepid.Contains(ipHepid))
+                .Join(_context.Pacs.Where(pac => pac.PacReg == pacReg), ip => ip.IpRioId, pac => pac.PacRioId, (ip, pac) => ip)
+                .OrderByDescending(ip => ip.IpNum)
                 .ToListAsync();
 
             // Keeps the first candidate IP that is not excluded for this team kind. When none
