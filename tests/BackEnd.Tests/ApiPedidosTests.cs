@@ -231,6 +231,31 @@ public class ApiPedidosTests : IClassFixture<SmartApiFactory>
         Assert.Empty(interacoes);
     }
 
+    /// <summary>
+    /// The patient's own IP gives its ticket's notice; with no discharge row and no IP of exactly
+    /// the blood-bank hepid, the current IP number is taken as 0.
+    /// </summary>
+    [Fact]
+    public async Task Prescricao_InteracoesImd_IpDoPacienteDaOAvisoDoTicket()
+    {
+        NovoPaciente(7712, "F");
+        Ini("ASSIST", "IMD_EQUIPE", "EQIMD77");
+        Gravar(db =>
+        {
+            db.Pacs.Single(p => p.PacReg == 7712).PacRioId = 7712;
+            db.Apms.Add(new Apm { ApmPac = 7712, ApmHsp = 0, ApmNum = 78, ApmMed = Medico, ApmDthr = DateTime.Today });
+            db.Adps.Add(new Adp { AdpTipo = "EQP", AdpCod = "EQ78", AdpNome = "EQUIPE 78", AdpInd = "A" });
+            db.Database.ExecuteSql($"INSERT INTO paga (paga_apm, paga_dthr, paga_num, paga_equipe) VALUES (78, {DateTime.Today}, 1, 'EQ78')");
+            db.Database.ExecuteSqlRaw("INSERT INTO ip (ip_rio_id, ip_hepid, ip_pac_reg, ip_num, ip_observacao) VALUES (7712, '999299998', 7712, 1, 'TICKET78')");
+            db.Database.ExecuteSqlRaw("INSERT INTO optip (optip_ticket, optip_interacao, optip_ticket2) VALUES ('TICKET78', 'DCAVISAR', 'AVISO 78')");
+        });
+
+        using var scope = _factory.Services.CreateScope();
+        var interacoes = await scope.ServiceProvider.GetRequiredService<IPrescricaoRepository>().BuscarInteracoesImdAsync("DIPI77", 7712, 0);
+
+        Assert.Equal("AVISO 78", Assert.Single(interacoes).TextoPrioritario);
+    }
+
     /// <summary>A procedure item keeps its code in PscAdp: the APM's items show that code and its catalogue label.</summary>
     [Fact]
     public async Task Prescricao_ItemDeProcedimento_TrazCodigoENomeDoCatalogo()

@@ -1205,7 +1205,7 @@ WHERE (apm_pac_reg = psc_pac) AND (apm_hsp_num = psc_hsp)
                         .Where(ip => ip.IpPacReg == igIp.IpPacReg
                                      && ip.IpHspNum == igIp.IpHspNum
                                      && ip.IpHepid == hepidBancoSangue)
-                        .MaxAsync(ip => ip.IpNum);
+                        .MaxAsync(ip => (decimal?)ip.IpNum) ?? 0;
                 }
 
                 if (igIp.IpNum != null && ipNumForHsp + 1m == numIpAtual)
