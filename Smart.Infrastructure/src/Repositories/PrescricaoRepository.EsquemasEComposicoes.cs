@@ -185,9 +185,8 @@ public partial class PrescricaoRepository : IPrescricaoRepository
         foreach (var item in list)
         {
             // When the CPOE number is null, rows are matched by their order number instead. The
-            // second branch repeats the first under the extra condition that the ADP code is null,
-            // and UNION ALL keeps both copies, so such rows appear twice. AdpNum is resolved
-            // against the day of the CPOE date only.
+            // first branch takes the rows with an ADP code and the second those without, so each
+            // row appears once. AdpNum is resolved against the day of the CPOE date only.
             var itensSql = @"
             SELECT PSC.PSC_NUM AS PscNum,
                    PSC.PSC_DEL_LOGICA AS DelLogica,
@@ -224,6 +223,7 @@ public partial class PrescricaoRepository : IPrescricaoRepository
               ON PSC.PSC_IDX_NUM = IDX.IDX_N1
             WHERE ((PSC.PSC_CPOE_NUM = :cCpoeNum) OR (PSC.PSC_CPOE_NUM IS NULL AND PSC.PSC_PED_NUM = :cCpoeNum))
               AND psc.PSC_ADP_TIPO = 'E'
+              AND PSC.PSC_ADP_COD IS NOT NULL
             
             UNION ALL
             
