@@ -163,7 +163,7 @@ public partial class PrescricaoRepository : IPrescricaoRepository
                                         nvl(:cDtFinal, sysdate) AS dtFinal
                                  FROM DUAL
                                 )
-                            SELECT DISTINCT PSC.PSC_CPOE_NUM 
+                            SELECT DISTINCT PSC.PSC_CPOE_NUM AS PscCpoeNum
                             FROM PSC_PRESCR_COMPOSICAO psc, dt
                             WHERE PSC.PSC_PAC_REG = :cPacReg
                             AND (PSC.PSC_DT_CPOE BETWEEN dt.dtInicial AND dt.dtFinal 
@@ -189,7 +189,7 @@ public partial class PrescricaoRepository : IPrescricaoRepository
             // row appears once. AdpNum is resolved against the day of the CPOE date only.
             var itensSql = @"
             SELECT PSC.PSC_NUM AS PscNum,
-                   PSC.PSC_DEL_LOGICA AS DelLogica,
+                   PSC.PSC_DEL_LOGICA AS PscDelLogica,
                    PSC.PSC_CPOE_NUM AS CpoeNum,
                    PSC.PSC_DIETA_NUM AS DietaNum,
                    psc.PSC_ADP_PRESCR AS AdpPrescr,
@@ -228,7 +228,7 @@ public partial class PrescricaoRepository : IPrescricaoRepository
             UNION ALL
             
             SELECT PSC.PSC_NUM AS PscNum,
-                   PSC.PSC_DEL_LOGICA AS DelLogica,
+                   PSC.PSC_DEL_LOGICA AS PscDelLogica,
                    PSC.PSC_CPOE_NUM AS CpoeNum,
                    PSC.PSC_DIETA_NUM AS DietaNum,
                    psc.PSC_ADP_PRESCR AS AdpPrescr,
