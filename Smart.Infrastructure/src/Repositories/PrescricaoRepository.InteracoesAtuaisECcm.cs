@@ -565,18 +565,10 @@ where psc.pscPac=:pacReg and psc.pscHsp=:hspNum and axmStatus in ('PE','AP') and
         {
             foreach (var pat in pats)
             {
-                const string sql = /* lang=sql */ @"
-                    EXECUTE SP_LaudoGmrOuExpMed
-                      @PACREG = :PACREG
-                    , @HSPNUM = :HSPNUM
-                    , @APMNUM = :APMNUM
-                    , @TIPO = :TIPO
-                    , @TPCERT_PAT = :TPCERT_PAT
-                    , @BULMED = :BULMED
-                    , @EHGMR = :EHGMR OUTPUT
-                    , @PROFEXPMED = :PROFEXPMED OUTPUT
-                    , @TEMLIBERACAO = :TEMLIBERACAO OUTPUT
-                ";
+                // A stored-procedure call with the parameters bound by name, which Oracle and SQL
+                // Server both take, as VerificaPermissaoMedicamento and ContadorTabelaRepository
+                // call theirs.
+                const string sql = "SP_LaudoGmrOuExpMed";
 
                 var parameters = new DynamicParameters();
                 parameters.Add("PACREG", paciente);
@@ -594,7 +586,7 @@ where psc.pscPac=:pacReg and psc.pscHsp=:hspNum and axmStatus in ('PE','AP') and
 
                 using var conn = await GetDbConnectionAsync();
 
-                var result = await conn.ExecuteAsync(sql, parameters);
+                var result = await conn.ExecuteAsync(sql, parameters, commandType: CommandType.StoredProcedure);
 
                 var ehgmr = parameters.Get<string>("EHGMR")?.Trim().ToUpper();
                 var profExpMed = parameters.Get<string>("PROFEXPMED")?.Trim().ToUpper();
