@@ -71,8 +71,8 @@ namespace Smart.Business.BLL.FilaDeEspera
                     // Definir o horário base do dia
                     TimeSpan horarioLimite = TimeSpan.Parse("12:00:00");
 
-                    // Verificar se o horário atual ultrapassou o limite
-                    if (dtAgora.TimeOfDay.TotalSeconds > horarioLimite.TotalSeconds)
+                    // Verificar se o horário atual ainda não chegou ao limite (manhã)
+                    if (dtAgora.TimeOfDay.TotalSeconds < horarioLimite.TotalSeconds)
                     {
                         dthrIni = dtAgora.Date;
                         dthrFim = dtAgora.Date.Add(new TimeSpan(11, 59, 59));
