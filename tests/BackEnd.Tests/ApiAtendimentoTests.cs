@@ -333,6 +333,30 @@ public class ApiAtendimentoTests : IClassFixture<SmartApiFactory>
         Assert.Equal(1m, Banco(db => db.Fles.Single(f => f.FlePacReg == 7211).FleOrdem));
     }
 
+    // With TIPO_FILA "TURNO" (set for this client's host only) the queue period is the half of
+    // the day that holds the unit's time, so the second patient added at the end follows the first.
+    [Fact]
+    public async Task Fila_AdicionarComPeriodoPorTurno_SegueAOrdemDoTurnoAtual()
+    {
+        NovoPaciente(7212, "LUCAS TURNO", null);
+        NovoPaciente(7213, "MARIA TURNO", null);
+        NovoPrestador(7212);
+        Banco(db =>
+        {
+            db.IniHosts.Add(new IniHost { IniHostHost = "turno.local", IniIngCod = "ATENDE", IniCod = "TIPO_FILA", IniValor = "TURNO" });
+            return db.SaveChanges();
+        });
+        var cliente = Cliente();
+        cliente.DefaultRequestHeaders.Host = "turno.local";
+        var chegada = await HoraDaUnidade(cliente);
+
+        foreach (var pac in new[] { 7212, 7213 })
+            Assert.Equal(HttpStatusCode.OK, (await cliente.PostAsJsonAsync("/FilaDeEspera/adicionar-transferir",
+                new { flePacReg = pac, fleStrCod = Setor, flePsvCod = 7212, fleDthrChegada = chegada, fleStatus = "A", tipoOrdem = "F" })).StatusCode);
+
+        Assert.Equal(new[] { 1m, 2m }, Banco(db => db.Fles.AsNoTracking().Where(f => f.FlePsvCod == 7212).OrderBy(f => f.FlePacReg).Select(f => f.FleOrdem).ToList()));
+    }
+
     // Inserting before 7292, which was itself put before 7293 that arrived earlier: every entry
     // from that position on moves down one, whatever its arrival.
     [Fact]

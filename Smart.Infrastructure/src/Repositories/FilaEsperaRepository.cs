@@ -128,7 +128,7 @@ public class FilaEsperaRepository : IFilaEsperaRepository
             }
             else if (sTipoFila.Equals("TURNO", StringComparison.OrdinalIgnoreCase))
             {
-                if (dthrServer.TimeOfDay.TotalSeconds > TimeSpan.Parse("12:00:00").TotalSeconds)
+                if (dthrServer.TimeOfDay.TotalSeconds < TimeSpan.Parse("12:00:00").TotalSeconds)
                 {
                     dthrIni = dthrServer.Date;
                     dthrFim = dthrServer.Date.Add(new TimeSpan(11, 59, 59));
@@ -171,7 +171,7 @@ public class FilaEsperaRepository : IFilaEsperaRepository
                 dthrFim = dthrServer.AddHours(horas);
                 break;
             case "TURNO":
-                if (dthrServer.TimeOfDay > TimeSpan.Parse("12:00:00"))
+                if (dthrServer.TimeOfDay < TimeSpan.Parse("12:00:00"))
                 {
                     dthrIni = dthrServer.Date.Add(TimeSpan.Parse("00:00:00"));
                     dthrFim = dthrServer.Date.Add(TimeSpan.Parse("11:59:59"));
