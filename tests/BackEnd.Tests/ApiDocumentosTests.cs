@@ -149,6 +149,28 @@ public class ApiDocumentosTests : IClassFixture<SmartApiFactory>
         Assert.Contains("123.456.789-09", TextoDoPdf(json.RootElement.GetProperty("base64").GetString()));
     }
 
+    /// <summary>The special-control prescription shows the unit's name and, in the CNES field, its CNES code.</summary>
+    [Fact]
+    public async Task Impressao_ReceitaControleEspecial_CnesDaUnidade()
+    {
+        Banco(db =>
+        {
+            db.Emps.Add(new Emp { EmpCod = 1316, EmpRazSoc = "CLINICA 1316", EmpNomeFantasia = "CLINICA 1316", EmpStatus = "A", EmpCnes = "7654321" });
+            db.Strs.Add(new Str { StrCod = "316", StrNome = "UNIDADE 316", StrResp = 1, StrEmpCod = 1316, StrCodorg = "316", StrStatus = "A" });
+            db.Adps.Add(new Adp { AdpTipo = "A", AdpCod = "REP1316", AdpNome = "REPOUSO 1316", AdpStatus = "A" });
+            db.Apms.Add(new Apm { ApmPac = Paciente, ApmHsp = 0, ApmNum = 16, ApmMed = 1, ApmDthr = new DateTime(2026, 3, 4, 8, 0, 0) });
+            db.Pscs.Add(new Psc { PscPac = Paciente, PscHsp = 0, PscNum = 16, PscApm = 16, PscTip = "A", PscAdp = "REP1316", PscMed = 1, PscDhini = new DateTime(2026, 3, 4, 8, 0, 0) });
+            return db.SaveChanges();
+        });
+
+        var resposta = await Cliente().PostAsync("/Impressao", Json(new { tipoRegistro = "REC", apmPac = Paciente, apmHsp = 0, apmNum = 16, strCod = "316", opcoes = new { receitaControleEspecial = true } }));
+
+        Assert.Equal(HttpStatusCode.OK, resposta.StatusCode);
+        using var json = JsonDocument.Parse(await resposta.Content.ReadAsStringAsync());
+        var texto = TextoDoPdf(json.RootElement.GetProperty("base64").GetString());
+        Assert.Contains("Unidade: CLINICA 1316 CNES: 7654321", texto);
+    }
+
     /// <summary>
     /// The report's margins come from the paper of the sector's header (sector 999 without an
     /// order); the certificate service (CONSULT/SMK_ATEST) keeps the document's own.
