@@ -44,9 +44,11 @@ public class SmartDbCaxContext : DbContext
         }
         else
         {
-            // Unlike the request-based context, no OracleSQLCompatibility is applied here, so the
-            // provider default is used whatever the unit's Versaooracle holds.
-            optionsBuilder.UseOracle(_connectionString);
+            // As in the request-based context (SetDbsContextExtensions), the SQL is generated for
+            // the Oracle version the unit's Versaooracle names, or for 12 when it names none.
+            optionsBuilder.UseOracle(_connectionString, opt => opt.UseOracleSQLCompatibility(
+                Enum.TryParse(_versaoOracle, true, out Oracle.EntityFrameworkCore.Infrastructure.OracleSQLCompatibility compatibilidade)
+                    ? compatibilidade : Oracle.EntityFrameworkCore.Infrastructure.OracleSQLCompatibility.DatabaseVersion12));
 
 
             optionsBuilder.AddInterceptors(new QueryInterceptor());
