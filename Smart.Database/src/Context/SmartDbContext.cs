@@ -103,7 +103,11 @@ namespace Smart.Database.Context
             }
             else
             {
-                optionsBuilder.UseOracle(_connectionString);
+                // The SQL is generated for the Oracle version _versaoOracle names, or for 12 when it
+                // names none, as in the request-based context (SetDbsContextExtensions).
+                optionsBuilder.UseOracle(_connectionString, opt => opt.UseOracleSQLCompatibility(
+                    Enum.TryParse(_versaoOracle, true, out Oracle.EntityFrameworkCore.Infrastructure.OracleSQLCompatibility compatibilidade)
+                        ? compatibilidade : Oracle.EntityFrameworkCore.Infrastructure.OracleSQLCompatibility.DatabaseVersion12));
                 optionsBuilder.AddInterceptors(new QueryInterceptor());
                 base.OnConfiguring(optionsBuilder);
             }
