@@ -1,7 +1,10 @@
 using Microsoft.Data.Sqlite;
 using Microsoft.EntityFrameworkCore;
+using Microsoft.EntityFrameworkCore.Infrastructure;
 using Microsoft.Extensions.Caching.Memory;
 using Microsoft.Extensions.DependencyInjection;
+using Oracle.EntityFrameworkCore.Infrastructure;
+using Oracle.EntityFrameworkCore.Infrastructure.Internal;
 using Smart.Application;
 using Smart.Application.Extensao;
 using Smart.Application.ServiceUtil;
@@ -499,5 +502,18 @@ public class InfraTests : IClassFixture<BancoInfra>
         using var json = JsonDocument.Parse(requisicao.body);
         var tratamento = json.RootElement.GetProperty("tratamento")[0];
         Assert.Equal(("", "texto livre"), (tratamento.GetProperty("base64").GetString(), tratamento.GetProperty("resultado")[0].GetProperty("valor").GetString()));
+    }
+
+    // ---- SmartDbCaxContext ----
+
+    /// <summary>A unit on Oracle is queried at the compatibility level its Versaooracle names, as the request-based contexts are.</summary>
+    [Fact]
+    public void ContextoCax_OracleNaVersaoDaUnidade()
+    {
+        using var context = new SmartDbCaxContext(new ConexaoBanco { Tipobanco = "ORACLE", Servidor = "oracle19", Usuario = "smart", Versaooracle = "DatabaseVersion19" });
+
+        var oracle = context.GetService<IDbContextOptions>().FindExtension<OracleOptionsExtension>();
+
+        Assert.Equal(OracleSQLCompatibility.DatabaseVersion19, oracle!.OracleSQLCompatibility);
     }
 }

@@ -4,6 +4,7 @@ using Microsoft.EntityFrameworkCore;
 using Microsoft.EntityFrameworkCore.Metadata.Conventions;
 using Microsoft.EntityFrameworkCore.Diagnostics;
 using Microsoft.EntityFrameworkCore.Scaffolding;
+using Oracle.EntityFrameworkCore.Infrastructure;
 
 namespace Smart.Infrastructure.Persistence.Context;
 
@@ -49,7 +50,10 @@ public class SmartDbCaxContext : DbContext
         }
         else
         {
-            optionsBuilder.UseOracle(_connectionString);
+            // As in the request-based contexts (SetDbsContextExtensions), the SQL is generated for
+            // the Oracle version the unit's Versaooracle names, or for 19 when it names none.
+            optionsBuilder.UseOracle(_connectionString, opt => opt.UseOracleSQLCompatibility(
+                Enum.TryParse(_versaoOracle, true, out OracleSQLCompatibility compatibilidade) ? compatibilidade : OracleSQLCompatibility.DatabaseVersion19));
             optionsBuilder.AddInterceptors(new QueryInterceptor());
             base.OnConfiguring(optionsBuilder);
         }
