@@ -43,8 +43,7 @@ namespace Smart.Database.Models
         }
 
         /// <summary>
-        /// Only active units of the client are read. More than one match throws, so the returned
-        /// list never holds more than one entry.
+        /// Only active units of the client are read; every one of them is returned.
         /// </summary>
         public static List<Unidade> ObterUnidades(string idcliente)
         {
@@ -56,11 +55,6 @@ namespace Smart.Database.Models
             if (rows is null)
             {
                 throw new Exception("Sem dados.");
-            }
-
-            if (rows.Count > 1)
-            {
-                throw new Exception("Velvibex Id em duplicidade.");
             }
 
             return rows;
