@@ -171,6 +171,28 @@ public class ApiDocumentosTests : IClassFixture<SmartApiFactory>
         Assert.Contains("Unidade: CLINICA 1316 CNES: 7654321", texto);
     }
 
+    /// <summary>A descriptor attribute field ("@descriptor#attribute") in the header prints the attribute's default text.</summary>
+    [Fact]
+    public async Task Impressao_PedidoDeExame_CampoDeAtributoNoCabecalho()
+    {
+        var dthr = new DateTime(2026, 1, 12, 10, 0, 0);
+        Banco(db =>
+        {
+            db.Pexs.Add(new Pex { PexPac = Paciente, PexDthr = dthr, PexDthrAgenda = dthr });
+            db.Exms.Add(new Exm { ExmCod = 1314, ExmOrdem = 1, ExmNome = "GLICEMIA 14", ExmSmkCod = "GLI", ExmTipo = "L" });
+            db.Exss.Add(new Exs { ExsPexPac = Paciente, ExsPexDthr = dthr, ExsExmCod = 1314, ExsItemId = 1, ExsPedInt = "S", ExsQtde = 1 });
+            db.Atrs.Add(new Atr { AtrDsc = 1314, AtrNum = 1, AtrRot = "PREPARO", AtrTipo = "V", AtrForm = "JEJUM DE 8 HORAS" });
+            db.Cabs.Add(new Cab { CabTipo = "PEX", CabStrCod = "014", CabBanda = "C", CabNome = "PEDIDO 14", CabTexto = "{\\rtf1\\ansi Preparo: " + CampoRtf("@1314#01V") + "\\par}" });
+            return db.SaveChanges();
+        });
+
+        var resposta = await Cliente().PostAsync("/Impressao", Json(new { tipoRegistro = "PEX", pexPac = Paciente, pexDthr = dthr, strCod = "014" }));
+
+        Assert.Equal(HttpStatusCode.OK, resposta.StatusCode);
+        using var json = JsonDocument.Parse(await resposta.Content.ReadAsStringAsync());
+        Assert.Contains("JEJUM DE 8 HORAS", TextoDoPdf(json.RootElement.GetProperty("base64").GetString()));
+    }
+
     /// <summary>
     /// The report's margins come from the paper of the sector's header (sector 999 without an
     /// order); the certificate service (CONSULT/SMK_ATEST) keeps the document's own.

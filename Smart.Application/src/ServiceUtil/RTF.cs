@@ -718,9 +718,9 @@ namespace Smart.Application.ServiceUtil
             {
                 string dados = "";
                 string ffName = RtfUtil.BuscaCampo(fieldTexto);
-                // Unlike the other passes, this one excludes "@n#n" names, so descriptor fields of
-                // that exact form are neither filled nor removed here.
-                if (ffName != "" && !Regex.IsMatch(ffName, @"^@\d+#\d+"))
+                // "@n#n" names are descriptor attribute fields, which the patient pass leaves for
+                // this one to fill.
+                if (ffName != "")
                 {
                     if (ffName == "LOGOTIPO")
                     {
