@@ -221,6 +221,7 @@ public class LabApoioTests : IClassFixture<LabApoioFactory>
     [Theory]
     [InlineData("880601", "@#4001@1%4500@", "AUTOMATIZADO", "10^6/uL")]
     [InlineData("880602", "@#4001@1%4500@MET;0009@", "MANUAL", "milhoes/mm3")]
+    [InlineData("880603", "@#4000@1%1@MET;0009@#4001@1%4500@", "AUTOMATIZADO", "10^6/uL")]
     public async Task Resultado_ComValorNoRegistro_DevolveResultadoFormatadoMetodoEPdf(string codigoLis, string texto, string metodo, string unidade)
     {
         var dados = await DadosDoSeedAsync();

@@ -1473,10 +1473,10 @@ namespace Smart.Application.Services.SmartLabApoio
                     chave = $"@#{dscCod}@{atrNum}";
             }
 
-            // BuscarMetodoRcl returns 0, not -1, when there is no tag, so this condition is always
-            // true. The "@MET;" search below then starts near the beginning of the text, and the
-            // default lookup can run even without a tag.
-            if (posMet >= 0)
+            // BuscarMetodoRcl returns 0, not -1, when no tag follows the attribute; the text is then
+            // not searched, so a tag of an earlier attribute is never taken, and the default lookup
+            // below gives the attribute's own method.
+            if (posMet > 0)
             {
                 var pos = rclTxt.IndexOf(
                     "@MET;",
