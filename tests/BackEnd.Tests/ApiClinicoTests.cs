@@ -540,6 +540,35 @@ public class ApiClinicoTests : IClassFixture<SmartApiFactory>
     }
 
     /// <summary>
+    /// An RCL-based entry shows the tooth colors of its own chart: the patient's open chart gets
+    /// none of the finalized one's, though both have tooth 11.
+    /// </summary>
+    [Fact]
+    public async Task Odontograma_HistoricoDeAtendimento_CoresSoDoProprioOdontograma()
+    {
+        Banco(db => db.Database.ExecuteSqlRaw("""
+            PRAGMA foreign_keys = OFF;
+            INSERT INTO odonto (odonto_cod, odonto_dthr, odonto_psv_cod, odonto_status, odonto_pac, odonto_principal, odonto_dthr_lan)
+            VALUES (61901, '2025-10-20 09:00:00', 5001, 'F', 6190, 'S', '2025-10-20 09:00:00'), (61902, '2025-10-21 09:00:00', 5001, 'A', 6190, 'S', '2025-10-21 09:00:00');
+            INSERT INTO odonto_dente (odontograma_cod, dente_cod, dthr_reg, dente_cor_hexa, dente_cor_nome)
+            VALUES (61901, 11, '2025-10-20 09:00:00', '#FF0000', 'VERMELHO'), (61902, 11, '2025-10-21 09:00:00', NULL, NULL);
+            INSERT INTO rcl (rcl_pac, rcl_tpcod, rcl_cod, rcl_dthr, rcl_osm_serie, rcl_osm, rcl_smm, smm_num, rcl_med, rcl_cad, rcl_cli, rcl_sals, rcl_mst, rcl_exm_cod, rcl_destino)
+            VALUES (6190, 'OF', 'OF6', '2025-10-20 10:00:00', 6, 61901, 1, 1, 5001, 0, 0, 0, 0, 0, 'P'), (6190, 'OF', 'OF6', '2025-10-21 10:00:00', 6, 61902, 1, 1, 5001, 0, 0, 0, 0, 0, 'P');
+            INSERT INTO smm (smm_osm_serie, smm_osm, smm_num, smm_tpcod, smm_cod, smm_qt, smm_med, smm_vlch, smm_vlr, smm_cod_doc)
+            VALUES (6, 61901, 1, 'OF', 'OF6', 1, 5001, 0, 0, '61901'), (6, 61902, 1, 'OF', 'OF6', 1, 5001, 0, 0, '61902');
+            INSERT INTO smk (smk_tipo, smk_cod, smk_nome, smk_sus_valor_sanest, smk_exs_cod, smk_osm_hsp) VALUES ('OF', 'OF6', 'ODONTO FINALIZADO', 0, '', 0);
+            """));
+
+        var resposta = await Cliente(Dentista).GetAsync("/Odontograma/historico?pacReg=6190");
+
+        Assert.Equal(HttpStatusCode.OK, resposta.StatusCode);
+        using var json = JsonDocument.Parse(await resposta.Content.ReadAsStringAsync());
+        var cores = json.RootElement.EnumerateArray().Where(h => h.GetProperty("tipoOdontograma").GetString() == "RCL_FANTASMA")
+            .ToDictionary(h => h.GetProperty("odontoCod").GetInt32(), h => h.GetProperty("coresDentes").ValueKind);
+        Assert.Equal((JsonValueKind.Array, JsonValueKind.Null), (cores[61901], cores[61902]));
+    }
+
+    /// <summary>
     /// An executed plan's record goes to the SIGOP integration server (stand-in stubs/ServidorIntegracao);
     /// a record without a signed document is sent with its own date as the document's.
     /// </summary>

@@ -888,7 +888,7 @@ namespace Smart.Infrastructure.Persistence.Repositories
                         }
                     }
 
-                    var coresDentes = new List<DTOOdontoDenteCor>();
+                    var coresDentes = new List<(int OdontogramaCod, DTOOdontoDenteCor Cor)>();
                     if (finalizadosComSmk.Any())
                     {
                         var tempCores = await _context.OdontoDentes
@@ -899,23 +899,20 @@ namespace Smart.Infrastructure.Persistence.Repositories
 
                         foreach (var cor in tempCores)
                         {
-                            coresDentes.Add(new DTOOdontoDenteCor
+                            coresDentes.Add((cor.OdontogramaCod, new DTOOdontoDenteCor
                             {
                                 DenteCod = cor.DenteCod,
                                 CorHexa = cor.DenteCorHexa,
                                 CorNome = cor.DenteCorNome
-                            });
+                            }));
                         }
                     }
 
                     foreach (var odonto in odontogramasInfo)
                     {
-                        // The match is by tooth code only. A color is kept whenever this
-                        // odontograma has a row for the same DenteCod, whichever finalized
-                        // odontograma the color came from. This issues one query per color per
-                        // odontograma.
-                        var coresDoOdontograma = coresDentes.Where(c =>
-                            _context.OdontoDentes.Any(d => d.OdontogramaCod == odonto.OdontoCod && d.DenteCod == c.DenteCod)).ToList();
+                        // Each odontograma keeps only the colors of its own teeth, so one that is
+                        // not finalized with an Smk gets none.
+                        var coresDoOdontograma = coresDentes.Where(c => c.OdontogramaCod == odonto.OdontoCod).Select(c => c.Cor).ToList();
 
                         historicoRclFantasma.Add(new DTOHistoricoOdontograma
                         {
