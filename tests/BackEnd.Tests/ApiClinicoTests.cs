@@ -540,6 +540,33 @@ public class ApiClinicoTests : IClassFixture<SmartApiFactory>
     }
 
     /// <summary>
+    /// A chart's plan counts the clinical record of its own order item, not the others with the
+    /// same code (another order of the patient, another patient). The rows are made here: no job
+    /// writes plano_rcl_cod.
+    /// </summary>
+    [Fact]
+    public async Task Odontograma_HistoricoDeAtendimento_ContaSoORegistroDoItemDoPlano()
+    {
+        Banco(db => db.Database.ExecuteSqlRaw("""
+            PRAGMA foreign_keys = OFF;
+            INSERT INTO odonto (odonto_cod, odonto_dthr, odonto_psv_cod, odonto_status, odonto_pac, odonto_principal, odonto_dthr_lan)
+            VALUES (61911, '2025-06-01 09:00:00', 5001, 'A', 6191, 'S', '2025-06-01 09:00:00');
+            INSERT INTO odonto_plano (plano_cod, plano_dthr, plano_status, odonto_cod, psv_cod, ogp_cod, smk_tipo, smk_cod, plano_rcl_cod, osm_serie, osm_num, smm_num)
+            VALUES (61911, '2025-06-01 09:00:00', 'E', 61911, 5001, 6, 'S', 'REST6', 'REST6', 6, 61911, 1);
+            INSERT INTO rcl (rcl_pac, rcl_tpcod, rcl_cod, rcl_dthr, rcl_osm_serie, rcl_osm, rcl_smm, rcl_med, rcl_cad, rcl_cli, rcl_sals, rcl_mst, rcl_exm_cod)
+            VALUES (6191, 'S', 'REST6', '2025-06-01 10:00:00', 6, 61911, 1, 5001, 0, 0, 0, 0, 0), (6191, 'S', 'REST6', '2025-06-02 10:00:00', 6, 61912, 1, 5001, 0, 0, 0, 0, 0),
+                   (6192, 'S', 'REST6', '2025-06-01 10:00:00', 6, 61913, 1, 5001, 0, 0, 0, 0, 0);
+            """));
+
+        var resposta = await Cliente(Dentista).GetAsync("/Odontograma/historico?pacReg=6191");
+
+        Assert.Equal(HttpStatusCode.OK, resposta.StatusCode);
+        using var json = JsonDocument.Parse(await resposta.Content.ReadAsStringAsync());
+        var historico = Assert.Single(json.RootElement.EnumerateArray());
+        Assert.Equal((1, 1), (historico.GetProperty("totalRcls").GetInt32(), historico.GetProperty("totalSmks").GetInt32()));
+    }
+
+    /// <summary>
     /// An RCL-based entry shows the tooth colors of its own chart: the patient's open chart gets
     /// none of the finalized one's, though both have tooth 11.
     /// </summary>

@@ -735,8 +735,8 @@ namespace Smart.Infrastructure.Persistence.Repositories
             }
 
             // Each count and the color list run as correlated subqueries inside one database
-            // query. TotalRcls and TotalSmks join RCLs by RclCod alone, so one plan can count
-            // several RCLs that share that code.
+            // query. TotalRcls and TotalSmks count the RCL of each plan: its code, on the plan's
+            // order item, of the odontograma's patient.
             var panoramicos = await queryPanoramicos
                 .OrderByDescending(o => o.OdontoDthrLan)
                 .Select(o => new DTOHistoricoOdontograma
@@ -750,10 +750,12 @@ namespace Smart.Infrastructure.Persistence.Repositories
                     TotalRcls = (from p in _context.OdontoPlanos
                                  where p.OdontoCod == o.OdontoCod && p.PlanoRclCod != null
                                  join r in _context.Rcls on p.PlanoRclCod equals r.RclCod
+                                 where r.RclPac == o.OdontoPac && r.RclOsmSerie == p.OsmSerie && r.RclOsm == p.OsmNum && r.RclSmm == p.SmmNum
                                  select r).Count(),
                     TotalSmks = (from p in _context.OdontoPlanos
                                  where p.OdontoCod == o.OdontoCod && p.PlanoRclCod != null
                                  join r in _context.Rcls on p.PlanoRclCod equals r.RclCod
+                                 where r.RclPac == o.OdontoPac && r.RclOsmSerie == p.OsmSerie && r.RclOsm == p.OsmNum && r.RclSmm == p.SmmNum
                                  join s in _context.Smks on new { r.RclCod, r.RclTpcod } equals new { RclCod = s.SmkCod, RclTpcod = s.SmkTipo }
                                  select s).Count(),
                     CoresDentes = _context.OdontoDentes
