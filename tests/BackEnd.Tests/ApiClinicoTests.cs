@@ -567,6 +567,32 @@ public class ApiClinicoTests : IClassFixture<SmartApiFactory>
     }
 
     /// <summary>
+    /// A record with no plan of its own stays an RCL-based entry when another patient's plan, on
+    /// another order, carries the same code.
+    /// </summary>
+    [Fact]
+    public async Task Odontograma_HistoricoDeAtendimento_RegistroSemPlanoNaoSomePeloCodigoDeOutroPaciente()
+    {
+        Banco(db => db.Database.ExecuteSqlRaw("""
+            PRAGMA foreign_keys = OFF;
+            INSERT INTO odonto (odonto_cod, odonto_dthr, odonto_psv_cod, odonto_status, odonto_pac, odonto_principal, odonto_dthr_lan)
+            VALUES (61931, '2025-10-20 09:00:00', 5001, 'A', 6193, 'S', '2025-10-20 09:00:00'), (61941, '2025-10-20 09:00:00', 5001, 'A', 6194, 'N', '2025-10-20 09:00:00');
+            INSERT INTO odonto_plano (plano_cod, plano_dthr, plano_status, odonto_cod, psv_cod, ogp_cod, smk_tipo, smk_cod, plano_rcl_cod, osm_serie, osm_num, smm_num)
+            VALUES (61941, '2025-10-20 09:00:00', 'E', 61941, 5001, 6, 'OF', 'OF7', 'OF7', 6, 61941, 1);
+            INSERT INTO rcl (rcl_pac, rcl_tpcod, rcl_cod, rcl_dthr, rcl_osm_serie, rcl_osm, rcl_smm, smm_num, rcl_med, rcl_cad, rcl_cli, rcl_sals, rcl_mst, rcl_exm_cod, rcl_destino)
+            VALUES (6193, 'OF', 'OF7', '2025-10-20 10:00:00', 6, 61931, 1, 1, 5001, 0, 0, 0, 0, 0, 'P');
+            INSERT INTO smm (smm_osm_serie, smm_osm, smm_num, smm_tpcod, smm_cod, smm_qt, smm_med, smm_vlch, smm_vlr, smm_cod_doc)
+            VALUES (6, 61931, 1, 'OF', 'OF7', 1, 5001, 0, 0, '61931');
+            """));
+
+        var resposta = await Cliente(Dentista).GetAsync("/Odontograma/historico?pacReg=6193");
+
+        Assert.Equal(HttpStatusCode.OK, resposta.StatusCode);
+        using var json = JsonDocument.Parse(await resposta.Content.ReadAsStringAsync());
+        Assert.Contains(json.RootElement.EnumerateArray(), h => h.GetProperty("tipoOdontograma").GetString() == "RCL_FANTASMA" && h.GetProperty("totalRcls").GetInt32() == 1);
+    }
+
+    /// <summary>
     /// An RCL-based entry shows the tooth colors of its own chart: the patient's open chart gets
     /// none of the finalized one's, though both have tooth 11.
     /// </summary>

@@ -779,7 +779,7 @@ namespace Smart.Infrastructure.Persistence.Repositories
                          && r.RclTpcod == "OF"
                          && r.RclDestino == "P"
                          && r.RclDthr >= new DateTime(2025, 10, 13))
-                .Where(r => !_context.OdontoPlanos.Any(p => p.PlanoRclCod == r.RclCod))
+                .Where(r => !_context.OdontoPlanos.Any(p => p.PlanoRclCod == r.RclCod && p.OsmSerie == r.RclOsmSerie && p.OsmNum == r.RclOsm && p.SmmNum == r.RclSmm))
                 .Where(r => !_context.Smks.Any(s => s.SmkCod == r.RclCod && s.SmkTipo == r.RclTpcod
                     && (s.SmkNome.Contains("PROCEDIMENTO EXTERNO")
                         || s.SmkNome.Contains("ENCAMINHAMENTO")
