@@ -77,10 +77,7 @@ public class SmartDbPedidoExameContext : DbContext
     public virtual DbSet<ImgRcl> ImgRcls { get; set; }
     public virtual DbSet<Psv> Psvs { get; set; }
     public virtual DbSet<Rcl> Rcls { get; set; }
-    /// <summary>
-    /// Typed as Rcl but named Rfes, so queries through it read the Rcl table.
-    /// </summary>
-    public virtual DbSet<Rcl> Rfes { get; set; }
+    public virtual DbSet<Rfe> Rfes { get; set; }
     public virtual DbSet<Smm> Smms { get; set; }
     public virtual DbSet<Str> Strs { get; set; }
     public virtual DbSet<Usr> Usrs { get; set; }
