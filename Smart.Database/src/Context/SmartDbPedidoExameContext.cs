@@ -166,12 +166,13 @@ public class SmartDbPedidoExameContext : DbContext
         }
     }
     /// <summary>
-    /// _tipoBanco must already be set by OnConfiguring. If it is null, Equals throws.
+    /// _tipoBanco is set by OnConfiguring. When it is null (no unit, or options supplied from
+    /// outside) the convention is not added.
     /// </summary>
     protected override void ConfigureConventions(ModelConfigurationBuilder configurationBuilder)
     {
         //WORKAROUND
-        if (_tipoBanco.Equals("SQLSERVER"))
+        if ("SQLSERVER".Equals(_tipoBanco))
         {
             configurationBuilder.Conventions.Add(_ => new BlankTriggerAddingConvention());//WORKAROUND
         }
