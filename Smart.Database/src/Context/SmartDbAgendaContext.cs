@@ -199,9 +199,9 @@ public class SmartDbAgendaContext : DbContext
     protected override void ConfigureConventions(ModelConfigurationBuilder configurationBuilder)
     {
 
-        // Compared case-sensitively; _tipoBanco must already be set by OnConfiguring when this
-        // runs.
-        if (_tipoBanco.Equals("SQLSERVER"))
+        // Compared case-sensitively. When _tipoBanco is null (no unit, or options supplied from
+        // outside) the convention is not added.
+        if ("SQLSERVER".Equals(_tipoBanco))
         {
             // BlankTriggerAddingConvention is added to the model on SQL Server only.
             configurationBuilder.Conventions.Add(_ => new BlankTriggerAddingConvention());

@@ -183,12 +183,12 @@ namespace Smart.Database.Context
             }
         }
         /// <summary>
-        /// Conventions are configured before OnModelCreating. _tipoBanco must already be set, or
-        /// Equals throws on null.
+        /// Conventions are configured before OnModelCreating. When _tipoBanco is null (options
+        /// supplied from outside) the convention is not added.
         /// </summary>
         protected override void ConfigureConventions(ModelConfigurationBuilder configurationBuilder)
         {
-            if (_tipoBanco.Equals("SQLSERVER"))
+            if ("SQLSERVER".Equals(_tipoBanco))
             {
                 // Applied only on SQL Server. The convention name says it adds a blank trigger,
                 // which is not shown here.

@@ -195,12 +195,12 @@ namespace Smart.Database.Context
             }
         }
         /// <summary>
-        /// This runs before OnModelCreating. A null _tipoBanco throws here, so OnConfiguring must
-        /// have set it from the site.
+        /// This runs before OnModelCreating. When _tipoBanco is null (options supplied from
+        /// outside) the convention is not added.
         /// </summary>
         protected override void ConfigureConventions(ModelConfigurationBuilder configurationBuilder)
         {
-            if (_tipoBanco.Equals("SQLSERVER"))
+            if ("SQLSERVER".Equals(_tipoBanco))
             {
                 configurationBuilder.Conventions.Add(_ => new BlankTriggerAddingConvention());
             }

@@ -212,7 +212,7 @@ public class SmartDbBunContext : DbContext
     /// </summary>
     protected override void ConfigureConventions(ModelConfigurationBuilder configurationBuilder)
     {
-        if(_tipoBanco.Equals("SQLSERVER")){
+        if("SQLSERVER".Equals(_tipoBanco)){
             // The trigger convention is added for SQL Server connections only; Oracle models do
             // not get it.
             configurationBuilder.Conventions.Add(_ => new BlankTriggerAddingConvention());

@@ -226,9 +226,9 @@ public class SmartDbBviContext : DbContext
 
     protected override void ConfigureConventions(ModelConfigurationBuilder configurationBuilder)
     {
-        // _tipoBanco must be set by OnConfiguring before this runs, otherwise Equals on null
-        // throws. The blank-trigger convention is only added for SQL Server.
-        if (_tipoBanco.Equals("SQLSERVER"))
+        // When _tipoBanco is null (no unit, or options supplied from outside) the convention is
+        // not added. The blank-trigger convention is only added for SQL Server.
+        if ("SQLSERVER".Equals(_tipoBanco))
             configurationBuilder.Conventions.Add(_ => new BlankTriggerAddingConvention());
 
     }

@@ -339,7 +339,7 @@ public class SmartDbDescritorContext : DbContext
     {
         // The trigger convention applies only when the unit's database type is exactly
         // "SQLSERVER".
-        if (_tipoBanco.Equals("SQLSERVER"))
+        if ("SQLSERVER".Equals(_tipoBanco))
         {
             configurationBuilder.Conventions.Add(
                 _ => new BlankTriggerAddingConvention());

@@ -79,7 +79,7 @@ public class SmartDbErrContext : DbContext
         modelBuilder.ConfigureErr(imageType);
         modelBuilder.ConfigureCnt();
 
-        if (_tipoBanco.Equals("ORACLE"))
+        if ("ORACLE".Equals(_tipoBanco))
         {
 
             foreach (var entity in modelBuilder.Model.GetEntityTypes())
@@ -103,7 +103,7 @@ public class SmartDbErrContext : DbContext
 
     protected override void ConfigureConventions(ModelConfigurationBuilder configurationBuilder)
     {
-        if (_tipoBanco!.Equals("SQLSERVER"))
+        if ("SQLSERVER".Equals(_tipoBanco))
         {
             // The convention is registered only for SQL Server, so Oracle models never receive it.
             configurationBuilder.Conventions.Add(_ => new BlankTriggerAddingConvention());

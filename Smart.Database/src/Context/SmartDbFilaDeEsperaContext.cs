@@ -155,7 +155,7 @@ public class SmartDbFilaDeEsperaContext : DbContext
 
     protected override void ConfigureConventions(ModelConfigurationBuilder configurationBuilder)
     {
-        if (_tipoBanco!.Equals("SQLSERVER"))
+        if ("SQLSERVER".Equals(_tipoBanco))
         {
             // Added only when the unit's database is SQL Server.
             configurationBuilder.Conventions.Add(_ => new BlankTriggerAddingConvention());

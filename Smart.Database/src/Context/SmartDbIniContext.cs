@@ -80,7 +80,7 @@ public class SmartDbIniContext : DbContext
         modelBuilder.ConfigureIniUsr();
         modelBuilder.ConfigureIni();
 
-        if (_tipoBanco.Equals("ORACLE"))
+        if ("ORACLE".Equals(_tipoBanco))
         {
 
             foreach (var entity in modelBuilder.Model.GetEntityTypes())
@@ -104,7 +104,7 @@ public class SmartDbIniContext : DbContext
 
     protected override void ConfigureConventions(ModelConfigurationBuilder configurationBuilder)
     {
-        if (_tipoBanco!.Equals("SQLSERVER"))
+        if ("SQLSERVER".Equals(_tipoBanco))
         {
             // The convention applies only to SQL Server models.
             configurationBuilder.Conventions.Add(_ => new BlankTriggerAddingConvention());

@@ -96,7 +96,7 @@ public class SmartDbLcsContext : DbContext
 
     protected override void ConfigureConventions(ModelConfigurationBuilder configurationBuilder)
     {
-        if (_tipoBanco!.Equals("SQLSERVER"))
+        if ("SQLSERVER".Equals(_tipoBanco))
         {
             // The convention is registered for SQL Server only.
             configurationBuilder.Conventions.Add(_ => new BlankTriggerAddingConvention());

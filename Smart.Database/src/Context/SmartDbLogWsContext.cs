@@ -78,7 +78,7 @@ public class SmartDbLogWsContext : DbContext
         modelBuilder.ConfigureLwl();
         modelBuilder.ConfigureNwa();
 
-        if (_tipoBanco.Equals("ORACLE"))
+        if ("ORACLE".Equals(_tipoBanco))
         {
             foreach (var entity in modelBuilder.Model.GetEntityTypes())
             {
@@ -101,7 +101,7 @@ public class SmartDbLogWsContext : DbContext
 
     protected override void ConfigureConventions(ModelConfigurationBuilder configurationBuilder)
     {
-        if (_tipoBanco!.Equals("SQLSERVER"))
+        if ("SQLSERVER".Equals(_tipoBanco))
         {
             // Only SQL Server models get this convention.
             configurationBuilder.Conventions.Add(_ => new BlankTriggerAddingConvention());

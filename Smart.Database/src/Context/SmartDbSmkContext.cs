@@ -303,9 +303,9 @@ public partial class SmartDbSmkContext : DbContext
 
     protected override void ConfigureConventions(ModelConfigurationBuilder configurationBuilder)
     {
-        // This dereferences _tipoBanco directly, so it relies on OnConfiguring having set it. The
-        // trigger convention is added only for SQL Server.
-        if (_tipoBanco!.Equals("SQLSERVER"))
+        // When _tipoBanco is null (no unit, or options supplied from outside) the convention is
+        // not added. The trigger convention is added only for SQL Server.
+        if ("SQLSERVER".Equals(_tipoBanco))
         {
             configurationBuilder.Conventions.Add(_ => new BlankTriggerAddingConvention());
 
